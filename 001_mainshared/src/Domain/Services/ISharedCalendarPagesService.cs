@@ -1,0 +1,31 @@
+using main_shared.ModelsDTO;
+using main_shared.ModelsDTO.Attributes;
+using sync_shared.Services.OpenAPI.v1;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace main_shared.Domain.Services
+{
+    /// <summary>
+    /// Reads agendas and their day pages; one agenda is active at a time.
+    /// </summary>
+    public interface ISharedCalendarPagesService
+    {
+        Task<IEnumerable<AgendaDTO>> ListOfAgenda();
+        Task<AgendaDTO> GetActiveAgenda();
+        Task<bool> SetActiveAgenda(string agendaID);
+        Task<bool> UpdateAgendaTitle(string agendaID, string title);
+        Task<CalendarPageDTO> GetCalendarPagesById(string calendarPageId);
+        Task<CalendarPageDTO> GetCalendarPagesForDay(string agendaid, int year, int month, int day);
+        /// <summary>
+        /// This overload takes only a month, so the year must come from the agenda or the current
+        /// date.
+        /// </summary>
+        Task<IEnumerable<CalendarPageDTO>> GetCalendarPagesForMonth(string agendaid, int month);
+        /// <summary>
+        /// The item form takes the month from a diary home item.
+        /// </summary>
+        Task<IEnumerable<CalendarPageDTO>> GetCalendarPagesForMonth(HomeItemDTO item);
+        Task<bool> DeleteCalendarPage(string calendarPageId);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Meldaza
+{
+	public partial class CardOrNoteDetailPage : ContentPageBase
+	{
+		#region Constructor
+		public CardOrNoteDetailPage()
+		{
+	}
+		#endregion
+	}
+}

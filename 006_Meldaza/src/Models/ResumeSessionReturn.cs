@@ -1,0 +1,12 @@
+namespace Meldaza.Models
+{
+    /// <summary>
+    /// The user's choice when an interrupted session is found.
+    /// </summary>
+    public enum ResumeSessionReturn
+    {
+        Resume,
+        End,
+        Close
+    }
+}

@@ -1,0 +1,226 @@
+using main_shared.ModelsDTO;
+using Prism.Mvvm;
+using Meldaza.Helpers;
+using Meldaza.Models;
+using Meldaza.Resx;
+using sync_shared.Services;
+using sync_shared.Services.OpenAPI.v1;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.Essentials;
+using static main_shared.ModelsDTO.Attributes;
+
+namespace Meldaza.ViewModels
+{
+	/// <summary>
+	/// Folder list item built on a HomeItemDTO, with update hooks for title, colour, count and
+	/// revision state.
+	/// </summary>
+	public class FolderAttachmentViewModel : AttachmentItemViewModelBase<HomeItemDTO>, ViewModelBase.ITitleUpdate, ViewModelBase.IColorUpdate, ViewModelBase.ICountUpdate, ViewModelBase.IRevisionStatusUpdate
+	{
+		#region Constructors
+
+		public FolderAttachmentViewModel(
+			HomeItemDTO dto,
+			Func<FolderAttachmentViewModel, Task> itemTappedAction = null,
+			Func<FolderAttachmentViewModel, Task> itemOptionsTappedAction = null,
+			Action<FolderAttachmentViewModel> deleteItemFromParent = null,
+			MultiSelectionAttachmentDelegate multiSelectionDelegate = null)
+			: base(dto.HomeItemId, dto, itemTappedAction is not null ? (item) => itemTappedAction((FolderAttachmentViewModel)item) : null,
+				  itemOptionsTappedAction is not null ? (item) => itemOptionsTappedAction((FolderAttachmentViewModel)item) : null,
+				  deleteItemFromParent is not null ? (item) => deleteItemFromParent((FolderAttachmentViewModel)item) : null, multiSelectionDelegate)
+		{
+		}
+
+		#endregion Constructors
+
+		#region Properties
+
+		#region FlashCard
+
+		public DateTimeOffset CreationDate => Dto.CreationDate;
+
+		public DateTimeOffset LastUpdatedDate => Dto.LastUpdatedDate;
+
+		public DateTimeOffset? SharedDate => Dto.SharedDate;
+
+		public string SharedBy => Dto.SharedBy;
+
+		public string NoteEventID
+		{
+			get => Dto.NoteEventId;
+			set
+			{
+				if (Dto.NoteEventId != value)
+				{
+					Dto.NoteEventId = value;
+					RaisePropertiesChanged(nameof(NoteEventID));
+				}
+			}
+		}
+
+		public int AgendaYear => Dto.AgendaYear;
+
+		public DateTimeOffset? ReminderDate => Dto.ReminderDate;
+
+		public DateTimeOffset? DeletedDate => Dto.DeletedDate;
+
+		public string[] DeletedItemParentFolders => Dto.DeletedItemParentFolders;
+
+		#endregion FlashCard
+
+		private bool _isProgressVisible;
+
+		private bool _deleteActivated;
+
+		private bool _preSelectedInContextMenu;
+
+		private bool _lastScanUpdated;
+
+		public string Title
+		{
+			get
+			{
+				// Decks, memos and diary pages show a localised category name instead of their
+				// stored title; the setter still writes Dto.Title.
+				return HomeTypeDef switch
+				{
+					Attributes.HomeItemType.Deck => AppResources.CategoryFlashCards,
+					HomeItemType.Memo => AppResources.CategoryMemos,
+					HomeItemType.DiaryPage => AppResources.CategoryDairyPage,
+					_ => Dto.Title
+				};
+			}
+			set
+			{
+				if (Dto.Title != value)
+				{
+					Dto.Title = value;
+					RaisePropertyChanged();
+				}
+			}
+		}
+
+		public int Count
+		{
+			// Memos and diary pages always show 1; any other type shows the stored count.
+			get => (Dto.HomeTypeDef == Attributes.HomeItemType.Memo || Dto.HomeTypeDef == Attributes.HomeItemType.DiaryPage) ? 1 : Dto.Count;
+			set
+			{
+				if (Dto.Count != value)
+				{
+					// A negative value keeps the old count, so Count never goes below zero.
+					var newValue = value >= 0 ? value : Dto.Count;
+					Dto.Count = newValue;
+					RaisePropertiesChanged(nameof(Count));
+				}
+			}
+		}
+
+		public int? ColorValue
+		{
+			get => Dto.ColorValue;
+			set
+			{
+				var storedValue = Dto.ColorValue;
+				if (storedValue != value)
+				{
+					Dto.ColorValue = value;
+					// The icon is built from the colour, so SvgSource is refreshed with it.
+					RaisePropertiesChanged(nameof(ColorValue), nameof(SvgSource));
+				}
+			}
+		}
+
+		public HomeItemType HomeTypeDef => Dto.HomeTypeDef;
+
+		public FFImageLoading.Svg.Forms.SvgImageSource SvgSource => SvgHelper.CreateHomeItemSvg(HomeTypeDef, ColorValue);
+
+		public string HomeItemId => Dto.HomeItemId;
+
+		public int RevisionStatus
+		{
+			get => Dto.RevisionStatus;
+			set
+			{
+				if (Dto.RevisionStatus != value)
+				{
+					Dto.RevisionStatus = value;
+					RaisePropertiesChanged(nameof(RevisionStatus), nameof(IsFlashCardRevisted));
+				}
+			}
+		}
+
+		public int? RevisionScore => Dto.RevisionScore;
+
+		public List<FlashCardPageDTO> FlashCardsPages => Dto.FlashCardsPages;
+		public FlashCardPageDTO FrontPage => FlashCardsPages?.FirstOrDefault(x => !x.IsBack);
+		public FlashCardPageDTO BackPage => FlashCardsPages?.FirstOrDefault(x => x.IsBack);
+		/// <summary>
+		/// Front only if there is no back page, Back only if there is no front page; both present,
+		/// or no pages at all, give FrontAndBack.
+		/// </summary>
+		public FlashcardVisibility FlashcardVisibility => FrontPage is not null && BackPage is null ? FlashcardVisibility.Front :
+												FrontPage is null && BackPage is not null ? FlashcardVisibility.Back : FlashcardVisibility.FrontAndBack;
+
+		/// <summary>
+		/// Status 3 is the only value counted as revisited, and RevisionStatus notifies this
+		/// property when it changes.
+		/// </summary>
+		public bool IsFlashCardRevisted => RevisionStatus == 3;
+
+		public bool IsProgressVisible
+		{
+			get => _isProgressVisible;
+			set => SetProperty(ref _isProgressVisible, value);
+		}
+
+		public bool LastScanUpdated
+		{
+			get => _lastScanUpdated;
+			set => SetProperty(ref _lastScanUpdated, value);
+		}
+
+		public bool DeleteActivated
+		{
+			get => _deleteActivated;
+			set => SetProperty(ref _deleteActivated, value);
+		}
+
+		public bool SelectedFromContextMenu
+		{
+			get => _preSelectedInContextMenu;
+			set => SetProperty(ref _preSelectedInContextMenu, value);
+		}
+
+		#endregion Properties
+
+		/// <summary>
+		/// Returns a clone, so edits to the result do not reach this item.
+		/// </summary>
+		public HomeItemDTO GetDto() => Dto.Clone();
+	}
+
+	/// <summary>
+	/// Variant that carries an extra caller-defined payload alongside the item.
+	/// </summary>
+	public class FolderAttachmentViewModel<TPayload> : FolderAttachmentViewModel
+	{
+		#region Constructors
+
+		public FolderAttachmentViewModel(HomeItemDTO dto, TPayload payload, Func<FolderAttachmentViewModel, Task> itemTappedAction = default, Func<FolderAttachmentViewModel, Task> itemOptionsTappedAction = null, Action<FolderAttachmentViewModel> deleteItemFromParent = null, MultiSelectionAttachmentDelegate multiSelectionDelegate = null) : base(dto, itemTappedAction, itemOptionsTappedAction, deleteItemFromParent, multiSelectionDelegate)
+		{
+			Payload = payload;
+		}
+
+		#endregion Constructors
+
+		#region Properties
+
+		public TPayload Payload { get; }
+
+		#endregion Properties
+	}
+}

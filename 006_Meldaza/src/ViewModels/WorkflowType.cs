@@ -1,0 +1,14 @@
+namespace Meldaza.ViewModels
+{
+    /// <summary>
+    /// The account flow that a shared login screen is running.
+    /// </summary>
+    public enum WorkflowType
+    {
+        Activation,
+        Recovery,
+        BackupEmail,
+        DeleteAccount,
+        ChangePassword
+    }
+}

@@ -1,0 +1,28 @@
+namespace sync_shared.Domain.Models
+{
+    public class Agenda : Services.OpenAPI.v1.AgendaDTO
+    {
+        public Agenda() { }
+
+        /// <summary>
+        /// A null dto yields an empty entity with default values instead of throwing.
+        /// </summary>
+        public Agenda(Services.OpenAPI.v1.AgendaDTO dto)
+        {
+            if (dto == null)
+            {
+                return;
+            }
+            Id = dto.Id;
+            CreationDate = dto.CreationDate;
+            LastUpdatedDate = dto.LastUpdatedDate;
+            Title = dto.Title;
+            Millesim = dto.Millesim;
+            PaperId = dto.PaperId;
+            IsCurrent = dto.IsCurrent;
+            SubTitle = dto.SubTitle;
+            PagesCount = dto.PagesCount;
+        }
+
+    }
+}

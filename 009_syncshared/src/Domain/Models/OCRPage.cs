@@ -1,0 +1,28 @@
+namespace sync_shared.Domain.Models
+{
+    public class OCRPage : Services.OpenAPI.v1.OCRPageDTO
+    {
+        public OCRPage() { }
+
+        /// <summary>
+        /// Null dto leaves the box coordinates at default values.
+        /// </summary>
+        public OCRPage(Services.OpenAPI.v1.OCRPageDTO dto)
+        {
+            if (dto == null)
+            {
+                return;
+            }
+            Id = dto.Id;
+            CreationDate = dto.CreationDate;
+            LastUpdatedDate = dto.LastUpdatedDate;
+            OcrValue = dto.OcrValue;
+            OcrValidated = dto.OcrValidated;
+            OcrType = dto.OcrType;
+            Left = dto.Left;
+            Top = dto.Top;
+            Right = dto.Right;
+            Bottom = dto.Bottom;
+        }
+    }
+}
