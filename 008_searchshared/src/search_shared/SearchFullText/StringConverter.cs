@@ -93,7 +93,7 @@ namespace search_shared.SearchFullText
 
         public static List<int> AllIndexesOf(this string str, string value)
         {
-            if (String.IsNullOrEmpty(value))
+            if (string.IsNullOrEmpty(value))
                 throw new ArgumentException("the string to find may not be empty", "value");
             List<int> indexes = new List<int>();
             // Matches do not overlap: searching "aaa" for "aa" finds only index 0.
@@ -111,7 +111,7 @@ namespace search_shared.SearchFullText
         {
             string res = str;
 
-            if (String.IsNullOrEmpty(value) || String.IsNullOrEmpty(pattern))
+            if (string.IsNullOrEmpty(value) || string.IsNullOrEmpty(pattern))
                 throw new ArgumentException("the string to find may not be empty", "value");
             // Skips by the length of the replacement so the inserted text is not matched again.
             for (int index = 0; ; index += value.Length)

@@ -25,7 +25,7 @@ namespace search_shared.SearchFullText
         public static KeyValuePair<string, float> findClosestWordInList(string word, ref IEnumerable<string> wordList, out reco recoType, float minDistance = MIN_DIST)
         {
 
-            string closestWord = String.Empty;
+            string closestWord = string.Empty;
             float bestSimilarityRate = 0f;
             bool isFoundInExceptionalWordList = false;
 

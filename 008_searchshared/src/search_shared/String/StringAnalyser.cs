@@ -1,4 +1,3 @@
-using Daldalix.DataModelsV2.Search.String;
 using System;
 using System.Globalization;
 using System.Text;

@@ -1,4 +1,3 @@
-using Daldalix.DataModelsV2.Search.String;
 using search_shared.SearchFullText;
 using System;
 using System.Collections.Generic;
