@@ -1,4 +1,4 @@
-namespace http_shared
+namespace http_shared.Domain.Services
 {
     /// <summary>
     /// The app's HTTP client once the user is signed in: holds the user's tokens.
