@@ -1,0 +1,1 @@
+namespace Meldaza.Host { static class Program { static void Main() { } } }

@@ -1,0 +1,93 @@
+// Stand-in for the person holding the phone: one command a line (from the terminal or a pipe).
+// After each command, once the UI has been idle for a moment, the screen is printed again; a page
+// or popup that changes by itself (a sign-in answered, a timer) is printed when it settles too.
+using System.Collections.Concurrent;
+using Xamarin.Forms;
+
+namespace Meldaza.Host
+{
+    public sealed class Repl
+    {
+        private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(400), MaxWait = TimeSpan.FromSeconds(30);
+        private readonly UiLoop _loop;
+        private readonly Screen _screen;
+
+        /// <summary>The device's own events: scan, link, notify, sleep, resume (argument: the rest of the line).</summary>
+        public readonly Dictionary<string, Action<string>> DeviceEvents = new Dictionary<string, Action<string>>();
+
+        public Repl(UiLoop loop, Screen screen)
+        {
+            _loop = loop;
+            _screen = screen;
+        }
+
+        /// <summary>Runs work until the UI has settled, sending the page lifecycle as the screen changes.</summary>
+        public void Settle()
+        {
+            string before;
+            do
+            {
+                _loop.RunUntilIdle(Quiet, MaxWait);
+                before = _screen.Signature;
+                _screen.SyncLifecycle();
+                _loop.RunUntilIdle(Quiet, MaxWait);
+            }
+            while (before != _screen.Signature);
+        }
+
+        public void Run(TextReader input, TextWriter output)
+        {
+            var lines = new BlockingCollection<string>();
+            new Thread(() =>
+            {
+                string read;
+                while ((read = input.ReadLine()) != null) lines.Add(read);
+                lines.CompleteAdding();
+            }) { IsBackground = true }.Start();
+
+            string printed = null;
+            bool print = true;
+            while (true)
+            {
+                Settle();
+                if (print || printed != _screen.Signature)
+                {
+                    output.Write(_screen.Print());
+                    output.Flush();
+                    printed = _screen.Signature;
+                }
+                string line = null;
+                _loop.RunUntil(() => lines.TryTake(out line) || lines.IsCompleted || printed != _screen.Signature, TimeSpan.FromDays(1));
+                print = false;
+                if (line == null)
+                {
+                    if (lines.IsCompleted) return;
+                    continue;
+                }
+                output.WriteLine("> " + line);
+                var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0) continue;
+                try
+                {
+                    print = words[0] != "notify";
+                    switch (words[0])
+                    {
+                        case "quit": return;
+                        case "screen": break;
+                        case "tap": _screen.Tap(int.Parse(words[1])); break;
+                        case "type": _screen.Type(int.Parse(words[1]), words.Length > 2 ? words[2] : ""); break;
+                        case "back": if (!_screen.Back()) output.WriteLine("[device] back at the root page: the app would close"); break;
+                        default:
+                            if (DeviceEvents.TryGetValue(words[0], out var deviceEvent)) deviceEvent(line.Trim().Substring(words[0].Length).Trim());
+                            else { output.WriteLine("commands: screen | tap N | type N text | back | " + string.Join(" | ", DeviceEvents.Keys) + " | quit"); print = false; }
+                            break;
+                    }
+                }
+                catch (Exception e)
+                {
+                    output.WriteLine("[error] " + e.Message);
+                }
+            }
+        }
+    }
+}
