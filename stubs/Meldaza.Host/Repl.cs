@@ -15,6 +15,19 @@ namespace Meldaza.Host
         /// <summary>The device's own events: scan, link, notify, sleep, resume (argument: the rest of the line).</summary>
         public readonly Dictionary<string, Action<string>> DeviceEvents = new Dictionary<string, Action<string>>();
 
+        /// <summary>The device takes the back key first when it returns true (the camera open).</summary>
+        public Func<bool> OnBack = () => false;
+
+        private TaskCompletionSource<string> _prompt;
+
+        /// <summary>Asks the person at the terminal; the next line typed is the answer.</summary>
+        public Task<string> Prompt(string question)
+        {
+            Console.WriteLine(question);
+            _prompt = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
+            return _prompt.Task;
+        }
+
         public Repl(UiLoop loop, Screen screen)
         {
             _loop = loop;
@@ -61,7 +74,16 @@ namespace Meldaza.Host
                 print = false;
                 if (line == null)
                 {
-                    if (lines.IsCompleted) return;
+                    if (!lines.IsCompleted) continue;
+                    _prompt?.TrySetResult("");
+                    return;
+                }
+                if (_prompt != null)
+                {
+                    var answer = _prompt;
+                    _prompt = null;
+                    output.WriteLine("> " + line);
+                    answer.SetResult(line);
                     continue;
                 }
                 output.WriteLine("> " + line);
@@ -76,7 +98,7 @@ namespace Meldaza.Host
                         case "screen": break;
                         case "tap": _screen.Tap(int.Parse(words[1])); break;
                         case "type": _screen.Type(int.Parse(words[1]), words.Length > 2 ? words[2] : ""); break;
-                        case "back": if (!_screen.Back()) output.WriteLine("[device] back at the root page: the app would close"); break;
+                        case "back": if (!OnBack() && !_screen.Back()) output.WriteLine("[device] back at the root page: the app would close"); break;
                         default:
                             if (DeviceEvents.TryGetValue(words[0], out var deviceEvent)) deviceEvent(line.Trim().Substring(words[0].Length).Trim());
                             else { output.WriteLine("commands: screen | tap N | type N text | back | " + string.Join(" | ", DeviceEvents.Keys) + " | quit"); print = false; }
