@@ -5,6 +5,9 @@
 using System.Collections;
 using System.Runtime.CompilerServices;
 using System.Text;
+using Rg.Plugins.Popup;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 
 namespace Meldaza.Host
@@ -16,8 +19,8 @@ namespace Meldaza.Host
         // Views drawn from an items view's template, kept per item so that numbers stay valid.
         private readonly ConditionalWeakTable<object, Dictionary<object, View>> _itemViews = new ConditionalWeakTable<object, Dictionary<object, View>>();
 
-        /// <summary>The popup pages on top of the app, bottom first (the popup stand-in's stack).</summary>
-        public Func<IReadOnlyList<Page>> Popups = () => Array.Empty<Page>();
+        /// <summary>The popup pages on top of the app, bottom first.</summary>
+        private static IReadOnlyList<PopupPage> Popups() => PopupNavigation.Instance.PopupStack;
 
         /// <summary>Runs a tap on an entry of a list shown by ShowList (the notification shade).</summary>
         public Action<object> TapOther = _ => { };
@@ -85,7 +88,9 @@ namespace Meldaza.Host
             sb.Append(" ==\n");
             if (popups.Count > 0)
             {
-                Walk(popups[popups.Count - 1], 0, sb);
+                var top = popups[popups.Count - 1];
+                if (top.CloseWhenBackgroundIsClicked) Line(sb, 0, new Outside(top), "(outside the popup)");
+                Walk(top, 0, sb);
                 return sb.ToString();
             }
             if (chain.OfType<NavigationPage>().Any(n => n.Navigation.NavigationStack.Count > 1)) sb.Append("   (back)\n");
@@ -187,6 +192,8 @@ namespace Meldaza.Host
 
         private sealed record ItemRef(ItemsView View, object Item);
 
+        private sealed record Outside(PopupPage Popup);
+
         /// <summary>The item drawn through the view's own template (or its text when there is none).</summary>
         private View ItemView(ItemsView items, object item)
         {
@@ -226,6 +233,7 @@ namespace Meldaza.Host
                     ((IListViewController)list).NotifyRowTapped(((ITemplatedItemsView<Cell>)list).TemplatedItems.IndexOf(cell), cell);
                     return;
                 case ItemRef item: Select(item.View, item.Item); return;
+                case Outside outside: PopupNavigation.Instance.RemovePageAsync(outside.Popup); return;
                 case not Element: TapOther(target); return;
             }
             // A touch on anything else goes to the nearest view, itself or around it, that takes taps.
@@ -280,18 +288,20 @@ namespace Meldaza.Host
             }
         }
 
-        /// <summary>The back key: the top popup first (by the popup stand-in), else modal pages, else the main page's own back.</summary>
-        public bool Back()
+        /// <summary>The back key, as the activity's: the top popup first, else modal pages, else the main page's own back.</summary>
+        public void Back() => Popup.SendBackPressed(() =>
         {
             var main = Application.Current?.MainPage;
-            if (main == null) return false;
+            if (main == null) return;
             var modal = main.Navigation.ModalStack;
             if (modal.Count > 0)
             {
                 if (!modal[modal.Count - 1].SendBackButtonPressed()) main.Navigation.PopModalAsync();
-                return true;
             }
-            return main.SendBackButtonPressed();
-        }
+            else if (!main.SendBackButtonPressed())
+            {
+                Console.WriteLine("[device] back at the root page: the app would close");
+            }
+        });
     }
 }

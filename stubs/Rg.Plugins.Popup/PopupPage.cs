@@ -61,5 +61,8 @@ namespace Rg.Plugins.Popup.Pages
             get => (IPopupAnimation)GetValue(AnimationProperty);
             set => SetValue(AnimationProperty, value);
         }
+
+        // A popup is no modal page: unless it handles the back key itself, the key closes it.
+        protected override bool OnBackButtonPressed() => false;
     }
 }
