@@ -50,6 +50,7 @@ namespace Meldaza.Host.Platform
             DependencyService.RegisterSingleton<IOrientationLockService>(new OrientationLockService());
             DependencyService.RegisterSingleton<IKeyboardServices>(new KeyboardServices());
             DependencyService.RegisterSingleton<IAbsolutePosition>(new AbsolutePosition());
+            UXDivers.Grial.GrialKit.Init(this, "Meldaza.Droid.GrialLicense");
 
             var app = new App(this);
 
