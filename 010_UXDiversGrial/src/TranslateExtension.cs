@@ -51,6 +51,7 @@ namespace UXDivers.Grial
             }
         }
 
-        public void Refresh() => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Item[]"));
+        /// <summary>An empty name tells every binding on the indexer to read again.</summary>
+        public void Refresh() => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(string.Empty));
     }
 }

@@ -61,5 +61,11 @@ namespace Rg.Plugins.Popup.Pages
             get => (IPopupAnimation)GetValue(AnimationProperty);
             set => SetValue(AnimationProperty, value);
         }
+
+        /// <summary>
+        /// Not handled here: the popup stack removes the popup (Popup.SendBackPressed). A page's
+        /// default would pop a modal page of the page navigation instead.
+        /// </summary>
+        protected override bool OnBackButtonPressed() => false;
     }
 }
