@@ -12,6 +12,8 @@ using sync_shared.Domain.Models.Attributes;
 using oauth_shared.Domain.Services.Communication;
 using oauth_shared.Services.OpenAPI.v1;
 using oauth_shared.Services.OpenAPI.v2;
+using EmailAddressStatusDTO = oauth_shared.Services.OpenAPI.v1.EmailAddressStatusDTO;
+using EmailAddressStatusType = oauth_shared.Services.OpenAPI.v1.EmailAddressStatusType;
 
 namespace main_shared.Services
 {

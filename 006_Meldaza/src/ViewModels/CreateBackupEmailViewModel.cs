@@ -1,6 +1,7 @@
 using main_shared.Exceptions;
 using oauth_shared.Services.OpenAPI.v1;
 using oauth_shared.Services.OpenAPI.v2;
+using EmailAddressStatusDTO = oauth_shared.Services.OpenAPI.v1.EmailAddressStatusDTO;
 using Prism.Navigation;
 using Meldaza.Helpers;
 using Meldaza.Helpers.Services;

@@ -1,5 +1,6 @@
 using oauth_shared.Services.OpenAPI.v1;
 using oauth_shared.Services.OpenAPI.v2;
+using EmailAddressStatusDTO = oauth_shared.Services.OpenAPI.v1.EmailAddressStatusDTO;
 using System.Threading.Tasks;
 
 namespace main_shared.Domain.Services

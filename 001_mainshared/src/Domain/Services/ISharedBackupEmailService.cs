@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using oauth_shared.Services.OpenAPI.v1;
 using oauth_shared.Services.OpenAPI.v2;
+using EmailAddressStatusDTO = oauth_shared.Services.OpenAPI.v1.EmailAddressStatusDTO;
 
 namespace main_shared.Domain.Services
 {
