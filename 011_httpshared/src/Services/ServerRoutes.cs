@@ -32,8 +32,14 @@ namespace http_shared.Services
         public const string UserScope = "secureapi offline_access";
 
         /// <summary>
-        /// Browser sign-in (authorization code with PKCE): scope "openid " + UserScope, and
-        /// acr_values=idp:Google or idp:Facebook, ui_locales=the locale.
+        /// Browser sign-in, authorization code with PKCE (S256): discovery gives issuer (= LoginHost),
+        /// authorization_endpoint and token_endpoint on that host; the browser opens the authorize
+        /// endpoint with client_id, scope "openid " + UserScope, redirect_uri, state,
+        /// code_challenge, acr_values=idp:Google or idp:Facebook, ui_locales, and comes back to
+        /// RedirectUri?code=...&amp;state=...; the token endpoint then takes
+        /// grant_type=authorization_code, code, code_verifier, redirect_uri, client_id and answers as
+        /// below plus an id_token (a JWT with iss, aud=ClientId, sub, exp; its signature is not
+        /// checked).
         /// </summary>
         public const string RedirectUri = "meldazalink://oauth2redirect";
 

@@ -38,8 +38,8 @@ public class OAuthServicesTests : IDisposable
 
     private void Route(string route, int status, string json)
     {
-        var token = _server.Answer;
-        _server.Answer = (path, body) => path == route ? (status, json) : token(path, body);
+        var previous = _server.Answer;
+        _server.Answer = (path, body) => path == route ? (status, json) : previous(path, body);
     }
 
     private UserAccountService Accounts() => new(new HttpClientIdentity(new HttpClient(), _device));
@@ -65,21 +65,42 @@ public class OAuthServicesTests : IDisposable
         Assert.Contains("\"email\":\"ann@example.org\"", request.Body);
     }
 
-    [Fact]
-    public async Task ErrorPhraseOfEachApiSetsItsFlag()
+    [Theory]
+    [InlineData("/api/v1/account/status", "User not found", "UserNotFound")]
+    [InlineData("/api/v1/account/status", "Backup Account not allowed", "BackupAccountNotAllowed")]
+    [InlineData("/api/v1/account/create", "User exists", "UserExists")]
+    [InlineData("/api/v1/account/create", "RGDP must be validated", "RGDPNotValidated")]
+    [InlineData("/api/v1/account/sendcode", "Wrong Account status", "WrongAccountStatus")]
+    [InlineData("/api/v2/backup/create", "BackUp exists", "BackUpExists")]
+    [InlineData("/api/v2/backup/create", "User status not found", "UserStatusNotFound")]
+    [InlineData("/api/v2/backup/create", "User backup found", "UserBackupStatusFound")]
+    [InlineData("/api/v2/backup/status", "BackUp not found", "BackUpNotFound")]
+    [InlineData("/api/v2/backup/status", "Backup Status not found", "BackupStatusNotFound")]
+    [InlineData("/api/v2/backup/sendcode", "Wrong BackUp status", "WrongBackupStatus")]
+    [InlineData("/api/v3/contact/pseudotoken", "User locked", "UserLocked")]
+    [InlineData("/api/v3/contact/pseudotoken", "Pseudo not found", "PseudoNotFound")]
+    [InlineData("/api/v3/contact/get", "Contact not found", "ContactNotFound")]
+    public async Task ErrorPhraseSetsItsFlagAlone(string route, string phrase, string flag)
     {
-        Route("/api/v1/account/sendcode", 400, "{\"statusCode\":400,\"message\":\"Wrong Account status\"}");
-        Route("/api/v2/backup/create", 409, "{\"statusCode\":409,\"message\":\"BackUp exists\"}");
-        Route("/api/v3/contact/pseudotoken", 404, "{\"statusCode\":404,\"message\":\"Pseudo not found\"}");
-
-        var code = await Accounts().AccountSendCodeAsync(new NewCodeDTO { Email = "ann@example.org", CodeType = CodeType.Activation });
-        var backup = await new UserBackupService(new HttpClientIdentity(new HttpClient(), _device)).CreateNewBackupAsync(new V2.NewBackUpDTO { PrimaryEmail = "ann@example.org", BackupEmail = "bob@example.org" });
+        Route(route, 400, $"{{\"statusCode\":400,\"message\":\"{phrase}\"}}");
+        var backups = new UserBackupService(new HttpClientIdentity(new HttpClient(), _device));
         var (contacts, _) = await SignedInContacts();
-        var pseudo = await contacts.GetPseudoTokenAsync();
 
-        Assert.True(!code.Success && code.WrongAccountStatus && !code.UserNotFound && !code.NotAuthorized);
-        Assert.True(!backup.Success && backup.BackUpExists && !backup.UserStatusNotFound);
-        Assert.True(!pseudo.Success && pseudo.PseudoNotFound && !pseudo.UserLocked);
+        object response = route switch
+        {
+            "/api/v1/account/status" => await Accounts().GetAccountStatusAsync(new EmailDTO { Email = "ann@example.org" }),
+            "/api/v1/account/create" => await Accounts().CreateNewAccountAsync(new NewAccountDTO { Email = "ann@example.org" }),
+            "/api/v1/account/sendcode" => await Accounts().AccountSendCodeAsync(new NewCodeDTO { Email = "ann@example.org" }),
+            "/api/v2/backup/create" => await backups.CreateNewBackupAsync(new V2.NewBackUpDTO { BackupEmail = "bob@example.org" }),
+            "/api/v2/backup/status" => await backups.GetBackUpStatusAsync(new V2.BackUpDTO { BackUpEmail = "bob@example.org" }),
+            "/api/v2/backup/sendcode" => await backups.BackUpSendCodeAsync(new V2.BackUpDTO { BackUpEmail = "bob@example.org" }),
+            "/api/v3/contact/pseudotoken" => await contacts.GetPseudoTokenAsync(),
+            _ => await contacts.GetContactAsync(new V3.RequestContactDTO { ContactID = "c1" }),
+        };
+
+        var flags = response.GetType().GetFields().Where(f => f.FieldType == typeof(bool)).ToDictionary(f => f.Name, f => (bool)f.GetValue(response)!);
+        Assert.Equal(new[] { flag }, flags.Where(f => f.Value).Select(f => f.Key));
+        Assert.False((bool)response.GetType().GetProperty("Success")!.GetValue(response)!);
     }
 
     [Fact]
