@@ -1,6 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
+using DryIoc;
 using http_shared.Domain.Services;
 using IdentityModel.Client;
 
@@ -18,7 +19,7 @@ namespace http_shared.Services
         public string UserID => ReadClaim(AccessToken, "sub");
         public bool IsDisconnected { get; private set; } = true;
 
-        public HttpClientAccount(HttpClient httpClient, IServiceProvider container) : base(httpClient, container)
+        public HttpClientAccount(HttpClient httpClient, IContainer container) : base(httpClient, container)
         {
         }
 

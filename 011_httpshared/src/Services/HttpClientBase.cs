@@ -3,6 +3,7 @@ using System.Net.Http;
 using System.Net.NetworkInformation;
 using System.Text;
 using System.Text.Json;
+using DryIoc;
 using IdentityModel;
 using mobile_handler.Domain.Platform.Handlers;
 using Polly;
@@ -21,13 +22,13 @@ namespace http_shared.Services
         /// </summary>
         protected static readonly HttpClient TokenHttpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
-        private readonly IServiceProvider _container;
+        private readonly IContainer _container;
 
         public HttpClient IdentityHttpClient { get; }
 
         public IAsyncPolicy HttpPolicyAsync { get; }
 
-        protected HttpClientBase(HttpClient httpClient, IServiceProvider container)
+        protected HttpClientBase(HttpClient httpClient, IContainer container)
         {
             IdentityHttpClient = httpClient;
             _container = container;
@@ -41,7 +42,7 @@ namespace http_shared.Services
         /// <summary>
         /// The platform's handler once the platform has registered it.
         /// </summary>
-        protected IMobilePlatformHandler PlatformHandler => _container?.GetService(typeof(IMobilePlatformHandler)) as IMobilePlatformHandler;
+        protected IMobilePlatformHandler PlatformHandler => _container?.Resolve<IMobilePlatformHandler>(IfUnresolved.ReturnDefault);
 
         public bool IsConnectedToInternet()
         {

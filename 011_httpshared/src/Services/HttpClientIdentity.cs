@@ -1,6 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
+using DryIoc;
 using http_shared.Domain.Services;
 using IdentityModel.Client;
 
@@ -14,7 +15,7 @@ namespace http_shared.Services
     {
         private string _appToken;
 
-        public HttpClientIdentity(HttpClient httpClient, IServiceProvider container) : base(httpClient, container)
+        public HttpClientIdentity(HttpClient httpClient, IContainer container) : base(httpClient, container)
         {
         }
 

@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using DryIoc;
 using mobile_handler.Domain.Platform.Handlers;
 
 namespace Meldaza.Tests.OAuth;
@@ -72,13 +73,21 @@ public sealed class FakeLoginServer : IDisposable
 /// The platform handler the clients ask for connectivity: online or not as set; every other
 /// member does nothing.
 /// </summary>
-public class FakeDevice : DispatchProxy, IServiceProvider
+public class FakeDevice : DispatchProxy
 {
     public bool Online { get; set; } = true;
 
     public static FakeDevice Create() => (FakeDevice)(object)Create<IMobilePlatformHandler, FakeDevice>();
 
-    public object GetService(Type serviceType) => serviceType == typeof(IMobilePlatformHandler) ? this : null;
+    /// <summary>
+    /// A container holding this device, as the platform registers it.
+    /// </summary>
+    public IContainer Container()
+    {
+        var container = new Container();
+        container.RegisterInstance((IMobilePlatformHandler)(object)this);
+        return container;
+    }
 
     protected override object Invoke(MethodInfo targetMethod, object[] args)
     {

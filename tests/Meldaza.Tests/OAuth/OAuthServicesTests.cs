@@ -16,11 +16,13 @@ public class OAuthServicesTests : IDisposable
 {
     private readonly FakeLoginServer _server = new();
     private readonly FakeDevice _device = FakeDevice.Create();
+    private readonly DryIoc.IContainer _container;
     private int _appTokens;
 
     public OAuthServicesTests()
     {
         _server.Answer = (path, body) => path == "/connect/token" ? Token(body) : (404, "");
+        _container = _device.Container();
     }
 
     public void Dispose() => _server.Dispose();
@@ -42,11 +44,11 @@ public class OAuthServicesTests : IDisposable
         _server.Answer = (path, body) => path == route ? (status, json) : previous(path, body);
     }
 
-    private UserAccountService Accounts() => new(new HttpClientIdentity(new HttpClient(), _device));
+    private UserAccountService Accounts() => new(new HttpClientIdentity(new HttpClient(), _container));
 
     private async Task<(UserContactService, HttpClientAccount)> SignedInContacts()
     {
-        var account = new HttpClientAccount(new HttpClient(), _device);
+        var account = new HttpClientAccount(new HttpClient(), _container);
         await account.ConnectToAccountAsync("Ann@Example.org", "secret");
         return (new UserContactService(account), account);
     }
@@ -83,7 +85,7 @@ public class OAuthServicesTests : IDisposable
     public async Task ErrorPhraseSetsItsFlagAlone(string route, string phrase, string flag)
     {
         Route(route, 400, $"{{\"statusCode\":400,\"message\":\"{phrase}\"}}");
-        var backups = new UserBackupService(new HttpClientIdentity(new HttpClient(), _device));
+        var backups = new UserBackupService(new HttpClientIdentity(new HttpClient(), _container));
         var (contacts, _) = await SignedInContacts();
 
         object response = route switch
@@ -135,7 +137,7 @@ public class OAuthServicesTests : IDisposable
     {
         Route("/api/v2/backup/validateemail", 200, "{\"emailAddressStatus\":2}");
 
-        var response = await new UserBackupService(new HttpClientIdentity(new HttpClient(), _device)).ValidateEmailAddressAsync(new V2.BackUpDTO { BackUpEmail = "bob@example.org" });
+        var response = await new UserBackupService(new HttpClientIdentity(new HttpClient(), _container)).ValidateEmailAddressAsync(new V2.BackUpDTO { BackUpEmail = "bob@example.org" });
 
         Assert.True(response.Success);
         Assert.Equal(EmailAddressStatusType.VALID, response.Item.EmailAddressStatus);
