@@ -1,4 +1,3 @@
-using Syncfusion.SfGauge.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,7 +1,6 @@
 using DryIoc;
 using UXDivers.Grial;
 using Meldaza.Services.Api;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Meldaza.Resources.Languages;
 using Meldaza.Services.Helper;

@@ -17,7 +17,6 @@ using Meldaza.Resx;
 using Meldaza.Services;
 using Meldaza.ViewModels;
 using UXDivers.Grial;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 
 namespace Meldaza

@@ -13,7 +13,6 @@ using Prism.Events;
 using Prism.Navigation;
 using Meldaza.Helpers;
 using Meldaza.ViewModels.Contextual;
-using Syncfusion.XForms.Graphics;
 
 namespace Meldaza.ViewModels
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using UXDivers.Grial;
-using WebExtension;
 using main_shared.Models;
 using main_shared.ModelsDTO;
 using main_shared.ModelsDTO.Attributes;

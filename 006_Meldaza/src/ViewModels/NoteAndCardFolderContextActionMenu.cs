@@ -6,7 +6,6 @@ using Prism.Navigation;
 using main_shared.Services.OpenAPI.v3;
 using main_shared.ModelsDTO.Attributes;
 using main_shared.ModelsDTO;
-using WebExtension;
 
 namespace Meldaza.ViewModels
 {

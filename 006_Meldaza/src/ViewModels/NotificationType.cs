@@ -3,7 +3,6 @@ using Meldaza.Resources.Languages;
 using sync_shared.Domain.Models.Base;
 using sync_shared.Services.Data.Common;
 using System;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

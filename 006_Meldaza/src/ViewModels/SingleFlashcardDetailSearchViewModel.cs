@@ -15,7 +15,6 @@ using System.Linq;
 using Syncfusion.Pdf;
 using Meldaza.Resx;
 using main_shared.ModelsDTO.Search;
-using Syncfusion.Pdf.Exporting;
 using System.Collections.ObjectModel;
 
 namespace Meldaza.ViewModels

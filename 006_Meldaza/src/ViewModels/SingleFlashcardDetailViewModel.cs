@@ -12,7 +12,6 @@ using Prism.Navigation;
 using Syncfusion.Pdf;
 using Meldaza.Resx;
 using main_shared.ModelsDTO.Search;
-using Syncfusion.Pdf.Exporting;
 
 namespace Meldaza.ViewModels
 {
