@@ -6,15 +6,12 @@ using DryIoc;
 using main_shared.Domain.Aggregations;
 using main_shared.Domain.Services;
 using main_shared.Domains.Aggregations;
-using main_shared.Domains.Attributes;
 using main_shared.ModelsDTO;
 using main_shared.ModelsDTO.Attributes;
 using main_shared.Services;
 using sync_shared;
 using sync_shared.Domain.Models;
 using sync_shared.Domain.Services;
-using sync_shared.Models;
-using sync_shared.Object;
 using sync_shared.Services.OpenAPI.v1;
 
 namespace main_shared.Aggregations

@@ -1,13 +1,11 @@
 using main_shared.ModelsDTO;
 using main_shared.ModelsDTO.Revision;
-using main_shared.Services.Interface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using main_shared.Domain.Models.Sharing;
 using main_shared.Domains.Aggregations;
 using main_shared.ModelsDTO.Attributes;
-using leitner_shared.Domain.Models;
 using main_shared.Domain.Models;
 using sync_shared.Domain.Models;
 using sync_shared.Services.OpenAPI.v2;

@@ -21,6 +21,7 @@ using sync_shared.Domain.Services;
 using main_shared.ModelsDTO.Attributes;
 using main_shared.Platform.HwrDictionnary;
 using main_shared.Aggregations;
+using mobile_handler.Domain.Models.Attributes;
 
 namespace main_shared.Platform
 {

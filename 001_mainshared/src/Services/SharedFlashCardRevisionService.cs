@@ -14,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static orm_shared.Constants.ConstantsBase;
 
 namespace main_shared.Services
 {

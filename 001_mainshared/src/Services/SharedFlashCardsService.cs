@@ -1,6 +1,5 @@
 using DryIoc;
 using main_shared.Domain.Models;
-using main_shared.Domain.Models.Items.Abstracts;
 using main_shared.Domain.Services;
 using System;
 using System.Collections.Generic;
@@ -8,7 +7,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using main_shared.Aggregations;
 using main_shared.ModelsDTO;
-using main_shared.Services.OpenAPI.v6;
 using mixpanel_shared.Domain.Services;
 using sync_shared.Domain.Models;
 using sync_shared.Domain.Services;

@@ -20,6 +20,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Attributes = main_shared.ModelsDTO.Attributes;
 
 namespace main_shared.Services
 {

@@ -5,15 +5,12 @@ using DryIoc;
 using Newtonsoft.Json;
 using sync_shared.Domain.Models;
 using sync_shared.Domain.Services;
-using sync_shared.Domain.Services.Security;
 using sync_shared.Services.OpenAPI.v1;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using main_shared.Infrastructure;
-using leitner_shared.Models.DTO;
 using main_shared.ModelsDTO.Attributes;
 using sync_shared.Services;
 

@@ -10,7 +10,6 @@ using main_shared.ModelsDTO;
 using sync_shared.Domain.Models;
 using sync_shared.Domain.Repositories;
 using sync_shared.Domain.Services;
-using sync_shared.Domain.Services.Storage;
 using DryIoc;
 using sync_shared.Services;
 using sync_shared.Domain.Models.Base;

@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using oauth_shared.Domain.Services;
 using oauth_shared.Services.OpenAPI.v3;
 using sync_shared.Domain.Services;
-using sync_shared.Domain.Services.Base;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +18,7 @@ using mixpanel_shared.Domain.Services;
 using sync_shared.Domain.Models.Base;
 using http_shared.Domain.Services;
 using DryIoc;
+using sync_shared.Domain.Models.Attributes;
 
 namespace main_shared.Services
 {

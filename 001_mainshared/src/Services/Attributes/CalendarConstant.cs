@@ -1,4 +1,4 @@
-namespace main_shared.Services.Attributes
+namespace main_shared.Configuration
 {
     public static class CalendarConstant
     {
