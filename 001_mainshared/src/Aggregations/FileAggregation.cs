@@ -638,7 +638,7 @@ namespace main_shared.Aggregations
         }
 
         // Download blob from Blob to Document with BlobToken
-        public async Task<CloudErrorType> DownloadJsonZipFileToDocument(SharingZipDTO sharingZipDTO, string urlToken, CancellationToken token)
+        public async Task<CloudErrorType> DownloadJsonZipFileToDocument(SharingZipDTO sharingZipDTO, string urlToken, CancellationToken token = default)
         {
             try
             {
@@ -706,7 +706,7 @@ namespace main_shared.Aggregations
 
         }
 
-        public async Task<List<string>> GetBlobImageIdListFromJsonZipFileInDocument(string zipId, TableTypeDef tableType, CancellationToken token)
+        public async Task<List<string>> GetBlobImageIdListFromJsonZipFileInDocument(string zipId, TableTypeDef tableType, CancellationToken token = default)
         {
             List<string> blobImageIdList = new List<string>();
             try
@@ -865,7 +865,7 @@ namespace main_shared.Aggregations
             }
         }
 
-        public JsonSharingZipFlashCardFolder GetFlashCardZipJsonSharingZipFlashCardFolder(string zipId, CancellationToken token)
+        public JsonSharingZipFlashCardFolder GetFlashCardZipJsonSharingZipFlashCardFolder(string zipId, CancellationToken token = default)
         {
             List<string> blobImageIdList = new List<string>();
             try

@@ -255,7 +255,7 @@ namespace main_shared.Aggregations
 					// If the engine returns a keyword name that is not in the filtered list,
 					// paramsToModify is null and the next line throws.
 					itemToModifie.KeyWordsResult.TryGetValue(itemKeyWord.Name, out var paramsToModify);
-					paramsToModify.Color = itemKeyWord.Color;
+					paramsToModify.Color = (ColorResultType)itemKeyWord.Color;
 					paramsToModify.Score = itemKeyWord.Score;
 				}
 
@@ -281,19 +281,19 @@ namespace main_shared.Aggregations
 					if (itemToModifie.KeyWordsResult.TryGetValue(itemKeyWord.Name, out var paramsToModify) && itemKeyWord.Score > paramsToModify.Score)
 					{
 						paramsToModify.Score = itemKeyWord.Score;
-						paramsToModify.Color = itemKeyWord.Color;
+						paramsToModify.Color = (ColorResultType)itemKeyWord.Color;
 					}
 
 					// Colour merging: green falls to 0 on a red page and to blue on a blue page,
 					// and red falls to 0 on a blue page. This runs once per keyword, not once per
 					// page.
-					if (itemToModifie.ColorResult == ColorResultType.GREEN && item.Color == search_shared.SearchFullText.Color.Red)
+					if (itemToModifie.ColorResult == ColorResultType.GREEN && item.Color == search_shared.SearchFullText.Color.RED)
 						itemToModifie.ColorResult = (ColorResultType)0;
 
-					if (itemToModifie.ColorResult == ColorResultType.GREEN && item.Color == search_shared.SearchFullText.Color.Blue)
+					if (itemToModifie.ColorResult == ColorResultType.GREEN && item.Color == search_shared.SearchFullText.Color.BLUE)
 						itemToModifie.ColorResult = ColorResultType.BLUE;
 
-					if (itemToModifie.ColorResult == ColorResultType.RED && item.Color == search_shared.SearchFullText.Color.Blue)
+					if (itemToModifie.ColorResult == ColorResultType.RED && item.Color == search_shared.SearchFullText.Color.BLUE)
 						itemToModifie.ColorResult = (ColorResultType)0;
 				}
 
@@ -321,21 +321,21 @@ namespace main_shared.Aggregations
 			{
 				string searchItemId = null;
 
-				if (item.DocumentType == search_shared.SearchFullText.DocumentsType.Note)
+				if (item.DocumentType == search_shared.SearchFullText.DocumentsType.NOTE)
 				{
 					var notepage = await notePageService.GetByIdAsync(item.ID);
 					if (notepage != null)
 						searchItemId = notepage.NoteId;
 				}
 
-				if (item.DocumentType == search_shared.SearchFullText.DocumentsType.Card)
+				if (item.DocumentType == search_shared.SearchFullText.DocumentsType.CARD)
 				{
 					var cardPage = await cardPageService.GetByIdAsync(item.ID);
 					if (cardPage != null)
 						searchItemId = cardPage.CardId;
 				}
 
-				if (item.DocumentType == search_shared.SearchFullText.DocumentsType.FlashCard)
+				if (item.DocumentType == search_shared.SearchFullText.DocumentsType.FLASHCARD)
 				{
 					var flashCardPage = await flashCardPageService.GetByIdAsync(item.ID);
 					if (flashCardPage != null)

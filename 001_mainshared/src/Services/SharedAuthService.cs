@@ -575,7 +575,7 @@ namespace main_shared.Services
                             if (Registrator.IsRegistered<IOneSignalService>(_containerIOCService.PlatformContainer))
                             {
                                 IOneSignalService oneSignalService = Resolver.Resolve<IOneSignalService>(_containerIOCService.PlatformContainer);
-                                oneSignalService.SetValidatedAccountOptIn(response.Item.OptInEmailApp, response.Item.OptInEmailProduct);
+                                oneSignalService.SetValidatedAccountOptIn(response.Item.OptInEmailProduct, response.Item.OptInEmailApp);
                             }
 
                             bDone = true;
@@ -619,7 +619,7 @@ namespace main_shared.Services
                     if (Registrator.IsRegistered<IOneSignalService>(_containerIOCService.PlatformContainer))
                     {
                         IOneSignalService oneSignalService = Resolver.Resolve<IOneSignalService>(_containerIOCService.PlatformContainer);
-                        oneSignalService.SetValidatedAccountOptIn(optinEmailForApps, optinEmailForProducts);
+                        oneSignalService.SetValidatedAccountOptIn(optinEmailForProducts, optinEmailForApps);
                     }
 
                     return status.Item;

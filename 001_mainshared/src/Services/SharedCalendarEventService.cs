@@ -99,7 +99,7 @@ namespace main_shared.Services
             if (bActive)
             {
                 var mobilePlateformHandler = _containerService.Resolve<IMobilePlatformHandler>();
-                await mobilePlateformHandler.AddNotification(title, subTitle, id, notificationType, calendarEvent.StartDate, calendarEvent.AlertDelayMinutes, bActiveSound, default(System.Threading.CancellationToken));
+                await mobilePlateformHandler.AddNotification(title, subTitle, id, (mobile_handler.Domain.Models.Attributes.MobileLocalNotificationType)notificationType, calendarEvent.StartDate, calendarEvent.AlertDelayMinutes, bActiveSound, default(System.Threading.CancellationToken));
             }
         }
 

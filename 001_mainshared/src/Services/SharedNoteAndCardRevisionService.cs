@@ -239,7 +239,7 @@ namespace main_shared.Services
                             {
                                 folder.OnRevised = folder.OnRevised > 0 ? folder.OnRevised - 1 : 0;
                             }
-                            if (previousState == RevisionStateType.NoActivated)
+                            if (previousState == RevisionStateType.Inactive)
                             {
                                 folder.NotActivated = folder.NotActivated > 0 ? folder.NotActivated - 1 : 0;
                             }
@@ -256,7 +256,7 @@ namespace main_shared.Services
                             {
                                 folder.OnRevised = folder.OnRevised + 1;
                             }
-                            if (newState == RevisionStateType.NoActivated)
+                            if (newState == RevisionStateType.Inactive)
                             {
                                 folder.NotActivated = folder.NotActivated + 1;
                             }
@@ -314,7 +314,7 @@ namespace main_shared.Services
                             {
                                 folder.OnRevised = folder.OnRevised > 0 ? folder.OnRevised - 1 : 0;
                             }
-                            if (previousState == RevisionStateType.NoActivated)
+                            if (previousState == RevisionStateType.Inactive)
                             {
                                 folder.NotActivated = folder.NotActivated > 0 ? folder.NotActivated - 1 : 0;
                             }
@@ -331,7 +331,7 @@ namespace main_shared.Services
                             {
                                 folder.OnRevised = folder.OnRevised + 1;
                             }
-                            if (newState == RevisionStateType.NoActivated)
+                            if (newState == RevisionStateType.Inactive)
                             {
                                 folder.NotActivated = folder.NotActivated + 1;
                             }

@@ -134,7 +134,7 @@ namespace main_shared.Services
             {
                 var mobilehander = _containerService.Resolve<IMobilePlatformHandler>();
     
-                await mobilehander.AddNotification(text, title, alert.Id, notificationtype, 
+                await mobilehander.AddNotification(text, title, alert.Id, (mobile_handler.Domain.Models.Attributes.MobileLocalNotificationType)notificationtype, 
                     alert.AlarmDate, alert.AlertDelayMinutes, bSoundNotification);
             }
         }

@@ -59,7 +59,7 @@ namespace main_shared.Services
             {
                 Score = item.Score,
                 Name = item.Name,
-                Color = item.Color,
+                Color = (ModelsDTO.Attributes.ColorResultType)item.Color,
                 Tags = new List<HightlightDTO>()
             };
             foreach (var tag in item.Tags)

@@ -76,7 +76,7 @@ namespace main_shared.Services
             var downloadservice = new BlobFileSynchroAggregation(_containerService);
             // Page blobs are downloaded before the export folder is cleared, so a cancelled
             // download leaves the previous export files in place.
-            await downloadservice.DownloadBlobFileForNotePagesAsync(noteId, erasefileifneedtobeupdated: false, token);
+            await downloadservice.DownloadBlobFileForNotePagesAsync(noteId, trash: false, token);
             if (token.IsCancellationRequested) return null;
 
             // get empty pdf content
@@ -136,7 +136,7 @@ namespace main_shared.Services
 
             // download all image
             var downloadservice = new BlobFileSynchroAggregation(_containerService);
-            await downloadservice.DownloadBlobFileForCardPagesAsync(cardId, erasefileifneedtobeupdated: false, token);
+            await downloadservice.DownloadBlobFileForCardPagesAsync(cardId, trash: false, token);
             if (token.IsCancellationRequested) return null;
 
             // get empty pdf content
@@ -193,7 +193,7 @@ namespace main_shared.Services
 
             // download all image
             var downloadservice = new BlobFileSynchroAggregation(_containerService);
-            await downloadservice.DownloadBlobFileForFlashCardPagesAsync(flashCardId, erasefileifneedtobeupdated: false, token);
+            await downloadservice.DownloadBlobFileForFlashCardPagesAsync(flashCardId, trash: false, token);
             if (token.IsCancellationRequested) return null;
 
             // get empty pdf content
