@@ -10,7 +10,7 @@ using sync_shared.Domain.Services;
 using sync_shared.Persistence.Remote;
 using sync_shared.Persistences;
 using sync_shared.Persistences.Contexts;
-using sync_shared.Persistences.Contexts.Repositories.Persistence;
+using sync_shared.Persistence.Contexts.Repositories.Persistence;
 using sync_shared.Services.OpenAPI.v1;
 using System;
 using System.Collections.Generic;

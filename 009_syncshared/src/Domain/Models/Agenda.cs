@@ -1,13 +1,13 @@
 namespace sync_shared.Domain.Models
 {
-    public class Agenda : Services.OpenAPI.v1.AgendaDTO
+    public class Agenda : global::sync_shared.Services.OpenAPI.v1.AgendaDTO
     {
         public Agenda() { }
 
         /// <summary>
         /// A null dto yields an empty entity with default values instead of throwing.
         /// </summary>
-        public Agenda(Services.OpenAPI.v1.AgendaDTO dto)
+        public Agenda(global::sync_shared.Services.OpenAPI.v1.AgendaDTO dto)
         {
             if (dto == null)
             {

@@ -1,13 +1,13 @@
 namespace sync_shared.Domain.Models
 {
-    public class Alert : Services.OpenAPI.v1.AlertDTO
+    public class Alert : global::sync_shared.Services.OpenAPI.v1.AlertDTO
     {
         public Alert() { }
 
         /// <summary>
         /// Null input returns an entity with every field at its default rather than failing.
         /// </summary>
-        public Alert(Services.OpenAPI.v1.AlertDTO dto)
+        public Alert(global::sync_shared.Services.OpenAPI.v1.AlertDTO dto)
         {
             if (dto == null)
             {

@@ -6,7 +6,7 @@ namespace sync_shared.Domain.Models
     /// <summary>
     /// Local entity adding OpenedAt, which the server transfer object does not carry.
     /// </summary>
-    public class Appointment : Services.OpenAPI.v1.AppointmentDTO
+    public class Appointment : global::sync_shared.Services.OpenAPI.v1.AppointmentDTO
     {
         [DefaultValue(null)]
         public DateTimeOffset? OpenedAt { get; set; }
@@ -17,7 +17,7 @@ namespace sync_shared.Domain.Models
         /// Copies server fields only; OpenedAt is left null, so a local open time is lost when
         /// rebuilding from a DTO.
         /// </summary>
-        public Appointment(Services.OpenAPI.v1.AppointmentDTO dto)
+        public Appointment(global::sync_shared.Services.OpenAPI.v1.AppointmentDTO dto)
         {
             if (dto == null)
             {

@@ -6,7 +6,7 @@ namespace sync_shared.Domain.Models
     /// <summary>
     /// Extends the server page with a local OpenedAt value not sent by the server.
     /// </summary>
-    public class CalendarPage : Services.OpenAPI.v1.CalendarPageDTO
+    public class CalendarPage : global::sync_shared.Services.OpenAPI.v1.CalendarPageDTO
     {
         [DefaultValue(null)]
         public DateTimeOffset? OpenedAt { get; set; }
@@ -16,7 +16,7 @@ namespace sync_shared.Domain.Models
         /// <summary>
         /// OpenedAt is not copied and stays null; a null dto gives a default entity.
         /// </summary>
-        public CalendarPage(Services.OpenAPI.v1.CalendarPageDTO dto)
+        public CalendarPage(global::sync_shared.Services.OpenAPI.v1.CalendarPageDTO dto)
         {
             if (dto == null)
             {

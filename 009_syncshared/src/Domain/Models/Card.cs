@@ -6,7 +6,7 @@ namespace sync_shared.Domain.Models
     /// <summary>
     /// Adds local OpenedAt tracking on top of the server card fields.
     /// </summary>
-    public class Card : Services.OpenAPI.v1.CardDTO
+    public class Card : global::sync_shared.Services.OpenAPI.v1.CardDTO
     {
         [DefaultValue(null)]
         public DateTimeOffset? OpenedAt { get; set; }
@@ -16,7 +16,7 @@ namespace sync_shared.Domain.Models
         /// <summary>
         /// Only server fields are copied; OpenedAt stays null. A null dto returns an empty entity.
         /// </summary>
-        public Card(Services.OpenAPI.v1.CardDTO dto)
+        public Card(global::sync_shared.Services.OpenAPI.v1.CardDTO dto)
         {
             if (dto == null)
             {

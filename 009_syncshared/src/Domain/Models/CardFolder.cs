@@ -1,13 +1,13 @@
 namespace sync_shared.Domain.Models
 {
-    public class CardFolder : Services.OpenAPI.v1.CardFolderDTO
+    public class CardFolder : global::sync_shared.Services.OpenAPI.v1.CardFolderDTO
     {
         public CardFolder() { }
 
         /// <summary>
         /// Null dto gives an all-default folder. TrackerJson is copied as a string, not parsed.
         /// </summary>
-        public CardFolder(Services.OpenAPI.v1.CardFolderDTO dto)
+        public CardFolder(global::sync_shared.Services.OpenAPI.v1.CardFolderDTO dto)
         {
             if (dto == null)
             {

@@ -1,6 +1,6 @@
 namespace sync_shared.Domain.Models
 {
-    public class CardPage : Services.OpenAPI.v1.CardPageDTO
+    public class CardPage : global::sync_shared.Services.OpenAPI.v1.CardPageDTO
     {
         public CardPage() { }
 
@@ -8,7 +8,7 @@ namespace sync_shared.Domain.Models
         /// Null dto leaves every field at its default. BlobLayerUpdatedAt is copied with the layer
         /// id so both stay consistent.
         /// </summary>
-        public CardPage(Services.OpenAPI.v1.CardPageDTO dto)
+        public CardPage(global::sync_shared.Services.OpenAPI.v1.CardPageDTO dto)
         {
             if (dto == null)
             {

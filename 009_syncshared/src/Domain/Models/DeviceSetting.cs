@@ -1,6 +1,6 @@
 namespace sync_shared.Domain.Models
 {
-    public class DeviceSetting : Services.OpenAPI.v1.DeviceSettingDTO
+    public class DeviceSetting : global::sync_shared.Services.OpenAPI.v1.DeviceSettingDTO
     {
         public DeviceSetting() { }
 
@@ -8,7 +8,7 @@ namespace sync_shared.Domain.Models
         /// A null dto leaves every setting at its type default, so booleans read as disabled and
         /// reminder day, hour and minute read as zero.
         /// </summary>
-        public DeviceSetting(Services.OpenAPI.v1.DeviceSettingDTO dto)
+        public DeviceSetting(global::sync_shared.Services.OpenAPI.v1.DeviceSettingDTO dto)
         {
             if (dto == null)
             {

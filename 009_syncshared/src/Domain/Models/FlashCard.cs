@@ -6,7 +6,7 @@ namespace sync_shared.Domain.Models
     /// <summary>
     /// Adds a local OpenedAt value that the server object lacks.
     /// </summary>
-    public class FlashCard : Services.OpenAPI.v1.FlashCardDTO
+    public class FlashCard : global::sync_shared.Services.OpenAPI.v1.FlashCardDTO
     {
         [DefaultValue(null)]
         public DateTimeOffset? OpenedAt { get; set; }
@@ -18,7 +18,7 @@ namespace sync_shared.Domain.Models
         /// Copies server fields including session state; OpenedAt stays null. A null dto returns a
         /// default entity.
         /// </summary>
-        public FlashCard(Services.OpenAPI.v1.FlashCardDTO dto)
+        public FlashCard(global::sync_shared.Services.OpenAPI.v1.FlashCardDTO dto)
         {
             if (dto == null)
             {

@@ -1,6 +1,6 @@
 namespace sync_shared.Domain.Models
 {
-    public class FlashCardFolder : Services.OpenAPI.v1.FlashCardFolderDTO
+    public class FlashCardFolder : global::sync_shared.Services.OpenAPI.v1.FlashCardFolderDTO
     {
         public FlashCardFolder() { }
 
@@ -8,7 +8,7 @@ namespace sync_shared.Domain.Models
         /// A null dto yields a default folder, so session counters read zero and SessionTrackerJson
         /// is null.
         /// </summary>
-        public FlashCardFolder(Services.OpenAPI.v1.FlashCardFolderDTO dto)
+        public FlashCardFolder(global::sync_shared.Services.OpenAPI.v1.FlashCardFolderDTO dto)
         {
             if (dto == null)
             {

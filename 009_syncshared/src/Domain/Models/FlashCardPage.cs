@@ -1,13 +1,13 @@
 namespace sync_shared.Domain.Models
 {
-    public class FlashCardPage : Services.OpenAPI.v1.FlashCardPageDTO
+    public class FlashCardPage : global::sync_shared.Services.OpenAPI.v1.FlashCardPageDTO
     {
         public FlashCardPage() { }
 
         /// <summary>
         /// Null dto gives a default page; IsBack defaults to false.
         /// </summary>
-        public FlashCardPage(Services.OpenAPI.v1.FlashCardPageDTO dto)
+        public FlashCardPage(global::sync_shared.Services.OpenAPI.v1.FlashCardPageDTO dto)
         {
             if (dto == null)
             {

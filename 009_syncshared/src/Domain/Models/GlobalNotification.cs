@@ -1,13 +1,13 @@
 namespace sync_shared.Domain.Models
 {
-    public class GlobalNotification : Services.OpenAPI.v1.GlobalNotificationDTO
+    public class GlobalNotification : global::sync_shared.Services.OpenAPI.v1.GlobalNotificationDTO
     {
         public GlobalNotification() { }
 
         /// <summary>
         /// A null dto returns an empty notification; locale and expiry are copied unchecked.
         /// </summary>
-        public GlobalNotification(Services.OpenAPI.v1.GlobalNotificationDTO dto)
+        public GlobalNotification(global::sync_shared.Services.OpenAPI.v1.GlobalNotificationDTO dto)
         {
             if (dto == null)
             {

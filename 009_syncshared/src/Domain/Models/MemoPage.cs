@@ -1,13 +1,13 @@
 namespace sync_shared.Domain.Models
 {
-    public class MemoPage : Services.OpenAPI.v1.MemoPageDTO
+    public class MemoPage : global::sync_shared.Services.OpenAPI.v1.MemoPageDTO
     {
         public MemoPage() { }
 
         /// <summary>
         /// Null dto leaves every field at its default, including latitude and longitude at zero.
         /// </summary>
-        public MemoPage(Services.OpenAPI.v1.MemoPageDTO dto)
+        public MemoPage(global::sync_shared.Services.OpenAPI.v1.MemoPageDTO dto)
         {
             if (dto == null)
             {

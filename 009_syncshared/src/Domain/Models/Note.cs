@@ -6,7 +6,7 @@ namespace sync_shared.Domain.Models
     /// <summary>
     /// Adds a local OpenedAt value not present in the server note.
     /// </summary>
-    public class Note : Services.OpenAPI.v1.NoteDTO
+    public class Note : global::sync_shared.Services.OpenAPI.v1.NoteDTO
     {
         [DefaultValue(null)]
         public DateTimeOffset? OpenedAt { get; set; }
@@ -16,7 +16,7 @@ namespace sync_shared.Domain.Models
         /// <summary>
         /// OpenedAt is not copied and stays null; a null dto returns a default note.
         /// </summary>
-        public Note(Services.OpenAPI.v1.NoteDTO dto)
+        public Note(global::sync_shared.Services.OpenAPI.v1.NoteDTO dto)
         {
             if (dto == null)
             {

@@ -1,13 +1,13 @@
 namespace sync_shared.Domain.Models
 {
-    public class NoteEvent : Services.OpenAPI.v1.NoteEventDTO
+    public class NoteEvent : global::sync_shared.Services.OpenAPI.v1.NoteEventDTO
     {
         public NoteEvent() { }
 
         /// <summary>
         /// A null dto gives a default event with every flag false and null dates or ids.
         /// </summary>
-        public NoteEvent(Services.OpenAPI.v1.NoteEventDTO dto)
+        public NoteEvent(global::sync_shared.Services.OpenAPI.v1.NoteEventDTO dto)
         {
             if (dto == null)
             {

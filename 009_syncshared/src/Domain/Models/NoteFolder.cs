@@ -1,13 +1,13 @@
 namespace sync_shared.Domain.Models
 {
-    public class NoteFolder : Services.OpenAPI.v1.NoteFolderDTO
+    public class NoteFolder : global::sync_shared.Services.OpenAPI.v1.NoteFolderDTO
     {
         public NoteFolder() { }
 
         /// <summary>
         /// Null dto yields a default folder; counts read zero and TrackerJson is null.
         /// </summary>
-        public NoteFolder(Services.OpenAPI.v1.NoteFolderDTO dto)
+        public NoteFolder(global::sync_shared.Services.OpenAPI.v1.NoteFolderDTO dto)
         {
             if (dto == null)
             {

@@ -1,13 +1,13 @@
 namespace sync_shared.Domain.Models
 {
-    public class NotePage : Services.OpenAPI.v1.NotePageDTO
+    public class NotePage : global::sync_shared.Services.OpenAPI.v1.NotePageDTO
     {
         public NotePage() { }
 
         /// <summary>
         /// Null dto gives a default page; BlobLayerUpdatedAt travels with BlobLayerId.
         /// </summary>
-        public NotePage(Services.OpenAPI.v1.NotePageDTO dto)
+        public NotePage(global::sync_shared.Services.OpenAPI.v1.NotePageDTO dto)
         {
             if (dto == null)
             {

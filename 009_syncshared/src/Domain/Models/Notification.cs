@@ -1,13 +1,13 @@
 namespace sync_shared.Domain.Models
 {
-    public class Notification : Services.OpenAPI.v1.NotificationDTO
+    public class Notification : global::sync_shared.Services.OpenAPI.v1.NotificationDTO
     {
         public Notification() { }
 
         /// <summary>
         /// A null dto returns an empty notification with default ids.
         /// </summary>
-        public Notification(Services.OpenAPI.v1.NotificationDTO dto)
+        public Notification(global::sync_shared.Services.OpenAPI.v1.NotificationDTO dto)
         {
             if (dto == null)
             {

@@ -1,13 +1,13 @@
 namespace sync_shared.Domain.Models
 {
-    public class OCRPage : Services.OpenAPI.v1.OCRPageDTO
+    public class OCRPage : global::sync_shared.Services.OpenAPI.v1.OCRPageDTO
     {
         public OCRPage() { }
 
         /// <summary>
         /// Null dto leaves the box coordinates at default values.
         /// </summary>
-        public OCRPage(Services.OpenAPI.v1.OCRPageDTO dto)
+        public OCRPage(global::sync_shared.Services.OpenAPI.v1.OCRPageDTO dto)
         {
             if (dto == null)
             {

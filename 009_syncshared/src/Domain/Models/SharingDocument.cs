@@ -6,7 +6,7 @@ namespace sync_shared.Domain.Models
     /// <summary>
     /// Adds local OpenedAt alongside the shared document fields.
     /// </summary>
-    public class SharingDocument : Services.OpenAPI.v1.SharingDocumentDTO
+    public class SharingDocument : global::sync_shared.Services.OpenAPI.v1.SharingDocumentDTO
     {
         [DefaultValue(null)]
         public DateTimeOffset? OpenedAt { get; set; }
@@ -16,7 +16,7 @@ namespace sync_shared.Domain.Models
         /// <summary>
         /// JsonItem and HashItem are copied as-is with no hash check; OpenedAt stays null.
         /// </summary>
-        public SharingDocument(Services.OpenAPI.v1.SharingDocumentDTO dto)
+        public SharingDocument(global::sync_shared.Services.OpenAPI.v1.SharingDocumentDTO dto)
         {
             if (dto == null)
             {

@@ -23,7 +23,7 @@ namespace sync_shared.Domain.Repositories
         /// <summary>
         /// Records the push result status and error text against the tracked entry.
         /// </summary>
-        Task Pushed(string id, int status, string error);
+        Task Pushed(string id, int status, string error = null);
         /// <summary>
         /// True while the table still has tracked changes not yet pushed.
         /// </summary>

@@ -9,7 +9,8 @@ namespace sync_shared.Domain.Models.Attributes
         CLOUD_UPLOAD_ERROR,
         CLOUD_DOWNLOAD_ERROR,
         CLOUD_NO_BLOB,
-        CLOUD_NO_FILE
+        CLOUD_NO_FILE,
+        None = CLOUD_NO_ERROR
     }
 
     /// <summary>
@@ -20,6 +21,7 @@ namespace sync_shared.Domain.Models.Attributes
         CLOUD_UNKNOW,
         CLOUD_DOWNLOAD,
         CLOUD_UPLOAD,
-        CLOUD_DONE
+        CLOUD_DONE,
+        None = CLOUD_UNKNOW
     }
 }

@@ -19,6 +19,7 @@ namespace sync_shared.Domain.Models.Attributes
         AlertCardPage,
         AlertCalendarPage,
         AlertMemoPage,
-        AlertFlashCardFolder
+        AlertFlashCardFolder,
+        Alert
     }
 }

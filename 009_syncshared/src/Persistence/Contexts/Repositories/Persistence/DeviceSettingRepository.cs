@@ -7,7 +7,6 @@ using sync_shared.Persistences.Contexts;
 using sync_shared.Domain.Models;
 using Microsoft.EntityFrameworkCore;
 // for DateTime helpers
-using sync_shared.Helpers;
 using sync_shared.Services.OpenAPI.v1;
 
 namespace sync_shared.Persistence.Contexts.Repositories.Persistence {

@@ -8,7 +8,6 @@ using sync_shared.Domain.Repositories;
 using sync_shared.Persistences.Contexts;
 using Microsoft.EntityFrameworkCore;
 // for DateTime helpers
-using sync_shared.Helpers;
 using sync_shared.Services.OpenAPI.v1;
 
 namespace sync_shared.Persistence.Contexts.Repositories.Persistence {

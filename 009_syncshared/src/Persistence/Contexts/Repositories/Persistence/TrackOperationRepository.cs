@@ -98,7 +98,7 @@ namespace sync_shared.Persistence.Contexts.Repositories.Persistence
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        public async Task Pushed(string id, int status, string error)
+        public async Task Pushed(string id, int status, string error = null)
         {
             // Looks the entry up by its tracker Id, not by ItemId. An unknown id does nothing.
             TrackOperation entry = await _context.TrackOperations.FindAsync(id);
