@@ -296,6 +296,9 @@ namespace main_shared.Services
         /// </summary>
         public async Task<bool> SynchronisationSearchViewAsync(CancellationToken cancellationToken = default)
         {
+            // The search runs over the cached list of notes, cards and flash cards, rebuilt here
+            // each time the search view opens, online or not.
+            _containerService.Resolve<ISharedSearchService>().InitSearchDocuments();
             if (!_IsConnected())
             {
                 return false;

@@ -24,6 +24,7 @@ namespace main_shared.Domain.Services
         /// </summary>
         void RenameSearchItemInCache(string itemId, string newName);
         void DeleteSearchItemInCache(string itemId);
+        bool InitSearchDocuments();
 
         Task<IEnumerable<FoundTagWordsDTO>> GetFoundTagWordsOfNotePage(string notePageId);
         Task<IEnumerable<FoundTagWordsDTO>> GetFoundTagWordsOfCardPage(string cardPageId);
