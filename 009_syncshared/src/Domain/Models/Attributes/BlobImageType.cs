@@ -7,6 +7,18 @@ namespace sync_shared.Domain.Models.Attributes
     {
         BLOB_UNKOWN,
         BLOB_JPG,
-        BLOB_PNG
+        BLOB_PNG,
+        // Names main_shared uses: jpg images, png layers, and the kinds of page image
+        ImageJpg = BLOB_JPG,
+        IMAGEJPG = BLOB_JPG,
+        ImagePng = BLOB_PNG,
+        IMAGEPNG = BLOB_PNG,
+        Layer = BLOB_PNG,
+        Thumbnail = 3,
+        Document,
+        Drawing,
+        NotePageImage,
+        CardPage,
+        FlashCardPage
     }
 }
