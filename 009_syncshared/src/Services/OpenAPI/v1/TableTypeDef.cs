@@ -27,6 +27,30 @@ namespace sync_shared.Services.OpenAPI.v1
         FlashCardFolderZip = 83,
         SharingDocument = 90,
         DeviceSetting = 99,
+
+        // Names main_shared uses for the same tables, and the shared documents it adds: the JSON
+        // of a shared item, a shared image or document
+        NOTE = Note,
+        CARD = Card,
+        FLASH_CARD = FlashCard,
+        FLASHCARD = FlashCard,
+        NOTEPAGE = NotePage,
+        CARDPAGE = CardPage,
+        FLASHCARDPAGE = FlashCardPage,
+        NoteImage = NotePage,
+        CardImage = CardPage,
+        Memo = MemoPage,
+        FlashCardDeck = FlashCardFolder,
+        SharingZipNote = NoteZip,
+        SharingZipCard = CardZip,
+        SharingZipFlashCard = FlashCardZip,
+        SharingZipFlashCardFolder = FlashCardFolderZip,
+        NoteJson = 61,
+        CardJson = 71,
+        FlashCardJson = 81,
+        FlashCardFolderJson = 84,
+        Image = 91,
+        Document = 92,
     }
     
     

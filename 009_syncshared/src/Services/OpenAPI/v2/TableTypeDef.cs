@@ -27,6 +27,12 @@ namespace sync_shared.Services.OpenAPI.v2
         FlashCardFolderZip = 83,
         SharingDocument = 90,
         DeviceSetting = 99,
+
+        // Names main_shared uses for the kind of a shared zip
+        NoteId = NoteZip,
+        CardId = CardZip,
+        FlashCardId = FlashCardZip,
+        FlashCardFolderId = FlashCardFolderZip,
     }
     
     
