@@ -94,11 +94,11 @@ namespace main_shared.Aggregations
         public async Task<bool> GetContact(string contactid, CancellationToken token = default)
         {
             var response = await _containerService.Resolve<IUserContactService>().GetContactAsync(new RequestContactDTO() { ContactID = contactid });
-            if (!response.Success || response.Item?.Contact == null)
+            if (!response.Success || string.IsNullOrEmpty(response.Item?.ContactID))
             {
                 return false;
             }
-            await _StoreContact(response.Item.Contact.ContactID, response.Item.Contact.PseudoName, false);
+            await _StoreContact(response.Item.ContactID, response.Item.PseudoName, false);
             return true;
         }
 
@@ -109,10 +109,9 @@ namespace main_shared.Aggregations
             {
                 return ContactStatusType.Unspecified;
             }
-            var contact = response.Item.Contact;
-            if (contact != null)
+            if (!string.IsNullOrEmpty(response.Item.ContactID))
             {
-                await _StoreContact(contact.ContactID, contact.PseudoName, false);
+                await _StoreContact(response.Item.ContactID, response.Item.PseudoName, false);
                 await DownloadBlobContactPicturesAsync(null, token);
             }
             return response.Item.ContactStatus;

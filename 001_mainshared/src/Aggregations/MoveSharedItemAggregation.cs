@@ -11,6 +11,7 @@ using sync_shared.Domain.Services;
 using sync_shared.Domain.Services.Blobs;
 using sync_shared.Services.OpenAPI.v1;
 using sync_shared.Services.OpenAPI.v2;
+using TableTypeDef = sync_shared.Services.OpenAPI.v1.TableTypeDef;
 using System;
 using System.Collections.Generic;
 using System.Linq;

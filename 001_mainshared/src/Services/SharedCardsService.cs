@@ -3,6 +3,7 @@ using main_shared.Aggregations;
 using main_shared.Domains.Aggregations;
 using main_shared.Domain.Services;
 using main_shared.ModelsDTO;
+using main_shared.ModelsDTO.Attributes;
 using mixpanel_shared.Domain.Services;
 using Newtonsoft.Json;
 using sync_shared.Domain.Models;
@@ -448,19 +449,19 @@ namespace main_shared.Services
                                     foreach (var prevCarditem in retCards)
                                     {
                                         var newCardItem = prevCarditem as CardDTO;
-                                        if (newCardItem.RevisionValue == (int)Revision.NotRevised)
+                                        if (newCardItem.RevisionValue == (int)RevisionStateType.NotRevised)
                                         {
                                             cardFolder.NotRevised++;
                                         }
-                                        if (newCardItem.RevisionValue == (int)Revision.Revised)
+                                        if (newCardItem.RevisionValue == (int)RevisionStateType.Revised)
                                         {
                                             cardFolder.Revised++;
                                         }
-                                        if (newCardItem.RevisionValue == (int)Revision.OnRevision)
+                                        if (newCardItem.RevisionValue == (int)RevisionStateType.OnRevised)
                                         {
                                             cardFolder.OnRevised++;
                                         }
-                                        if (newCardItem.RevisionValue == (int)Revision.NotActivated)
+                                        if (newCardItem.RevisionValue == (int)RevisionStateType.Inactive)
                                         {
                                             cardFolder.NotActivated++;
                                         }
@@ -509,7 +510,7 @@ namespace main_shared.Services
                     Card trashCard = new Card(card);
                     trashCard.Id = Guid.NewGuid().ToString();
                     trashCard.PagesCount = 0;
-                    trashCard.RevisionValue = (int)Revision.NotRevised;
+                    trashCard.RevisionValue = (int)RevisionStateType.NotRevised;
                     trashCard.DeletedDate = DateTime.Now;
 
                     foreach (var page in listPages)
@@ -615,37 +616,37 @@ namespace main_shared.Services
                             // Each card adds to exactly the target folder tally matching its
                             // RevisionValue. A value outside the four known states changes
                             // CardsCount only.
-                            if (card.RevisionValue == (int)Revision.NotRevised)
+                            if (card.RevisionValue == (int)RevisionStateType.NotRevised)
                             {
                                 cardFolder.NotRevised = cardFolder.NotRevised + 1;
                             }
-                            if (card.RevisionValue == (int)Revision.Revised)
+                            if (card.RevisionValue == (int)RevisionStateType.Revised)
                             {
                                 cardFolder.Revised = cardFolder.Revised + 1;
                             }
-                            if (card.RevisionValue == (int)Revision.OnRevision)
+                            if (card.RevisionValue == (int)RevisionStateType.OnRevised)
                             {
                                 cardFolder.OnRevised = cardFolder.OnRevised + 1;
                             }
-                            if (card.RevisionValue == (int)Revision.NotActivated)
+                            if (card.RevisionValue == (int)RevisionStateType.Inactive)
                             {
                                 cardFolder.NotActivated = cardFolder.NotActivated + 1;
                             }
                             if (prevCardFolder != null)
                             {
-                                if (card.RevisionValue == (int)Revision.NotRevised)
+                                if (card.RevisionValue == (int)RevisionStateType.NotRevised)
                                 {
                                     prevCardFolder.NotRevised = prevCardFolder.NotRevised - 1;
                                 }
-                                if (card.RevisionValue == (int)Revision.Revised)
+                                if (card.RevisionValue == (int)RevisionStateType.Revised)
                                 {
                                     prevCardFolder.Revised = prevCardFolder.Revised - 1;
                                 }
-                                if (card.RevisionValue == (int)Revision.OnRevision)
+                                if (card.RevisionValue == (int)RevisionStateType.OnRevised)
                                 {
                                     prevCardFolder.OnRevised = prevCardFolder.OnRevised - 1;
                                 }
-                                if (card.RevisionValue == (int)Revision.NotActivated)
+                                if (card.RevisionValue == (int)RevisionStateType.Inactive)
                                 {
                                     prevCardFolder.NotActivated = prevCardFolder.NotActivated - 1;
                                 }
@@ -734,19 +735,19 @@ namespace main_shared.Services
                     foreach (var prevCard in retCards)
                     {
                         var newCard = prevCard as CardDTO;
-                        if (newCard.RevisionValue == (int)Revision.NotRevised)
+                        if (newCard.RevisionValue == (int)RevisionStateType.NotRevised)
                         {
                             prevCardFolder.NotRevised = prevCardFolder.NotRevised + 1;
                         }
-                        if (newCard.RevisionValue == (int)Revision.Revised)
+                        if (newCard.RevisionValue == (int)RevisionStateType.Revised)
                         {
                             prevCardFolder.Revised = prevCardFolder.Revised + 1;
                         }
-                        if (newCard.RevisionValue == (int)Revision.OnRevision)
+                        if (newCard.RevisionValue == (int)RevisionStateType.OnRevised)
                         {
                             prevCardFolder.OnRevised = prevCardFolder.OnRevised + 1;
                         }
-                        if (newCard.RevisionValue == (int)Revision.NotActivated)
+                        if (newCard.RevisionValue == (int)RevisionStateType.Inactive)
                         {
                             prevCardFolder.NotActivated = prevCardFolder.NotActivated + 1;
                         }
@@ -841,7 +842,7 @@ namespace main_shared.Services
                         // NotActivated is set on the deleted card, so if the folder listing still
                         // returns deleted cards they count under NotActivated in the recount
                         // below.
-                        card.RevisionValue = (int)Revision.NotActivated;
+                        card.RevisionValue = (int)RevisionStateType.Inactive;
                         await _cardService.UpdateAsync(card.Id, card);
                     }
                     else
@@ -862,19 +863,19 @@ namespace main_shared.Services
                     foreach (var card in retCards)
                     {
                         var newCard = card as CardDTO;
-                        if (newCard.RevisionValue == (int)Revision.NotRevised)
+                        if (newCard.RevisionValue == (int)RevisionStateType.NotRevised)
                         {
                             prevCardFolder.NotRevised = prevCardFolder.NotRevised + 1;
                         }
-                        if (newCard.RevisionValue == (int)Revision.Revised)
+                        if (newCard.RevisionValue == (int)RevisionStateType.Revised)
                         {
                             prevCardFolder.Revised = prevCardFolder.Revised + 1;
                         }
-                        if (newCard.RevisionValue == (int)Revision.OnRevision)
+                        if (newCard.RevisionValue == (int)RevisionStateType.OnRevised)
                         {
                             prevCardFolder.OnRevised = prevCardFolder.OnRevised + 1;
                         }
-                        if (newCard.RevisionValue == (int)Revision.NotActivated)
+                        if (newCard.RevisionValue == (int)RevisionStateType.Inactive)
                         {
                             prevCardFolder.NotActivated = prevCardFolder.NotActivated + 1;
                         }
