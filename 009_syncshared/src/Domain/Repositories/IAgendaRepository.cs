@@ -9,7 +9,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Local store for agendas, with paged and unpaged listings plus basic add, update and remove.
     /// </summary>
-    public interface IAgendaRepository
+    public interface IAgendaRepository : ITableRepository<Agenda>
     {
         /// <summary>
         /// Paged listing where index is the start position and range the page size, newest first by

@@ -9,7 +9,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Local store for alerts, including lookups by alarm date.
     /// </summary>
-    public interface IAlertRepository
+    public interface IAlertRepository : ITableRepository<Alert>
     {
         IEnumerable<Alert> ListOrderedByCreationDate(int index, int range, bool ascendant = false);        
         IEnumerable<Alert> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false);

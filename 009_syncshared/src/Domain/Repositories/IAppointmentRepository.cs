@@ -9,7 +9,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Local store for appointments kept under calendar pages.
     /// </summary>
-    public interface IAppointmentRepository
+    public interface IAppointmentRepository : ITableRepository<Appointment>
     {
         IEnumerable<Appointment> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         IEnumerable<Appointment> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false);

@@ -9,7 +9,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Local store for calendar pages, listed by parent, by date window or by month.
     /// </summary>
-    public interface ICalendarPageRepository
+    public interface ICalendarPageRepository : ITableRepository<CalendarPage>
     {
         IEnumerable<CalendarPage> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         /// <summary>

@@ -9,7 +9,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Local store for card pages kept under cards.
     /// </summary>
-    public interface ICardPageRepository
+    public interface ICardPageRepository : ITableRepository<CardPage>
     {
         IEnumerable<CardPage> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         IEnumerable<CardPage> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false);

@@ -9,7 +9,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Local store for cards, with search, counting and note event lookups.
     /// </summary>
-    public interface ICardRepository
+    public interface ICardRepository : ITableRepository<Card>
     {
         IEnumerable<Card> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         /// <summary>

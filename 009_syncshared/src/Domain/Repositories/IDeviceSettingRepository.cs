@@ -9,7 +9,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Local store for per-device settings.
     /// </summary>
-    public interface IDeviceSettingRepository
+    public interface IDeviceSettingRepository : ITableRepository<DeviceSetting>
     {
         IEnumerable<DeviceSetting> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         IEnumerable<DeviceSetting> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false);

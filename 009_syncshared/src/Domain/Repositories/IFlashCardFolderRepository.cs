@@ -9,7 +9,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Local store for flash card folders, with reminder, color and note event lookups.
     /// </summary>
-    public interface IFlashCardFolderRepository
+    public interface IFlashCardFolderRepository : ITableRepository<FlashCardFolder>
     {
         IEnumerable<FlashCardFolder> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         IEnumerable<FlashCardFolder> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false);

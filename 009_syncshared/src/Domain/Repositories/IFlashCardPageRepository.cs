@@ -9,7 +9,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Local store for flash card pages kept under flash cards.
     /// </summary>
-    public interface IFlashCardPageRepository
+    public interface IFlashCardPageRepository : ITableRepository<FlashCardPage>
     {
         IEnumerable<FlashCardPage> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         IEnumerable<FlashCardPage> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false);

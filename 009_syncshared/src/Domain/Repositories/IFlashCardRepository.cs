@@ -9,7 +9,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Local store for flash cards, with search and counting.
     /// </summary>
-    public interface IFlashCardRepository
+    public interface IFlashCardRepository : ITableRepository<FlashCard>
     {
         IEnumerable<FlashCard> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         /// <summary>

@@ -10,7 +10,7 @@ namespace sync_shared.Domain.Repositories
     /// Storage contract for memo pages. Each write takes its timestamps from the caller rather than
     /// stamping them itself.
     /// </summary>
-    public interface IMemoPageRepository
+    public interface IMemoPageRepository : ITableRepository<MemoPage>
     {
         IEnumerable<MemoPage> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         IEnumerable<MemoPage> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false, bool includeTrash = true);

@@ -9,7 +9,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Storage contract for note events, with caller-supplied timestamps on add and update.
     /// </summary>
-    public interface INoteEventRepository
+    public interface INoteEventRepository : ITableRepository<NoteEvent>
     {
         IEnumerable<NoteEvent> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         IEnumerable<NoteEvent> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false);

@@ -9,7 +9,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Storage contract for note folders, including parent and sub-folder lookups.
     /// </summary>
-    public interface INoteFolderRepository
+    public interface INoteFolderRepository : ITableRepository<NoteFolder>
     {
         IEnumerable<NoteFolder> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         IEnumerable<NoteFolder> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false);

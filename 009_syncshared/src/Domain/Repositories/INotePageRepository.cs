@@ -9,7 +9,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Storage contract for note pages.
     /// </summary>
-    public interface INotePageRepository
+    public interface INotePageRepository : ITableRepository<NotePage>
     {
         IEnumerable<NotePage> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         IEnumerable<NotePage> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false);

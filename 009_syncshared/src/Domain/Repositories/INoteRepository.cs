@@ -9,7 +9,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Storage contract for notes, including counts and search projections.
     /// </summary>
-    public interface INoteRepository
+    public interface INoteRepository : ITableRepository<Note>
     {
         IEnumerable<Note> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
 

@@ -8,7 +8,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Storage contract for notifications.
     /// </summary>
-    public interface INotificationRepository
+    public interface INotificationRepository : ITableRepository<Notification>
     {
         IEnumerable<Notification> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
 

@@ -9,7 +9,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Storage contract for OCR pages; it has only paging and basic add, update and remove.
     /// </summary>
-    public interface IOCRPageRepository
+    public interface IOCRPageRepository : ITableRepository<OCRPage>
     {
         IEnumerable<OCRPage> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         IEnumerable<OCRPage> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false);

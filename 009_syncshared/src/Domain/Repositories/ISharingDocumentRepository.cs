@@ -10,7 +10,7 @@ namespace sync_shared.Domain.Repositories
     /// <summary>
     /// Storage contract for shared documents, which can hang under parents of several table types.
     /// </summary>
-    public interface ISharingDocumentRepository
+    public interface ISharingDocumentRepository : ITableRepository<SharingDocument>
     {
         IEnumerable<SharingDocument> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         IEnumerable<SharingDocument> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false);

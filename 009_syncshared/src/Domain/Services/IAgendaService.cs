@@ -13,6 +13,7 @@ namespace sync_shared.Domain.Services
     {
         IEnumerable<Agenda> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         IEnumerable<Agenda> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false);
+        IEnumerable<Agenda> ListOrderedByCreationDate(bool ascendant = false);
         IEnumerable<Agenda> ListAllAgendaByCreationDate(bool ascendant = false);
         IEnumerable<Agenda> ListNotOrderedAfterAnUpdatedDate(DateTimeOffset startDate);
        

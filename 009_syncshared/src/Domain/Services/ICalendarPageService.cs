@@ -14,16 +14,16 @@ namespace sync_shared.Domain.Services
         IEnumerable<CalendarPage> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         IEnumerable<CalendarPage> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false, bool includeTrash = true);
         IEnumerable<CalendarPage> ListOrderedByStartDateFromParentId(string id, bool trash);
-        IEnumerable<CalendarPage> ListOrderedInDateRangeFromParentId(string id, DateTimeOffset startDate, DateTimeOffset endDate, bool trash);
+        IEnumerable<CalendarPage> ListOrderedInDateRangeFromParentId(string id, DateTimeOffset startDate, DateTimeOffset endDate, bool trash = false);
         /// <summary>
         /// The month is given as a number with no year, so the year rule lies with the
         /// implementation.
         /// </summary>
-        IEnumerable<CalendarPage> ListOrderedInAMonthFromParentId(string id, int month, bool trash);
+        IEnumerable<CalendarPage> ListOrderedInAMonthFromParentId(string id, int month, bool trash = false);
         /// <summary>
         /// This overload filters only by trash, without paging.
         /// </summary>
-        IEnumerable<CalendarPage> ListOrderedByCreationDate(bool trash);
+        IEnumerable<CalendarPage> ListOrderedByCreationDate(bool trash = false);
         int AllCount(bool trash = false);
         IEnumerable<CalendarPage> ListOrderedByCreationDateWithReminders();
         IEnumerable<CalendarPage> ListNotOrderedInDateRangeFromParentId(string id, DateTimeOffset startDate, DateTimeOffset endDate, bool trash);

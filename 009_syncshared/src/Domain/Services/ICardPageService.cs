@@ -17,7 +17,7 @@ namespace sync_shared.Domain.Services
         /// <summary>
         /// Pages of one parent card in page order; trash selects trashed or live items.
         /// </summary>
-        IEnumerable<CardPage> ListOrderedByPageFromParentId(string id, bool trash);
+        IEnumerable<CardPage> ListOrderedByPageFromParentId(string id, bool includeDeleted = false);
         IEnumerable<CardPage> ListOrderedByCreationDateWithReminders();
         /// <summary>
         /// Synchronous despite the Async suffix.

@@ -15,7 +15,7 @@ namespace sync_shared.Domain.Services
         IEnumerable<Card> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
 
         IEnumerable<Card> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false, bool includeTrash = true);
-        IEnumerable<Card> ListByParentId(string id, bool trash);
+        IEnumerable<Card> ListByParentId(string id, bool trash = false);
 
         IEnumerable<Card> ListOrderedByCreationDateDesc(bool trash);
 
@@ -39,7 +39,7 @@ namespace sync_shared.Domain.Services
         /// <summary>
         /// Synchronous despite the name, unlike the note repository version, which returns a task.
         /// </summary>
-        Card GetAnyLastCreatedAsync(DateTimeOffset startDate, string parentId, bool trash = false);
+        Card GetAnyLastCreatedAsync(DateTimeOffset startDate, string parentId = null, bool trash = false);
         Task<Card> GetByIdAsync(string id);
         Task<Card> AddAsync(Card item);
         Task<Card> UpdateAsync(string id, Card copy);

@@ -17,7 +17,7 @@ namespace sync_shared.Domain.Services
         /// </summary>
         IEnumerable<Contact> ListOrderedByCreationDate(int index, int range, CloudOperationType cloudop, bool ascendant = false);
         IEnumerable<Contact> ListOrderedByPseudo(int index, int range, bool ascendant = false);
-        Task<Contact> GetByIdAsync(string contactid, bool user);
+        Task<Contact> GetByIdAsync(string contactid, bool user = false);
         /// <summary>
         /// The caller chooses the initial cloud operation, blob image type and priority, so a new
         /// contact can be queued for upload at once.

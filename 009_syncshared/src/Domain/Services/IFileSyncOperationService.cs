@@ -27,12 +27,12 @@ namespace sync_shared.Domain.Services
         /// </summary>
         Task<FileSyncOperation> GetAndUpdateByIdAsync(string blobid);
         Task<FileSyncOperation> GetByIdAsync(string blobid);
-        Task<FileSyncOperation> AddAsync(string blobid, CloudOperationType cloudOp, BlobImageType blobType, int priority);
+        Task<FileSyncOperation> AddAsync(string blobid, CloudOperationType cloudOp, BlobImageType blobType, int priority = 0);
         Task<FileSyncOperation> UpdateOperationAsync(
             string blobid,
             CloudOperationType cloudOp,
             int priority,
-            CloudErrorType error);
+            CloudErrorType error = CloudErrorType.None);
         /// <summary>
         /// Marks a blob deleted without removing its row, so it can still be listed and counted
         /// under deleted = true.

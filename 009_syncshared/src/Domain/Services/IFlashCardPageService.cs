@@ -15,7 +15,7 @@ namespace sync_shared.Domain.Services
         /// <summary>
         /// Lists pages in page order for one parent id, with trash choosing trashed or live pages.
         /// </summary>
-        IEnumerable<FlashCardPage> ListOrderedByPageFromParentId(string id, bool trash);
+        IEnumerable<FlashCardPage> ListOrderedByPageFromParentId(string id, bool trash = false);
 
         Task<FlashCardPage> GetByIdAsync(string id);
 

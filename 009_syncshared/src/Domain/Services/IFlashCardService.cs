@@ -17,7 +17,7 @@ namespace sync_shared.Domain.Services
         /// includeTrash defaults to true, so callers must pass false to leave trashed cards out.
         /// </summary>
         IEnumerable<FlashCard> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false, bool includeTrash=true);
-        IEnumerable<FlashCard> ListByParentId(string id, bool trash);
+        IEnumerable<FlashCard> ListByParentId(string id, bool trash = false);
         IEnumerable<FlashCard> ListOrderedByCreationDateDesc(bool trash);
         /// <summary>
         /// Returns search projections, not full cards.
@@ -36,7 +36,7 @@ namespace sync_shared.Domain.Services
         /// Synchronous despite the name; finds the latest card created after startDate under the
         /// given parent.
         /// </summary>
-        FlashCard GetAnyLastCreatedAsync(DateTimeOffset startDate, string parentId, bool trash = false);
+        FlashCard GetAnyLastCreatedAsync(DateTimeOffset startDate, string parentId = null, bool trash = false);
 
         Task<FlashCard> GetByIdAsync(string id);
 

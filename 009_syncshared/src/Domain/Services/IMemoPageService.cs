@@ -16,7 +16,7 @@ namespace sync_shared.Domain.Services
         /// false.
         /// </summary>
         IEnumerable<MemoPage> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false, bool includeTrash = true);
-        IEnumerable<MemoPage> ListOrderedByCreationDateDesc(bool trash);
+        IEnumerable<MemoPage> ListOrderedByCreationDateDesc(bool trash = false);
         IEnumerable<MemoPage> ListOrderedByCreationDateWithReminders();
 
         int AllCount(bool trash = false);

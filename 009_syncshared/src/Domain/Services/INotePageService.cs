@@ -11,7 +11,7 @@ namespace sync_shared.Domain.Services
     {
         IEnumerable<NotePage> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         IEnumerable<NotePage> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false);
-        IEnumerable<NotePage> ListOrderedByPageFromParentId(string id, bool trash);
+        IEnumerable<NotePage> ListOrderedByPageFromParentId(string id, bool trash = false);
         IEnumerable<NotePage> ListOrderedByCreationDateWithReminders();
         /// <summary>
         /// Matches pages by numeric page id and paper id, which are separate from the string record

@@ -17,7 +17,7 @@ namespace sync_shared.Domain.Services
         /// includeTrash defaults to true, so callers must pass false to leave trashed notes out.
         /// </summary>
         IEnumerable<Note> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false, bool includeTrash = true);
-        IEnumerable<Note> ListByParentId(string id, bool trash);
+        IEnumerable<Note> ListByParentId(string id, bool trash = false);
         IEnumerable<Note> ListOrderedByCreationDateDesc(bool trash);
         IEnumerable<Note> ListAllTitles(DateTimeOffset startDate, int range);
         IEnumerable<Note> ListNotOrderedByNoteEvent(string noteeventid, bool trash = false);
@@ -34,7 +34,7 @@ namespace sync_shared.Domain.Services
 
         Task<Note> GetAnyRevisedAsync();
         Task<Note> GetAnyNoteEventAsync(string noteeventid);
-        Task<Note> GetAnyLastCreatedAsync(DateTimeOffset startDate, string parentId, bool trash = false);
+        Task<Note> GetAnyLastCreatedAsync(DateTimeOffset startDate, string parentId = null, bool trash = false);
         /// <summary>
         /// Looks a note up inside one folder, so the same id under another folder does not match.
         /// </summary>

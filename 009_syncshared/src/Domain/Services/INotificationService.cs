@@ -15,7 +15,7 @@ namespace sync_shared.Domain.Services
         /// <summary>
         /// The contact and document flags choose which kinds of notification are included.
         /// </summary>
-        IEnumerable<Notification> ListOrderedAfterADate(DateTimeOffset startDate, bool contact, bool document);
+        IEnumerable<Notification> ListOrderedAfterADate(DateTimeOffset startDate, bool contact, bool document = false);
         IEnumerable<Notification> ListOrderedBeforeADate(DateTimeOffset startDate, bool contact, bool document);
         Task<Notification> GetByIdAsync(string id);
         Task<Notification> AddAsync(Notification item);

@@ -11,7 +11,7 @@ namespace sync_shared.Domain.Services
     {
         Task<Setting> GetByIdAsync(string keyid);
 
-        Task<Setting> AddAsync(string keyid, string keyvalue, CloudOperationType cloudOp);
+        Task<Setting> AddAsync(string keyid, string keyvalue, CloudOperationType cloudOp = CloudOperationType.None);
 
         /// <summary>
         /// Changes only the value; the pending cloud operation is set apart with

@@ -13,7 +13,7 @@ namespace sync_shared.Domain.Services
         IEnumerable<SharingDocument> ListOrderedByCreationDate(int index, int range, bool ascendant = false);
         IEnumerable<SharingDocument> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false);
 
-        IEnumerable<SharingDocument> ListParentOrderedByCreationDateDesc(bool trash);
+        IEnumerable<SharingDocument> ListParentOrderedByCreationDateDesc(bool trash = false);
 
         /// <summary>
         /// The table type tells apart children of different kinds that share one parent id.

@@ -67,10 +67,10 @@ namespace sync_shared.Services.OpenAPI.v1
         public DateTimeOffset LastUpdatedDate { get; set; }
         public DateTimeOffset StartDate { get; set; }
         public DateTimeOffset EndDate { get; set; }
-        public double? Top { get; set; }
-        public double? Bottom { get; set; }
-        public double? Left { get; set; }
-        public double? Right { get; set; }
+        public float Top { get; set; }
+        public float Bottom { get; set; }
+        public float Left { get; set; }
+        public float Right { get; set; }
         public int? ColorValue { get; set; }
         public int AlertDelayMinutes { get; set; }
         public DateTimeOffset? DeletedDate { get; set; }
@@ -86,11 +86,11 @@ namespace sync_shared.Services.OpenAPI.v1
         public DateTimeOffset LastUpdatedDate { get; set; }
         public DateTimeOffset StartDateRange { get; set; }
         public DateTimeOffset EndDateRange { get; set; }
-        public bool? LandscapeMode { get; set; }
-        public int? Height { get; set; }
-        public int? Width { get; set; }
+        public bool LandscapeMode { get; set; }
+        public int Height { get; set; }
+        public int Width { get; set; }
         public int PaperId { get; set; }
-        public int PageId { get; set; }
+        public int? PageId { get; set; }
         public int PageMonth { get; set; }
         public DateTimeOffset? DeletedDate { get; set; }
         public string CalendarId { get; set; }
@@ -141,11 +141,11 @@ namespace sync_shared.Services.OpenAPI.v1
         public DateTimeOffset CreationDate { get; set; }
         public DateTimeOffset LastUpdatedDate { get; set; }
         public int SortOrder { get; set; }
-        public bool? LandscapeMode { get; set; }
-        public int? Height { get; set; }
-        public int? Width { get; set; }
+        public bool LandscapeMode { get; set; }
+        public int Height { get; set; }
+        public int Width { get; set; }
         public int PaperId { get; set; }
-        public int PageId { get; set; }
+        public int? PageId { get; set; }
         public DateTimeOffset? DeletedDate { get; set; }
         public string CardId { get; set; }
         public string AlertId { get; set; }
@@ -233,11 +233,11 @@ namespace sync_shared.Services.OpenAPI.v1
         public DateTimeOffset CreationDate { get; set; }
         public DateTimeOffset LastUpdatedDate { get; set; }
         public bool IsBack { get; set; }
-        public bool? LandscapeMode { get; set; }
-        public int? Height { get; set; }
-        public int? Width { get; set; }
+        public bool LandscapeMode { get; set; }
+        public int Height { get; set; }
+        public int Width { get; set; }
         public int PaperId { get; set; }
-        public int PageId { get; set; }
+        public int? PageId { get; set; }
         public DateTimeOffset? DeletedDate { get; set; }
         public string FlashCardId { get; set; }
         public string AlertId { get; set; }
@@ -270,8 +270,8 @@ namespace sync_shared.Services.OpenAPI.v1
         public string PhoneNumber { get; set; }
         public double? Latitude { get; set; }
         public double? Longitude { get; set; }
-        public int? Height { get; set; }
-        public int? Width { get; set; }
+        public int Height { get; set; }
+        public int Width { get; set; }
         public int PaperId { get; set; }
         public DateTimeOffset? DeletedDate { get; set; }
         public string OcrPhoneId { get; set; }
@@ -343,11 +343,11 @@ namespace sync_shared.Services.OpenAPI.v1
         public DateTimeOffset CreationDate { get; set; }
         public DateTimeOffset LastUpdatedDate { get; set; }
         public int SortOrder { get; set; }
-        public bool? LandscapeMode { get; set; }
-        public int? Height { get; set; }
-        public int? Width { get; set; }
+        public bool LandscapeMode { get; set; }
+        public int Height { get; set; }
+        public int Width { get; set; }
         public int PaperId { get; set; }
-        public int PageId { get; set; }
+        public int? PageId { get; set; }
         public DateTimeOffset? DeletedDate { get; set; }
         public string NoteId { get; set; }
         public string AlertId { get; set; }

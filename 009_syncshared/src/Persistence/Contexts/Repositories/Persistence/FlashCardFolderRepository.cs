@@ -20,7 +20,7 @@ namespace sync_shared.Persistence.Contexts.Repositories.Persistence
 
         public IEnumerable<FlashCardFolder> ListOrderedByCreationDate(int index, int range, bool ascendant = false)
         {
-            var source = _context.FlashCardFolders.AsNoTracking();
+            IEnumerable<FlashCardFolder> source = _context.FlashCardFolders.AsNoTracking();
 
             if (source == null)
                 return null;
@@ -39,7 +39,7 @@ namespace sync_shared.Persistence.Contexts.Repositories.Persistence
 
         public IEnumerable<FlashCardFolder> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false)
         {
-            var source = _context.FlashCardFolders.AsNoTracking();
+            IEnumerable<FlashCardFolder> source = _context.FlashCardFolders.AsNoTracking();
 
             if (source == null)
                 return null;

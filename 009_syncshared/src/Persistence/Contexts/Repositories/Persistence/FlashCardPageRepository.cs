@@ -20,7 +20,7 @@ namespace sync_shared.Persistence.Contexts.Repositories.Persistence
 
         public IEnumerable<FlashCardPage> ListOrderedByCreationDate(int index, int range, bool ascendant = false)
         {
-            var source = _context.FlashCardPages.AsNoTracking();
+            IEnumerable<FlashCardPage> source = _context.FlashCardPages.AsNoTracking();
 
             if (source == null)
                 return null;
@@ -38,7 +38,7 @@ namespace sync_shared.Persistence.Contexts.Repositories.Persistence
 
         public IEnumerable<FlashCardPage> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false)
         {
-            var source = _context.FlashCardPages.AsNoTracking();
+            IEnumerable<FlashCardPage> source = _context.FlashCardPages.AsNoTracking();
 
             if (source == null)
                 return null;

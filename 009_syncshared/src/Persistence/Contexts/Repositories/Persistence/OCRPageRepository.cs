@@ -26,7 +26,7 @@ namespace sync_shared.Persistence.Contexts.Repositories.Persistence
         /// </summary>
         public IEnumerable<OCRPage> ListOrderedByCreationDate(int index, int range, bool ascendant = false)
         {
-            var models = _context.OCRPages.AsNoTracking();
+            IEnumerable<OCRPage> models = _context.OCRPages.AsNoTracking();
             if (models == null)
             {
                 return null;
@@ -51,7 +51,7 @@ namespace sync_shared.Persistence.Contexts.Repositories.Persistence
         /// </summary>
         public IEnumerable<OCRPage> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false)
         {
-            var models = _context.OCRPages.AsNoTracking();
+            IEnumerable<OCRPage> models = _context.OCRPages.AsNoTracking();
             if (models == null)
             {
                 return null;

@@ -26,7 +26,7 @@ namespace sync_shared.Persistence.Contexts.Repositories.Persistence
         /// </summary>
         public IEnumerable<SearchQuery> ListOrderedByCreationDate(int index, int range, bool ascendant = false)
         {
-            var models = _context.SearchQuerys.AsNoTracking();
+            IEnumerable<SearchQuery> models = _context.SearchQuerys.AsNoTracking();
             if (models == null)
             {
                 return null;

@@ -25,7 +25,7 @@ namespace sync_shared.Persistence.Contexts.Repositories.Persistence
         /// </summary>
         public IEnumerable<SharingDocument> ListOrderedByCreationDate(int index, int range, bool ascendant = false)
         {
-            var models = _context.SharingDocuments.AsNoTracking();
+            IEnumerable<SharingDocument> models = _context.SharingDocuments.AsNoTracking();
             if (models == null)
             {
                 return null;
@@ -49,7 +49,7 @@ namespace sync_shared.Persistence.Contexts.Repositories.Persistence
         /// </summary>
         public IEnumerable<SharingDocument> ListOrderedByUpdatedDate(int index, int range, bool ascendant = false)
         {
-            var models = _context.SharingDocuments.AsNoTracking();
+            IEnumerable<SharingDocument> models = _context.SharingDocuments.AsNoTracking();
             if (models == null)
             {
                 return null;
