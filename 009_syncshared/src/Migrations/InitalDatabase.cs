@@ -794,7 +794,6 @@ namespace sync_shared.Migrations
         /// relies on no table here referencing another; adding such references means reordering
         /// drops children first.
         /// </summary>
-        protected override void Up(MigrationBuilder migrationBuilder) { }
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             migrationBuilder.DropTable("Agendas");
