@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace DryIoc
 {
-    public interface IResolver
+    public interface IResolver : IServiceProvider
     {
         /// <summary>Resolves the service; args are used first for constructor parameters of a matching type.</summary>
         object Resolve(Type serviceType, IfUnresolved ifUnresolved, object[] args);
@@ -110,6 +110,8 @@ namespace DryIoc
             lock (_lock)
                 _registrations.Remove(serviceType);
         }
+
+        public object GetService(Type serviceType) => Resolve(serviceType, IfUnresolved.ReturnDefault, null);
 
         public object Resolve(Type serviceType, IfUnresolved ifUnresolved, object[] args)
         {
