@@ -53,6 +53,7 @@ namespace sync_shared.Services.OpenAPI.v4
 
     public partial class FirstScanDTO
     {
+        public int PaperId { get; set; }
     }
 
     public partial class LastScanDTO
