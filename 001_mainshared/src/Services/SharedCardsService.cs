@@ -181,7 +181,7 @@ namespace main_shared.Services
                             PagesCount = card.PagesCount,
                             Title = card.Title,
                             CardFolderId = card.CardFolderId,
-                            Pages = pages.ToList()
+                            Pages = pages.ToList<CardPageDTO>()
                         };
                         cardBrowsing.Add(newCardBrowsing);
                     }
