@@ -6,6 +6,7 @@ using mobile_handler.Domain.Models.Attributes;
 using search_shared.SearchFullText;
 using sync_shared.Domain.Models;
 using sync_shared.Domain.Services;
+using sync_shared.Services.OpenAPI.v1;
 
 namespace Meldaza.Tests.Main
 {

@@ -1,7 +1,6 @@
 using System.Text;
 using DryIoc;
 using http_shared.Domain.Services;
-using http_shared.Services;
 using main_shared.Services;
 using mixpanel_shared.Domain.Services;
 using mixpanel_shared.Services;
@@ -14,8 +13,8 @@ namespace Meldaza.Tests.Main
 {
     /// <summary>
     /// A signed-in user, offline, with a fresh database: the platform handlers the host registers,
-    /// the account client holding the user's tokens, then SharedIOCContainerService's own
-    /// RegisterServicesAfterAuthentification.
+    /// SharedIOCContainerService's RegisterServicesBeforeAuthentification, the account client
+    /// given the user's tokens, then its RegisterServicesAfterAuthentification.
     /// </summary>
     public sealed class MainSession : IDisposable
     {
@@ -30,8 +29,8 @@ namespace Meldaza.Tests.Main
             Container.RegisterInstance<IMobilePlatformHandler>(Platform);
             Container.RegisterInstance<IAppFormsViewHandler>(new FormsView());
             Container.RegisterInstance<IAnalyticService>(new AnalyticService(Platform));
-            var account = new HttpClientAccount(new HttpClient(), Container);
-            Container.RegisterInstance<IHttpClientAccount>(account);
+            Ioc.RegisterServicesBeforeAuthentification().GetAwaiter().GetResult();
+            var account = Container.Resolve<IHttpClientAccount>();
             string payload = Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"sub\":\"" + UserId + "\"}")).TrimEnd('=').Replace('+', '-').Replace('/', '_');
             account.UpdateAccountTokens("user@example.org", "e30." + payload + ".sig", "refresh", "meldaza", false);
 
