@@ -59,7 +59,7 @@ namespace Meldaza.Tests.Main
             var home = s.Get<ISharedMainPageService>();
             var science = await home.CreateHomeItem(new HomeItemDTO { Title = "Science", HomeTypeDef = HomeItemType.NoteFolder });
             var biology = await home.CreateHomeItem(new HomeItemDTO { Title = "Biology", HomeTypeDef = HomeItemType.NoteFolder });
-            await AddNote(s, biology.HomeItemId, "Cells");
+            var cells = await AddNote(s, biology.HomeItemId, "Cells");
 
             Assert.True(await home.UpdateHomeItemTitle(biology, "Botany"));
             Assert.Equal("Botany", (await home.GetHomeItemById(biology.HomeItemId, HomeItemType.NoteFolder)).Title);
@@ -70,12 +70,14 @@ namespace Meldaza.Tests.Main
 
             Assert.Empty(await home.DeleteListOfHomeItems(new[] { biology }));
             Assert.DoesNotContain(await home.ListOfHomeItemsInFolder(science), i => i.HomeItemId == biology.HomeItemId);
-            var trashed = (await home.ListOfDeletedHomeItems()).Where(i => i.HomeItemId == biology.HomeItemId).ToList();
-            Assert.Single(trashed);
+            // The trash lists the folder's note; restoring it brings its folder back too.
+            var trashed = Assert.Single(await home.ListOfDeletedHomeItems(), i => i.HomeItemId == cells.Id);
 
-            Assert.Empty(await s.Get<ISharedTrashService>().RestoreAsync(trashed));
+            Assert.Empty(await s.Get<ISharedTrashService>().RestoreAsync(new[] { trashed }));
+            Assert.DoesNotContain(await home.ListOfDeletedHomeItems(), i => i.HomeItemId == cells.Id);
+            var restored = await home.GetHomeItemById(cells.Id, HomeItemType.Note);
+            Assert.Equal(biology.HomeItemId, (await home.GetHomeItemParentFolder(restored)).HomeItemId);
             Assert.Contains(await home.ListOfHomeItemsInFolder(science), i => i.HomeItemId == biology.HomeItemId && i.Title == "Botany");
-            Assert.DoesNotContain(await home.ListOfDeletedHomeItems(), i => i.HomeItemId == biology.HomeItemId);
         }
 
         private static async Task<(FlashCardFolder, List<FlashCard>)> AddDeck(MainSession s, int cards)
@@ -118,9 +120,11 @@ namespace Meldaza.Tests.Main
             Assert.True(await revision.RegisterFlashCardForRevisionToGoodAnswer(resumed.Id));
             Assert.True(await revision.EndFlashCardForRevisionSession(folder.Id));
 
-            // The next session holds the card answered wrongly, due at index 1.
-            var next = Assert.Single(await revision.StartFlashCardForRevisionSession(folder.Id));
-            Assert.Equal(session[1].Id, next.Id);
+            // The next session starts at index 1, where the wrong card is due, and fills up to the
+            // session size with the cards due at index 2.
+            var next = (await revision.StartFlashCardForRevisionSession(folder.Id)).ToList();
+            Assert.Equal(3, next.Count);
+            Assert.Equal(1, next.Single(c => c.Id == session[1].Id).SessionBox);
         }
 
         [Fact]
