@@ -62,7 +62,10 @@ namespace Rg.Plugins.Popup.Pages
             set => SetValue(AnimationProperty, value);
         }
 
-        // A popup is no modal page: unless it handles the back key itself, the key closes it.
+        /// <summary>
+        /// Not handled here: the popup stack removes the popup (Popup.SendBackPressed). A page's
+        /// default would pop a modal page of the page navigation instead.
+        /// </summary>
         protected override bool OnBackButtonPressed() => false;
     }
 }
