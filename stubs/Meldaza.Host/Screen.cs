@@ -180,7 +180,12 @@ namespace Meldaza.Host
                     foreach (var item in source)
                     {
                         var view = ItemView(items, item);
-                        if (items is CarouselView carousel && !Equals(carousel.CurrentItem, item)) { Line(sb, depth + 1, item, "item (not shown)"); continue; }
+                        // A carousel shows one item at a time; tapping another swipes to it.
+                        if (items is CarouselView carousel && !Equals(carousel.CurrentItem ?? source.ElementAtOrDefault(carousel.Position), item))
+                        {
+                            Line(sb, depth + 1, new ItemRef(items, item), "item (not shown)");
+                            continue;
+                        }
                         if (items is SelectableItemsView { SelectionMode: not SelectionMode.None } sel) Line(sb, depth + 1, new ItemRef(items, item), IsSelected(sel, item) ? "item (selected)" : "item");
                         else Line(sb, depth + 1, null, "item");
                         if (view != null) Walk(view, depth + 2, sb);
