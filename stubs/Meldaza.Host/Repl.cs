@@ -63,14 +63,15 @@ namespace Meldaza.Host
             while (true)
             {
                 Settle();
-                if (print || printed != _screen.Signature)
+                // While the device asks (the sign-in browser is open), the app is not on the screen.
+                if (_prompt == null && (print || printed != _screen.Signature))
                 {
                     output.Write(_screen.Print());
                     output.Flush();
                     printed = _screen.Signature;
                 }
                 string line = null;
-                _loop.RunUntil(() => lines.TryTake(out line) || lines.IsCompleted || printed != _screen.Signature, TimeSpan.FromDays(1));
+                _loop.RunUntil(() => lines.TryTake(out line) || lines.IsCompleted || (_prompt == null && printed != _screen.Signature), TimeSpan.FromDays(1));
                 print = false;
                 if (line == null)
                 {
@@ -84,6 +85,7 @@ namespace Meldaza.Host
                     _prompt = null;
                     output.WriteLine("> " + line);
                     answer.SetResult(line);
+                    print = true;
                     continue;
                 }
                 output.WriteLine("> " + line);
