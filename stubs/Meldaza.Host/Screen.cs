@@ -103,12 +103,20 @@ namespace Meldaza.Host
             }
             if (chain.OfType<NavigationPage>().Any(n => n.Navigation.NavigationStack.Count > 1)) sb.Append("   (back)\n");
             foreach (var tool in chain.SelectMany(p => p.ToolbarItems))
-                Line(sb, 0, tool, "tool [" + (tool.Text ?? tool.IconImageSource?.ToString()) + "]");
+                Line(sb, 0, tool, "tool [" + (string.IsNullOrEmpty(tool.Text) ? Describe(tool.IconImageSource) : tool.Text) + "]");
             Walk(page, 0, sb);
             return sb.ToString();
         }
 
         private static string Describe(Page p) => string.IsNullOrEmpty(p.Title) ? p.GetType().Name : $"{p.GetType().Name} \"{p.Title}\"";
+
+        // An icon drawn from a font has no readable text: its file or kind names it.
+        private static string Describe(ImageSource source) => source switch
+        {
+            FileImageSource file => file.File,
+            null => "",
+            _ => "icon"
+        };
 
         private void Line(StringBuilder sb, int depth, object target, string text)
         {
@@ -141,10 +149,10 @@ namespace Meldaza.Host
                     Line(sb, depth, search, $"search \"{search.Text}\" ({search.Placeholder}){off}");
                     return;
                 case Button button:
-                    Line(sb, depth, button, "button [" + button.Text + "]" + off);
+                    Line(sb, depth, button, "button [" + (string.IsNullOrEmpty(button.Text) ? Describe(button.ImageSource) : button.Text) + "]" + off);
                     return;
                 case ImageButton imageButton:
-                    Line(sb, depth, imageButton, "button [" + imageButton.Source + "]" + off);
+                    Line(sb, depth, imageButton, "button [" + Describe(imageButton.Source) + "]" + off);
                     return;
                 case Switch toggle:
                     Line(sb, depth, toggle, "switch " + (toggle.IsToggled ? "on" : "off") + off);
