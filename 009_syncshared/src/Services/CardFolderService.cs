@@ -349,11 +349,12 @@ namespace sync_shared.Services {
                 DateTimeOffset lastUpdatedDate = (await _trackTable.GetTableTrackerAsync(_typeOfTable)).UpdatedAt;
                 while(bContinue) {
                     IEnumerable<TrackOperation> trackOps = _trackOperation.ListOrderByUpdate(_typeOfTable, range);
-                    // The push loop ends only on an empty operation list or on cancellation, which
-                    // is checked after each operation.
+                    // The push loop ends on an empty operation list, on cancellation, which is
+                    // checked after each operation, or on a batch the remote took none of.
                     if (trackOps == null || (trackOps != null && trackOps.Count() == 0)) {
                         bContinue = false;
                     } else {
+                        int iBatchStart = iTotalNumber;
                         foreach (TrackOperation opPending in trackOps) {
                             if (opPending.OpType == OperationType.OP_ADD) {
                                 CardFolder item = await _cardFolderRepository.GetByIdAsync(opPending.ItemId);
@@ -390,6 +391,9 @@ namespace sync_shared.Services {
                             if (token.IsCancellationRequested) {
                                 bContinue = false;
                             }
+                        }
+                        if (iTotalNumber == iBatchStart) {
+                            bContinue = false;
                         }
                     }
                 }
