@@ -28,9 +28,9 @@ namespace sync_shared.Persistence.Remote
         /// after a 401 is used by the next call. Read by name: IHttpClientAccount of http_shared
         /// carries AccessToken with the sign-in part.
         /// </summary>
-        protected string AccessToken()
+        protected Task<string> AccessToken()
         {
-            return _httpClientAccount?.GetType().GetProperty("AccessToken")?.GetValue(_httpClientAccount) as string;
+            return Task.FromResult(_httpClientAccount?.GetType().GetProperty("AccessToken")?.GetValue(_httpClientAccount) as string);
         }
     }
 
