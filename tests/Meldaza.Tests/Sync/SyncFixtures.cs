@@ -56,6 +56,8 @@ namespace Meldaza.Tests.Sync
                 case nameof(IHttpClientAccount.TryAuthentificateOrDisconnect):
                     SignInRenewals++;
                     return Task.CompletedTask;
+                case nameof(IHttpClientAccount.RefreshTokenOfApiAsync):
+                    return Task.FromResult("token-of-ann");
                 default:
                     return targetMethod.ReturnType.IsValueType ? Activator.CreateInstance(targetMethod.ReturnType) : null;
             }
@@ -76,6 +78,7 @@ namespace Meldaza.Tests.Sync
         public string Url { get; }
         public Func<string, string, (int, string)?> Answer;
         public readonly List<string> Requests = new();
+        public string Authorization;
 
         public TestServer()
         {
@@ -130,6 +133,7 @@ namespace Meldaza.Tests.Sync
                 var route = request.Url.AbsolutePath.Trim('/');
                 lock (Requests)
                     Requests.Add(request.HttpMethod + " " + route);
+                Authorization = request.Headers["Authorization"];
                 (int, string) answer;
                 try
                 {

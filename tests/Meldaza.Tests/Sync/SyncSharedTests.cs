@@ -174,6 +174,7 @@ namespace Meldaza.Tests.Sync
             Assert.True(granted.Success);
             Assert.Equal(("img1", "http://127.0.0.1/images?sig=1"), (granted.Item.Id, granted.Item.UrlToken));
             Assert.Equal("GET api/v2/BlobImage/img1/read", server.Requests.Last());
+            Assert.Equal("Bearer token-of-ann", server.Authorization);
 
             server.Answer = (method, route) => (400, "{\"statusCode\":400,\"message\":\"Id already used\"}");
             var refused = await images.SetBlobImageWriteContainerTokenAsync("img1");

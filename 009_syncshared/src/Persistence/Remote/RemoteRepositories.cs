@@ -11,43 +11,19 @@ using System.Threading.Tasks;
 namespace sync_shared.Persistence.Remote
 {
     /// <summary>
-    /// What every remote repository holds: the signed-in account, whose bearer token goes with
-    /// each call.
-    /// </summary>
-    public abstract class RemoteRepository
-    {
-        protected readonly IHttpClientAccount _httpClientAccount;
-
-        protected RemoteRepository(IHttpClientAccount httpClientAccount)
-        {
-            _httpClientAccount = httpClientAccount;
-        }
-
-        /// <summary>
-        /// The account's access token, read when each request goes out so that a token renewed
-        /// after a 401 is used by the next call. Read by name: IHttpClientAccount of http_shared
-        /// carries AccessToken with the sign-in part.
-        /// </summary>
-        protected Task<string> AccessToken()
-        {
-            return Task.FromResult(_httpClientAccount?.GetType().GetProperty("AccessToken")?.GetValue(_httpClientAccount) as string);
-        }
-    }
-
-    /// <summary>
     /// One table of the data API (v1): its change feed, its items, and add, update and delete,
     /// each answered with the server's change marker. The items come back as the local model
     /// (T), which is the table's DTO plus local-only fields.
     /// </summary>
-    public class TableRemoteRepository<T> : RemoteRepository where T : class, IItemDTO
+    public class TableRemoteRepository<T> where T : class, IItemDTO
     {
         private readonly DataAPI _dataAPI;
         private readonly string _table;
 
-        public TableRemoteRepository(string table, string baseUrl, IHttpClientAccount httpClientAccount) : base(httpClientAccount)
+        public TableRemoteRepository(string table, string baseUrl, IHttpClientAccount httpClientAccount)
         {
             _table = table;
-            _dataAPI = new DataAPI(baseUrl, AccessToken);
+            _dataAPI = new DataAPI(baseUrl, httpClientAccount.RefreshTokenOfApiAsync, httpClientAccount.IdentityHttpClient, httpClientAccount.HttpPolicyAsync);
         }
 
         public async Task<IEnumerable<T>> ListItemsAsync(Nullable<DateTimeOffset> lastUpdate, Nullable<int> milSeconds, Nullable<int> index, Nullable<int> range)
@@ -222,13 +198,13 @@ namespace sync_shared.Persistence.Remote
     /// <summary>
     /// The server's news, read per locale; a click is the only write.
     /// </summary>
-    public class GlobalNotificationRemoteRepository : RemoteRepository, IGlobalNotificationRemoteRepository
+    public class GlobalNotificationRemoteRepository : IGlobalNotificationRemoteRepository
     {
         private readonly DataAPI _dataAPI;
 
-        public GlobalNotificationRemoteRepository(string baseUrl, IHttpClientAccount httpClientAccount) : base(httpClientAccount)
+        public GlobalNotificationRemoteRepository(string baseUrl, IHttpClientAccount httpClientAccount)
         {
-            _dataAPI = new DataAPI(baseUrl, AccessToken);
+            _dataAPI = new DataAPI(baseUrl, httpClientAccount.RefreshTokenOfApiAsync, httpClientAccount.IdentityHttpClient, httpClientAccount.HttpPolicyAsync);
         }
 
         private static string Table(string locale)

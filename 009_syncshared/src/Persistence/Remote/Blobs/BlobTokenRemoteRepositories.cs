@@ -9,13 +9,13 @@ namespace sync_shared.Persistence.Remote.Blobs
     /// <summary>
     /// The blob-token API (v2) behind the blob token services, one repository per kind of blob.
     /// </summary>
-    public abstract class BlobTokenRemoteRepository : RemoteRepository
+    public abstract class BlobTokenRemoteRepository
     {
         protected readonly BlobAPI _blobAPI;
 
-        protected BlobTokenRemoteRepository(string baseUrl, IHttpClientAccount httpClientAccount) : base(httpClientAccount)
+        protected BlobTokenRemoteRepository(string baseUrl, IHttpClientAccount httpClientAccount)
         {
-            _blobAPI = new BlobAPI(baseUrl, AccessToken);
+            _blobAPI = new BlobAPI(baseUrl, httpClientAccount.RefreshTokenOfApiAsync, httpClientAccount.IdentityHttpClient, httpClientAccount.HttpPolicyAsync);
         }
     }
 

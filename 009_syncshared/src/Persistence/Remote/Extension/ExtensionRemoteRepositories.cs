@@ -9,13 +9,13 @@ namespace sync_shared.Persistence.Remote.Extension
     /// The default folder of a colour, asked of the extension API (v4); the answer's Id is the
     /// server's folder.
     /// </summary>
-    public class DefaultFolderRemoteRepository : RemoteRepository, IDefaultFolderRemoteRepository
+    public class DefaultFolderRemoteRepository : IDefaultFolderRemoteRepository
     {
         private readonly ExtensionAPI _extensionAPI;
 
-        public DefaultFolderRemoteRepository(string baseUrl, IHttpClientAccount httpClientAccount) : base(httpClientAccount)
+        public DefaultFolderRemoteRepository(string baseUrl, IHttpClientAccount httpClientAccount)
         {
-            _extensionAPI = new ExtensionAPI(baseUrl, AccessToken);
+            _extensionAPI = new ExtensionAPI(baseUrl, httpClientAccount.RefreshTokenOfApiAsync, httpClientAccount.IdentityHttpClient, httpClientAccount.HttpPolicyAsync);
         }
 
         public Task<LastUpdateDTO> GetDefaultNoteFolderAsync(ColorFolderDTO dto)
@@ -37,13 +37,13 @@ namespace sync_shared.Persistence.Remote.Extension
     /// <summary>
     /// The user's profile, scan CRM, survey and votes on the extension API (v4).
     /// </summary>
-    public class UserProfileRemoteRepository : RemoteRepository, IUserProfileRemoteRepository
+    public class UserProfileRemoteRepository : IUserProfileRemoteRepository
     {
         private readonly ExtensionAPI _extensionAPI;
 
-        public UserProfileRemoteRepository(string baseUrl, IHttpClientAccount httpClientAccount) : base(httpClientAccount)
+        public UserProfileRemoteRepository(string baseUrl, IHttpClientAccount httpClientAccount)
         {
-            _extensionAPI = new ExtensionAPI(baseUrl, AccessToken);
+            _extensionAPI = new ExtensionAPI(baseUrl, httpClientAccount.RefreshTokenOfApiAsync, httpClientAccount.IdentityHttpClient, httpClientAccount.HttpPolicyAsync);
         }
 
         public Task<UserProfileDTO> GetUserProfileAsync()
