@@ -329,7 +329,7 @@ namespace sync_shared.Services
                             if (opPending.OpType == OperationType.OP_ADD)
                             {
                                 T item = await _repository.GetByIdAsync(opPending.ItemId);
-                                if (await _PushAddAsync(opPending, item))
+                                if (await _PushItemAsync(opPending, item, OperationType.OP_ADD))
                                 {
                                     iBatchNumber++;
                                 }
@@ -342,14 +342,14 @@ namespace sync_shared.Services
                                 // operation is dropped.
                                 if (item != null && item.LastUpdatedDate > lastUpdatedDate)
                                 {
-                                    if (await _PushUpdateAsync(opPending, item))
+                                    if (await _PushItemAsync(opPending, item, OperationType.OP_UPDATE))
                                     {
                                         iBatchNumber++;
                                     }
                                 }
                                 else
                                 {
-                                    await _PushUpdateAsync(opPending, null);
+                                    await _PushItemAsync(opPending, null, OperationType.OP_UPDATE);
                                 }
                             }
 
@@ -412,38 +412,19 @@ namespace sync_shared.Services
             return index;
         }
 
-        private async Task<bool> _PushAddAsync(TrackOperation opPending, T item)
+        /// <summary>
+        /// Sends an added or updated item; without a local item there is nothing to send, and the
+        /// operation is dropped.
+        /// </summary>
+        private async Task<bool> _PushItemAsync(TrackOperation opPending, T item, OperationType opType)
         {
             bool bDone = false;
             if (item != null)
             {
                 try
                 {
-                    LastUpdate result = await _remoteRepository.AddItemAsync(item);
-                    bDone = await _PushedAsync(opPending, item, result, OperationType.OP_ADD);
-                }
-                catch (Exception ex)
-                {
-                    await _PushFailedAsync(opPending, ex);
-                }
-            }
-            else
-            {
-                await _trackOperation.Remove(opPending.Id);
-            }
-            await _unitwork.CompleteAsync();
-            return bDone;
-        }
-
-        private async Task<bool> _PushUpdateAsync(TrackOperation opPending, T item)
-        {
-            bool bDone = false;
-            if (item != null)
-            {
-                try
-                {
-                    LastUpdate result = await _remoteRepository.UpdateItemAsync(item);
-                    bDone = await _PushedAsync(opPending, item, result, OperationType.OP_UPDATE);
+                    LastUpdate result = opType == OperationType.OP_ADD ? await _remoteRepository.AddItemAsync(item) : await _remoteRepository.UpdateItemAsync(item);
+                    bDone = await _PushedAsync(opPending, item, result, opType);
                 }
                 catch (Exception ex)
                 {
