@@ -8,17 +8,18 @@ namespace sync_shared.Domain.Models.Attributes
         BLOB_UNKOWN,
         BLOB_JPG,
         BLOB_PNG,
-        // Names main_shared uses: jpg images, png layers, and the kinds of page image
+        // Names main_shared uses: jpg images, png layers, and the kinds of page image, which are
+        // jpg files too (FileAggregation names them .jpg; the blob sync uploads only JPG and PNG)
         ImageJpg = BLOB_JPG,
         IMAGEJPG = BLOB_JPG,
         ImagePng = BLOB_PNG,
         IMAGEPNG = BLOB_PNG,
         Layer = BLOB_PNG,
-        Thumbnail = 3,
-        Document,
-        Drawing,
-        NotePageImage,
-        CardPage,
-        FlashCardPage
+        Thumbnail = BLOB_JPG,
+        Document = BLOB_JPG,
+        Drawing = BLOB_JPG,
+        NotePageImage = BLOB_JPG,
+        CardPage = BLOB_JPG,
+        FlashCardPage = BLOB_JPG
     }
 }
