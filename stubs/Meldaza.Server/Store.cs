@@ -175,7 +175,7 @@ namespace Meldaza.Server
         public void Mail(string to, string subject, string body)
         {
             var text = $"--- {DateTimeOffset.UtcNow:o}\nTo: {to}\nSubject: {subject}\n{body}\n";
-            lock (_mailPath)
+            lock (_lock)
                 File.AppendAllText(_mailPath, text);
             _logger.LogInformation("mail to {To}: {Subject}: {Body}", to, subject, body);
         }

@@ -35,7 +35,11 @@ namespace Meldaza.Server
             return range.HasValue ? rows.Take(Math.Max(range.Value, 0)) : rows;
         }
 
-        private static IResult Item(Row row) => Results.Text(row.Item.ToJsonString(), "application/json");
+        private static readonly System.Text.Json.JsonSerializerOptions Plain = new() { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+        private static IResult Item(Row row) => Results.Text(row.Item.ToJsonString(Plain), "application/json");
+
+        private static IResult Items(IEnumerable<KeyValuePair<string, Row>> rows) => Results.Text(new JsonArray(rows.Select(p => p.Value.Item.DeepClone()).ToArray()).ToJsonString(Plain), "application/json");
 
         public static void Map(WebApplication app, Store store, Blobs blobs)
         {
@@ -55,7 +59,7 @@ namespace Meldaza.Server
                 Results.Json(After(rows, lastUpdate, milSeconds, index, range).Select(p => Marker(p.Key, p.Value)).ToList())));
 
             data.MapGet("/{table}", (HttpContext context, string table, string lastUpdate, int? milSeconds, int? index, int? range) => OnTable(context, table, rows =>
-                Results.Text(new JsonArray(After(rows.Where(p => !p.Value.Deleted), lastUpdate, milSeconds, index, range).Select(p => p.Value.Item.DeepClone()).ToArray()).ToJsonString(), "application/json")));
+                Items(After(rows.Where(p => !p.Value.Deleted), lastUpdate, milSeconds, index, range))));
 
             data.MapGet("/{table}/{id}", (HttpContext context, string table, string id) => OnTable(context, table, rows =>
                 rows.TryGetValue(id, out var row) && !row.Deleted ? Item(row) : Fail(404, "Id incorrect")));
@@ -111,7 +115,7 @@ namespace Meldaza.Server
             news.MapGet("/lastops", (HttpContext context, string locale, string lastUpdate, int? milSeconds, int? index, int? range) => OnNews(context, locale, rows =>
                 Results.Json(After(rows, lastUpdate, milSeconds, index, range).Select(p => Marker(p.Key, p.Value)).ToList())));
             news.MapGet("", (HttpContext context, string locale, string lastUpdate, int? milSeconds, int? index, int? range) => OnNews(context, locale, rows =>
-                Results.Text(new JsonArray(After(rows.Where(p => !p.Value.Deleted), lastUpdate, milSeconds, index, range).Select(p => p.Value.Item.DeepClone()).ToArray()).ToJsonString(), "application/json")));
+                Items(After(rows.Where(p => !p.Value.Deleted), lastUpdate, milSeconds, index, range))));
             news.MapGet("/{id}", (HttpContext context, string locale, string id) => OnNews(context, locale, rows =>
                 rows.TryGetValue(id, out var row) && !row.Deleted ? Item(row) : Fail(404, "Id incorrect")));
             news.MapPost("/{id}/click", (HttpContext context, string locale, string id) => OnNews(context, locale, rows =>
@@ -141,7 +145,8 @@ namespace Meldaza.Server
                         state.News[locale.Key] = rows = new();
                     foreach (var item in locale.Value.AsArray().Select(p => p.AsObject()))
                     {
-                        var id = (string)item["id"] ?? Guid.NewGuid().ToString();
+                        // An item without an id gets one from its content, the same at every start.
+                        var id = (string)item["id"] ?? new Guid(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(locale.Key + item.ToJsonString()))).ToString();
                         if (rows.ContainsKey(id))
                             continue;
                         var now = store.Now();
