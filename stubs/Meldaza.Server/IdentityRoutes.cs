@@ -416,7 +416,7 @@ namespace Meldaza.Server
                 });
             }
 
-            object Contact(int status, string id, string name) => new { contactStatus = status, contactID = id, pseudoName = name, contact = new { contactID = id, pseudoName = name } };
+            object Contact(int status, string id, string name) => new { contactStatus = status, contactID = id, pseudoName = name };
 
             api.MapGet("/list", (HttpContext context) => AsUser(context, false, (state, user) =>
                 Results.Json(user.Contacts.Select(p => new { contactID = p.Key, pseudoName = p.Value }))));
