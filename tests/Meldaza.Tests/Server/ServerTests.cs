@@ -48,6 +48,7 @@ namespace Meldaza.Tests.Server
             Environment.SetEnvironmentVariable("MELDAZA_SERVER_URL", null);
             Environment.SetEnvironmentVariable("HOME", _home);
             _app.StopAsync().GetAwaiter().GetResult();
+            Directory.Delete(Folder, true);
         }
     }
 
