@@ -27,7 +27,7 @@ namespace Meldaza.Host
 #if WITH_APP
             new Platform.MainActivity(device, repl, screen).OnCreate();
 #endif
-            repl.Run(Console.In, Console.Out);
+            repl.Run(Console.In, Console.Out, Console.IsInputRedirected);
             screen.SendDisappearingAll();
         }
     }

@@ -48,7 +48,8 @@ namespace Meldaza.Host
             while (before != _screen.Signature);
         }
 
-        public void Run(TextReader input, TextWriter output)
+        /// <summary>Runs the commands read; each is written back before its effect when they come from a pipe (a terminal shows them as typed).</summary>
+        public void Run(TextReader input, TextWriter output, bool echo)
         {
             var lines = new BlockingCollection<string>();
             new Thread(() =>
@@ -83,12 +84,12 @@ namespace Meldaza.Host
                 {
                     var answer = _prompt;
                     _prompt = null;
-                    output.WriteLine("> " + line);
+                    if (echo) output.WriteLine("> " + line);
                     answer.SetResult(line);
                     print = true;
                     continue;
                 }
-                output.WriteLine("> " + line);
+                if (echo) output.WriteLine("> " + line);
                 var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length == 0) continue;
                 try
