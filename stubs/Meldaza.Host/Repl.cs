@@ -34,6 +34,9 @@ namespace Meldaza.Host
             _screen = screen;
         }
 
+        /// <summary>Runs each time the UI has settled (the device shows what the app handed it).</summary>
+        public Action OnSettled = () => { };
+
         /// <summary>Runs work until the UI has settled, sending the page lifecycle as the screen changes.</summary>
         public void Settle()
         {
@@ -46,6 +49,7 @@ namespace Meldaza.Host
                 _loop.RunUntilIdle(Quiet, MaxWait);
             }
             while (before != _screen.Signature);
+            OnSettled();
         }
 
         /// <summary>Runs the commands read; each is written back before its effect when they come from a pipe (a terminal shows them as typed).</summary>

@@ -69,6 +69,16 @@ namespace Meldaza.Host.Platform
                 _camera.Close();
                 return true;
             };
+            _repl.OnSettled = () =>
+            {
+                // What went to other apps is shown; what went to the analytics and push services is logged.
+                while (Xamarin.Essentials.Share.Recorded.TryDequeue(out var shared)) Console.WriteLine("[device] shared " + shared);
+                while (Xamarin.Essentials.Launcher.Recorded.TryDequeue(out var opened)) Console.WriteLine("[device] open " + opened);
+                var log = new List<string>();
+                while (Mixpanel.MixpanelClient.Recorded.TryDequeue(out var tracked)) log.Add("analytics " + tracked);
+                while (OneSignalSDK.Xamarin.OneSignal.Recorded.TryDequeue(out var pushed)) log.Add("push " + pushed);
+                if (log.Count > 0) File.AppendAllLines(Path.Combine(_device, "services.log"), log);
+            };
             _screen.TapOther = target => OnNotificationTapped(((sync_shared.Domain.Models.Base.LocalNotification)target).Id);
             return app;
         }
