@@ -12,6 +12,9 @@ namespace Meldaza
     [XamlFilePath("Views/Onboarding/ActivationCodePage.xaml")]
     public partial class ActivationCodePage : ContentPageBase
     {
+        // The digit box as ActivationCodePage.2 asks for it: new DataTemplate(LoadDataTemplate).
+        private object LoadDataTemplate() => CreateDigitTemplate().CreateContent();
+
         // Template for a single digit box of the activation code display.
         private DataTemplate CreateDigitTemplate()
         {

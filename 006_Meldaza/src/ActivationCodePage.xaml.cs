@@ -6,10 +6,12 @@ namespace Meldaza
 {
     public partial class ActivationCodePage : ContentPageBase
     {
+#if ACTIVATION_CODE_PAGE_XAML // the constructor stands in ActivationCodePage.2, which builds the page in code
         public ActivationCodePage()
         {
             InitializeComponent();
         }
+#endif
 
         private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {

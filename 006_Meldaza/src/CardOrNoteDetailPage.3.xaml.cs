@@ -6,8 +6,22 @@ namespace Meldaza
 {
     public partial class CardOrNoteDetailPage : ContentPageBase
     {
+        // The named elements InitializeComponent (CardOrNoteDetailPage.2) builds.
+        private CardOrNoteDetailPage Root;
+        private Grid cardOrNoteGrid;
+        private BoxView cardOrNoteBoxView;
+        private ExtendedCarouselView cardOrNoteDetailCarouselView;
+        private Frame cardOrNoteBottomPageCount;
+        private Span PositionSpan;
+        private Span TotalSpan;
+        private UXDivers.Grial.CardView bottomCardView;
+
+        // The carousel item, portrait and landscape alike (CardOrNoteDetailPage.2).
         private sealed partial class gm
         {
+            internal object[] parentValues;
+            internal CardOrNoteDetailPage root;
+
             internal object LoadDataTemplate()
             {
                 // May be null, which leaves the bindings that use root as source without a source.

@@ -34,6 +34,7 @@ namespace Meldaza
             await CompletionSource.Task;
         }
 
+        [System.Runtime.CompilerServices.OverloadResolutionPriority(1)] // ClosePopupAsync(null) closes with no result
         public async Task ClosePopupAsync(TResult result = default)
         {
             // Cleared before popping, so the Disappearing call raised by the pop does not complete

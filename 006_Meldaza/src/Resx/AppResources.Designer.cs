@@ -6945,5 +6945,734 @@ namespace Meldaza.Resx {
                 return ResourceManager.GetString("WithReminderFolderName", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete.
+        /// </summary>
+        internal static string AcceptDeleteMessage {
+            get {
+                return ResourceManager.GetString("AcceptDeleteMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Calendar.
+        /// </summary>
+        internal static string AccountOptionsPageCalendar {
+            get {
+                return ResourceManager.GetString("AccountOptionsPageCalendar", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Disconnect.
+        /// </summary>
+        internal static string AccountOptionsPageCalendarDisconnect {
+            get {
+                return ResourceManager.GetString("AccountOptionsPageCalendarDisconnect", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please restart the app to apply the new language..
+        /// </summary>
+        internal static string AccountOptionsPageRestartAppMessage {
+            get {
+                return ResourceManager.GetString("AccountOptionsPageRestartAppMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Restart the app.
+        /// </summary>
+        internal static string AccountOptionsPageRestartAppTitle {
+            get {
+                return ResourceManager.GetString("AccountOptionsPageRestartAppTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The reminder time could not be saved. Please try again..
+        /// </summary>
+        internal static string AccountPreferencesPageRemindToScanTimeAlertMessage {
+            get {
+                return ResourceManager.GetString("AccountPreferencesPageRemindToScanTimeAlertMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reminder time.
+        /// </summary>
+        internal static string AccountPreferencesPageRemindToScanTimeAlertTitle {
+            get {
+                return ResourceManager.GetString("AccountPreferencesPageRemindToScanTimeAlertTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your reminder time has been saved..
+        /// </summary>
+        internal static string AccountPreferencesPageRemindToScanTimeSuccessAlertMessage {
+            get {
+                return ResourceManager.GetString("AccountPreferencesPageRemindToScanTimeSuccessAlertMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OK.
+        /// </summary>
+        internal static string AlertOk {
+            get {
+                return ResourceManager.GetString("AlertOk", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Assign a category shared with your contacts to this item first..
+        /// </summary>
+        internal static string AlertPopupPageMessageShareCardNoteWithContacts {
+            get {
+                return ResourceManager.GetString("AlertPopupPageMessageShareCardNoteWithContacts", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Share with contacts.
+        /// </summary>
+        internal static string AlertPopupPageTitleShareCardNoteWithContacts {
+            get {
+                return ResourceManager.GetString("AlertPopupPageTitleShareCardNoteWithContacts", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Restore.
+        /// </summary>
+        internal static string AlertUnTrash {
+            get {
+                return ResourceManager.GetString("AlertUnTrash", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The attachment could not be added to the event..
+        /// </summary>
+        internal static string CalendarPageErrorAddingAttachment {
+            get {
+                return ResourceManager.GetString("CalendarPageErrorAddingAttachment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cancel.
+        /// </summary>
+        internal static string Cancel {
+            get {
+                return ResourceManager.GetString("Cancel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The card reminder has been deleted..
+        /// </summary>
+        internal static string CardDeleteReminderSuccessToast {
+            get {
+                return ResourceManager.GetString("CardDeleteReminderSuccessToast", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Folder name.
+        /// </summary>
+        internal static string CardOrNoteFolderPageAddFolder {
+            get {
+                return ResourceManager.GetString("CardOrNoteFolderPageAddFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New folder.
+        /// </summary>
+        internal static string CardOrNoteFolderPageAddNoteFolder {
+            get {
+                return ResourceManager.GetString("CardOrNoteFolderPageAddNoteFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No pages yet.
+        /// </summary>
+        internal static string CardOrNoteProgressRevisionPageWithoutPageTitle {
+            get {
+                return ResourceManager.GetString("CardOrNoteProgressRevisionPageWithoutPageTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to There is nothing in this folder to show progress for yet..
+        /// </summary>
+        internal static string CardOrNoteProgressRevisionPageWithoutPageTxt {
+            get {
+                return ResourceManager.GetString("CardOrNoteProgressRevisionPageWithoutPageTxt", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please confirm that you want to delete this item..
+        /// </summary>
+        internal static string ConfirmationPleaseConfirmDeleteItem {
+            get {
+                return ResourceManager.GetString("ConfirmationPleaseConfirmDeleteItem", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to delete this reminder?.
+        /// </summary>
+        internal static string ContextActionMenuDeleteConfirmation {
+            get {
+                return ResourceManager.GetString("ContextActionMenuDeleteConfirmation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The deck reminder has been deleted..
+        /// </summary>
+        internal static string DeckDeleteReminderSuccessToast {
+            get {
+                return ResourceManager.GetString("DeckDeleteReminderSuccessToast", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to delete this diary page?.
+        /// </summary>
+        internal static string DiaryPageContextMenuDeleteConfirmation {
+            get {
+                return ResourceManager.GetString("DiaryPageContextMenuDeleteConfirmation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to cancel the reminder of this page?.
+        /// </summary>
+        internal static string DiaryPageContextMenuSetReminderConfirmCancel {
+            get {
+                return ResourceManager.GetString("DiaryPageContextMenuSetReminderConfirmCancel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to set a reminder on {0}?.
+        /// </summary>
+        internal static string DiaryPageContextMenuSetReminderConfirmSet {
+            get {
+                return ResourceManager.GetString("DiaryPageContextMenuSetReminderConfirmSet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Choose the date and time of the reminder.
+        /// </summary>
+        internal static string DiaryPageContextMenuSetReminderMessage {
+            get {
+                return ResourceManager.GetString("DiaryPageContextMenuSetReminderMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your backup email could not be saved. Please try again..
+        /// </summary>
+        internal static string EmailSettingsPageErrorSaveEmail {
+            get {
+                return ResourceManager.GetString("EmailSettingsPageErrorSaveEmail", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to delete your backup email?.
+        /// </summary>
+        internal static string EmailSettingsPagePopUpDelete {
+            get {
+                return ResourceManager.GetString("EmailSettingsPagePopUpDelete", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The PDF could not be created..
+        /// </summary>
+        internal static string ErrorToastPDFGeneratorMessage {
+            get {
+                return ResourceManager.GetString("ErrorToastPDFGeneratorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The flash card reminder has been deleted..
+        /// </summary>
+        internal static string FlashCardDeleteReminderSuccessToast {
+            get {
+                return ResourceManager.GetString("FlashCardDeleteReminderSuccessToast", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The folder reminder has been deleted..
+        /// </summary>
+        internal static string FolderDeleteReminderSuccessToast {
+            get {
+                return ResourceManager.GetString("FolderDeleteReminderSuccessToast", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your Google calendar is already connected..
+        /// </summary>
+        internal static string GoogleCalendarAlreadyActiveMessage {
+            get {
+                return ResourceManager.GetString("GoogleCalendarAlreadyActiveMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to change the revision status of this deck?.
+        /// </summary>
+        internal static string GrowlPopupItemDeckStatusPromptTitle {
+            get {
+                return ResourceManager.GetString("GrowlPopupItemDeckStatusPromptTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Favorites.
+        /// </summary>
+        internal static string HomeTabFavorites {
+            get {
+                return ResourceManager.GetString("HomeTabFavorites", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Trash.
+        /// </summary>
+        internal static string HomeTabTrash {
+            get {
+                return ResourceManager.GetString("HomeTabTrash", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unfiled.
+        /// </summary>
+        internal static string HomeTabUnfiled {
+            get {
+                return ResourceManager.GetString("HomeTabUnfiled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to .
+        /// </summary>
+        internal static string IconKeysReset {
+            get {
+                return ResourceManager.GetString("IconKeysReset", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Share image.
+        /// </summary>
+        internal static string LabelShareImageTitle {
+            get {
+                return ResourceManager.GetString("LabelShareImageTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to remove this attachment from the event?.
+        /// </summary>
+        internal static string LessonItemDeletePastEventConfirmationMessage {
+            get {
+                return ResourceManager.GetString("LessonItemDeletePastEventConfirmationMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Remove attachment.
+        /// </summary>
+        internal static string LessonItemDeletePastEventConfirmationTitle {
+            get {
+                return ResourceManager.GetString("LessonItemDeletePastEventConfirmationTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete permanently.
+        /// </summary>
+        internal static string MakeSureCardDeleteTitle {
+            get {
+                return ResourceManager.GetString("MakeSureCardDeleteTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Scan your cards with the revision marks to see your progress..
+        /// </summary>
+        internal static string NeedScanCardMessage {
+            get {
+                return ResourceManager.GetString("NeedScanCardMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Scan your cards and tick their revision boxes to see your progress..
+        /// </summary>
+        internal static string NeedScanCardMessageV2 {
+            get {
+                return ResourceManager.GetString("NeedScanCardMessageV2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No score yet.
+        /// </summary>
+        internal static string NeedScanCardToken {
+            get {
+                return ResourceManager.GetString("NeedScanCardToken", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No score yet.
+        /// </summary>
+        internal static string NeedScanCardTokenV2 {
+            get {
+                return ResourceManager.GetString("NeedScanCardTokenV2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Scan your notes with the revision marks to see your progress..
+        /// </summary>
+        internal static string NeedScanNoteMessage {
+            get {
+                return ResourceManager.GetString("NeedScanNoteMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Scan your notes and tick their revision boxes to see your progress..
+        /// </summary>
+        internal static string NeedScanNoteMessageV2 {
+            get {
+                return ResourceManager.GetString("NeedScanNoteMessageV2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No score yet.
+        /// </summary>
+        internal static string NeedScanNoteToken {
+            get {
+                return ResourceManager.GetString("NeedScanNoteToken", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No score yet.
+        /// </summary>
+        internal static string NeedScanNoteTokenV2 {
+            get {
+                return ResourceManager.GetString("NeedScanNoteTokenV2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The note reminder has been deleted..
+        /// </summary>
+        internal static string NoteDeleteReminderSuccessToast {
+            get {
+                return ResourceManager.GetString("NoteDeleteReminderSuccessToast", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OK.
+        /// </summary>
+        internal static string OKDialogButton {
+            get {
+                return ResourceManager.GetString("OKDialogButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OK.
+        /// </summary>
+        internal static string Ok {
+            get {
+                return ResourceManager.GetString("Ok", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation cancelled..
+        /// </summary>
+        internal static string OperationCanceled {
+            get {
+                return ResourceManager.GetString("OperationCanceled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The operation failed..
+        /// </summary>
+        internal static string OperationFailed {
+            get {
+                return ResourceManager.GetString("OperationFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The operation failed. Check your connection and try again..
+        /// </summary>
+        internal static string OperationFailedNetwork {
+            get {
+                return ResourceManager.GetString("OperationFailedNetwork", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Done!.
+        /// </summary>
+        internal static string OperationSucceed {
+            get {
+                return ResourceManager.GetString("OperationSucceed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your Outlook calendar is already connected..
+        /// </summary>
+        internal static string OutlookCalendarAlreadyActiveMessage {
+            get {
+                return ResourceManager.GetString("OutlookCalendarAlreadyActiveMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to delete this event?.
+        /// </summary>
+        internal static string PopupConfirmationDeleteEventMessage {
+            get {
+                return ResourceManager.GetString("PopupConfirmationDeleteEventMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No.
+        /// </summary>
+        internal static string PopupConfirmationDeleteEventNo {
+            get {
+                return ResourceManager.GetString("PopupConfirmationDeleteEventNo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Yes, delete.
+        /// </summary>
+        internal static string PopupConfirmationDeleteEventYes {
+            get {
+                return ResourceManager.GetString("PopupConfirmationDeleteEventYes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The reminder has been updated..
+        /// </summary>
+        internal static string ReminderActionMenuEditReminderSucceeded {
+            get {
+                return ResourceManager.GetString("ReminderActionMenuEditReminderSucceeded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The reminder has been deleted..
+        /// </summary>
+        internal static string ReminderActionMenuRemoveReminderSucceeded {
+            get {
+                return ResourceManager.GetString("ReminderActionMenuRemoveReminderSucceeded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Do you want to delete this reminder?.
+        /// </summary>
+        internal static string ReminderItemDeleteConfirmationMessage {
+            get {
+                return ResourceManager.GetString("ReminderItemDeleteConfirmationMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete reminder.
+        /// </summary>
+        internal static string ReminderItemDeleteConfirmationTitle {
+            get {
+                return ResourceManager.GetString("ReminderItemDeleteConfirmationTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The image could not be shared..
+        /// </summary>
+        internal static string ShareTypePopupShareDialogErrorMessage {
+            get {
+                return ResourceManager.GetString("ShareTypePopupShareDialogErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Share the page as.
+        /// </summary>
+        internal static string ShareTypePopupShareDialogMessage {
+            get {
+                return ResourceManager.GetString("ShareTypePopupShareDialogMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The image has been shared..
+        /// </summary>
+        internal static string ShareTypePopupShareDialogSuccessMessage {
+            get {
+                return ResourceManager.GetString("ShareTypePopupShareDialogSuccessMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Shared with your contacts!.
+        /// </summary>
+        internal static string ShareWithContactsConfirmationMessage {
+            get {
+                return ResourceManager.GetString("ShareWithContactsConfirmationMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Shared with me.
+        /// </summary>
+        internal static string SharedWithMe {
+            get {
+                return ResourceManager.GetString("SharedWithMe", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Something went wrong. Please try again..
+        /// </summary>
+        internal static string SomeThingWentWrongAndWeAreIntrested {
+            get {
+                return ResourceManager.GetString("SomeThingWentWrongAndWeAreIntrested", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Confirmation.
+        /// </summary>
+        internal static string StringConfirmation {
+            get {
+                return ResourceManager.GetString("StringConfirmation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Edit.
+        /// </summary>
+        internal static string StringEdit {
+            get {
+                return ResourceManager.GetString("StringEdit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Enter the name of the folder.
+        /// </summary>
+        internal static string StringEnterTheNameOfTheFolder {
+            get {
+                return ResourceManager.GetString("StringEnterTheNameOfTheFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error.
+        /// </summary>
+        internal static string StringError {
+            get {
+                return ResourceManager.GetString("StringError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to JPEG.
+        /// </summary>
+        internal static string StringJpeg {
+            get {
+                return ResourceManager.GetString("StringJpeg", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OK.
+        /// </summary>
+        internal static string StringOk {
+            get {
+                return ResourceManager.GetString("StringOk", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PNG.
+        /// </summary>
+        internal static string StringPng {
+            get {
+                return ResourceManager.GetString("StringPng", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Trash.
+        /// </summary>
+        internal static string Trash {
+            get {
+                return ResourceManager.GetString("Trash", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The selected items will be deleted permanently. This cannot be undone..
+        /// </summary>
+        internal static string TrashDeletePopupCancelRestore {
+            get {
+                return ResourceManager.GetString("TrashDeletePopupCancelRestore", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Restore the folder that contains this item first..
+        /// </summary>
+        internal static string TrashFolderContextActionMenuRestoreWarning {
+            get {
+                return ResourceManager.GetString("TrashFolderContextActionMenuRestoreWarning", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The selected items will be restored..
+        /// </summary>
+        internal static string TrashUndeletePopup {
+            get {
+                return ResourceManager.GetString("TrashUndeletePopup", resourceCulture);
+            }
+        }
     }
 }

@@ -23,5 +23,6 @@ namespace Meldaza.ViewModels
         Filling,
         SharedDocument,
         ContactAdded,
+        ContactRequest,
     }
 }
