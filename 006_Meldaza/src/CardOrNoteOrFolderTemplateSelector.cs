@@ -20,7 +20,7 @@ namespace Meldaza
                     return DeckTemplate;
             }
 
-            if (item is FolderAttachmentViewModel vm2)
+            if (item is FolderItemViewModel vm2)
             {
                 if (IsFolder(vm2.HomeTypeDef))
                     return FolderTemplate;

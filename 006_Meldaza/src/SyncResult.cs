@@ -8,6 +8,8 @@ namespace Meldaza
     {
         SyncCompletedNoChanges,
         SyncCompletedChanges,
-        SyncCancelled
+        SyncCancelled,
+        // a sync with nothing new: the page need not reload
+        Success = SyncCompletedNoChanges
     }
 }

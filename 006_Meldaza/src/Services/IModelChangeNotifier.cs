@@ -56,6 +56,7 @@ namespace Meldaza
         FolderChanged,
         CategoryChanged,
         PagesScanned,
-        SyncAgain
+        SyncAgain,
+        Created
     }
 }

@@ -23,19 +23,19 @@ namespace Meldaza.ViewModels
         /// </summary>
         private class Frame
         {
-            public Frame(IEnumerable<FolderAttachmentViewModel> items) : this (null, items)
+            public Frame(IEnumerable<FolderItemViewModel> items) : this (null, items)
             {
             }
 
-            public Frame(HomeItemDTO folder, IEnumerable<FolderAttachmentViewModel> items)
+            public Frame(HomeItemDTO folder, IEnumerable<FolderItemViewModel> items)
             {
                 Folder = folder;
-                Items = new List<FolderAttachmentViewModel>(items);
+                Items = new List<FolderItemViewModel>(items);
             }
 
             public HomeItemDTO Folder { get; }
 
-            public List<FolderAttachmentViewModel> Items { get; }
+            public List<FolderItemViewModel> Items { get; }
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace Meldaza.ViewModels
             this.BackCommand = new XCommand(this.OnBackCommand);
             this.FilterCommand = new XCommand(this.OnFilterCommand);
             // Every selection change refreshes the count shown on the add button.
-            this.MultiSelection = new MultiSelectionAttachmentDelegate(() =>
+            this.MultiSelection = new MultiSelectionDelegate(() =>
             {
                 this.RaisePropertiesChanged(nameof(SomethingSelected), nameof(AddCommandText));
             });
@@ -78,15 +78,15 @@ namespace Meldaza.ViewModels
         /// <summary>
         /// Empty until InitializeAsync has pushed the root frame.
         /// </summary>
-        public IEnumerable<FolderAttachmentViewModel> AllCurrentItems => _frames.Count > 0
+        public IEnumerable<FolderItemViewModel> AllCurrentItems => _frames.Count > 0
             ? _frames.Peek().Items
-            : Array.Empty<FolderAttachmentViewModel>();
+            : Array.Empty<FolderItemViewModel>();
 
         /// <summary>
         /// Filtering applies to the view only; selection and the add result use every item of the
         /// current frame.
         /// </summary>
-        public IEnumerable<FolderAttachmentViewModel> Items =>
+        public IEnumerable<FolderItemViewModel> Items =>
             this.FilterSelected == null || this.FilterSelected.Data == CategoryType.AllItems
                 ? this.AllCurrentItems
                 : this.AllCurrentItems.Where(this.DoesMatchFilter);
@@ -111,7 +111,7 @@ namespace Meldaza.ViewModels
             }
         }
 
-        public MultiSelectionAttachmentDelegate MultiSelection { get; }
+        public MultiSelectionDelegate MultiSelection { get; }
 
         public bool SomethingSelected => this.AllCurrentItems.Any(item => item.IsSelected);
 
@@ -210,7 +210,7 @@ namespace Meldaza.ViewModels
             }
         }
 
-        private async Task OnItemTappedCommand(FolderAttachmentViewModel item)
+        private async Task OnItemTappedCommand(FolderItemViewModel item)
         {
             // Tapping a non-folder does nothing here; selection is handled by the multi-selection
             // delegate.
@@ -235,12 +235,12 @@ namespace Meldaza.ViewModels
             }
         }
 
-        private Frame CreateNewFrame(FolderAttachmentViewModel parent, List<HomeItemDTO> items)
+        private Frame CreateNewFrame(FolderItemViewModel parent, List<HomeItemDTO> items)
         {
             // Items already attached to the event are left out of every folder.
-            IEnumerable<FolderAttachmentViewModel> folderItems = items
+            IEnumerable<FolderItemViewModel> folderItems = items
                 .Where(this.IsNotAlreadyAttached)
-                .Select(x => new FolderAttachmentViewModel(x, OnItemTappedCommand, null, null,
+                .Select(x => new FolderItemViewModel(x, OnItemTappedCommand, null, null,
                     this.MultiSelection));
 
             return new Frame(parent?.GetDto(), folderItems);
@@ -260,7 +260,7 @@ namespace Meldaza.ViewModels
             var parent = _frames.Peek();
             // Going back clears selections in the parent folder, so one add holds items from one
             // folder only.
-            foreach (FolderAttachmentViewModel item in parent.Items)
+            foreach (FolderItemViewModel item in parent.Items)
             {
                 item.IsSelected = false;
             }
@@ -276,7 +276,7 @@ namespace Meldaza.ViewModels
         /// <summary>
         /// Unknown categories match nothing; for example Notes keeps Note and AudioNote only.
         /// </summary>
-        public bool DoesMatchFilter(FolderAttachmentViewModel item) => FilterSelected.Data switch
+        public bool DoesMatchFilter(FolderItemViewModel item) => FilterSelected.Data switch
         {
             CategoryType.FlashCards => item.HomeTypeDef is HomeItemType.RevisionSheet or HomeItemType.Summary,
             CategoryType.Notes => item.HomeTypeDef is HomeItemType.Note or HomeItemType.AudioNote,

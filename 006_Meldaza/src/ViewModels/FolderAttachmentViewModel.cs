@@ -18,19 +18,19 @@ namespace Meldaza.ViewModels
 	/// Folder list item built on a HomeItemDTO, with update hooks for title, colour, count and
 	/// revision state.
 	/// </summary>
-	public class FolderAttachmentViewModel : AttachmentItemViewModelBase<HomeItemDTO>, ViewModelBase.ITitleUpdate, ViewModelBase.IColorUpdate, ViewModelBase.ICountUpdate, ViewModelBase.IRevisionStatusUpdate
+	public class FolderItemViewModel : ItemViewModelBase<HomeItemDTO>, ViewModelBase.ITitleUpdate, ViewModelBase.IColorUpdate, ViewModelBase.ICountUpdate, ViewModelBase.IRevisionStatusUpdate
 	{
 		#region Constructors
 
-		public FolderAttachmentViewModel(
+		public FolderItemViewModel(
 			HomeItemDTO dto,
-			Func<FolderAttachmentViewModel, Task> itemTappedAction = null,
-			Func<FolderAttachmentViewModel, Task> itemOptionsTappedAction = null,
-			Action<FolderAttachmentViewModel> deleteItemFromParent = null,
-			MultiSelectionAttachmentDelegate multiSelectionDelegate = null)
-			: base(dto.HomeItemId, dto, itemTappedAction is not null ? (item) => itemTappedAction((FolderAttachmentViewModel)item) : null,
-				  itemOptionsTappedAction is not null ? (item) => itemOptionsTappedAction((FolderAttachmentViewModel)item) : null,
-				  deleteItemFromParent is not null ? (item) => deleteItemFromParent((FolderAttachmentViewModel)item) : null, multiSelectionDelegate)
+			Func<FolderItemViewModel, Task> itemTappedAction = null,
+			Func<FolderItemViewModel, Task> itemOptionsTappedAction = null,
+			Action<FolderItemViewModel> deleteItemFromParent = null,
+			MultiSelectionDelegate multiSelectionDelegate = null)
+			: base(dto.HomeItemId, dto, itemTappedAction is not null ? (item) => itemTappedAction((FolderItemViewModel)item) : null,
+				  itemOptionsTappedAction is not null ? (item) => itemOptionsTappedAction((FolderItemViewModel)item) : null,
+				  deleteItemFromParent is not null ? (item) => deleteItemFromParent((FolderItemViewModel)item) : null, multiSelectionDelegate)
 		{
 		}
 
@@ -206,11 +206,11 @@ namespace Meldaza.ViewModels
 	/// <summary>
 	/// Variant that carries an extra caller-defined payload alongside the item.
 	/// </summary>
-	public class FolderAttachmentViewModel<TPayload> : FolderAttachmentViewModel
+	public class FolderItemViewModel<TPayload> : FolderItemViewModel
 	{
 		#region Constructors
 
-		public FolderAttachmentViewModel(HomeItemDTO dto, TPayload payload, Func<FolderAttachmentViewModel, Task> itemTappedAction = default, Func<FolderAttachmentViewModel, Task> itemOptionsTappedAction = null, Action<FolderAttachmentViewModel> deleteItemFromParent = null, MultiSelectionAttachmentDelegate multiSelectionDelegate = null) : base(dto, itemTappedAction, itemOptionsTappedAction, deleteItemFromParent, multiSelectionDelegate)
+		public FolderItemViewModel(HomeItemDTO dto, TPayload payload, Func<FolderItemViewModel, Task> itemTappedAction = default, Func<FolderItemViewModel, Task> itemOptionsTappedAction = null, Action<FolderItemViewModel> removed = null, MultiSelectionDelegate multiSelectionDelegate = null) : base(dto, itemTappedAction, itemOptionsTappedAction, removed, multiSelectionDelegate)
 		{
 			Payload = payload;
 		}

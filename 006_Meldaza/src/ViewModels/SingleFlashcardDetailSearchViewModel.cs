@@ -106,7 +106,7 @@ namespace Meldaza.ViewModels
 
             if (content is HomeItemDTO item)
             {
-                Flashcard = new FolderItemViewModel(item, required: DisabledMultiSelectionDelegate.Instance);
+                Flashcard = new FolderItemViewModel(item, multiSelectionDelegate: DisabledMultiSelectionDelegate.Instance);
 
                 Pages = new ObservableCollection<FlashCardPageModel>(Flashcard.FlashCardsPages.Select(n => new FlashCardPageModel(n)).ToList());
 

@@ -57,11 +57,11 @@ namespace Meldaza.ViewModels
 
             if (content is HomeItemDTO item)
             {
-                Flashcard = new FolderItemViewModel(item, required: DisabledMultiSelectionDelegate.Instance);
+                Flashcard = new FolderItemViewModel(item, multiSelectionDelegate: DisabledMultiSelectionDelegate.Instance);
             }
             else if (content is SharedItemDTO shared)
             {
-                Flashcard = new SharedItemViewModel(shared, required: DisabledMultiSelectionDelegate.Instance);
+                Flashcard = new SharedItemViewModel(shared, multiSelectionDelegate: DisabledMultiSelectionDelegate.Instance);
             }
         }
 
