@@ -1,0 +1,43 @@
+using main_shared.Domain.Services;
+using main_shared.Services;
+using Meldaza.Services;
+using Meldaza.ViewModels;
+using Prism.DryIoc;
+using Prism.Ioc;
+using Xamarin.Forms;
+
+namespace Meldaza
+{
+    public partial class App : PrismApplication
+    {
+        /// <summary>
+        /// The pages under the keys the app navigates by (the view model's class name), and the
+        /// services App and BlockingBase resolve. The platform initializer has registered its
+        /// own before (ISharedIOCContainerService with the platform services in it).
+        /// </summary>
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterForNavigation<NavigationPage>();
+            containerRegistry.RegisterForNavigation<LoginPage, LoginViewModel>(nameof(LoginViewModel));
+            containerRegistry.RegisterForNavigation<MainPage, MainViewModel>(nameof(MainViewModel));
+            containerRegistry.RegisterForNavigation<ActivationCodePage, ActivationCodeViewModel>(nameof(ActivationCodeViewModel));
+            containerRegistry.RegisterForNavigation<TermsAndConditionsPage, TermsAndConditionsViewModel>(nameof(TermsAndConditionsViewModel));
+            containerRegistry.RegisterForNavigation<AccountPreferencesPage, AccountPreferencesViewModel>(nameof(AccountPreferencesViewModel));
+            containerRegistry.RegisterForNavigation<CardOrNoteDetailPage, CardOrNoteDetailViewModel>(nameof(CardOrNoteDetailViewModel));
+            containerRegistry.RegisterForNavigation<CardOrNoteDetailEditionPage, CardOrNoteDetailEditionViewModel>(nameof(CardOrNoteDetailEditionViewModel));
+            containerRegistry.RegisterForNavigation<CalendarSchedulerPage, CalendarSchedulerViewModel>(nameof(CalendarSchedulerViewModel));
+            containerRegistry.RegisterForNavigation<CalendarEventPage, CalendarEventViewModel>(nameof(CalendarEventViewModel));
+            containerRegistry.RegisterForNavigation<SharedCardOrNoteDetailPage, SharedCardOrNoteDetailViewModel>(nameof(SharedCardOrNoteDetailViewModel));
+            containerRegistry.RegisterForNavigation<SingleFlashcardDetailSearchPage, SingleFlashcardDetailSearchViewModel>(nameof(SingleFlashcardDetailSearchViewModel));
+            containerRegistry.RegisterForNavigation<FlashcardQuizResultPage, FlashcardQuizResultViewModel>(nameof(FlashcardQuizResultViewModel));
+
+            containerRegistry.RegisterSingleton<IModelChangeNotifier, ModelChangeNotifier>();
+            containerRegistry.RegisterSingleton<IDialogServices, DialogServices>();
+            containerRegistry.RegisterSingleton<IPDFService, PDFService>();
+            if (!containerRegistry.IsRegistered(typeof(ISharedIOCContainerService)))
+            {
+                containerRegistry.RegisterInstance<ISharedIOCContainerService>(new SharedIOCContainerService());
+            }
+        }
+    }
+}
