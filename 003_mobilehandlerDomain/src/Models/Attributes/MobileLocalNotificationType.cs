@@ -54,5 +54,17 @@ namespace mobile_handler.Domain.Models.Attributes
         /// Alert laucnhed by a user to remind them to learn a flashcard deck
         /// </summary>
         AlertFlashCardFolder = 9,
+
+        // The names the app (006) reads these by.
+        Unknow = Unknown,
+        OpenScan = RemindMeToScan,
+        AlertEvent = CalendarEventNote,
+        ReminderCalendarEvent = CalendarEventAppointment,
+        YearlyReminder = CalendarEventExternal,
+        MonthlyReminder = AlertCalendarPage,
+        ReminderNote = AlertNotePage,
+        ReminderCard = AlertCardPage,
+        ReminderMemo = AlertMemoPage,
+        ReminderFlashCardFolder = AlertFlashCardFolder,
     }
 }

@@ -39,6 +39,14 @@ namespace mobile_handler.Domain.Models.Attributes
         /// <summary>
         /// Open url page
         /// </summary>
-        Url
+        Url,
+
+        // The names the app (006) reads these by.
+        OpenNotificationView = NotificationCenter,
+        OpenCalendarView = Calendar,
+        OpenScanView = Camera,
+        OpenSearchView = Search,
+        OpenProfileView = Settings,
+        OpenLink = Url
     }
 }
