@@ -333,6 +333,11 @@ namespace Meldaza
 
             public bool Succeeded { get; private set; }
 
+            // The same flag as the callers written against other versions read it.
+            public bool Success => Succeeded;
+            public BlockingResultOperationStatus Status => Succeeded ? BlockingResultOperationStatus.Success : BlockingResultOperationStatus.Failed;
+            public BlockingExecutionResult ExecutionResult => Succeeded ? BlockingExecutionResult.Success : BlockingExecutionResult.Failed;
+
             public static AsyncResult<TResult> Fail()
             {
                 return new AsyncResult<TResult>
@@ -351,6 +356,10 @@ namespace Meldaza
             }
         }
         
+
+        public enum BlockingResultOperationStatus { Success, Failed }
+
+        public enum BlockingExecutionResult { Success, Failed }
 
         /// <summary>
         /// The OnShowLoader hook runs after the dialog service has been asked to show the loader.

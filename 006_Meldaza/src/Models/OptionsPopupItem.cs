@@ -1,0 +1,74 @@
+using System;
+using System.Threading.Tasks;
+using Prism.Mvvm;
+
+namespace Meldaza.Models
+{
+    /// <summary>
+    /// One line of an option sheet (OptionsPopupPage): its icon and title, red when it destroys
+    /// something, and the action run when it is picked.
+    /// </summary>
+    public class OptionsPopupItem : BindableBase
+    {
+        public string Icon { get; set; }
+
+        public string Title { get; set; }
+
+        public bool IsDestructive { get; set; }
+
+        public Action AssociatedAction { get; set; }
+
+        public Func<Task> AssociatedActionAsync { get; set; }
+
+        public virtual async Task ExecuteAction()
+        {
+            AssociatedAction?.Invoke();
+            if (AssociatedActionAsync != null)
+            {
+                await AssociatedActionAsync();
+            }
+        }
+    }
+
+    /// <summary>
+    /// An option carrying a value (a category, a sort order), with a count beside it and a mark
+    /// on the one currently chosen.
+    /// </summary>
+    public class OptionsPopupItem<T> : OptionsPopupItem
+    {
+        private bool _selected;
+        private int? _itemQuantity;
+
+        public T Data { get; set; }
+
+        public Action<T> AssociatedActionWithData { get; set; }
+
+        public int? ItemQuantity
+        {
+            get => _itemQuantity;
+            set
+            {
+                if (SetProperty(ref _itemQuantity, value))
+                {
+                    RaisePropertyChanged(nameof(IsCountVisible));
+                }
+            }
+        }
+
+        public bool IsCountVisible => ItemQuantity.HasValue;
+
+        public bool Selected
+        {
+            get => _selected;
+            set => SetProperty(ref _selected, value);
+        }
+
+        public string SortOptionConstant { get; set; }
+
+        public override async Task ExecuteAction()
+        {
+            AssociatedActionWithData?.Invoke(Data);
+            await base.ExecuteAction();
+        }
+    }
+}
