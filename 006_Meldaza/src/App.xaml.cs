@@ -32,7 +32,7 @@ using Microsoft.AppCenter.Crashes;
 
 namespace Meldaza
 {
-    [XamlFilePathAttribute("App.xaml")]
+    // [XamlFilePathAttribute("App.xaml")] is generated from App.xaml
     public partial class App : PrismApplication
     {
         /* 

@@ -9,7 +9,7 @@ using Xamarin.Forms.Xaml;
 // ReSharper disable once CheckNamespace
 namespace Meldaza
 {
-    [XamlFilePath("Views/User/Popups/TimePickerPopupPage.xaml")]
+    // [XamlFilePath("Views/User/Popups/TimePickerPopupPage.xaml")]: XamlG generates it from TimePickerPopupPage.xaml
     public partial class TimePickerPopupPage : PopupPage
     {
         public TimePickerPopupPage(TimePickerPopupViewModel vm, PopupHelper<TimeSpan?> helper)

@@ -3,7 +3,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Meldaza {
-    [XamlFilePath("Views/Main/ItemTemplates/TrashItemTemplate.xaml")]
+    // [XamlFilePath("Views/Main/ItemTemplates/TrashItemTemplate.xaml")]: XamlG generates it from TrashItemTemplate.xaml
     public partial class TrashItemTemplate : ContentView {
         public TrashItemTemplate() {
             InitializeComponent();
