@@ -12,7 +12,7 @@ namespace Xamarin.Essentials
                 var dir = Environment.GetEnvironmentVariable("MELDAZA_DATA_DIR");
                 if (string.IsNullOrEmpty(dir))
                 {
-                    dir = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+                    return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
                 }
                 Directory.CreateDirectory(dir);
                 return dir;
