@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Meldaza.ViewModels.Main.CardOrNote;
 using Meldaza.Views.Main.Planning;
 
 using UXDivers.Grial;

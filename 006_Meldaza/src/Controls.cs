@@ -1,4 +1,6 @@
+using System.Text.RegularExpressions;
 using System.Windows.Input;
+using Meldaza.Resx;
 using Xamarin.Forms;
 
 namespace Meldaza
@@ -122,5 +124,205 @@ namespace Meldaza
     /// </summary>
     public class ExtendedCarouselView : CarouselView
     {
+    }
+
+    /// <summary>
+    /// The name entry of the folder popups: characters matching InvalidCharactersRegex are taken
+    /// out as they are typed.
+    /// </summary>
+    public class DeletableInputControl : Entry
+    {
+        public static readonly BindableProperty BorderColorProperty =
+            BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(DeletableInputControl), Color.Default);
+
+        public static readonly BindableProperty InvalidCharactersRegexProperty =
+            BindableProperty.Create(nameof(InvalidCharactersRegex), typeof(string), typeof(DeletableInputControl));
+
+        public DeletableInputControl()
+        {
+            TextChanged += (s, e) => Text = RemoveInvalidCharacters(e.NewTextValue, InvalidCharactersRegex);
+        }
+
+        public Color BorderColor
+        {
+            get => (Color)GetValue(BorderColorProperty);
+            set => SetValue(BorderColorProperty, value);
+        }
+
+        public string InvalidCharactersRegex
+        {
+            get => (string)GetValue(InvalidCharactersRegexProperty);
+            set => SetValue(InvalidCharactersRegexProperty, value);
+        }
+
+        internal static string RemoveInvalidCharacters(string text, string regex)
+        {
+            return string.IsNullOrEmpty(text) || string.IsNullOrEmpty(regex) ? text : Regex.Replace(text, regex, string.Empty);
+        }
+    }
+
+    /// <summary>
+    /// The search field: it runs OnFocusCommand and OnUnfocusCommand as it gains and loses the
+    /// focus, and takes out characters matching InvalidCharactersRegex.
+    /// </summary>
+    public class SearchBarControl : SearchBar
+    {
+        public static readonly BindableProperty OnFocusCommandProperty =
+            BindableProperty.Create(nameof(OnFocusCommand), typeof(ICommand), typeof(SearchBarControl));
+
+        public static readonly BindableProperty OnUnfocusCommandProperty =
+            BindableProperty.Create(nameof(OnUnfocusCommand), typeof(ICommand), typeof(SearchBarControl));
+
+        public static readonly BindableProperty InvalidCharactersRegexProperty =
+            BindableProperty.Create(nameof(InvalidCharactersRegex), typeof(string), typeof(SearchBarControl));
+
+        public SearchBarControl()
+        {
+            Placeholder = AppResources.SearchBarControlPlaceHolder;
+            Focused += (s, e) => OnFocusCommand?.Execute(null);
+            Unfocused += (s, e) => OnUnfocusCommand?.Execute(null);
+            TextChanged += (s, e) => Text = DeletableInputControl.RemoveInvalidCharacters(e.NewTextValue, InvalidCharactersRegex);
+        }
+
+        public ICommand OnFocusCommand
+        {
+            get => (ICommand)GetValue(OnFocusCommandProperty);
+            set => SetValue(OnFocusCommandProperty, value);
+        }
+
+        public ICommand OnUnfocusCommand
+        {
+            get => (ICommand)GetValue(OnUnfocusCommandProperty);
+            set => SetValue(OnUnfocusCommandProperty, value);
+        }
+
+        public string InvalidCharactersRegex
+        {
+            get => (string)GetValue(InvalidCharactersRegexProperty);
+            set => SetValue(InvalidCharactersRegexProperty, value);
+        }
+    }
+
+    /// <summary>
+    /// The web view of the terms page: Loaded turns true once the page has been shown.
+    /// </summary>
+    public class CustomWebView : WebView
+    {
+        public static readonly BindableProperty LoadedProperty =
+            BindableProperty.Create(nameof(Loaded), typeof(bool), typeof(CustomWebView), false);
+
+        public CustomWebView()
+        {
+            Navigated += (s, e) => Loaded = true;
+        }
+
+        public bool Loaded
+        {
+            get => (bool)GetValue(LoadedProperty);
+            set => SetValue(LoadedProperty, value);
+        }
+    }
+
+    /// <summary>
+    /// The tick of an item in a list where several can be chosen: shown while the list is in
+    /// selection mode; a tap ticks or unticks the item if the list lets it be chosen.
+    /// </summary>
+    public class MultiSelectionView : ContentView
+    {
+        public static readonly BindableProperty IsSelectedProperty =
+            BindableProperty.Create(nameof(IsSelected), typeof(bool), typeof(MultiSelectionView), false, BindingMode.TwoWay);
+
+        public static readonly BindableProperty SelectionDelegateProperty =
+            BindableProperty.Create(nameof(SelectionDelegate), typeof(MultiSelectionDelegate), typeof(MultiSelectionView));
+
+        public MultiSelectionView()
+        {
+            var tick = new CheckBox { InputTransparent = true };
+            tick.SetBinding(CheckBox.IsCheckedProperty, new Binding(nameof(IsSelected), source: this));
+            Content = tick;
+            SetBinding(IsVisibleProperty, new Binding("SelectionDelegate.IsSelectionActive", source: this));
+            GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(OnTapped) });
+        }
+
+        public bool IsSelected
+        {
+            get => (bool)GetValue(IsSelectedProperty);
+            set => SetValue(IsSelectedProperty, value);
+        }
+
+        public MultiSelectionDelegate SelectionDelegate
+        {
+            get => (MultiSelectionDelegate)GetValue(SelectionDelegateProperty);
+            set => SetValue(SelectionDelegateProperty, value);
+        }
+
+        private void OnTapped()
+        {
+            if (SelectionDelegate?.CanSelect(BindingContext) == true)
+            {
+                IsSelected = !IsSelected;
+                SelectionDelegate.NotifySelectionChanged();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The round progress of a session or quiz score (Progress from 0 to 1).
+    /// </summary>
+    public class CircleProgressBar : ContentView
+    {
+        public static readonly BindableProperty ProgressProperty =
+            BindableProperty.Create(nameof(Progress), typeof(float), typeof(CircleProgressBar), 0f);
+
+        public static readonly BindableProperty BarBackgroundColorProperty =
+            BindableProperty.Create(nameof(BarBackgroundColor), typeof(Color), typeof(CircleProgressBar), Color.Default);
+
+        public static readonly BindableProperty ProgressStartColorProperty =
+            BindableProperty.Create(nameof(ProgressStartColor), typeof(Color), typeof(CircleProgressBar), Color.Default);
+
+        public static readonly BindableProperty ProgressEndColorProperty =
+            BindableProperty.Create(nameof(ProgressEndColor), typeof(Color), typeof(CircleProgressBar), Color.Default);
+
+        public static readonly BindableProperty StrokeWidthProperty =
+            BindableProperty.Create(nameof(StrokeWidth), typeof(float), typeof(CircleProgressBar), 10f);
+
+        public CircleProgressBar()
+        {
+            var bar = new ProgressBar();
+            bar.SetBinding(ProgressBar.ProgressProperty, new Binding(nameof(Progress), source: this));
+            bar.SetBinding(ProgressBar.ProgressColorProperty, new Binding(nameof(ProgressEndColor), source: this));
+            bar.SetBinding(BackgroundColorProperty, new Binding(nameof(BarBackgroundColor), source: this));
+            Content = bar;
+        }
+
+        public float Progress
+        {
+            get => (float)GetValue(ProgressProperty);
+            set => SetValue(ProgressProperty, value);
+        }
+
+        public Color BarBackgroundColor
+        {
+            get => (Color)GetValue(BarBackgroundColorProperty);
+            set => SetValue(BarBackgroundColorProperty, value);
+        }
+
+        public Color ProgressStartColor
+        {
+            get => (Color)GetValue(ProgressStartColorProperty);
+            set => SetValue(ProgressStartColorProperty, value);
+        }
+
+        public Color ProgressEndColor
+        {
+            get => (Color)GetValue(ProgressEndColorProperty);
+            set => SetValue(ProgressEndColorProperty, value);
+        }
+
+        public float StrokeWidth
+        {
+            get => (float)GetValue(StrokeWidthProperty);
+            set => SetValue(StrokeWidthProperty, value);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using UXDivers.Grial;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

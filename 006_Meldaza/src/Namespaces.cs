@@ -1,5 +1,7 @@
 // Namespaces the app's files only import (their folders' names in the code base they come from);
-// nothing of theirs is used, so they are declared empty rather than the usings dropped.
+// nothing of theirs is used, so they are declared empty rather than the usings dropped. Not so
+// Meldaza.ViewModels.Main.*: that namespace would hide the `Main` alias (main_shared.ModelsDTO)
+// two view models use, so its two usings are dropped.
 namespace Meldaza.Common.Helpers { }
 namespace Meldaza.Common.Models.RestModels { }
 namespace Meldaza.Constants { }
@@ -24,10 +26,7 @@ namespace Meldaza.Shared.Services { }
 namespace Meldaza.Util { }
 namespace Meldaza.Utils { }
 namespace Meldaza.ViewModels.Contextual { }
-namespace Meldaza.ViewModels.GeneralPopups { }
 namespace Meldaza.ViewModels.Home { }
-namespace Meldaza.ViewModels.Main.CardOrNote { }
-namespace Meldaza.ViewModels.Main.Dairy.ContextMenus { }
 namespace Meldaza.ViewModels.Onboarding { }
 namespace Meldaza.ViewModels.Popups { }
 namespace Meldaza.ViewModels.User { }

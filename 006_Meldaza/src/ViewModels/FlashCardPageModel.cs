@@ -1,7 +1,7 @@
 using System;
 using Prism.Mvvm;
 using sync_shared.Services.OpenAPI.v1;
-using static main_shared.ModelsDTO.Attributes;
+using main_shared.ModelsDTO.Attributes;
 
 namespace Meldaza.ViewModels
 {

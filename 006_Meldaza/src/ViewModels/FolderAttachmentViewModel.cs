@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
-using static main_shared.ModelsDTO.Attributes;
+using main_shared.ModelsDTO.Attributes;
 
 namespace Meldaza.ViewModels
 {

@@ -12,7 +12,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using static BlockingBase;
+using static Meldaza.BlockingBase;
 using main_shared.ModelsDTO.Notification;
 
 namespace Meldaza.ViewModels

@@ -6,7 +6,6 @@ using main_shared.ModelsDTO;
 using Prism.Events;
 using Prism.Navigation;
 using Meldaza.Resx;
-using Meldaza.ViewModels.Main.Dairy.ContextMenus;
 
 namespace Meldaza.ViewModels
 {
