@@ -28,6 +28,11 @@ namespace main_shared.ModelsDTO.Attributes
     {
         GREEN = 0,
         BLUE = 1,
-        RED = 2
+        RED = 2,
+
+        // The names the app (006) uses
+        Green = GREEN,
+        Blue = BLUE,
+        Red = RED
     }
 }

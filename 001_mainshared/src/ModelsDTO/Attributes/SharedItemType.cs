@@ -13,6 +13,32 @@ namespace main_shared.ModelsDTO.Attributes
         NoteZip = 62,
         CardZip = 72,
         FlashCardZip = 82,
-        FlashCardFolderZip = 83
+        FlashCardFolderZip = 83,
+
+        // The names the app (006) uses for the same kinds
+        Flashcard = FlashCard,
+        FlashcardDeck = FlashCardDeck,
+        FlashCardFolder = FlashCardDeck,
+        FLASH_CARD_NOTE = FlashCard,
+        FLASH_CARDS_FOLDER = FlashCardDeck,
+        NOTES_FOLDER = Note,
+        CARDS_FOLDER = Card,
+
+        // Kinds of the code bases some of the app's files come from; no shared item here has them
+        NoteFolder = 900,
+        CardFolder = 901,
+        Notes_Folder = 902,
+        Cards_Folder = 903,
+        Flash_Cards_Folder = 904,
+        FLASH_CARD_MEMO = 905,
+        MyLernyDeck = 906,
+        MyLernyFlashcard = 907,
+        SharedFlashCardOrNote = 908,
+        MyLernySharedFlashCardOrNote = 909,
+        DairySharedWith = 910,
+        Quote = 911,
+        Link = 912,
+        FlashLink = 913,
+        Quicklink = 914,
     }
 }
