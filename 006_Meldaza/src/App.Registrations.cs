@@ -32,7 +32,10 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<FlashcardQuizResultPage, FlashcardQuizResultViewModel>(nameof(FlashcardQuizResultViewModel));
 
             containerRegistry.RegisterSingleton<IModelChangeNotifier, ModelChangeNotifier>();
-            containerRegistry.RegisterSingleton<IDialogServices, DialogServices>();
+            var dialogServices = new DialogServices();
+            containerRegistry.RegisterInstance<IDialogServices>(dialogServices);
+            // The trash view model gets the same dialogs as the system alert, through DependencyService
+            DependencyService.RegisterSingleton<IAlertService>(dialogServices);
             containerRegistry.RegisterSingleton<IPDFService, PDFService>();
             if (!containerRegistry.IsRegistered(typeof(ISharedIOCContainerService)))
             {

@@ -38,6 +38,9 @@ namespace Meldaza
         protected IModelChangeNotifier ModelChangeNotifier => _ModelChangeNotifier;
         protected IPDFService PDFService => _PDFService;
         protected IDialogServices DialogServices => _DialogServices;
+        // The same dialogs under the names some view models and menus use
+        protected IDialogServices MessengerService => _DialogServices;
+        protected IDialogServices MessagesService => _DialogServices;
       
         protected ISharedIOCContainerService IOCContainerService => _SharedIOCContainerServices;
         /// <summary>
@@ -327,7 +330,7 @@ namespace Meldaza
         /// Carries a value plus a success flag. Ok with a null or default value still counts as
         /// success, so Succeeded is the only reliable failure test.
         /// </summary>
-        protected class AsyncResult<TResult>
+        public class AsyncResult<TResult>
         {
             public TResult Result { get; private set; }
 

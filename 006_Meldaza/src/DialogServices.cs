@@ -1,6 +1,8 @@
 namespace Meldaza
 {
+    using System.Linq;
     using System.Threading.Tasks;
+    using Meldaza.Helpers;
     using Prism.Navigation;
     using Prism.Services;
     using Rg.Plugins.Popup.Pages;
@@ -12,7 +14,7 @@ namespace Meldaza
     /// implements IPopupNavigation by forwarding to PopupNavigation.Instance, so AlertPopupPage
     /// receives this service as its navigator.
     /// </summary>
-    public class DialogServices : IDialogServices, IPopupNavigation
+    public class DialogServices : IDialogServices, IPopupNavigation, IAlertService
     {
         public Task<bool> DisplayConfirmationAlertAsync(string title, string message, string acceptButton,
             string cancelButton, string image = null, bool verticalLayout = false)
@@ -87,6 +89,93 @@ namespace Meldaza
         Task IPopupNavigation.RemovePageAsync(PopupPage page, bool animate)
         {
             return PopupNavigation.Instance.RemovePageAsync(page, animate);
+        }
+
+        public Task<bool> DisplayAlert(string title, string message, string accept, string cancel, string tag) =>
+            DisplayConfirmationAlertAsync(title, message, accept, cancel);
+
+        public Task ShowSuccessToast(string message) => ShowSuccesToast(message);
+
+        public void ToastMessage(string message) => ShowNotificationToast(message).Forget();
+
+        public Task ShowOkMessageAsync(string title, string message, string okButton = null) =>
+            DisplayAlertAsync(title, message, okButton ?? Resx.AppResources.StringOK);
+
+        public Task ShowAlert(string title, string message, string okButton) => DisplayAlertAsync(title, message, okButton);
+
+        public Task ShowAlertAsync(string title, string message) => ShowOkMessageAsync(title, message);
+
+        public Task Alert(string title, string message) => ShowOkMessageAsync(title, message);
+
+        public Task<bool> Confirm(string message) =>
+            DisplayConfirmationAlertAsync(Resx.AppResources.StringConfirmation, message, Resx.AppResources.StringOK, Resx.AppResources.StringCancel);
+
+        public Task<bool> ConfirmDestructiveAction(string title, string message) =>
+            AlertPopupPage.ShowConfirmation(this, title, message, Resx.AppResources.StringOK, Resx.AppResources.StringCancel);
+
+        public Task<bool> ShowConfirmCancelAsync(string title, string message) =>
+            DisplayConfirmationAlertAsync(title, message, Resx.AppResources.StringOK, Resx.AppResources.StringCancel);
+
+        public Task<bool> DisplayAlertAsync(string title, string message, string acceptButton, string cancelButton, string image) =>
+            DisplayConfirmationAlertAsync(title, message, acceptButton, cancelButton, image);
+
+        public async Task<BlockingBase.AsyncResult<bool>> Question(string title, string message, string yes, string no, System.Action<bool> answered = null)
+        {
+            var answer = await DisplayConfirmationAlertAsync(title, message, yes, no);
+            answered?.Invoke(answer);
+            return BlockingBase.AsyncResult<bool>.Ok(answer);
+        }
+
+        public async Task<DialogResult<int>> ShowChoicePopup(string message, string firstChoice, string secondChoice)
+        {
+            var choices = new[] { new Models.OptionsPopupItem { Title = firstChoice }, new Models.OptionsPopupItem { Title = secondChoice } };
+            var choice = await OptionsPopupPage.Show(message, choices, this);
+            return choice == null ? new DialogResult<int>(false) : new DialogResult<int>(true, System.Array.IndexOf(choices, choice));
+        }
+
+        public async Task<DialogResult<System.DateTimeOffset?>> ShowDateTimePicker(string message, System.DateTime date)
+        {
+            var picked = await ReminderPopupPage.Show(this, date);
+            return picked == null ? new DialogResult<System.DateTimeOffset?>(false) : new DialogResult<System.DateTimeOffset?>(true, picked);
+        }
+
+        public async Task<DialogResult<System.TimeSpan>> PickTime(string title, System.TimeSpan time, string message)
+        {
+            var picked = await TimePickerPopupPage.Show(time, this);
+            return picked == null ? new DialogResult<System.TimeSpan>(false) : new DialogResult<System.TimeSpan>(true, picked.Value);
+        }
+
+        public async Task<DialogResult<T>> PickValue<T>(string title, System.Collections.Generic.IEnumerable<T> values, T selected, System.Func<T, bool> isEnabled = null)
+        {
+            var options = values.Where(v => isEnabled?.Invoke(v) ?? true)
+                .Select(v => new Models.OptionsPopupItem<T> { Title = v?.ToString(), Data = v, Selected = Equals(v, selected) })
+                .ToArray();
+            var picked = await OptionsPopupPage.Show(title, options, this) as Models.OptionsPopupItem<T>;
+            return picked == null ? new DialogResult<T>(false) : new DialogResult<T>(true, picked.Data);
+        }
+
+        public async Task<LanguageHelper.Language> GetLanguage()
+        {
+            var current = LanguageHelper.GetAvailableLanguages().FirstOrDefault(l => l.Locale == LanguageHelper.CurrentCulture.TwoLetterISOLanguageName);
+            var picked = await PickValue(Resx.AppResources.AccountOptionsPageLanguage, LanguageHelper.GetAvailableLanguages(), current);
+            return picked.Success ? picked.Value : null;
+        }
+
+        public async Task DisplaySuccessEmailSentAlertAsync(IDialogServices.SendEmailAction sendEmail)
+        {
+            await DisplayAlertAsync(Resx.AppResources.StringConfirmation, Resx.AppResources.AlertCodeSentPageModalText, Resx.AppResources.StringOK);
+            await sendEmail();
+        }
+
+        public async Task SharePDF(byte[] data, string fileName, long fileSize)
+        {
+            var path = System.IO.Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, fileName);
+            await System.IO.File.WriteAllBytesAsync(path, data);
+            await Xamarin.Essentials.Share.RequestAsync(new Xamarin.Essentials.ShareFileRequest
+            {
+                Title = fileName,
+                File = new Xamarin.Essentials.ShareFile(path, "application/pdf")
+            });
         }
     }
 }

@@ -50,5 +50,73 @@ namespace Meldaza
         Task ShowNotificationToast(string message);
 
         Task ShowErrorToast(string message);
+
+        // The same dialogs under the names the app's other view models and menus call them by
+
+        delegate Task SendEmailAction();
+
+        Task ShowSuccessToast(string message);
+
+        void ToastMessage(string message);
+
+        Task ShowOkMessageAsync(string title, string message, string okButton = null);
+
+        Task ShowAlert(string title, string message, string okButton);
+
+        Task ShowAlertAsync(string title, string message);
+
+        Task Alert(string title, string message);
+
+        Task<bool> Confirm(string message);
+
+        Task<bool> ConfirmDestructiveAction(string title, string message);
+
+        Task<bool> ShowConfirmCancelAsync(string title, string message);
+
+        Task<bool> DisplayAlertAsync(string title, string message, string acceptButton, string cancelButton, string image);
+
+        /// <summary>
+        /// Success is whether the user answered; Result is true for yes. The callback, when given,
+        /// is told the answer too.
+        /// </summary>
+        Task<BlockingBase.AsyncResult<bool>> Question(string title, string message, string yes, string no, System.Action<bool> answered = null);
+
+        /// <summary>
+        /// Value is the index of the choice (0 for the first).
+        /// </summary>
+        Task<DialogResult<int>> ShowChoicePopup(string message, string firstChoice, string secondChoice);
+
+        Task<DialogResult<System.DateTimeOffset?>> ShowDateTimePicker(string message, System.DateTime date);
+
+        Task<DialogResult<System.TimeSpan>> PickTime(string title, System.TimeSpan time, string message);
+
+        Task<DialogResult<T>> PickValue<T>(string title, System.Collections.Generic.IEnumerable<T> values, T selected, System.Func<T, bool> isEnabled = null);
+
+        /// <summary>
+        /// The language picked, or null on cancel.
+        /// </summary>
+        Task<LanguageHelper.Language> GetLanguage();
+
+        Task DisplaySuccessEmailSentAlertAsync(SendEmailAction sendEmail);
+
+        Task SharePDF(byte[] data, string fileName, long fileSize);
+    }
+
+    /// <summary>
+    /// What a picking dialog gives back: whether a value was picked, and the value.
+    /// </summary>
+    public class DialogResult<T>
+    {
+        public DialogResult(bool success, T value = default)
+        {
+            Success = success;
+            Value = value;
+        }
+
+        public bool Success { get; }
+
+        public bool Cancelled => !Success;
+
+        public T Value { get; }
     }
 }

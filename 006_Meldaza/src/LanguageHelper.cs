@@ -7,6 +7,8 @@ using Xamarin.Forms;
 using System.Globalization;
 using Prism.Ioc;
 using UXDivers.Grial;
+using DryIoc;
+using Meldaza.Helpers;
 
 namespace Meldaza
 {
@@ -76,6 +78,15 @@ namespace Meldaza
                 .GetEvent<CultureChangedEvent>()
                 .Publish(new CultureChangedPayload(locale));
             return true;
+        }
+
+        /// <summary>
+        /// Keeps the language for the next start (the app reads it from the secure storage then).
+        /// </summary>
+        public static void SaveLanguage(string locale)
+        {
+            BlockingBase.GetContainerService().Resolve<mobile_handler.Domain.Platform.Handlers.IMobilePlatformHandler>()
+                .SetLanguageToSecureStorage(locale).Forget();
         }
 
         public static Language[] GetAvailableLanguages()

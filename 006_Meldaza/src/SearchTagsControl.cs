@@ -130,7 +130,7 @@ namespace Meldaza
                         var bottomRightY =tagDto.BottomRight.Y * RelativeTo.Height + origin.Y;
                         rect = new Xamarin.Forms.Rectangle(topLeftX, topLeftY,
                             bottomRightX - topLeftX, bottomRightY - topLeftY);
-                        var path = new Path
+                        var path = new Xamarin.Forms.Shapes.Path
                         {
                             BackgroundColor = Color.Transparent,
                             Stroke = GetColor(tagWordDto.Color),

@@ -16,6 +16,11 @@ namespace Meldaza.Models
 
         public bool IsDestructive { get; set; }
 
+        /// <summary>
+        /// The text of the option in the sheet.
+        /// </summary>
+        public virtual string DisplayTitle => Title;
+
         public Action AssociatedAction { get; set; }
 
         public Func<Task> AssociatedActionAsync { get; set; }
@@ -38,6 +43,7 @@ namespace Meldaza.Models
     {
         private bool _selected;
         private int? _itemQuantity;
+        private bool _isCountVisible;
 
         public T Data { get; set; }
 
@@ -46,16 +52,14 @@ namespace Meldaza.Models
         public int? ItemQuantity
         {
             get => _itemQuantity;
-            set
-            {
-                if (SetProperty(ref _itemQuantity, value))
-                {
-                    RaisePropertyChanged(nameof(IsCountVisible));
-                }
-            }
+            set => SetProperty(ref _itemQuantity, value);
         }
 
-        public bool IsCountVisible => ItemQuantity.HasValue;
+        public bool IsCountVisible
+        {
+            get => _isCountVisible;
+            set => SetProperty(ref _isCountVisible, value);
+        }
 
         public bool Selected
         {
@@ -64,6 +68,8 @@ namespace Meldaza.Models
         }
 
         public string SortOptionConstant { get; set; }
+
+        public override string DisplayTitle => (IsCountVisible ? $"{Title} ({ItemQuantity})" : Title) + (Selected ? " *" : string.Empty);
 
         public override async Task ExecuteAction()
         {

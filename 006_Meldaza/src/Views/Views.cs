@@ -1,0 +1,144 @@
+using System.Windows.Input;
+using Meldaza.Resx;
+using Meldaza.ViewModels;
+using Xamarin.Forms;
+
+namespace Meldaza
+{
+    /// <summary>
+    /// The page view that can be zoomed (a page image); IsZoomed follows the view model.
+    /// </summary>
+    public class ZoomView : ContentView
+    {
+        public static readonly BindableProperty IsZoomedProperty =
+            BindableProperty.Create(nameof(IsZoomed), typeof(bool), typeof(ZoomView), false, BindingMode.TwoWay);
+
+        public bool IsZoomed
+        {
+            get => (bool)GetValue(IsZoomedProperty);
+            set => SetValue(IsZoomedProperty, value);
+        }
+    }
+
+    /// <summary>
+    /// What a page shows in its error state.
+    /// </summary>
+    public class ErrorContentTemplate : ContentView
+    {
+        public ErrorContentTemplate()
+        {
+            Content = new StackLayout
+            {
+                VerticalOptions = LayoutOptions.Center,
+                Children =
+                {
+                    new Label { Text = AppResources.StringErrorTitle, HorizontalTextAlignment = TextAlignment.Center },
+                    new Label { Text = AppResources.StringErrorMessage, HorizontalTextAlignment = TextAlignment.Center }
+                }
+            };
+        }
+    }
+
+    /// <summary>
+    /// What a page shows when it has nothing to list.
+    /// </summary>
+    public class EmptyContentTemplate : ContentView
+    {
+        public EmptyContentTemplate()
+        {
+            Content = new Label { Text = AppResources.EmptyFolderFiles, HorizontalTextAlignment = TextAlignment.Center, VerticalOptions = LayoutOptions.Center };
+        }
+    }
+
+    /// <summary>
+    /// A button of an icon beside a text (the quiz result's actions).
+    /// </summary>
+    public class ButtonIconView : ContentView
+    {
+        public static readonly BindableProperty TextProperty =
+            BindableProperty.Create(nameof(Text), typeof(string), typeof(ButtonIconView));
+
+        public static readonly BindableProperty IconProperty =
+            BindableProperty.Create(nameof(Icon), typeof(string), typeof(ButtonIconView));
+
+        public static readonly BindableProperty CommandProperty =
+            BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(ButtonIconView));
+
+        public static readonly BindableProperty TextAlignmentProperty =
+            BindableProperty.Create(nameof(TextAlignment), typeof(LayoutOptions), typeof(ButtonIconView), LayoutOptions.Start);
+
+        public ButtonIconView()
+        {
+            var button = new Button();
+            button.SetBinding(Button.TextProperty, new MultiBinding
+            {
+                Bindings = { new Binding(nameof(Icon), source: this), new Binding(nameof(Text), source: this) },
+                StringFormat = "{0} {1}"
+            });
+            button.SetBinding(Button.CommandProperty, new Binding(nameof(Command), source: this));
+            button.SetBinding(HorizontalOptionsProperty, new Binding(nameof(TextAlignment), source: this));
+            Content = button;
+        }
+
+        public string Text
+        {
+            get => (string)GetValue(TextProperty);
+            set => SetValue(TextProperty, value);
+        }
+
+        public string Icon
+        {
+            get => (string)GetValue(IconProperty);
+            set => SetValue(IconProperty, value);
+        }
+
+        public ICommand Command
+        {
+            get => (ICommand)GetValue(CommandProperty);
+            set => SetValue(CommandProperty, value);
+        }
+
+        public LayoutOptions TextAlignment
+        {
+            get => (LayoutOptions)GetValue(TextAlignmentProperty);
+            set => SetValue(TextAlignmentProperty, value);
+        }
+    }
+
+    /// <summary>
+    /// A row of the notification centre: title, text and date; with the contact's image for the
+    /// contact notifications.
+    /// </summary>
+    public class NotificationItemWithoutImageControlTemplate : ContentView
+    {
+        public NotificationItemWithoutImageControlTemplate()
+        {
+            var layout = new StackLayout();
+            layout.Children.Add(NotificationLabel(nameof(NotificationViewModel.DisplayTitle)));
+            layout.Children.Add(NotificationLabel(nameof(NotificationViewModel.DisplaySentence)));
+            layout.Children.Add(NotificationLabel(nameof(NotificationViewModel.NotificationDate)));
+            Content = layout;
+        }
+
+        internal static Label NotificationLabel(string path)
+        {
+            var label = new Label();
+            label.SetBinding(Label.TextProperty, path);
+            return label;
+        }
+    }
+
+    public class NotificationItemWithImageControlTemplate : ContentView
+    {
+        public NotificationItemWithImageControlTemplate()
+        {
+            var image = new ImageControl { Kind = ImageKind.Contact };
+            image.SetBinding(ImageControl.ImageProperty, nameof(NotificationViewModel.ImageId));
+            Content = new StackLayout
+            {
+                Orientation = StackOrientation.Horizontal,
+                Children = { image, new NotificationItemWithoutImageControlTemplate() }
+            };
+        }
+    }
+}
