@@ -34,5 +34,17 @@ namespace main_shared.ModelsDTO
 		public string ExternalCalendarTitle { get; set; }
 
 		public HomeItemDTO ReminderItem { get; set; }
+
+		// What the app's event form adds: the smart-margin image, the recurrence end and the items
+		// attached (as items or by id)
+		public string AppointmentImage { get; set; }
+
+		public DateTimeOffset? RecurrentEndDate { get; set; }
+
+		public System.Collections.Generic.List<HomeItemDTO> Attachments { get; set; }
+
+		public string[] AttachmentHomeItemIds { get; set; }
+
+		public CalendarEventDTO Clone() => (CalendarEventDTO)MemberwiseClone();
 	}
 }

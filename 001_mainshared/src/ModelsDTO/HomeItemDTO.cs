@@ -49,5 +49,7 @@ namespace main_shared.ModelsDTO
 		public int PageNumber { get; set; }
 
 		public string NoteEventId { get; set; }
+
+		public HomeItemDTO Clone() => (HomeItemDTO)MemberwiseClone();
 	}
 }

@@ -11,6 +11,7 @@ using sync_shared.Domain.Models;
 using sync_shared.Domain.Services;
 using sync_shared.Services.OpenAPI.v1;
 using System;
+using main_shared.ModelsDTO.Attributes;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -248,6 +249,33 @@ namespace main_shared.Services
                 return false;
             }
         }
+
+        public async Task<ServiceResult<bool>> ChangeLearnAndRevision(string folderId, string flashCardId, bool goodAnswer) =>
+            new ServiceResult<bool>(goodAnswer ? await RegisterFlashCardForRevisionToGoodAnswer(flashCardId) : await RegisterFlashCardForRevisionToBadAnswer(flashCardId), true);
+
+        /// <summary>
+        /// The folder's score after the answers registered: the quiz score or the study score.
+        /// </summary>
+        public async Task<ServiceResult<bool>> RegisterRevision(string folderId, bool isQuiz) =>
+            new ServiceResult<bool>(isQuiz ? await GetFlashCardFolderQuizScore(folderId) != null : await GetFlashCardFolderStudyScore(folderId) != null, true);
+
+        public async Task<ServiceResult<bool>> SetFlashCardsForRevisionPerSession(string folderId, int? sessionMaxCard) =>
+            new ServiceResult<bool>(await UpdateMaxFlashCardForRevisionPerSession(folderId, sessionMaxCard ?? 1), true);
+
+        public async Task<ServiceResult<DateTimeOffset?>> GetNotificationDay(string folderId)
+        {
+            try
+            {
+                return new ServiceResult<DateTimeOffset?>(true, await _containerService.Resolve<ISharedReminderService>().GetFlashCardFolderReminder(folderId));
+            }
+            catch (Exception)
+            {
+                return new ServiceResult<DateTimeOffset?>(false, null);
+            }
+        }
+
+        public async Task<ServiceResult<bool>> SetNotificationDay(string folderId, DateTime day) =>
+            new ServiceResult<bool>(await _containerService.Resolve<ISharedReminderService>().SetFlashCardFolderReminder(folderId, day), true);
 
         public async Task<bool> RegisterFlashCardForRevisionToGoodAnswer(string flashCardid)
         {

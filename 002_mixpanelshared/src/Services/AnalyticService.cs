@@ -605,6 +605,17 @@ namespace mixpanel_shared.Services
 
         }
 
+        public void TrackDeletedItem(string category, string title)
+        {
+            var msgEvent = new ItemDeleteEvent
+            {
+                Category = category,
+                Title = title
+            };
+
+            _TrackEvent("item_delete", msgEvent);
+        }
+
         public void TrackReminderStudy()
         {
             _TrackEvent("study_reminder_add", new Domain.Models.Base.BaseEvent());

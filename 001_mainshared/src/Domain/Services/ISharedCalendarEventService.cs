@@ -32,5 +32,39 @@ namespace main_shared.Domain.Services
         Task<IEnumerable<HomeItemDTO>> ListOfLinkableRootHomeItems();
         Task<IEnumerable<HomeItemCountDTO>> ListOfLinkableHomeItemCountPerCategory();
         Task<IEnumerable<HomeItemDTO>> ListOfHomeItemsForAnEvent(string calendarEventId, CalendarType type);
+
+        // The same operations under the names the app's event pages use
+
+        /// <summary>
+        /// Creates the user's event, then links the items attached to it.
+        /// </summary>
+        async Task<CalendarEventDTO> CreateAsync(CalendarEventDTO calendarEvent)
+        {
+            var created = await CreateCalendarEventOfTypeNoteEvent(calendarEvent);
+            if (created != null && calendarEvent.Attachments?.Count > 0)
+            {
+                await LinkHomeItemToCalendarEvent(calendarEvent.Attachments, created);
+            }
+            return created;
+        }
+
+        Task<bool> UpdateAsync(CalendarEventDTO calendarEvent) => UpdateCalendarEvent(calendarEvent);
+
+        Task<bool> DeleteAsync(CalendarEventDTO calendarEvent) => RemoveCalendarEventOfTypeNoteEvent(calendarEvent);
+
+        async Task<OperationResultDTO> UpdateMetaData(CalendarEventDTO calendarEvent) => new OperationResultDTO(await UpdateCalendarEvent(calendarEvent));
+
+        /// <summary>
+        /// Links the items to an event already past; error is null on success.
+        /// </summary>
+        async Task<(bool success, string error)> AttachHomeItemsToAPastEvent(string calendarEventId, CalendarType type, IEnumerable<HomeItemDTO> items)
+        {
+            var calendarEvent = await GetCalendarEvent(calendarEventId, type);
+            if (calendarEvent == null)
+            {
+                return (false, "event not found");
+            }
+            return await LinkHomeItemToCalendarEvent(items, calendarEvent) ? (true, null) : (false, "link failed");
+        }
     }
 }

@@ -27,5 +27,20 @@ namespace main_shared.Domain.Services
         /// </summary>
         Task<IEnumerable<CalendarPageDTO>> GetCalendarPagesForMonth(HomeItemDTO item);
         Task<bool> DeleteCalendarPage(string calendarPageId);
+
+        /// <summary>
+        /// The page by its id, with Success or NotFound.
+        /// </summary>
+        async Task<(CalendarPageResult, CalendarPageDTO)> GetItemById(string calendarPageId)
+        {
+            var page = await GetCalendarPagesById(calendarPageId);
+            return (page == null ? CalendarPageResult.NotFound : CalendarPageResult.Success, page);
+        }
+    }
+
+    public enum CalendarPageResult
+    {
+        Success,
+        NotFound
     }
 }

@@ -1,5 +1,7 @@
 using main_shared.ModelsDTO.Revision;
+using System;
 using System.Collections.Generic;
+using main_shared.ModelsDTO.Attributes;
 using System.Threading.Tasks;
 
 namespace main_shared.Domain.Services
@@ -47,5 +49,14 @@ namespace main_shared.Domain.Services
         Task<IEnumerable<int>> GetLastWeekProgressionOfAFlashCardFolderForRevision(string folderId);
         Task<IEnumerable<int>> GetLast5WeekProgressionOfAFlashCardFolderForRevision(string folderId);
 
+    
+        // The revision steps under the names the app's quiz and study pages use; each gives a
+        // result telling whether it went through
+        Task<ServiceResult<bool>> ChangeLearnAndRevision(string folderId, string flashCardId, bool goodAnswer);
+        Task<ServiceResult<bool>> RegisterRevision(string folderId, bool isQuiz);
+        Task<ServiceResult<bool>> SetFlashCardsForRevisionPerSession(string folderId, int? sessionMaxCard);
+        Task<ServiceResult<DateTimeOffset?>> GetNotificationDay(string folderId);
+        Task<ServiceResult<bool>> SetNotificationDay(string folderId, DateTime day);
     }
+
 }

@@ -23,6 +23,8 @@ namespace main_shared.ModelsDTO.Attributes
         CARDS_PAGES = SyncCardPages,
         DELETED_CARDS_PAGES = SyncCardPagesinTrash,
         FolderFlashcard = SyncFlashCardDeckPages,
+        RecordedItemPages = SyncFlashCardPages,
+        SyncTrashedPages = SyncFlashCardPagesinTrash,
     }
 
     public enum SynchroOnePageType
@@ -180,6 +182,7 @@ namespace main_shared.ModelsDTO.Attributes
         Flashcard = FlashCard,
         FlashcardFolder = FlashCardFolder,
         Folder = FlashCardFolder,
+        Calendar = CalendarPage,
 
         // Kinds of the code bases some of the app's files come from; no item here has them
         Unknown = 900,
@@ -203,7 +206,6 @@ namespace main_shared.ModelsDTO.Attributes
         ScannedPage = 918,
         HomeDirectory = 919,
         CardOrNote = 920,
-        Calendar = 921,
         ClassFolder = 922,
         Section = 923,
         FolderDocument = 924,

@@ -1,6 +1,41 @@
 namespace main_shared.ModelsDTO.Attributes
 {
     /// <summary>
+    /// Whether a service operation of the app went through.
+    /// </summary>
+    public enum ErrorCode
+    {
+        NoError = 0,
+        Failed = 1
+    }
+
+    /// <summary>
+    /// The outcome of a service operation: whether it went through, and its value.
+    /// </summary>
+    public class ServiceResult<T>
+    {
+        public ServiceResult(bool success, T result)
+        {
+            Success = success;
+            Result = result;
+        }
+
+        public bool Success { get; }
+
+        public T Result { get; }
+    }
+
+    /// <summary>
+    /// The outcome of a service operation that gives no value back.
+    /// </summary>
+    public class OperationResultDTO
+    {
+        public OperationResultDTO(bool succeeded) => ErrorCode = succeeded ? ErrorCode.NoError : ErrorCode.Failed;
+
+        public ErrorCode ErrorCode { get; }
+    }
+
+    /// <summary>
     /// Numeric ids follow no hue order, so appending keeps existing ids stable.
     /// </summary>
     public enum OxColorsId

@@ -99,6 +99,7 @@ namespace mixpanel_shared.Domain.Services
 
         void TrackDashboardActive(string productype);
         void TrackStudyChart(bool menu);
+        void TrackDeletedItem(string category, string title);
         void TrackPageEdit(bool isNote);
         void TrackCalendarDayViewOpen();
         void TrackCalendarEventViewOpen(string eventtype);
