@@ -147,7 +147,11 @@ namespace Meldaza
         {
             OkOnly = 0,
             OkCancelHorizontal = 1,
-            OkCancelVertical = 2
+            OkCancelVertical = 2,
+            // The names the alert view model uses
+            Single = OkOnly,
+            Horizontal = OkCancelHorizontal,
+            Vertical = OkCancelVertical
         }
     }
 }

@@ -62,6 +62,7 @@ namespace Meldaza
         protected ISharedReminderService ReminderService => _SharedIOCContainer.Resolve<ISharedReminderService>();
         protected ISharedLocalImageService ImageService => _SharedIOCContainer.Resolve<ISharedLocalImageService>();
         protected ISharedTrashService TrashService => _SharedIOCContainer.Resolve<ISharedTrashService>();
+        protected Services.HomeItemService HomeItemService => new Services.HomeItemService(MainPageService);
         protected ISharedMemoService MemoService => _SharedIOCContainer.Resolve<ISharedMemoService>();
         protected ISharedSearchService SearchService => _SharedIOCContainer.Resolve<ISharedSearchService>();
         protected ISharedNotificationCenterService NotificationService => _SharedIOCContainer.Resolve<ISharedNotificationCenterService>();

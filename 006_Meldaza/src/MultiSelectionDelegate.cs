@@ -9,7 +9,7 @@ namespace Meldaza
 		private readonly Func<object, bool> _canSelect;
 		private bool _isSelectionActive;
 
-		public MultiSelectionDelegate(Action selectionChangedHandler, Func<object, bool> canSelect = null)
+		public MultiSelectionDelegate(Action selectionChangedHandler = null, Func<object, bool> canSelect = null)
 		{
 			_selectionChangedHandler = selectionChangedHandler;
 			_canSelect = canSelect;

@@ -10,6 +10,8 @@ namespace Xamarin.Essentials
         public string Text { get; set; }
 
         public string Uri { get; set; }
+
+        public string Title { get; set; }
     }
 
     public class ShareFile

@@ -18,6 +18,9 @@ namespace Meldaza.Models
         Shared,
         Unfiled,
         Reminders,
-        Deleted
+        Deleted,
+        // The category a note or card edit changes, as the edit page names it
+        NotesLastSeen = Notes,
+        CardsLastSeen = Cards
     }
 }

@@ -7,6 +7,8 @@ namespace Meldaza.Models
     {
         Resume,
         End,
-        Close
+        Close,
+        // The name the quiz uses for Close
+        Quit = Close
     }
 }

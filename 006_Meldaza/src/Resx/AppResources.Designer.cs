@@ -7496,6 +7496,15 @@ namespace Meldaza.Resx {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The attachment has been removed from the event..
+        /// </summary>
+        internal static string PastEventAttachmentActionMenuDeleteSucceeded {
+            get {
+                return ResourceManager.GetString("PastEventAttachmentActionMenuDeleteSucceeded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The reminder has been deleted..
         /// </summary>
         internal static string ReminderActionMenuRemoveReminderSucceeded {

@@ -26,14 +26,14 @@ namespace Meldaza.Services
         void NotifyDeleted(string affectedId, string parentId);
         void NotifyPagesChanged(string affectedId);
         void NotifyStatusChanged(string affectedId, int newStatus);
-        void NotifyMainCategoryChanged(CategoryType? category);
+        void NotifyMainCategoryChanged(CategoryType? category = null);
         void NotifyRootFolderChanged();
         void NotifyFolderChanged(string affectedId);
         /// <summary>
         /// Groups several changes to one item into a single notification.
         /// </summary>
         void NotifyMultipleChanges(string affectedId, params ModelChangedDescriptor[] changes);
-        void NotifyCalendarUpdated(bool refreshEvents, bool refreshDiaryPages);
+        void NotifyCalendarUpdated(bool refreshEvents = true, bool refreshDiaryPages = false);
         void NotifyScannedPagesReady(HomeItemType itemType);
         void NotifyReSync(string modelName);
     }

@@ -100,7 +100,7 @@ namespace Meldaza.ViewModels
             // Built but never read. Neither month set is read or filled in this class.
             var monthDate = new DateTime(date.Year, date.Month, 1, 0, 0, 0, DateTimeKind.Utc);
             var listCalendarItems =
-                await CalendarEventService.ReloadOfOrderedCalendarEventsForAMonth(date.Year, date.Month);
+                await CalendarEventService.ReloadOfOrderedCalendarEventsForAMonth(date.Year, date.Month, true);
 
             // Assignments are dropped before the reload so the service's list is the only source
             // of them. Other types stay and are replaced by id below.

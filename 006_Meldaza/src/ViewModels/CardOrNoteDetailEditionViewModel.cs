@@ -149,7 +149,7 @@ namespace Meldaza.ViewModels
             {
                 // The tracked count is the number of pages sent in, not the number the service
                 // returned.
-                AnalyticService.TrackImageOrPageAdd(CurrentCardOrNote.IsNote, !CurrentCardOrNote.IsNote, isImage: false, pages.Count);
+                AnalyticService.TrackImageOrPageAdd(CurrentCardOrNote.IsNote, !CurrentCardOrNote.IsNote, image: false, pages.Count);
 
                 SetupPagesCollection(result);
                 ModelChangeNotifier.NotifyPagesChanged(CurrentCardOrNote.Id);
@@ -192,7 +192,7 @@ namespace Meldaza.ViewModels
                     {
                         SetupPagesCollection(result.Result);
 
-                        AnalyticService.TrackImageOrPageAdd(CurrentCardOrNote.IsNote, !CurrentCardOrNote.IsNote, isImage: true, 1);
+                        AnalyticService.TrackImageOrPageAdd(CurrentCardOrNote.IsNote, !CurrentCardOrNote.IsNote, image: true, 1);
                         ModelChangeNotifier.NotifyPagesChanged(CurrentCardOrNote.Id);
                     }
                 }

@@ -14,5 +14,20 @@ namespace Meldaza.ViewModels
 		public abstract string CustomTitle { get; }
 
 		public abstract Task<OptionsPopupItem[]> GetOptions(TItem item);
+
+		// The confirmations and messages the menus show
+
+		protected Task<bool> ShowDangerousActionConfirmationPopup(string title, string message, string acceptButton) =>
+			DialogServices.DisplayConfirmationAlertAsync(title, message, acceptButton, Resx.AppResources.StringCancel);
+
+		protected Task ShowItemDeleted(string message) => DialogServices.ShowSuccesToast(message);
+
+		protected Task ShowItemUpdated(string message, string title) => DialogServices.ShowSuccesToast(string.Format(message, title));
+
+		/// <summary>
+		/// The date and time picked (from the given one, or now), or null on cancel.
+		/// </summary>
+		protected async Task<System.DateTimeOffset?> ShowSelectDateTime(System.DateTimeOffset? date) =>
+			await ReminderPopupPage.Show(DialogServices as IPopupNavigation, date?.LocalDateTime);
 	}
 }

@@ -8,6 +8,10 @@ namespace Meldaza.ViewModels
     /// </summary>
     public class DiaryPageContextActionHelper : FileBasedContextActionHelper<CalendarPageDTO>
     {
+        public DiaryPageContextActionHelper(IPopupNavigation popupNavigation, params ContextActionMenu<CalendarPageDTO>[] handlers) : base(popupNavigation, handlers)
+        {
+        }
+
         protected override HomeItemType GetItemType(CalendarPageDTO item) => HomeItemType.AgendaPage;
 
         /// <summary>

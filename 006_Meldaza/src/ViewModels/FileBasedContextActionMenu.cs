@@ -33,7 +33,7 @@ namespace Meldaza.ViewModels
 			{
 				// Analytics is optional: without a container or a registered IAnalyticService the
 				// popup still shows.
-				var container = GetContainerService();
+				var container = BlockingBase.GetContainerService();
 				if (container != null)
 				{
 					if(container.IsRegistered<IAnalyticService>())

@@ -208,7 +208,7 @@ namespace Meldaza.ViewModels
 
         private async Task OnTakeQuizCommand()
         {
-             AnalyticService.TrackQuizLaunch();
+             AnalyticService.TrackQuizLaunch(false, Score);
             var parameters = new NavigationParameters() { { FlashcardQuizViewModel.QuizParameterName, true }, { FlashcardQuizViewModel.HomeItemParameterName, CurrentDeck } };
             await NavigationService.NavigateAsync(nameof(FlashcardQuizViewModel), parameters, null, true);
         }
@@ -237,7 +237,7 @@ namespace Meldaza.ViewModels
 
         private Task OnProgressChartCommand()
         {
-            AnalyticService.TrackStudyChart();
+            AnalyticService.TrackStudyChart(false);
             var parameters = new NavigationParameters { { "Quiz", IsCompleted }, { "DeckId", _currentDeck.HomeItemId } };
             return NavigationService.NavigateAsync(nameof(FlashCardProgressChartViewModel), parameters, true, true);
         }

@@ -1,4 +1,5 @@
 using main_shared.ModelsDTO;
+using Attributes = main_shared.ModelsDTO.Attributes;
 using Prism.Mvvm;
 using Meldaza.Helpers;
 using Meldaza.Models;

@@ -189,7 +189,7 @@ namespace Meldaza.ViewModels
             // once.
             if (!_monthLoaded.Contains(cannonical))
             {
-                foreach (var d in await CalendarEventService.ReloadOfOrderedCalendarEventsForAMonth(date.Year, date.Month))
+                foreach (var d in await CalendarEventService.ReloadOfOrderedCalendarEventsForAMonth(date.Year, date.Month, false))
                 {
                     CalendarInlineEvents.Add(Convert(d));
                 }

@@ -3,6 +3,7 @@ using Prism.Mvvm;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using main_shared.ModelsDTO;
+using Attributes = main_shared.ModelsDTO.Attributes;
 using main_shared.HttpResults;
 using Meldaza.Helpers;
 using Prism.Common;

@@ -1,3 +1,4 @@
+using main_shared.Domain.Services;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -67,40 +68,40 @@ namespace Meldaza.ViewModels
             // stays read-only as the user goes deeper.
             if (item.HomeTypeDef == HomeItemType.FlashCardFolder)
             {
-                var parameters = new NavigationParameters { { FlashcardGroupSubFolderViewModel.ItemsParameter, item.GetDto() }, { FlashcardGroupSubFolderViewModel.IsTrashFlowParmeter, ShouldItemsBeOpenedAsReadonly } };
-                await NavigationService.NavigateAsync(nameof(FlashcardGroupSubFolderViewModel), parameters);
+                var parameters = new NavigationParameters { { FlashcardFolderDetailViewModel.ItemParameterName, item.GetDto() }, { TrashViewModel.IsTrashFlowParmeter, ShouldItemsBeOpenedAsReadonly } };
+                await NavigationService.NavigateAsync(nameof(FlashcardFolderDetailViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.NoteFolder)
             {
-                var parameters = new NavigationParameters { { NoteAndCardSubFolderViewModel.ItemsParameter, item.GetDto() }, { NoteAndCardSubFolderViewModel.IsTrashFlowParmeter, ShouldItemsBeOpenedAsReadonly } };
-                await NavigationService.NavigateAsync(nameof(NoteAndCardSubFolderViewModel), parameters);
+                var parameters = new NavigationParameters { { SubFolderViewModel.ItemsParameter, item.GetDto() }, { TrashViewModel.IsTrashFlowParmeter, ShouldItemsBeOpenedAsReadonly } };
+                await NavigationService.NavigateAsync(nameof(SubFolderViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.CardFolder)
             {
-                var parameters = new NavigationParameters { { NoteAndCardSubFolderViewModel.ItemsParameter, item.GetDto() }, { NoteAndCardSubFolderViewModel.IsTrashFlowParmeter, ShouldItemsBeOpenedAsReadonly } };
-                await NavigationService.NavigateAsync(nameof(NoteAndCardSubFolderViewModel), parameters);
+                var parameters = new NavigationParameters { { SubFolderViewModel.ItemsParameter, item.GetDto() }, { TrashViewModel.IsTrashFlowParmeter, ShouldItemsBeOpenedAsReadonly } };
+                await NavigationService.NavigateAsync(nameof(SubFolderViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.Note && !ShouldItemsBeOpenedAsReadonly)
             {
-                var parameters = new NavigationParameters { { "Note", item.GetDto() }, { "SelectedFolderType", item.HomeTypeDef } };
-                await NavigationService.NavigateAsync(nameof(NoteDetailViewModel), parameters);
+                var parameters = new NavigationParameters { { CardOrNoteDetailViewModel.CardOrNoteParameter, item.GetDto() }, { "SelectedFolderType", item.HomeTypeDef } };
+                await NavigationService.NavigateAsync(nameof(CardOrNoteDetailViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.Card && !ShouldItemsBeOpenedAsReadonly)
             {
-                var parameters = new NavigationParameters { { "Card", item.GetDto() }, { "SelectedFolderType", item.HomeTypeDef } };
-                await NavigationService.NavigateAsync(nameof(CardDetailViewModel), parameters);
+                var parameters = new NavigationParameters { { CardOrNoteDetailViewModel.CardOrNoteParameter, item.GetDto() }, { "SelectedFolderType", item.HomeTypeDef } };
+                await NavigationService.NavigateAsync(nameof(CardOrNoteDetailViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.CardOrNote
                 || item.HomeTypeDef == HomeItemType.Note
                 || item.HomeTypeDef == HomeItemType.Card)
             {
                 var parameters = new NavigationParameters { { "CardOrNote", item.GetDto() } };
-                await NavigationService.NavigateAsync(nameof(CardOrNoteReadOnlyDetailViewModel), parameters);
+                await NavigationService.NavigateAsync(nameof(CardOrNoteDetailViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.FlashCardDeck)
             {
                 var parameters = new NavigationParameters { { "Deck", item.GetDto() }, { "SelectedFolderType", item.HomeTypeDef } };
-                await NavigationService.NavigateAsync(nameof(FlashcardDeckDetailViewModel), parameters);
+                await NavigationService.NavigateAsync(nameof(FlashcardDeckViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.FlashCard)
             {
@@ -116,8 +117,8 @@ namespace Meldaza.ViewModels
                 if (result != CalendarPageResult.Success || calendar == null)
                     return;
 
-                var parameters = new NavigationParameters { { "SelectedItem", calendar }, { "HomeItem", item.GetDto() } };
-                await NavigationService.NavigateAsync(nameof(CalendarPageDetailViewModel), parameters);
+                var parameters = new NavigationParameters { { DairyDetailViewModel.DiaryPageParameter, calendar }, { "HomeItem", item.GetDto() } };
+                await NavigationService.NavigateAsync(nameof(DairyDetailViewModel), parameters);
             }
         }
 

@@ -21,7 +21,7 @@ namespace Meldaza.ViewModels
         public SubFolderViewModel(INavigationService navigationService) :
             base(navigationService, null)
         {
-            ContextActionHelper = new FolderItemContextActionHelper(PopupNavigationService, new[]
+            ContextActionHelper = new FolderItemContextActionHelper(PopupNavigationService, new ContextActionMenu<FolderItemViewModel>[]
             {
                 new FlashCardFolderShortContextActionMenu(PopupNavigationService,true),
                 new NoteAndCardFolderContextActionMenu(PopupNavigationService,NavigationService,true)

@@ -1,3 +1,4 @@
+using main_shared.Domain.Services;
 using main_shared.ModelsDTO;
 using main_shared.ModelsDTO.Attributes;
 using Prism.Events;
@@ -137,7 +138,7 @@ namespace Meldaza.ViewModels
             var items = selected.Select(itm => itm.GetDto()).ToList();
             // The parent is not reassigned on delete, because these items are already in the
             // trash.
-            var deletionResult = await MainPageService.DeleteListOfHomeItems(itemsList: items, reaffectParent: false);
+            var deletionResult = await ExecuteBlocking(TrashService.RemoveAsync, items);
 
             // Selection mode stays on after a failed delete, so the user can try again with the
             // same items.
@@ -159,7 +160,7 @@ namespace Meldaza.ViewModels
             if (!ok)
                 return;
             var items = selected.Select(itm => itm.GetDto()).ToList();
-            var res = await MainPageService.RestoreListOfHomeItems(items);
+            var res = await ExecuteBlocking(TrashService.RestoreAsync, items);
 
             // As with delete, the selection is kept when the restore fails.
             if (res.Status == BlockingBase.BlockingResultOperationStatus.Success)
@@ -186,33 +187,33 @@ namespace Meldaza.ViewModels
         {
             if (item.HomeTypeDef == HomeItemType.FlashCardFolder)
             {
-                var parameters = new NavigationParameters { { FlashcardGroupSubFolderViewModel.ItemsParameter, item.GetDto() }, { FlashcardGroupSubFolderViewModel.IsTrashFlowParmeter, true } };
-                await NavigationService.NavigateAsync(nameof(FlashcardGroupSubFolderViewModel), parameters);
+                var parameters = new NavigationParameters { { FlashcardFolderDetailViewModel.ItemParameterName, item.GetDto() }, { TrashViewModel.IsTrashFlowParmeter, true } };
+                await NavigationService.NavigateAsync(nameof(FlashcardFolderDetailViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.NoteFolder)
             {
-                var parameters = new NavigationParameters { { NoteAndCardSubFolderViewModel.ItemsParameter, item.GetDto() }, { NoteAndCardSubFolderViewModel.IsTrashFlowParmeter, true } };
-                await NavigationService.NavigateAsync(nameof(NoteAndCardSubFolderViewModel), parameters);
+                var parameters = new NavigationParameters { { SubFolderViewModel.ItemsParameter, item.GetDto() }, { TrashViewModel.IsTrashFlowParmeter, true } };
+                await NavigationService.NavigateAsync(nameof(SubFolderViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.CardFolder)
             {
-                var parameters = new NavigationParameters { { NoteAndCardSubFolderViewModel.ItemsParameter, item.GetDto() }, { NoteAndCardSubFolderViewModel.IsTrashFlowParmeter, true } };
-                await NavigationService.NavigateAsync(nameof(NoteAndCardSubFolderViewModel), parameters);
+                var parameters = new NavigationParameters { { SubFolderViewModel.ItemsParameter, item.GetDto() }, { TrashViewModel.IsTrashFlowParmeter, true } };
+                await NavigationService.NavigateAsync(nameof(SubFolderViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.Note)
             {
-                var parameters = new NavigationParameters { { "Note", item.GetDto() }, { IsTrashFlowParmeter, true } };
-                await NavigationService.NavigateAsync(nameof(NoteDetailViewModel), parameters);
+                var parameters = new NavigationParameters { { CardOrNoteDetailViewModel.CardOrNoteParameter, item.GetDto() }, { IsTrashFlowParmeter, true } };
+                await NavigationService.NavigateAsync(nameof(CardOrNoteDetailViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.Card)
             {
-                var parameters = new NavigationParameters { { "Card", item.GetDto() }, { IsTrashFlowParmeter, true } };
-                await NavigationService.NavigateAsync(nameof(CardDetailViewModel), parameters);
+                var parameters = new NavigationParameters { { CardOrNoteDetailViewModel.CardOrNoteParameter, item.GetDto() }, { IsTrashFlowParmeter, true } };
+                await NavigationService.NavigateAsync(nameof(CardOrNoteDetailViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.FlashCardDeck)
             {
                 var parameters = new NavigationParameters { { "Deck", item.GetDto() }, { IsTrashFlowParmeter, true } };
-                await NavigationService.NavigateAsync(nameof(FlashcardDeckDetailViewModel), parameters);
+                await NavigationService.NavigateAsync(nameof(FlashcardDeckViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.FlashCard)
             {
@@ -226,8 +227,8 @@ namespace Meldaza.ViewModels
                 if (result != CalendarPageResult.Success || calendar == null)
                     return;
 
-                var parameters = new NavigationParameters { { "SelectedItem", calendar }, { "HomeItem", item.GetDto() }, { IsTrashFlowParmeter, true } };
-                await NavigationService.NavigateAsync(nameof(CalendarPageDetailViewModel), parameters);
+                var parameters = new NavigationParameters { { DairyDetailViewModel.DiaryPageParameter, calendar }, { "HomeItem", item.GetDto() }, { IsTrashFlowParmeter, true } };
+                await NavigationService.NavigateAsync(nameof(DairyDetailViewModel), parameters);
             }
             else
             {
