@@ -34,7 +34,6 @@ namespace Meldaza.Views.Components { }
 namespace Meldaza.Views.FilesFolder { }
 namespace Meldaza.Views.FlashCards { }
 namespace Meldaza.Views.Main.Planning { }
-namespace Meldaza.Views.Popups { }
 namespace Meldaza.Views.Settings { }
 namespace main_shared.DAO.DTOAdapters { }
 namespace main_shared.Domain.Models.Common { }

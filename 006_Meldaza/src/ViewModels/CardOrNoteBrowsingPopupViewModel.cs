@@ -91,10 +91,10 @@ namespace Meldaza.ViewModels
             _currentLoadedCount = _incrementLoadedCount;
 
             var cardsOrPagesTask = new SyncHandlerActionFirst<List<CardOrNoteBrowsing>>(
-              loaderAction: () => _cardOrNoteService.GetPreviewList(Folder.HomeItemId, _currentLoadedCount + 1),
-              downloadAsyncAction: SynchronizeCardsOrPages,
-              needsSynchronization: true,
-              stepProgressProvider: () => SynchronisationService.SynchronisationProgress);
+              action: () => _cardOrNoteService.GetPreviewList(Folder.HomeItemId, _currentLoadedCount + 1),
+              syncAction: SynchronizeCardsOrPages,
+              canCancelSync: true,
+              progress: () => SynchronisationService.SynchronisationProgress);
 
             var result = await ExecuteBlocking(cardsOrPagesTask.Execute, syncHandler: cardsOrPagesTask);
             if (result.Succeeded && result.Result != null && result.Result.Count > 0)
@@ -160,10 +160,10 @@ namespace Meldaza.ViewModels
                 _currentLoadedCount += _incrementLoadedCount;
 
                 var cardsOrPagesTask = new SyncHandlerActionFirst<List<CardOrNoteBrowsing>>(
-                  loaderAction: () => _cardOrNoteService.GetPreviewList(Folder.HomeItemId, _currentLoadedCount + 1),
-                  downloadAsyncAction: SynchronizeCardsOrPages,
-                  needsSynchronization: true,
-                  stepProgressProvider: () => SynchronisationService.SynchronisationProgress);
+                  action: () => _cardOrNoteService.GetPreviewList(Folder.HomeItemId, _currentLoadedCount + 1),
+                  syncAction: SynchronizeCardsOrPages,
+                  canCancelSync: true,
+                  progress: () => SynchronisationService.SynchronisationProgress);
 
                 var result = await ExecuteBlocking(cardsOrPagesTask.Execute, syncHandler: cardsOrPagesTask);
                 // A short pause after the blocking load completes.

@@ -72,7 +72,7 @@ namespace Meldaza.ViewModels
             {
                 // Changing the page also raises HasReminder, because its getter reads
                 // CurrentPage.AlertId.
-                if (SetProperty(ref _currentPage, value, changeSupportProperties: new[] { nameof(HasReminder) }))
+                if (SetProperty(ref _currentPage, value, dependencies: new[] { nameof(HasReminder) }))
                 {
                     if (IsSearchFlow)
                     {

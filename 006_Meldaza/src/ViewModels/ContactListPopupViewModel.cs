@@ -79,15 +79,15 @@ namespace Meldaza.ViewModels
         {
             var synchronizationHandler = new SynchHandler(
                 (cancellationToken) => SynchronisationService.SynchronisationListContactViewAsync(cancellationToken),
-                quietSynchronization: true,
-                synchronizationProgressCallback: () => SynchronisationService.SynchronisationProgress,
+                canCancelSync: false,
+                progress: () => SynchronisationService.SynchronisationProgress,
                 // Reload page after synchro
-                refreshTask: async () =>
+                action: async () =>
                 {
                     await SynchronizeContacts();
                 }
             );
-            await ExecuteBlocking(synchronizationHandler.Execute, synchronizationHandler: synchronizationHandler);
+            await ExecuteBlocking(synchronizationHandler.Execute, syncHandler: synchronizationHandler);
             SharedItem = sharedItem;
         }
 
