@@ -103,12 +103,20 @@ namespace Meldaza.Host
             }
             if (chain.OfType<NavigationPage>().Any(n => n.Navigation.NavigationStack.Count > 1)) sb.Append("   (back)\n");
             foreach (var tool in chain.SelectMany(p => p.ToolbarItems))
-                Line(sb, 0, tool, "tool [" + (tool.Text ?? tool.IconImageSource?.ToString()) + "]");
+                Line(sb, 0, tool, "tool [" + (string.IsNullOrEmpty(tool.Text) ? Describe(tool.IconImageSource) : tool.Text) + "]");
             Walk(page, 0, sb);
             return sb.ToString();
         }
 
         private static string Describe(Page p) => string.IsNullOrEmpty(p.Title) ? p.GetType().Name : $"{p.GetType().Name} \"{p.Title}\"";
+
+        // An icon drawn from a font has no readable text: its file or kind names it.
+        private static string Describe(ImageSource source) => source switch
+        {
+            FileImageSource file => file.File,
+            null => "",
+            _ => "icon"
+        };
 
         private void Line(StringBuilder sb, int depth, object target, string text)
         {
@@ -141,10 +149,10 @@ namespace Meldaza.Host
                     Line(sb, depth, search, $"search \"{search.Text}\" ({search.Placeholder}){off}");
                     return;
                 case Button button:
-                    Line(sb, depth, button, "button [" + button.Text + "]" + off);
+                    Line(sb, depth, button, "button [" + (string.IsNullOrEmpty(button.Text) ? Describe(button.ImageSource) : button.Text) + "]" + off);
                     return;
                 case ImageButton imageButton:
-                    Line(sb, depth, imageButton, "button [" + imageButton.Source + "]" + off);
+                    Line(sb, depth, imageButton, "button [" + Describe(imageButton.Source) + "]" + off);
                     return;
                 case Switch toggle:
                     Line(sb, depth, toggle, "switch " + (toggle.IsToggled ? "on" : "off") + off);
@@ -180,7 +188,12 @@ namespace Meldaza.Host
                     foreach (var item in source)
                     {
                         var view = ItemView(items, item);
-                        if (items is CarouselView carousel && !Equals(carousel.CurrentItem, item)) { Line(sb, depth + 1, item, "item (not shown)"); continue; }
+                        // A carousel shows one item at a time; tapping another swipes to it.
+                        if (items is CarouselView carousel && !Equals(carousel.CurrentItem ?? source.ElementAtOrDefault(carousel.Position), item))
+                        {
+                            Line(sb, depth + 1, new ItemRef(items, item), "item (not shown)");
+                            continue;
+                        }
                         if (items is SelectableItemsView { SelectionMode: not SelectionMode.None } sel) Line(sb, depth + 1, new ItemRef(items, item), IsSelected(sel, item) ? "item (selected)" : "item");
                         else Line(sb, depth + 1, null, "item");
                         if (view != null) Walk(view, depth + 2, sb);
