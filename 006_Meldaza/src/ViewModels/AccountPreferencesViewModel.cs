@@ -200,98 +200,41 @@ namespace Meldaza.ViewModels
         }
 
         /// <summary>
-        /// Offers the supported calendars plus a disconnect entry of type Unknown. The predicate
-        /// holds for every entry when a calendar is already connected; otherwise it holds only for
-        /// the disconnect entry.
+        /// Offers the device's calendars plus a disconnect entry (no calendar id). Picking a
+        /// calendar makes it the one events go to; the disconnect entry clears it.
         /// </summary>
         private async Task OnSelectCalendarCommand()
         {
-            var calendarResponse = await RemoteStatusService.RunAsync<ICalendarServiceOpenAPIV2, IEnumerable<ExternalCalendarDTO>>(
-                (proxy) => proxy.GetSupportedExternalCalendars());
-            var connectedResponse = await RemoteStatusService.RunAsync<ICalendarServiceOpenAPIV2, bool>(
-                (proxy) => proxy.HasEnableExternalCalendar());
-            var alreadyConnected = connectedResponse.Response;
+            var calendars = await ExecuteBlocking(() => ProfileService.ListOfExternalCalendars());
+            if (!calendars.Succeeded)
+            {
+                return;
+            }
             var disconnectedItem = new ExternalCalendarDTO
             {
-                Name = AppResources.AccountOptionsPageCalendarDisconnect,
-                CalendarType = ExternalCalendarType.Unknown
+                Title = AppResources.AccountOptionsPageCalendarDisconnect
             };
-            var values = calendarResponse.Response;
-            // Enumerable.Append returns a new sequence, so the result has to be reassigned.
-            values = values.Append(disconnectedItem);
-            var calendarPickResult =
-               await this.DialogServices.PickValue(
-                   AppResources.AccountOptionsPageCalendar,
-                   values,
-                   Calendar,
-                   item => alreadyConnected || item.CalendarType == ExternalCalendarType.Unknown);
+            var values = (calendars.Result ?? Enumerable.Empty<ExternalCalendarDTO>()).Append(disconnectedItem);
+            var calendarPickResult = await this.DialogServices.PickValue(AppResources.AccountOptionsPageCalendar, values, Calendar);
             if (calendarPickResult.Cancelled)
             {
                 return;
             }
 
-            // When a calendar is already connected, only a false result from the alert deletes the
-            // connection. Otherwise the Google account connect flow starts.
-            if (calendarPickResult.Value.CalendarType == ExternalCalendarType.Google)
+            if (calendarPickResult.Value.MobileCalendarId == null)
             {
-                if (alreadyConnected)
-                {
-                    var alertResult = await DialogServices.DisplayAlertAsync(
-                        AppResources.AccountOptionsPageCalendar,
-                        AppResources.GoogleCalendarAlreadyActiveMessage,
-                        AppResources.StringOK,
-                        AppResources.StringCancel);
-                    if (!alertResult)
-                    {
-                        await RemoteStatusService.RunAsync<ICalendarServiceOpenAPIV2>(
-                            (proxy) => proxy.Delete());
-                    }
-                }
-                else
-                {
-                    await OAuthService.TryConnectGoogleAccount(AppResources.AccountOptionsPageCalendar);
-                }
+                await ProfileService.ResetCurrentExternalCalendar();
             }
-            else if (calendarPickResult.Value.CalendarType == ExternalCalendarType.Outlook)
+            else
             {
-                // Same rule as the Google branch, using the Outlook message and connect flow.
-                if (alreadyConnected)
-                {
-                    var alertResult = await DialogServices.DisplayAlertAsync(
-                        AppResources.AccountOptionsPageCalendar,
-                        AppResources.OutlookCalendarAlreadyActiveMessage,
-                        AppResources.StringOK,
-                        AppResources.StringCancel);
-                    if (!alertResult)
-                    {
-                        await RemoteStatusService.RunAsync<ICalendarServiceOpenAPIV2>(
-                            (proxy) => proxy.Delete());
-                    }
-                }
-                else
-                {
-                    await OAuthService.TryConnectOutlookAccount(AppResources.AccountOptionsPageCalendar);
-                }
-            }
-            else if (calendarPickResult.Value.CalendarType == ExternalCalendarType.Unknown)
-            {
-                // The disconnect entry deletes the connection on the server and also clears the
-                // local calendar service.
-                await RemoteStatusService.RunAsync<ICalendarServiceOpenAPIV2>(
-                    (proxy) => proxy.Delete());
-                ProfileService.SetCalendarService(null);
+                await ProfileService.SetCurrentExternalCalendar(calendarPickResult.Value);
             }
 
-            // Compare to null because user could press back in the remote task
-            if (calendarPickResult.Value != null)
-            {
-                Calendar = await ProfileService.GetCurrentExternalCalendar();
-            }
+            Calendar = await ProfileService.GetCurrentExternalCalendar();
         }
 
         /// <summary>
-        /// The server is updated first. ReminderTime and the success alert change only when the
-        /// call returns a value; a null response keeps the old time on screen.
+        /// The time is saved first; ReminderTime and the success alert change only then.
         /// </summary>
         private async Task OnSelectReminderTime()
         {
@@ -305,11 +248,7 @@ namespace Meldaza.ViewModels
                 return;
             }
 
-            var hasProfileChanged =
-                await RemoteStatusService.RunAsync<IUserServiceOpenAPIV2, ProfileSettingsChangeType?>(
-                    proxy => proxy.ChangeHourMinute(timePickResult.Value));
-
-            if (!hasProfileChanged.Response.HasValue)
+            if (!await ExecuteBlocking(() => ProfileService.SetRemindMeToScanHourMinutes(timePickResult.Value)))
             {
                 return;
             }

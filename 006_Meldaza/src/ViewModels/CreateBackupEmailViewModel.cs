@@ -79,33 +79,28 @@ namespace Meldaza.ViewModels
 
         private async Task OnSendCodeCommand()
         {
-            // A taken address stops here with an error. Otherwise the returned Code is passed to
-            // the send call below.
-            var emailResult = await RemoteStatusService.RunAsync<IBackUpServiceOpenAPIV1, EmailAddressStatusDTO>(
-                (auth) => auth.CheckBackupAddress(Email.Value));
-
-            if (emailResult.HasResult(RemoteResult.EmailAddress_Taken))
+            // An address refused (taken, or not an address) stops here with an error.
+            var emailResult = await ExecuteBlocking(() => BackUpEmailService.ValidateBackEmailAddressAsync(Email.Value));
+            if (emailResult.Result?.EmailAddressStatus != oauth_shared.Services.OpenAPI.v1.EmailAddressStatusType.VALID)
             {
                 await this.DialogServices.DisplayAlertAsync(AppResources.StringErrorTitle, AppResources.EmailSettingsPageErrorSaveEmail, AppResources.Ok);
                 return;
             }
 
-            var backupResult = await RemoteStatusService.RunAsync<IBackUpServiceOpenAPIV2, CreationBackUpStatusType>((backup) => backup.SendBackUpEmail(Email.Value, Password.Value, _user.Email, emailResult.Response.Code));
-            if (backupResult.HasResult(RemoteResult.Backup_Create_Success))
+            var backupResult = await ExecuteBlocking(() => BackUpEmailService.CreateBackUpEmail(Email.Value, Password.Value));
+            if (backupResult.Result == CreationBackUpStatusType.CREATION_SUCCESS)
             {
-                // Navigation to the confirmation page happens only if the success dialog invokes
-                // this action.
+                // The code sent to the backup address is entered on the activation code page,
+                // once the success dialog invokes this action.
                 IDialogServices.SendEmailAction sendEmail = () =>
                  {
                      var parameters = new NavigationParameters
                      {
-                         { UserParam, _user },
-                         { ConfirmEmailViewModel.FlowParam, ConfirmEmailFlowType.Backup },
-                         { ConfirmEmailViewModel.EmailParam, Email.Value },
-                         { ConfirmEmailViewModel.PrimaryEmailParam,  _user.Email }
+                         { ActivationCodeViewModel.WorkflowParameter, WorkflowType.BackupEmail },
+                         { ActivationCodeViewModel.EmailParameter, Email.Value }
                      };
 
-                     return NavigationService.NavigateAsync(nameof(ConfirmEmailViewModel), parameters);
+                     return NavigationService.NavigateAsync(nameof(ActivationCodeViewModel), parameters);
                  };
 
                 await this.DialogServices.DisplaySuccessEmailSentAlertAsync(sendEmail);

@@ -54,14 +54,10 @@ namespace Meldaza.ViewModels
 
         private async Task OnSaveCommand()
         {
-            var result = await IdentityService.OidcOperation(async () =>
-            {
-                return await RemoteStatusService.RunAsync<IBackUpServiceOpenAPIV2, ExchangeBackUpStatusType>(
-                    (backup) => backup.ExchangeBackUp());
-            });
+            var result = await ExecuteBlocking(() => BackUpEmailService.ExchangeBackUpEmailAsNewPrimaryEmail(User.BackupEmail, User.Email));
 
             // Any other status keeps this page open. On success the same User is passed back.
-            if (result.Response == ExchangeBackUpStatusType.Updated)
+            if (result.Result == ExchangeBackUpStatusType.Updated)
             {
                 var parameters = new NavigationParameters
                     {
@@ -75,11 +71,10 @@ namespace Meldaza.ViewModels
         {
             if (await DialogServices.DisplayDeleteConfirmationAlertAsync(AppResources.EmailSettingsPagePopUpDelete))
             {
-                var result = await RemoteStatusService.RunAsync<IBackUpServiceOpenAPIV2, DeletionBackUpStatusType>(
-                    (backup) => backup.DeleteBackupEmail());
+                var result = await ExecuteBlocking(() => BackUpEmailService.DeleteBackupEmail(User.BackupEmail));
                 // Only Success goes back, with EmailSettingsChanged set. Any other result stays on
                 // this page.
-                if (result.Response == DeletionBackUpStatusType.Success)
+                if (result.Result == DeletionBackUpStatusType.Success)
                 {
                     var nav = new NavigationParameters();
                     nav.Add("EmailSettingsChanged", true);

@@ -219,7 +219,7 @@ namespace Meldaza.ViewModels
         /// </summary>
         private async Task OnSetReviseNumberCommand()
         {
-            var (count, success) = await ReviseNumberPopupPage.Show(PopupNavigationService);
+            var (count, success) = await ReviseNumberPopupPage.Show(PopupNavigationService, _flashcardFolderId, SessionMaxCard);
             count = count < 1 ? 1 : count;
             if (success)
             {
