@@ -36,6 +36,14 @@ namespace Meldaza
             }
         }
 
+        /// <summary>
+        /// The same for a task with a result, which goes to onSuccess.
+        /// </summary>
+        public static void DoAwait<T>(this Task<T> task, Action<T> onSuccess, Action<Exception> onException = null, Action onFinally = null)
+        {
+            task.ContinueWith(done => done.Result).DoAwait(() => onSuccess?.Invoke(task.Result), onException, onFinally);
+        }
+
         public static void Forget(this Task task) => task.DoAwait();
 
         public static ObservableCollection<T> AsObservable<T>(this IEnumerable<T> items) => new ObservableCollection<T>(items ?? Array.Empty<T>());

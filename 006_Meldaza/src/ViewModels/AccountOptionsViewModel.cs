@@ -117,7 +117,7 @@ namespace Meldaza.ViewModels
             {
                 { nameof(User), User }
             };
-            return NavigationService.NavigateAsync(nameof(ProfilePictureViewModel), parameters);
+            return NavigationService.NavigateAsync("ProfilePictureViewModel", parameters);
         }
 
         /// <summary>

@@ -433,7 +433,7 @@ namespace Meldaza.ViewModels
                 // Delete is reachable only for an existing event, because it passes
                 // _currentCalendarEvent, which is null when creating.
                 await CalendarEventService.DeleteAsync(_currentCalendarEvent);
-                await NavigationService.GoBackAsync(new NavigationParameters { { nameof(Pages.CalendarPageViewModel.ShouldSync), true } });
+                await NavigationService.GoBackAsync(new NavigationParameters { { "ShouldSync", true } });
             }
         }
 
@@ -505,7 +505,7 @@ namespace Meldaza.ViewModels
             }
 
             // ShouldSync tells the calendar page to sync after a create or an update.
-            await NavigationService.GoBackAsync(new NavigationParameters { { nameof(Pages.CalendarPageViewModel.ShouldSync), true } });
+            await NavigationService.GoBackAsync(new NavigationParameters { { "ShouldSync", true } });
         }
 
         private async Task OnCancelCommand()

@@ -729,8 +729,8 @@ namespace Meldaza.ViewModels
             {
                 // The report is opened for the current folder whenever the score request failed or
                 // returned a score other than the missing one.
-                mixpanel.INSTANCE().TrackCapped("CardFolderPage","ProgressReport");
-                await NavigationService.NavigateAsync(nameof(CardOrNoteProgressRevisionViewModel),
+                AnalyticService.TrackDashboardActive(IsNoteWorkflow ? "Notes" : "Index Cards");
+                await NavigationService.NavigateAsync("CardOrNoteProgressRevisionViewModel",
                     new NavigationParameters
                     {
                         {IsNoteWorkflowParameter, IsNoteWorkflow},

@@ -202,6 +202,28 @@ namespace Meldaza.ViewModels
 		/// Returns a clone, so edits to the result do not reach this item.
 		/// </summary>
 		public HomeItemDTO GetDto() => Dto.Clone();
+
+		// What the special folder and trash menus read of the item
+
+		public HomeItemType FolderType => HomeTypeDef;
+
+		/// <summary>
+		/// The name of the folder a trashed item was in (the last of its parent folders).
+		/// </summary>
+		public string CurrentFolder => Dto.DeletedItemParentFolders?.LastOrDefault() ?? string.Empty;
+
+		public bool CanBeDeletedPermanentlyFromTrash => Dto.DeletedDate != null;
+
+		/// <summary>
+		/// After the item was deleted elsewhere (a menu): it leaves the list it is in.
+		/// </summary>
+		public Task OnFileDeletedAsync()
+		{
+			DeleteItemFromParent();
+			return Task.CompletedTask;
+		}
+
+		public static implicit operator HomeItemDTO(FolderItemViewModel item) => item?.GetDto();
 	}
 
 	/// <summary>

@@ -111,8 +111,8 @@ namespace Meldaza.ViewModels
             this.ItemPayloadDelegate = new ItemPayload(() => this.FilterSelected.Data);
             this.DefaultContextActionHelper = new FolderItemContextActionHelper(
                 this.PopupNavigationService,
-                new FlashCardFolderShortContextActionMenu(this.PopupNavigationService),
-                new NoteAndCardFolderContextActionMenu(this.PopupNavigationService, navigationService));
+                new FlashCardFolderShortContextActionMenu(this.PopupNavigationService, false),
+                new NoteAndCardFolderContextActionMenu(this.PopupNavigationService, navigationService, false));
             this.CalendarData = new CalendarDataManagment();
             this._sortingOptions = this.CreateFilterOptions();
             // The first sort option is the starting sort and is marked selected in the popup.
@@ -791,7 +791,7 @@ namespace Meldaza.ViewModels
         {
             var parameters = new NavigationParameters
             {
-                { nameof(ContactListViewModel.AddContacFromLinkFlow), contactName }
+                { GlobalNavigationParameter.ContactNameFromLink, contactName }
             };
             this.NavigationService.NavigateAsync(nameof(ContactListViewModel), parameters);
         }
@@ -877,7 +877,7 @@ namespace Meldaza.ViewModels
                         // the switch.
                         if (await this.CalendarPageService.SetActiveAgenda(agenda.Id))
                         {
-                            await CalendarData.RefreshCalendar(ActualDate, animate: true, force: true);
+                            await CalendarData.RefreshCalendar(ActualDate, true, true);
                             CalendarData.ActiveAgenda = agenda;
                         }
                         else
@@ -1235,14 +1235,14 @@ namespace Meldaza.ViewModels
 
             await this.ExecuteBlocking(
                 synchronisationHandle.Execute,
-                synchronisationHandle);
+                syncHandler: synchronisationHandle);
 
             AnalyticService.TrackCalendarViewOpen();
         }
 
         private async Task OnUserProfileCommand()
         {
-            await this.NavigationService.NavigateAsync("NavigationPage/" + nameof(ProfileViewModel), useModalNavigation: true);
+            await this.NavigationService.NavigateAsync("NavigationPage/" + "ProfileViewModel", useModalNavigation: true);
             AnalyticService.TrackProfileViewOpen();
         }
 
@@ -1377,7 +1377,7 @@ namespace Meldaza.ViewModels
 
         private async Task OnSearchTappedCommand()
         {
-            await NavigationService.NavigateAsync(nameof(SearchViewModel));
+            await NavigationService.NavigateAsync("SearchViewModel");
 
             AnalyticService.TrackSearchViewOpen();
         }
@@ -1440,7 +1440,7 @@ namespace Meldaza.ViewModels
         private async Task OnSwitchAgendaCommand()
         {
             await NavigationService.NavigateAsync(
-                nameof(AvailableCalendarsViewModel),
+                "AvailableCalendarsViewModel",
                 useModalNavigation: true);
         }
 

@@ -160,6 +160,8 @@ namespace Meldaza.ViewModels
 
         public int Count => Dto.ItemsCount;
 
+        public string SharedItemId => Dto.Id;
+
         public FFImageLoading.Svg.Forms.SvgImageSource SvgSource => Helpers.SvgHelper.CreateHomeItemSvg(SharedType.ToHomeItemType(), ColorValue);
         public sync_shared.Services.OpenAPI.v1.FlashCardPageDTO FrontPage { get; }
         public sync_shared.Services.OpenAPI.v1.FlashCardPageDTO BackPage { get; }

@@ -45,7 +45,7 @@ namespace Meldaza.ViewModels
 			}
 
 			var parameters = new NavigationParameters();
-			parameters.Add(FlashCardSettingsViewModel.HomeDtoParameter, currentDeck);
+			parameters.Add(FlashcardQuizViewModel.HomeItemParameterName, currentDeck);
 
 			// Landscape is locked before the modal quiz opens, so the quiz page is laid out in
 			// landscape from the start.

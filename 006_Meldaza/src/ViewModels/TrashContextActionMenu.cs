@@ -94,5 +94,22 @@ namespace Meldaza.ViewModels
                                                                         : Resx.AppResources.OperationFailed);
         }
        
+
+        /// <summary>
+        /// The confirmation and the success text of deleting an item of this kind for good.
+        /// </summary>
+        private (string confirmMsg, string successMsg) GetDeleteMessages(HomeItemType type) =>
+            (AppResources.TrashOrMemoConfirmationSingularPopupText, string.Format(AppResources.TrashOrMemoDeletionSingularSuccessfully, KindName(type)));
+
+        private (string confirmMsg, string successMsg) GetRestoreMessages(HomeItemType type) =>
+            (AppResources.TrashPageRestoreConfirmationPopupText, string.Format(AppResources.TrashContextActionMenuRestoreSingularSuccessfully, KindName(type)));
+
+        private static string KindName(HomeItemType type) => type switch
+        {
+            HomeItemType.Note => AppResources.SingleNoteText,
+            HomeItemType.Card => AppResources.SingleCardText,
+            HomeItemType.FlashCard => AppResources.SingleFlashCardText,
+            _ => AppResources.SinglePageTextMAJ
+        };
     }
 }

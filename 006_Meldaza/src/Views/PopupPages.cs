@@ -270,4 +270,39 @@ namespace Meldaza
             AlertPopupPage.ShowConfirmation(navigation, AppResources.CalendarEventPageEdit, AppResources.CalendarEventPageExternalCalendar,
                 AppResources.StringOK, AppResources.StringCancel, null, verticalLayout);
     }
+
+    /// <summary>
+    /// Picks the revision state of a note or card (RevisionStatusPopupViewModel): a row a state,
+    /// with the user's name for it.
+    /// </summary>
+    public class RevisionStatusPopupPage : ViewModelPopupPage<RevisionStateType?>
+    {
+        private RevisionStatusPopupPage(RevisionStatusPopupViewModel vm, PopupHelper<RevisionStateType?> helper) : base(vm, helper)
+        {
+            var list = new CollectionView
+            {
+                ItemTemplate = new DataTemplate(() =>
+                {
+                    var term = new Label();
+                    term.SetBinding(Label.TextProperty, nameof(RevisionStatusPopupViewModel.StateViewModel.Term));
+                    var tap = new TapGestureRecognizer();
+                    tap.SetBinding(TapGestureRecognizer.CommandProperty, nameof(RevisionStatusPopupViewModel.StateViewModel.TapCommand));
+                    tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+                    term.GestureRecognizers.Add(tap);
+                    return term;
+                })
+            };
+            list.SetBinding(ItemsView.ItemsSourceProperty, nameof(RevisionStatusPopupViewModel.States));
+            Layout.Children.Add(list);
+            AddButton(AppResources.StringCancel, nameof(RevisionStatusPopupViewModel.CancelCommand));
+        }
+
+        public static Task<RevisionStateType?> Show(RevisionStateType currentState, bool isNote, IPopupNavigation navigation)
+        {
+            var helper = new PopupHelper<RevisionStateType?>(navigation);
+            var vm = new RevisionStatusPopupViewModel(currentState, isNote, helper);
+            vm.OnInitialize();
+            return Show(new RevisionStatusPopupPage(vm, helper), helper, navigation);
+        }
+    }
 }
