@@ -51,5 +51,11 @@ namespace main_shared.ModelsDTO
 		public string NoteEventId { get; set; }
 
 		public HomeItemDTO Clone() => (HomeItemDTO)MemberwiseClone();
+
+		/// <summary>
+		/// True for the kinds of this app (notes, cards, flash cards, memos, diary pages and their
+		/// folders); false for the document kinds of the other code bases HomeItemType names.
+		/// </summary>
+		public bool IsWorkflow => HomeTypeDef < HomeItemType.Unknown;
 	}
 }

@@ -30,3 +30,21 @@ namespace Meldaza
         }
     }
 }
+
+namespace Meldaza
+{
+    public static class NavigationExtensions
+    {
+        /// <summary>
+        /// Lets the user pick home items (the attachments popup, from the root); the items picked,
+        /// or an empty list on cancel.
+        /// </summary>
+        public static async Task<System.Collections.Generic.List<ViewModels.FolderItemViewModel>> SelectHomeItemAsync(this Prism.Navigation.INavigationService navigationService)
+        {
+            var popupNavigation = (IPopupNavigation)Prism.PrismApplicationBase.Current.Container.Resolve(typeof(IDialogServices));
+            var picked = await AddAttachmentsPopupPage.Show(new main_shared.ModelsDTO.HomeItemDTO[0], popupNavigation);
+            return (picked ?? new System.Collections.Generic.List<main_shared.ModelsDTO.HomeItemDTO>())
+                .Select(item => new ViewModels.FolderItemViewModel(item)).ToList();
+        }
+    }
+}

@@ -21,6 +21,17 @@ namespace Meldaza.Models
         /// </summary>
         public virtual string DisplayTitle => Title;
 
+        private bool _selected;
+
+        /// <summary>
+        /// The option shown as the one chosen (sort and filter sheets).
+        /// </summary>
+        public bool Selected
+        {
+            get => _selected;
+            set => SetProperty(ref _selected, value);
+        }
+
         public Action AssociatedAction { get; set; }
 
         public Func<Task> AssociatedActionAsync { get; set; }
@@ -41,7 +52,6 @@ namespace Meldaza.Models
     /// </summary>
     public class OptionsPopupItem<T> : OptionsPopupItem
     {
-        private bool _selected;
         private int? _itemQuantity;
         private bool _isCountVisible;
 
@@ -59,12 +69,6 @@ namespace Meldaza.Models
         {
             get => _isCountVisible;
             set => SetProperty(ref _isCountVisible, value);
-        }
-
-        public bool Selected
-        {
-            get => _selected;
-            set => SetProperty(ref _selected, value);
         }
 
         public string SortOptionConstant { get; set; }

@@ -26,10 +26,10 @@ namespace Meldaza.Services
         public async Task<HomeItemDTO> GetHomeItemDTO(string id) =>
             (await _mainPageService.ListOfAllHomeItems()).FirstOrDefault(item => item.HomeItemId == id);
 
-        public async Task<IEnumerable<HomeItemDTO>> ListFromParent(string parentId)
+        public async Task<List<HomeItemDTO>> ListFromParent(string parentId)
         {
             var parent = await GetHomeItemDTO(parentId);
-            return parent == null ? Enumerable.Empty<HomeItemDTO>() : await _mainPageService.ListOfHomeItemsInFolder(parent);
+            return parent == null ? new List<HomeItemDTO>() : (await _mainPageService.ListOfHomeItemsInFolder(parent)).ToList();
         }
 
         public async Task<IEnumerable<HomeItemDTO>> ListFromIds(IEnumerable<string> ids) =>

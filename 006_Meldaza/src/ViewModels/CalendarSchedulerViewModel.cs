@@ -286,49 +286,20 @@ namespace Meldaza.ViewModels
             }
         }
 
+        /// <summary>
+        /// Opens the event's form, as a tap on its cell does; the form saves and deletes the event
+        /// and the calendar reloads on the change it is told of.
+        /// </summary>
         private async Task OnAppointmentTappedCommand(ExtendedScheduleAppointment appointment)
         {
-            var parameters = new NavigationParameters();
-
-            parameters.Add(CalendarEventDetailsViewModel.IdEventParameter, appointment.Id);
-
-            var navResults = await NavigationService.NavigateAsync("CalendarEventDetailsViewModel", parameters, true);
-
-            if (navResults.Success)
+            var parameters = new NavigationParameters
             {
-                var result = await navResults.Task;
+                { "EventId", appointment.Id },
+                { "EventType", appointment.Type },
+                { "EventsList", _events }
+            };
 
-                if (result.ContainsSuccessParameter(true))
-                {
-                    if (result.ContainsKey(ParameterUpdateSingleEvent.UpdatedEvent))
-                    {
-                        if (result.GetValue<UpdateEventType>(ParameterUpdateSingleEvent.EventType) == UpdateEventType.Update)
-                        {
-                            var updatedEvent = result.GetValue<CalendarEventDTO>(ParameterUpdateSingleEvent.UpdatedEvent);
-                            var oldEvent = result.GetValue<CalendarEventDTO>(ParameterUpdateSingleEvent.OldEvent);
-
-                            var result2 = await ExecuteBlocking(CalendarData.GetCalendarPageDTO, updatedEvent.EndDate.DateTime);
-
-                            if (result2.Success)
-                            {
-                                CalendarData.UpdateCalendarEvent(updatedEvent, oldEvent, result2.Success, result2.Result);
-
-                                // A result with no NavigationService keeps the current day;
-                                // otherwise the view follows the updated event's new start.
-                                UpdateEvents(result.NavigationService == null ? SelectedDate : updatedEvent.StartDate.DateTime);
-                            }
-                        }
-                    }
-                    else if (result.ContainsKey(ParameterUpdateSingleEvent.DeleteEvent))
-                    {
-                        var deleteEvent = result.GetValue<string>(ParameterUpdateSingleEvent.DeleteEvent);
-
-                        CalendarData.DeleteCalendarEvent(deleteEvent, true, true);
-
-                        UpdateEvents(SelectedDate, false);
-                    }
-                }
-            }
+            await NavigationService.NavigateAsync("CalendarEventViewModel", parameters);
         }
 
         private async Task RefreshCalendar(DateTime date, bool refreshEvents = false, bool refreshDairyPage = false, bool moveToDate = false)

@@ -1,5 +1,8 @@
 using main_shared.Domain.Services;
 using main_shared.ModelsDTO;
+using main_shared.ModelsDTO.Attributes;
+using main_shared.ModelsDTO.Revision;
+using DryIoc;
 using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
@@ -224,6 +227,15 @@ namespace Meldaza.ViewModels
             return GetUnified(pages.ToList());
         }
 
+        public async Task<bool> IsFolderContainingMediaAsDescendant(HomeItemDTO folder, HomeItemType kind) =>
+            await GetPreviewCount(folder.HomeItemId) > 0;
+
+        public async Task<FolderScoreDTO> GetFolderScore(HomeItemDTO folder)
+        {
+            var score = await BlockingBase.GetContainerService().Resolve<ISharedNoteAndCardRevisionService>().GetNoteFolderRevisionScores(folder.HomeItemId);
+            return score != null && score.FinnishedScore + score.InProgressScore + score.PendingScore == 0 ? FolderScoreDTO.MissingScoreFolderScore : score;
+        }
+
         public async Task<int> GetPreviewCount(string folderId)
         {
             var previews = await _noteService.ListOfNotePreviewAsync(folderId);
@@ -384,6 +396,15 @@ namespace Meldaza.ViewModels
         {
             var pages = await _cardService.ListOfCardPagesForCardAsync(id);
             return GetUnified(pages);
+        }
+
+        public async Task<bool> IsFolderContainingMediaAsDescendant(HomeItemDTO folder, HomeItemType kind) =>
+            await GetPreviewCount(folder.HomeItemId) > 0;
+
+        public async Task<FolderScoreDTO> GetFolderScore(HomeItemDTO folder)
+        {
+            var score = await BlockingBase.GetContainerService().Resolve<ISharedNoteAndCardRevisionService>().GetCardFolderRevisionScores(folder.HomeItemId);
+            return score != null && score.FinnishedScore + score.InProgressScore + score.PendingScore == 0 ? FolderScoreDTO.MissingScoreFolderScore : score;
         }
 
         public async Task<int> GetPreviewCount(string folderId)

@@ -13,6 +13,11 @@ namespace Meldaza.ViewModels
     /// </summary>
     public class ContactViewModel : BindableBase
     {
+        /// <summary>
+        /// The key under which a contact is handed to the contact's page.
+        /// </summary>
+        public const string Contact = nameof(Contact);
+
         private readonly Func<ContactViewModel, Task> _itemOptionsTappedAction;
         private bool _isSelected;
 

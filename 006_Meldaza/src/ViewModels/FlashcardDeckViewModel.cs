@@ -265,7 +265,7 @@ namespace Meldaza.ViewModels
         {
             foreach (var item in Items)
             {
-                item.RevisionStatus = RevisionStatus.NotRevised;
+                item.RevisionStatus = (int)RevisionStateType.NotRevised;
             }
         }
         private Task OnOptionsCommand()
@@ -314,6 +314,32 @@ namespace Meldaza.ViewModels
         }
         #endregion
         
+        /// <summary>
+        /// Turns the flash card's revised state over (revised to not revised and back), through
+        /// the given way of running the service call. A call that did not go through comes back
+        /// cancelled.
+        /// </summary>
+        private async Task<DialogResult<bool>> UpdateRevisionStatus(FolderItemViewModel item, Func<Func<Task<bool>>, Task<AsyncResult<bool>>> execute)
+        {
+            var revised = item.IsFlashCardRevisted;
+            var result = await execute(() => revised
+                ? FlashCardRevisionService.UpdateFlashCardForQuizStatusToNotRevised(item.HomeItemId)
+                : FlashCardRevisionService.UpdateFlashCardForQuizStatusToRevised(item.HomeItemId));
+            if (!result.Succeeded)
+            {
+                return new DialogResult<bool>(false);
+            }
+            if (result.Result)
+            {
+                item.RevisionStatus = (int)(revised ? RevisionStateType.NotRevised : RevisionStateType.Revised);
+            }
+            return new DialogResult<bool>(true, result.Result);
+        }
+
+        private Task<AsyncResult<bool>> ExecuteSynchronically(Func<Task<bool>> call) => ExecuteBlocking(call);
+
+        private void NavigateOnLoggedOut() => ((App)Xamarin.Forms.Application.Current).LogoutAndGotoLoginPage().Forget();
+
         #region Actions for multi selection mode
         
         private void OnCloseActionsCommand()

@@ -1,4 +1,6 @@
 using main_shared.ModelsDTO;
+using main_shared.ModelsDTO.Attributes;
+using main_shared.ModelsDTO.Revision;
 using Meldaza.Services;
 using sync_shared.Shared.Services.Data;
 using System.Collections.Generic;
@@ -42,5 +44,16 @@ namespace Meldaza.ViewModels
         /// Looks up the card or note that owns the page with this id.
         /// </summary>
         Task<CardOrNote> GetCardOrNoteForPageByIdAsync(string id);
-    }
+    
+        /// <summary>
+        /// Whether the folder holds any note or card with pages (the kind is not looked at).
+        /// </summary>
+        Task<bool> IsFolderContainingMediaAsDescendant(HomeItemDTO folder, HomeItemType kind);
+
+        /// <summary>
+        /// The folder's revision scores, or FolderScoreDTO.MissingScoreFolderScore when none of
+        /// its items has a revision state yet.
+        /// </summary>
+        Task<FolderScoreDTO> GetFolderScore(HomeItemDTO folder);
+}
 }

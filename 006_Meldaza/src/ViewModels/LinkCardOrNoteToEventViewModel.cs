@@ -255,28 +255,15 @@ namespace Meldaza.ViewModels
                 // SingleOrDefault relies on OnCheckCommand leaving at most one event selected.
                 // More than one would throw.
                 var selectedEvent = SelectableEvents.SingleOrDefault(e => e.IsSelected);
-                if (CardOrNote.HomeTypeDef == Main.Attributes.LanguageType.Code.Note)
+                // The note or card is linked to the event ticked; with none ticked nothing is linked.
+                if (selectedEvent != null)
                 {
-                    var linkParams = new EditedCalendarEventDTO
-                    {
-                        NoteId = CardOrNote.Id,
-                        EventId = selectedEvent != null ? selectedEvent.EventObject.Id : "-"
-                    };
-                    await CalendarEventService.LinkNoteToCalendarEvent(linkParams);
-                }
-                else
-                {
-                    var linkParams = new EditedCalendarEventDTO
-                    {
-                        CardId = CardOrNote.Id,
-                        EventId = selectedEvent != null ? selectedEvent.EventObject.Id : "-"
-                    };
-                    await CalendarEventService.LinkCardToCalendarEvent(linkParams);
+                    await CalendarEventService.LinkHomeItemToCalendarEvent(new[] { CardOrNote }, selectedEvent.EventObject, true);
                 }
             });
 
             // The popup closes after the blocking call has returned.
-            await PopupNavigationService.ClosePopup();
+            await PopupNavigationService.PopAsync();
         }
 
         /// <summary>

@@ -72,7 +72,9 @@ namespace Meldaza.ViewModels
                 return;
             }
             CurrentCardOrNote.RevisionValue = (int)state.Value;
-            await ExecuteBlocking(() => CardOrNoteService.UpdateCardsOrNotes(new List<HomeItemDTO> { CurrentCardOrNote.GetHomeDto() }));
+            await ExecuteBlocking(() => CurrentCardOrNote.IsNote
+                ? NoteAndCardRevisionService.UpdateNoteRevisionState(CurrentCardOrNote.Id, state.Value)
+                : NoteAndCardRevisionService.UpdateCardRevisionState(CurrentCardOrNote.Id, state.Value));
             AnalyticService.TrackItemStatusChange(CurrentCardOrNote.IsNote, !CurrentCardOrNote.IsNote);
             RaisePropertyChanged(nameof(CurrentCardOrNote));
         }
@@ -305,6 +307,35 @@ namespace Meldaza.ViewModels
         private async Task CreateDemoNoteIfNeeded()
         {
             await SynchronisationService.SynchronisationViewAsync(SynchroViewType.HomeItems);
+        }
+    }
+
+    /// <summary>
+    /// The diary page menu for a diary page listed among other items (the recent folder): the
+    /// page is looked up and the diary page menu's options are offered for it.
+    /// </summary>
+    public class DairyPageFolderContextActionMenu : FileBasedContextActionMenu<FolderItemViewModel>
+    {
+        private readonly DiaryPageContextActionMenu _pageMenu;
+
+        public DairyPageFolderContextActionMenu(Func<FolderItemViewModel, Task> onDeleteHostAction, IPopupNavigation popupNavigationService)
+        {
+            _pageMenu = new DiaryPageContextActionMenu(_ => onDeleteHostAction?.Invoke(_item) ?? Task.CompletedTask, popupNavigationService);
+        }
+
+        private FolderItemViewModel _item;
+
+        public override HomeItemType[] ItemTypes { get; } = { HomeItemType.CalendarPage };
+
+        public override HomeItemType GetItemType(FolderItemViewModel item) => HomeItemType.CalendarPage;
+
+        public override string CustomTitle => _pageMenu.CustomTitle;
+
+        public override async Task<OptionsPopupItem[]> GetOptions(FolderItemViewModel item)
+        {
+            _item = item;
+            var page = await CalendarPageService.GetCalendarPagesById(item.HomeItemId);
+            return page == null ? new OptionsPopupItem[0] : await _pageMenu.GetOptions(page);
         }
     }
 }

@@ -228,12 +228,12 @@ namespace Meldaza.ViewModels
             var folder = item.GetDto();
             // Child items are not filtered by type here, unlike the root level, and they are not
             // sorted.
-            var result = await ExecuteAsync(param =>
-                this.MainPageService.ListOfHomeItem(folder));
+            var result = await ExecuteBlocking(() =>
+                this.MainPageService.ListOfHomeItemsInFolder(folder));
 
-            if (result.CompletedSucessfully)
+            if (result.Succeeded)
             {
-                var items = result.Data.Select(x => new FolderItemViewModel(
+                var items = result.Result.Select(x => new FolderItemViewModel(
                 x, OnItemTappedCommand));
 
                 PushFrame(new Frame(folder, new ObservableCollection<FolderItemViewModel>(items)));
@@ -246,25 +246,24 @@ namespace Meldaza.ViewModels
             // top-level folder.
             var parentId = _frames.Count == 1 ? null : _frames.Peek().Folder.HomeItemId;
 
-            var result = await ExecuteAsync(param => 
+            // The folder is named (and coloured) in the folder popup, then created there.
+            var folder = await AddFolderPopupPage.ShowCreate(PopupHelper.Navigation, _folderType);
+            // A null result means the add popup was cancelled.
+            if (folder == null)
             {
-                var newDTO = new HomeItemDTO() { HomeTypeDef = _folderType, ParentId = parentId };
+                return;
+            }
 
-                return this.PopupNavigationService.PushPopupAsync<AddFolderPopupRouteHelper>(
-                    helper => new AddFolderPopupViewModel(helper, newDTO, _folderType == HomeItemType.MemoLessonFolder), 
-                    out var navigatePopupTaskAsync);
-            });
+            var result = await ExecuteBlocking(() => parentId == null
+                ? this.MainPageService.CreateHomeItem(folder)
+                : this.MainPageService.CreateSubHomeItem(folder, parentId));
 
-            if(result.CompletedSucessfully)
+            if (result.Succeeded && result.Result != null)
             {
-                // A null result means the add popup was cancelled.
-                if(result.Data.Data != null)
-                {
-                    var element = new FolderItemViewModel(result.Data.Data, OnItemTappedCommand);
-                    // Adds to the current frame's collection so the new folder appears in the
-                    // current view.
-                    Items.Add(element);
-                }
+                var element = new FolderItemViewModel(result.Result, OnItemTappedCommand);
+                // Adds to the current frame's collection so the new folder appears in the
+                // current view.
+                Items.Add(element);
             }
         }
 

@@ -1,6 +1,9 @@
 namespace Meldaza.ViewModels
 {
+    using DryIoc;
+    using main_shared.Domain.Services;
     using main_shared.ModelsDTO;
+    using main_shared.ModelsDTO.Attributes;
     using Newtonsoft.Json;
     using Prism.Navigation;
     using Meldaza.Views;
@@ -14,5 +17,78 @@ namespace Meldaza.ViewModels
         /// this member.
         /// </summary>
         public static NavigationHelper Instance { get; } = new NavigationHelper();
+
+        /// <summary>
+        /// Opens the page of the item by its kind: a note or card, a flash card, a deck, a flash
+        /// card folder, a note or card folder, a diary page, the memos. Other kinds open nothing.
+        /// </summary>
+        public Task<INavigationResult> NavigateToItemPage(HomeItemDTO item, INavigationService navigationService, INavigationParameters parameters = null)
+        {
+            var navigation = new NavigationParameters();
+            if (parameters != null)
+            {
+                foreach (var parameter in parameters)
+                {
+                    navigation.Add(parameter.Key, parameter.Value);
+                }
+            }
+
+            string key;
+            switch (item?.HomeTypeDef)
+            {
+                case HomeItemType.Note:
+                case HomeItemType.Card:
+                    key = nameof(CardOrNoteDetailViewModel);
+                    navigation.Add(CardOrNoteDetailViewModel.CardOrNoteParameter, item);
+                    navigation.Add(CardOrNoteViewModelBase.IsNoteWorkflowParameter, item.HomeTypeDef == HomeItemType.Note);
+                    break;
+                case HomeItemType.FlashCard:
+                    key = nameof(SingleFlashcardDetailViewModel);
+                    navigation.Add("FlashCard", item);
+                    break;
+                case HomeItemType.FlashCardDeck:
+                    key = nameof(FlashcardDeckViewModel);
+                    navigation.Add(FlashcardDeckViewModel.DeckParameterName, item);
+                    break;
+                case HomeItemType.FlashCardFolder:
+                    key = nameof(FlashcardFolderDetailViewModel);
+                    navigation.Add(FlashcardFolderDetailViewModel.ItemParameterName, item);
+                    break;
+                case HomeItemType.NoteFolder:
+                case HomeItemType.CardFolder:
+                    key = nameof(CardOrNoteFolderDetailViewModel);
+                    navigation.Add(CardOrNoteFolderDetailViewModel.ItemParameter, item);
+                    navigation.Add(CardOrNoteViewModelBase.IsNoteWorkflowParameter, item.HomeTypeDef == HomeItemType.NoteFolder);
+                    break;
+                case HomeItemType.CalendarPage:
+                    key = nameof(DairyDetailViewModel);
+                    navigation.Add(DairyDetailViewModel.CurrentItemParameter, item);
+                    break;
+                case HomeItemType.MemoPage:
+                case HomeItemType.MemoFolder:
+                    key = nameof(MemoFolderDetailViewModel);
+                    navigation.Add(MemoFolderDetailViewModel.ItemsParameter, new FolderItemViewModel(item));
+                    break;
+                default:
+                    return Task.FromResult<INavigationResult>(null);
+            }
+
+            return navigationService.NavigateAsync(key, navigation);
+        }
+    }
+
+    /// <summary>
+    /// Opens an item's page from its kind and id (notification taps).
+    /// </summary>
+    public static class DocumentNavigationHelper
+    {
+        public static async Task NavigationToDocument(INavigationService navigationService, HomeItemType type, string homeItemId)
+        {
+            var item = await new Services.HomeItemService(BlockingBase.GetContainerService().Resolve<ISharedMainPageService>()).GetHomeItemDTO(homeItemId);
+            if (item != null)
+            {
+                await NavigationHelper.Instance.NavigateToItemPage(item, navigationService);
+            }
+        }
     }
 }

@@ -209,14 +209,21 @@ namespace Meldaza.ViewModels
 		
 		async Task ShareWithContact(FolderItemViewModel item)
 		{
-			// Sharing needs at least one contact reached through the item's assigned categories;
-			// otherwise an explanatory alert is shown instead.
-			var contactIds = await CategoryService.ListContactsIdsForAssignedCategories(item.GetDto());
+			// The contacts are picked in the contact list popup; with no contact to pick from, an
+			// explanatory alert is shown instead.
+			var contacts = await SharingToContactService.ListOfContacts();
 
-			if (contactIds.Count > 0)
+			if (contacts != null && contacts.Any())
 			{
-				var dialogResult = await ExecuteBlocking(
-					MessagingService.ShareCardOrNoteWithContact, item.GetDto());
+				var picked = await ContactListPopupPage.Show(item.GetDto(), PopupNavigationService);
+				if (picked == null || picked.Count == 0)
+				{
+					return;
+				}
+
+				var dialogResult = await ExecuteBlocking(() => item.HomeTypeDef == HomeItemType.Note
+					? SharingToContactService.ShareNoteToContactAsync(item.HomeItemId, picked, default)
+					: SharingToContactService.ShareCardToContactAsync(item.HomeItemId, picked, default));
 
 				if (dialogResult.Succeeded)
 				{
@@ -235,18 +242,15 @@ namespace Meldaza.ViewModels
 
         async Task ShareAsPDF(FolderItemViewModel item, bool withAnnotations)
         {
-            // The builder only differs by WithAnnotations, so both PDF entries share this path. A
-            // null or failed result shows the generator error toast.
-            var result = await ExecuteBlocking<HomeItemDTO, PDFContentDTO>(
-                GenerateSynchronousPDF,
-                (withAnnotations ? new GenerateSynchronousPDFRequestDTO.Builder(item.GetDto()).WithAnnotations() : new GenerateSynchronousPDFRequestDTO.Builder(item.GetDto())).Build()
-                );
+            // Both PDF entries share this path and differ only by the annotations. A failed
+            // preparation shows the generator error toast.
+            var result = await ExecuteBlocking(() => item.HomeTypeDef == HomeItemType.Note
+                ? SharingPDFServices.PreparePDFContentForNote(item.HomeItemId, withAnnotations)
+                : SharingPDFServices.PreparePDFContentForCard(item.HomeItemId, withAnnotations));
 
-            if (result?.Succeeded ?? false)
+            if ((result?.Succeeded ?? false) && result.Result != null)
             {
-                await DialogServices.SharePDF(result.Result.PDFData,
-                    result.Result.FileName,
-                    result.Result.FileSize);
+                await PDFService.ExportAsync(result.Result);
             }
 			else
 			{

@@ -224,10 +224,10 @@ namespace Meldaza.ViewModels
                 case NotificationType.ContactAdded:
                     await NavigationService.NavigateAsync(nameof(ContactViewModel), new NavigationParameters()
                     {
-                        { nameof(ContactViewModel.Contact), new Contact ()
+                        { nameof(ContactViewModel.Contact), new oauth_shared.Services.OpenAPI.v3.ContactDTO()
                             {
-                                ContactId = item.ContactId,
-                                FamilyName = item.ContactName,
+                                ContactID = item.ContactId,
+                                PseudoName = item.ContactName,
                             }
                         },
                         { ViewModelBase.IsReadOnlyWorkflowParameter, false}

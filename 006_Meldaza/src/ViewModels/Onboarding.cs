@@ -166,7 +166,7 @@ namespace Meldaza.ViewModels
 
             var email = Email.Value;
             var validation = await ExecuteBlocking(() => AuthService.ValidateEmailAddressAsync(email));
-            if (validation.Result?.EmailAddressStatus != EmailAddressStatusType.VALID)
+            if (validation.Result?.EmailAddressStatus != oauth_shared.Services.OpenAPI.v1.EmailAddressStatusType.VALID)
             {
                 await DialogServices.DisplayAlertAsync(AppResources.EmailValidationPageInvalidEmailTitle, AppResources.EmailValidationPageInvalidEmail, AppResources.StringOK);
                 return;

@@ -210,15 +210,11 @@ namespace Meldaza.ViewModels
 
                 if (IsNote)
                 {
-                    LoginService.CurrentUser.NoteRevisedText = terms.RevisedTerm;
-                    LoginService.CurrentUser.NoteNotRevisedText = terms.NotRevisedTerm;
-                    LoginService.CurrentUser.NoteOnRevisedText = terms.OnRevisedTerm;
+                    await TranslationServices.UpdateNoteTermsAsync(terms.NotRevisedTerm, terms.OnRevisedTerm, terms.RevisedTerm);
                 }
                 else
                 {
-                    LoginService.CurrentUser.CardRevisedText = terms.RevisedTerm;
-                    LoginService.CurrentUser.CardNotRevisedText = terms.NotRevisedTerm;
-                    LoginService.CurrentUser.CardOnRevisedText = terms.OnRevisedTerm;
+                    await TranslationServices.UpdateCardTermsAsync(terms.NotRevisedTerm, terms.OnRevisedTerm, terms.RevisedTerm);
                 }
 
                 await Task.FromResult(true);

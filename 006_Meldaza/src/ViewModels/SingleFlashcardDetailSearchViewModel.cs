@@ -179,11 +179,11 @@ namespace Meldaza.ViewModels
         {
             // The PDF is shared only when the blocking call succeeds; failures and cancellations
             // share nothing.
-            var result = await ExecuteBlocking(StorageService.GetRevisionCardPdfDocument, Flashcard.Dto);
+            var result = await ExecuteBlocking(() => SharingPDFServices.PreparePDFContentForFlashCard(Flashcard.HomeItemId));
 
-            if (result.ExecutionResult == BlockingExecutionResult.Success)
+            if (result.ExecutionResult == BlockingExecutionResult.Success && result.Result != null)
             {
-                await MobilePlatformHandler.ShareFile(result.Payload);
+                await PDFService.ExportAsync(result.Result);
             }
         }
     }

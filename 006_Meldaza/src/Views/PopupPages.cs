@@ -305,4 +305,40 @@ namespace Meldaza
             return Show(new RevisionStatusPopupPage(vm, helper), helper, navigation);
         }
     }
+
+    /// <summary>
+    /// Picks the contacts an item is shared with (ContactListPopupViewModel): a row a contact, a
+    /// tap ticks it; share closes with the contacts ticked.
+    /// </summary>
+    public class ContactListPopupPage : ViewModelPopupPage<List<oauth_shared.Services.OpenAPI.v3.ContactDTO>>
+    {
+        private ContactListPopupPage(ContactListPopupViewModel vm, PopupHelper<List<oauth_shared.Services.OpenAPI.v3.ContactDTO>> helper) : base(vm, helper)
+        {
+            var list = new CollectionView
+            {
+                ItemTemplate = new DataTemplate(() =>
+                {
+                    var name = new Label();
+                    name.SetBinding(Label.TextProperty, nameof(ContactViewModel.Name));
+                    var tap = new TapGestureRecognizer();
+                    tap.SetBinding(TapGestureRecognizer.CommandProperty, nameof(ContactViewModel.ItemTapCommand));
+                    name.GestureRecognizers.Add(tap);
+                    return name;
+                })
+            };
+            list.SetBinding(ItemsView.ItemsSourceProperty, nameof(ContactListPopupViewModel.Contacts));
+            Layout.Children.Add(list);
+            AddButton(AppResources.StringShare, nameof(ContactListPopupViewModel.ShareCommand), nameof(ContactListPopupViewModel.HasContactSelected));
+            AddButton(AppResources.StringCancel, nameof(ContactListPopupViewModel.CloseCommand));
+        }
+
+        public static async Task<List<oauth_shared.Services.OpenAPI.v3.ContactDTO>> Show(HomeItemDTO sharedItem, IPopupNavigation navigation)
+        {
+            var helper = new PopupHelper<List<oauth_shared.Services.OpenAPI.v3.ContactDTO>>(navigation);
+            var vm = new ContactListPopupViewModel(helper);
+            var page = new ContactListPopupPage(vm, helper);
+            await vm.OnInitializeAsync(sharedItem);
+            return await Show(page, helper, navigation);
+        }
+    }
 }

@@ -15,5 +15,10 @@ namespace main_shared.ModelsDTO.Revision
 
         public float NoStatusScore { get; set; }
 
+        /// <summary>
+        /// The score of a folder none of whose items has a revision state yet.
+        /// </summary>
+        public static readonly FolderScoreDTO MissingScoreFolderScore = new FolderScoreDTO { NoStatusScore = 100 };
+
 	}
 }
