@@ -114,68 +114,41 @@ namespace Meldaza.ViewModels
 
         private async Task SwitchState(FolderItemViewModel item)
         {
-            var growlResult = await PopupNavigationService.PushAsync<ResultFromDialog<bool>>(new UIHelper.GrowlPopupArgs
-            {
-                Args = new ResultFromDialogArg<bool, MoveFlashCardsPopup, MoveFlashCardsViewModel>()
-            });
-
-            if (growlResult.IsError)
+            // Only an explicit yes turns the card's revised state over; it then leaves this list.
+            if (!await AlertPopupPage.ShowConfirmation(PopupNavigationService, item.Title, null, AppResources.StringOK, AppResources.StringCancel))
                 return;
 
-            // Only an explicit true from the dialog triggers the server call; false or no content
-            // leaves the card as it is.
-            if (growlResult.TryGetContent(out var content))
-                if (content)
-                {
-                    await FlashCardServerAdapter.GetDefaultInstance().SwitchFlashCardState(item.HomeItemId);
-                    // OnDeleteAction is invoked without a null check, so a menu built by the
-                    // popup-only constructor throws here after a confirmed switch.
-                    OnDeleteAction();
-                    UIHelper.ShowFeedback(AppResources.SomeThingWentWrongAndWeAreIntrested);
-                }
+            var switched = item.IsFlashCardRevisted
+                ? await FlashCardRevisionService.UpdateFlashCardForQuizStatusToNotRevised(item.HomeItemId)
+                : await FlashCardRevisionService.UpdateFlashCardForQuizStatusToRevised(item.HomeItemId);
+            if (!switched)
+            {
+                await DialogServices.ShowErrorToast(AppResources.SomeThingWentWrongAndWeAreIntrested);
+                return;
+            }
+            OnDeleteAction?.Invoke();
         }
 
         private async Task ShareAsPdf(FolderItemViewModel item)
         {
-            var result = (await FlashCardServerAdapter.GetDefaultInstance().CreatePDF(item.GetDto()));
-            if (result.IsError)
+            // The PDF holds the card's question and answer page images.
+            var content = await SharingPDFServices.PreparePDFContentForFlashCard(item.HomeItemId);
+            if (content == null)
                 return;
 
-            var stack = new List<IImage>();
-            // Questions are added before answers, so the PDF lists all question images first, then
-            // all answer images, in that order.
-            foreach (var image in result.Content.Questions) stack.Add(image);
-
-            foreach (var image in result.Content.Answers) stack.Add(image);
-
-            PdfHelper.ConvertToPdf(stack.ToArray(), item.Name);
+            await PDFService.ExportAsync(content);
         }
 
         private async Task ShareWithContacts(FolderItemViewModel item)
         {
-            var result = await PopupNavigationService.PushAsync<ResultFromDialog<List<ContactDTO>>>(
-                new UIHelper.GrowlPopupArgs
-                {
-                    Args = new ResultFromDialogArg<List<ContactDTO>, ContactListPopup, ContactListViewModel>(
-                        vm => { vm.AddAccessDisplayModeOnce = true; }
-                    )
-                }
-            );
-            if (result.IsError)
-                return;
+            var content = await ContactListPopupPage.Show(item.GetDto(), PopupNavigationService);
 
-            // A null or empty contact list skips the server call, so no empty subscriber update is
-            // sent.
-            if (result.TryGetContent(out var content))
-                if (content?.Count > 0)
-                {
-                    var shareResult = await FlashCardServerAdapter.GetDefaultInstance()
-                        .AddSubscribers(item.HomeItemId, content.Select(c => c.AccountId).ToArray());
-                    if (shareResult.IsError == false)
-                    {
-                        UIHelper.ShowFeedback(AppResources.ShareWithContactsConfirmationMessage);
-                    }
-                }
+            // A null or empty contact list skips the sharing.
+            if (content?.Count > 0
+                && await SharingToContactService.ShareFlashCardToContactAsync(item.HomeItemId, content, default))
+            {
+                await DialogServices.ShowSuccesToast(AppResources.ShareWithContactsConfirmationMessage);
+            }
         }
 
         private Task DeleteFlashCard(FolderItemViewModel item)
@@ -198,60 +171,21 @@ namespace Meldaza.ViewModels
             string currentFolderId = null,
             Action deleteCompletedAction = null)
         {
-            // The confirmation receives the item count so its wording can reflect how many cards
-            // are being deleted.
-            bool response = await PopupNavigationService.DeleteHomeItemConfirmationAsync(confirmationMessage, itemsToDelete.Length);
+            bool response = await DialogServices.DisplayDeleteConfirmationAlertAsync(confirmationMessage);
 
             if (!response)
                 return;
 
-            var result = await FlashCardServerAdapter.GetDefaultInstance()
-                .GetUserFolder();
-
-            if (result.IsError)
-                return;
-
-            var deletedItems = itemsToDelete.Select(i => i.GetDto()).ToArray();
-            // Picks the first user folder whose children include any card being deleted; cards
-            // spread across several folders are only removed from that one folder.
-            var folderDto = result.Content.FirstOrDefault(f => f.Children.Any(item =>
-                itemsToDelete.Any(tdi => tdi.HomeItemId == item.HomeItemId)));
-            Watch.LogDuration(GetType(), $"{nameof(DeleteFlashCards)}"
-            , () =>
-            {
-                // The children list is mutated on the main thread, since bound UI may observe it.
-                MainThreadHelper.Invoke(()=>
-                {
-                    foreach (var deletedItem in deletedItems)
-                    {
-                        // A card missing from the folder yields null here, and List.Remove(null)
-                        // then returns false without throwing.
-                        var factsheet = folderDto.Children.FirstOrDefault(f => f.HomeItemId == deletedItem.HomeItemId);
-                        folderDto.Children.Remove(factsheet);
-                    }
-                });
-            });
-
-
-
-            // The caller is notified before the server update completes, so the UI refreshes even
-            // if the update later fails.
+            // The caller is notified before the deletion completes, so the UI refreshes at once.
             deleteCompletedAction?.Invoke();
 
-            await ExecuteMethodWithBusyLoading(async () =>
-            {
-                await FlashCardServerAdapter.GetDefaultInstance()
-                    .Update(HomeItemType.Folder, new[]
-                    {
-                        folderDto
-                    });
-            });
+            var deleted = await ExecuteBlocking(() => FlashCardService.DeleteFlashCardAsync(itemsToDelete.Select(i => i.GetDto())));
 
             // Feedback is shown when no folder id is given or when folder and deck ids differ;
             // when both are set and equal it is suppressed.
-            if (currentFolderId == null || currentFolderId != currentDeckId)
+            if (deleted.Succeeded && (currentFolderId == null || currentFolderId != currentDeckId))
             {
-                UIHelper.ShowFeedback(successMessage);
+                await DialogServices.ShowSuccesToast(successMessage);
             }
         }
     }

@@ -141,24 +141,12 @@ namespace Meldaza.ViewModels
 
         private async Task ResetStatus(FolderItemViewModel folder)
         {
-            var growlResult = await
-                PopupNavigationService.PushAsync<ResultFromDialog<bool>>(new UIHelper.GrowlPopupArgs
-                {
-                    Args = new ResultFromDialogArg<bool, PromptPopup, PromptViewModel>(vm =>
-                    {
-                        vm.Title = AppResources.GrowlPopupItemDeckStatusPromptTitle;
-                        vm.OverlayIconGlyph = AppResources.IconKeysReset;
-                    })
-                });
-
-            // A cancelled prompt returns here just like an error, so the status is reset only
-            // after explicit confirmation.
-            if (growlResult.IsError || growlResult.UserCancelled)
+            // The status is reset only after explicit confirmation.
+            if (!await AlertPopupPage.ShowConfirmation(PopupNavigationService, AppResources.GrowlPopupItemDeckStatusPromptTitle, null,
+                    AppResources.StringOK, AppResources.StringCancel))
                 return;
 
-            var result = await FlashCardServerAdapter.GetDefaultInstance()
-                .UpdateFlashCardDeckStatus(folder.HomeItemId, null);
-            if (result.IsError)
+            if (!await FlashCardRevisionService.ResetFlashCardQuizCompletely(folder.HomeItemId))
                 return;
 
             OnResetItemsRevisionStatus?.Invoke();
@@ -166,98 +154,45 @@ namespace Meldaza.ViewModels
 
         private async Task SetReminder(FolderItemViewModel folder)
         {
-            // A null notification result yields a null current reminder, which the dialog shows as
-            // no reminder set.
-            var currentReminder = (await FlashCardServerAdapter.GetDefaultInstance()
-                    .GetFolderNotification(folder.HomeItemId))
-                ?.LocalReminder;
+            // The picker opens at the current reminder, or now when there is none.
+            var currentReminder = await ReminderService.GetFlashCardFolderReminder(folder.HomeItemId);
 
-            var result = await PopupNavigationService.PushAsync<ResultFromDialog<DateTimeOffset?>>(
-                new UIHelper.GrowlPopupArgs
-                {
-                    Args = new ResultFromDialogArg<DateTimeOffset?, SetReminderPopup, SetReminderViewModel>(
-                        vm => { vm.ReminderDisplayDateTime = currentReminder; }
-                    )
-                }
-            );
-
-            if (result.IsError)
+            var content = await ReminderPopupPage.Show(PopupNavigationService, currentReminder?.LocalDateTime);
+            if (content == null)
                 return;
 
-            if (result.TryGetContent(out var content))
-            {
-                // An existing reminder is always deactivated first so that choosing a new time
-                // replaces it rather than adding a second one.
-                if (currentReminder != null)
-                    await PopupNavigationService.DeactivateReminder(folder.HomeItemId);
-
-                // An empty result value means the user cleared the reminder; after deactivation
-                // nothing new is scheduled.
-                if (content.HasValue)
-                    await PopupNavigationService.ActivateReminder(folder.HomeItemId, content.Value.LocalDateTime);
-            }
+            // Choosing a new time replaces the existing reminder rather than adding a second one.
+            if (currentReminder != null)
+                await ReminderService.DeleteFlashCardFolderReminder(folder.HomeItemId);
+            if (await ReminderService.SetFlashCardFolderReminder(folder.HomeItemId, content.Value))
+                AnalyticService.TrackReminderStudy();
         }
 
         private async Task EditFolderName(FolderItemViewModel originalFolder, FolderItemViewModel deck)
         {
-            var growlResult = await PopupNavigationService.PushAsync<ResultFromDialog<HomeItemDTO>>(
-                new UIHelper.GrowlPopupArgs
-                {
-                    Args = new FolderNameResultFromDialogArg<HomeItemDTO,
-                        CreateFolderPopup, CreateFolderViewModel>(
-                        vm =>
-                        {
-                            vm.IsRenamingPopup = true;
-                            vm.Title = AppResources.StringEdit;
-                            vm.FolderNamePlaceHolder = AppResources.StringEnterTheNameOfTheFolder;
-                            // The entry is prefilled as icon, space, title; with a null deck it
-                            // becomes a single space.
-                            vm.FolderNameEntry = deck?.HomeItemIcon + " " + deck?.Title;
-                        },
-                        resultDto => { resultDto.HomeItemId = originalFolder.HomeItemId; })
-                });
-
-            if (growlResult.IsError)
+            var content = await AddFolderPopupPage.ShowEdit(PopupNavigationService, originalFolder.GetDto());
+            if (content == null || content.Title == originalFolder.Title)
                 return;
 
-            if (growlResult.TryGetContent(out var content))
+            // The local view model is only updated after the rename is accepted, keeping the list
+            // consistent with the stored folder.
+            if (await MainPageService.UpdateHomeItemTitle(originalFolder.GetDto(), content.Title))
             {
-                var result = await FlashCardServerAdapter.GetDefaultInstance().Update(HomeItemType.Folder,
-                    new[] {content});
-
-                if (result.IsError)
-                    return;
-
-                // The local view model is only updated after the server accepts the rename,
-                // keeping the list consistent with the server.
-                originalFolder.Title = content.Name;
-                originalFolder.HomeItemIcon = content.Icon;
+                originalFolder.Title = content.Title;
+                AnalyticService.TrackFolderRename("Flashcards");
             }
         }
 
         private async Task ShareWithContacts(FolderItemViewModel folder)
         {
-            var result = await PopupNavigationService.PushAsync<ResultFromDialog<List<ContactDTO>>>(
-                new UIHelper.GrowlPopupArgs
-                {
-                    Args = new ResultFromDialogArg<List<ContactDTO>, ContactListPopup, ContactListViewModel>(
-                        vm => { vm.AddAccessDisplayModeOnce = true; }
-                    )
-                }
-            );
-            if (result.IsError)
-                return;
+            var content = await ContactListPopupPage.Show(folder.GetDto(), PopupNavigationService);
 
-            if (result.TryGetContent(out var content))
-                if (content?.Count > 0)
-                {
-                    var shareResult = await FlashCardServerAdapter.GetDefaultInstance()
-                        .AddSubscribers(folder.HomeItemId, content.Select(c => c.AccountId).ToArray());
-                    if (shareResult.IsError == false)
-                    {
-                        UIHelper.ShowFeedback(AppResources.ShareWithContactsConfirmationMessage);
-                    }
-                }
+            // A null or empty contact list skips the sharing, so nothing is sent to nobody.
+            if (content?.Count > 0
+                && await SharingToContactService.ShareFlashcardFolderToContactAsync(folder.HomeItemId, content, default))
+            {
+                await DialogServices.ShowSuccesToast(AppResources.ShareWithContactsConfirmationMessage);
+            }
         }
 
         #endregion

@@ -25,9 +25,9 @@ namespace Meldaza.ViewModels
         public Task<INavigationResult> NavigateToItemPage(HomeItemDTO item, INavigationService navigationService, INavigationParameters parameters = null)
         {
             var navigation = new NavigationParameters();
-            if (parameters != null)
+            if (parameters is System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, object>> given)
             {
-                foreach (var parameter in parameters)
+                foreach (var parameter in given)
                 {
                     navigation.Add(parameter.Key, parameter.Value);
                 }
