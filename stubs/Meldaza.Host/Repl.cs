@@ -60,6 +60,21 @@ namespace Meldaza.Host
 
             string printed = null;
             bool print = true;
+            // A page the app puts up as the whole screen (the splash while it starts) is shown at
+            // once, settled or not.
+            if (Application.Current != null)
+            {
+                Application.Current.PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName == nameof(Application.MainPage) && _prompt == null && Application.Current.MainPage != null)
+                    {
+                        output.Write(_screen.Print());
+                        output.Flush();
+                        printed = _screen.Signature;
+                        print = false;
+                    }
+                };
+            }
             while (true)
             {
                 Settle();
