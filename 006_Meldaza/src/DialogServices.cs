@@ -14,7 +14,7 @@ namespace Meldaza
     /// implements IPopupNavigation by forwarding to PopupNavigation.Instance, so AlertPopupPage
     /// receives this service as its navigator.
     /// </summary>
-    public class DialogServices : IDialogServices, IPopupNavigation, IAlertService
+    public class DialogServices : IDialogServices, IPopupNavigation, Services.IAlertService
     {
         public Task<bool> DisplayConfirmationAlertAsync(string title, string message, string acceptButton,
             string cancelButton, string image = null, bool verticalLayout = false)

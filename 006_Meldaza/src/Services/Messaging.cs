@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 
-namespace Meldaza
+namespace Meldaza.Services
 {
     /// <summary>
     /// The system alert of the code base the trash view model comes from (got through
