@@ -38,6 +38,9 @@ namespace Meldaza
         protected IModelChangeNotifier ModelChangeNotifier => _ModelChangeNotifier;
         protected IPDFService PDFService => _PDFService;
         protected IDialogServices DialogServices => _DialogServices;
+        // The same dialogs under the names some view models and menus use
+        protected IDialogServices MessengerService => _DialogServices;
+        protected IDialogServices MessagesService => _DialogServices;
       
         protected ISharedIOCContainerService IOCContainerService => _SharedIOCContainerServices;
         /// <summary>
@@ -59,6 +62,7 @@ namespace Meldaza
         protected ISharedReminderService ReminderService => _SharedIOCContainer.Resolve<ISharedReminderService>();
         protected ISharedLocalImageService ImageService => _SharedIOCContainer.Resolve<ISharedLocalImageService>();
         protected ISharedTrashService TrashService => _SharedIOCContainer.Resolve<ISharedTrashService>();
+        protected Services.HomeItemService HomeItemService => new Services.HomeItemService(MainPageService);
         protected ISharedMemoService MemoService => _SharedIOCContainer.Resolve<ISharedMemoService>();
         protected ISharedSearchService SearchService => _SharedIOCContainer.Resolve<ISharedSearchService>();
         protected ISharedNotificationCenterService NotificationService => _SharedIOCContainer.Resolve<ISharedNotificationCenterService>();
@@ -327,11 +331,16 @@ namespace Meldaza
         /// Carries a value plus a success flag. Ok with a null or default value still counts as
         /// success, so Succeeded is the only reliable failure test.
         /// </summary>
-        protected class AsyncResult<TResult>
+        public class AsyncResult<TResult>
         {
             public TResult Result { get; private set; }
 
             public bool Succeeded { get; private set; }
+
+            // The same flag as the callers written against other versions read it.
+            public bool Success => Succeeded;
+            public BlockingResultOperationStatus Status => Succeeded ? BlockingResultOperationStatus.Success : BlockingResultOperationStatus.Failed;
+            public BlockingExecutionResult ExecutionResult => Succeeded ? BlockingExecutionResult.Success : BlockingExecutionResult.Failed;
 
             public static AsyncResult<TResult> Fail()
             {
@@ -351,6 +360,10 @@ namespace Meldaza
             }
         }
         
+
+        public enum BlockingResultOperationStatus { Success, Failed }
+
+        public enum BlockingExecutionResult { Success, Failed }
 
         /// <summary>
         /// The OnShowLoader hook runs after the dialog service has been asked to show the loader.

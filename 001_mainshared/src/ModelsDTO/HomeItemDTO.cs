@@ -49,5 +49,13 @@ namespace main_shared.ModelsDTO
 		public int PageNumber { get; set; }
 
 		public string NoteEventId { get; set; }
+
+		public HomeItemDTO Clone() => (HomeItemDTO)MemberwiseClone();
+
+		/// <summary>
+		/// True for the kinds of this app (notes, cards, flash cards, memos, diary pages and their
+		/// folders); false for the document kinds of the other code bases HomeItemType names.
+		/// </summary>
+		public bool IsWorkflow => HomeTypeDef < HomeItemType.Unknown;
 	}
 }

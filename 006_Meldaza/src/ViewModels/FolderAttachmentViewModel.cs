@@ -1,4 +1,5 @@
 using main_shared.ModelsDTO;
+using Attributes = main_shared.ModelsDTO.Attributes;
 using Prism.Mvvm;
 using Meldaza.Helpers;
 using Meldaza.Models;
@@ -10,7 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
-using static main_shared.ModelsDTO.Attributes;
+using main_shared.ModelsDTO.Attributes;
 
 namespace Meldaza.ViewModels
 {
@@ -18,19 +19,19 @@ namespace Meldaza.ViewModels
 	/// Folder list item built on a HomeItemDTO, with update hooks for title, colour, count and
 	/// revision state.
 	/// </summary>
-	public class FolderAttachmentViewModel : AttachmentItemViewModelBase<HomeItemDTO>, ViewModelBase.ITitleUpdate, ViewModelBase.IColorUpdate, ViewModelBase.ICountUpdate, ViewModelBase.IRevisionStatusUpdate
+	public class FolderItemViewModel : ItemViewModelBase<HomeItemDTO>, ViewModelBase.ITitleUpdate, ViewModelBase.IColorUpdate, ViewModelBase.ICountUpdate, ViewModelBase.IRevisionStatusUpdate
 	{
 		#region Constructors
 
-		public FolderAttachmentViewModel(
+		public FolderItemViewModel(
 			HomeItemDTO dto,
-			Func<FolderAttachmentViewModel, Task> itemTappedAction = null,
-			Func<FolderAttachmentViewModel, Task> itemOptionsTappedAction = null,
-			Action<FolderAttachmentViewModel> deleteItemFromParent = null,
-			MultiSelectionAttachmentDelegate multiSelectionDelegate = null)
-			: base(dto.HomeItemId, dto, itemTappedAction is not null ? (item) => itemTappedAction((FolderAttachmentViewModel)item) : null,
-				  itemOptionsTappedAction is not null ? (item) => itemOptionsTappedAction((FolderAttachmentViewModel)item) : null,
-				  deleteItemFromParent is not null ? (item) => deleteItemFromParent((FolderAttachmentViewModel)item) : null, multiSelectionDelegate)
+			Func<FolderItemViewModel, Task> itemTappedAction = null,
+			Func<FolderItemViewModel, Task> itemOptionsTappedAction = null,
+			Action<FolderItemViewModel> deleteItemFromParent = null,
+			MultiSelectionDelegate multiSelectionDelegate = null)
+			: base(dto.HomeItemId, dto, itemTappedAction is not null ? (item) => itemTappedAction((FolderItemViewModel)item) : null,
+				  itemOptionsTappedAction is not null ? (item) => itemOptionsTappedAction((FolderItemViewModel)item) : null,
+				  deleteItemFromParent is not null ? (item) => deleteItemFromParent((FolderItemViewModel)item) : null, multiSelectionDelegate)
 		{
 		}
 
@@ -201,16 +202,38 @@ namespace Meldaza.ViewModels
 		/// Returns a clone, so edits to the result do not reach this item.
 		/// </summary>
 		public HomeItemDTO GetDto() => Dto.Clone();
+
+		// What the special folder and trash menus read of the item
+
+		public HomeItemType FolderType => HomeTypeDef;
+
+		/// <summary>
+		/// The name of the folder a trashed item was in (the last of its parent folders).
+		/// </summary>
+		public string CurrentFolder => Dto.DeletedItemParentFolders?.LastOrDefault() ?? string.Empty;
+
+		public bool CanBeDeletedPermanentlyFromTrash => Dto.DeletedDate != null;
+
+		/// <summary>
+		/// After the item was deleted elsewhere (a menu): it leaves the list it is in.
+		/// </summary>
+		public Task OnFileDeletedAsync()
+		{
+			DeleteItemFromParent();
+			return Task.CompletedTask;
+		}
+
+		public static implicit operator HomeItemDTO(FolderItemViewModel item) => item?.GetDto();
 	}
 
 	/// <summary>
 	/// Variant that carries an extra caller-defined payload alongside the item.
 	/// </summary>
-	public class FolderAttachmentViewModel<TPayload> : FolderAttachmentViewModel
+	public class FolderItemViewModel<TPayload> : FolderItemViewModel
 	{
 		#region Constructors
 
-		public FolderAttachmentViewModel(HomeItemDTO dto, TPayload payload, Func<FolderAttachmentViewModel, Task> itemTappedAction = default, Func<FolderAttachmentViewModel, Task> itemOptionsTappedAction = null, Action<FolderAttachmentViewModel> deleteItemFromParent = null, MultiSelectionAttachmentDelegate multiSelectionDelegate = null) : base(dto, itemTappedAction, itemOptionsTappedAction, deleteItemFromParent, multiSelectionDelegate)
+		public FolderItemViewModel(HomeItemDTO dto, TPayload payload, Func<FolderItemViewModel, Task> itemTappedAction = default, Func<FolderItemViewModel, Task> itemOptionsTappedAction = null, Action<FolderItemViewModel> removed = null, MultiSelectionDelegate multiSelectionDelegate = null) : base(dto, itemTappedAction, itemOptionsTappedAction, removed, multiSelectionDelegate)
 		{
 			Payload = payload;
 		}

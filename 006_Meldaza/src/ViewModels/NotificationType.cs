@@ -22,5 +22,6 @@ namespace Meldaza.ViewModels
         Filling,
         SharedDocument,
         ContactAdded,
+        ContactRequest,
     }
 }

@@ -3,6 +3,7 @@ using Prism.Mvvm;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using main_shared.ModelsDTO;
+using Attributes = main_shared.ModelsDTO.Attributes;
 using main_shared.HttpResults;
 using Meldaza.Helpers;
 using Prism.Common;
@@ -105,7 +106,7 @@ namespace Meldaza.ViewModels
 
             if (content is HomeItemDTO item)
             {
-                Flashcard = new FolderItemViewModel(item, required: DisabledMultiSelectionDelegate.Instance);
+                Flashcard = new FolderItemViewModel(item, multiSelectionDelegate: DisabledMultiSelectionDelegate.Instance);
 
                 Pages = new ObservableCollection<FlashCardPageModel>(Flashcard.FlashCardsPages.Select(n => new FlashCardPageModel(n)).ToList());
 
@@ -178,11 +179,11 @@ namespace Meldaza.ViewModels
         {
             // The PDF is shared only when the blocking call succeeds; failures and cancellations
             // share nothing.
-            var result = await ExecuteBlocking(StorageService.GetRevisionCardPdfDocument, Flashcard.Dto);
+            var result = await ExecuteBlocking(() => SharingPDFServices.PreparePDFContentForFlashCard(Flashcard.HomeItemId));
 
-            if (result.ExecutionResult == BlockingExecutionResult.Success)
+            if (result.ExecutionResult == BlockingExecutionResult.Success && result.Result != null)
             {
-                await MobilePlatformHandler.ShareFile(result.Payload);
+                await PDFService.ExportAsync(result.Result);
             }
         }
     }

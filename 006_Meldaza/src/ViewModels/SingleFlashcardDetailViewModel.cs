@@ -2,6 +2,7 @@ using Prism.Mvvm;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using main_shared.ModelsDTO;
+using Attributes = main_shared.ModelsDTO.Attributes;
 using main_shared.HttpResults;
 using Meldaza.Helpers;
 using Prism.Common;
@@ -56,11 +57,11 @@ namespace Meldaza.ViewModels
 
             if (content is HomeItemDTO item)
             {
-                Flashcard = new FolderItemViewModel(item, required: DisabledMultiSelectionDelegate.Instance);
+                Flashcard = new FolderItemViewModel(item, multiSelectionDelegate: DisabledMultiSelectionDelegate.Instance);
             }
             else if (content is SharedItemDTO shared)
             {
-                Flashcard = new SharedItemViewModel(shared, required: DisabledMultiSelectionDelegate.Instance);
+                Flashcard = new SharedItemViewModel(shared, multiSelectionDelegate: DisabledMultiSelectionDelegate.Instance);
             }
         }
 
