@@ -67,7 +67,9 @@ namespace main_shared.Services
             // until the setting is removed or replaced.
             if (response_account.Success)
             {
-                var backupemail = Convert.ToString(response_account.Item.BackupEmail);
+                // An account without a backup address is cached as an empty value (the setting
+                // cannot be null).
+                var backupemail = response_account.Item.BackupEmail ?? string.Empty;
                 //Save on setting
                 await settingService.AddAsync("$S_BackupEmailAddress", backupemail, CloudOperationType.NO_DATA);
                 return response_account.Item.BackupEmail;

@@ -163,7 +163,7 @@ namespace main_shared.ModelsDTO.Attributes
         NoteFile = Note,
         IndexCardsFile = Card,
         IndexCardsFolder = CardFolder,
-        FlashcardsFile = FlashCardDeck,
+        FlashcardsFile = FlashCard,
         FlashcardsFolder = FlashCardFolder,
         MemoFile = MemoPage,
         DairyFile = CalendarPage,
