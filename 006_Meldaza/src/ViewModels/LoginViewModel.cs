@@ -164,8 +164,11 @@ namespace Meldaza.ViewModels
 
         private async Task GoToMainPage(string email, string provider)
         {
-            var registered = await ExecuteBlocking(() => IOCContainerService.RegisterServicesIfAuthentificated());
-            if (!registered.Succeeded || !registered.Result)
+            // Signing in registers the user's services (database included); a start with the
+            // tokens already stored registers them here.
+            var registered = DryIoc.Registrator.IsRegistered<sync_shared.Persistences.AppDbStore>(IOCContainerService.PlatformContainer)
+                || (await ExecuteBlocking(() => IOCContainerService.RegisterServicesIfAuthentificated())).Result;
+            if (!registered)
             {
                 await DialogServices.DisplayAlertAsync(AppResources.LoginPageUnknownAccountStatusTitle, AppResources.LoginPageUnknownAccountStatusMessage, AppResources.StringOK);
                 return;

@@ -64,8 +64,9 @@ namespace Meldaza.ViewModels
                         return;
                     }
                     var connected = await ExecuteBlocking(() => AuthService.ConnectAndGetTokenAsync(Email, Password));
-                    var registered = connected.Result ? await ExecuteBlocking(() => IOCContainerService.RegisterServicesIfAuthentificated()) : null;
-                    if (registered?.Result != true)
+                    // Signing in registers the user's services, database included.
+                    var registered = connected.Result && DryIoc.Registrator.IsRegistered<sync_shared.Persistences.AppDbStore>(IOCContainerService.PlatformContainer);
+                    if (!registered)
                     {
                         // Activated but not signed in: the login page takes it from there.
                         await OnAcceptCommand();
