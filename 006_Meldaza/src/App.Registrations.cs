@@ -30,6 +30,14 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<SharedCardOrNoteDetailPage, SharedCardOrNoteDetailViewModel>(nameof(SharedCardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<SingleFlashcardDetailSearchPage, SingleFlashcardDetailSearchViewModel>(nameof(SingleFlashcardDetailSearchViewModel));
             containerRegistry.RegisterForNavigation<FlashcardQuizResultPage, FlashcardQuizResultViewModel>(nameof(FlashcardQuizResultViewModel));
+            containerRegistry.RegisterForNavigation<CardOrNoteFolderDetailPage, CardOrNoteFolderDetailViewModel>(nameof(CardOrNoteFolderDetailViewModel));
+            containerRegistry.RegisterForNavigation<FlashcardFolderDetailPage, FlashcardFolderDetailViewModel>(nameof(FlashcardFolderDetailViewModel));
+            containerRegistry.RegisterForNavigation<SubFolderPage, SubFolderViewModel>(nameof(SubFolderViewModel));
+            containerRegistry.RegisterForNavigation<TrashPage, TrashViewModel>(nameof(TrashViewModel));
+            containerRegistry.RegisterForNavigation<SharedFolderPage, SharedFolderViewModel>(nameof(SharedFolderViewModel));
+            containerRegistry.RegisterForNavigation<RecentFolderPage, RecentFolderViewModel>(nameof(RecentFolderViewModel));
+            containerRegistry.RegisterForNavigation<UnfiledFolderPage, UnfiledFolderViewModel>(nameof(UnfiledFolderViewModel));
+            containerRegistry.RegisterForNavigation<WithReminderFolderPage, WithReminderFolderViewModel>(nameof(WithReminderFolderViewModel));
 
             containerRegistry.RegisterSingleton<IModelChangeNotifier, ModelChangeNotifier>();
             var dialogServices = new DialogServices();

@@ -130,7 +130,8 @@ namespace Meldaza.Host
         private void Walk(Element e, int depth, StringBuilder sb)
         {
             if (e is VisualElement ve && !ve.IsVisible) return;
-            string off = e is VisualElement { IsEnabled: false } ? " (disabled)" : "";
+            // A view that lets touches through (InputTransparent) takes none itself: shown as disabled.
+            string off = e is VisualElement { IsEnabled: false } or VisualElement { InputTransparent: true } ? " (disabled)" : "";
             switch (e)
             {
                 case Label label:
@@ -261,7 +262,7 @@ namespace Meldaza.Host
             var target = Target(n);
             switch (target)
             {
-                case Button b: if (b.IsEnabled) ((IButtonController)b).SendClicked(); return;
+                case Button b: if (b.IsEnabled && !b.InputTransparent) ((IButtonController)b).SendClicked(); return;
                 case ImageButton ib: if (ib.IsEnabled) ((IButtonController)ib).SendClicked(); return;
                 case Switch s: if (s.IsEnabled) s.IsToggled = !s.IsToggled; return;
                 case CheckBox c: if (c.IsEnabled) c.IsChecked = !c.IsChecked; return;
@@ -279,7 +280,7 @@ namespace Meldaza.Host
             // A touch on anything else goes to the nearest view, itself or around it, that takes taps.
             for (var e = target as Element; e != null; e = e.Parent)
             {
-                if (e is VisualElement { IsEnabled: false }) return;
+                if (e is VisualElement { IsEnabled: false } or VisualElement { InputTransparent: true }) return;
                 if (e is View v && Tappable(v))
                 {
                     foreach (var tap in v.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) Tapped(tap, v, v);

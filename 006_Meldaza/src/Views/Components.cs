@@ -404,12 +404,14 @@ namespace Meldaza
             filter.SetBinding(Button.CommandProperty, nameof(MainViewModel.FilterCommand));
             var sort = new Button { Text = AppResources.CardOrNotesSortingOptions };
             sort.SetBinding(Button.CommandProperty, nameof(MainViewModel.SortCommand));
+            var addFolder = new Button { Text = AppResources.AddFolderPopupPageAddFolder };
+            addFolder.SetBinding(Button.CommandProperty, nameof(MainViewModel.AddFolderCommand));
 
-            var items = new CollectionView { ItemTemplate = new DataTemplate(typeof(FileListItemTemplate)) };
+            var items = new CollectionView { ItemTemplate = new DataTemplate(() => new FileListItemTemplate { RightIcon = MeldazaIconsFont.ThreeDots, IsRightIconVisible = true }) };
             items.SetBinding(ItemsView.ItemsSourceProperty, nameof(MainViewModel.Items));
 
             var layout = new Grid { RowDefinitions = { new RowDefinition { Height = GridLength.Auto }, new RowDefinition { Height = GridLength.Star } } };
-            layout.Children.Add(new StackLayout { Orientation = StackOrientation.Horizontal, Children = { search, filter, sort } }, 0, 0);
+            layout.Children.Add(new StackLayout { Orientation = StackOrientation.Horizontal, Children = { search, filter, sort, addFolder } }, 0, 0);
             layout.Children.Add(items, 0, 1);
             Content = layout;
         }
