@@ -65,7 +65,7 @@ namespace Meldaza
             AddButton("...", nameof(CardOrNoteFolderDetailViewModel.OptionsCommand));
             AddButton(AppResources.AddFolderPopupPageNewFolder, nameof(CardOrNoteFolderDetailViewModel.NewNoteFolderCommand));
             AddButton(AppResources.StringDelete, nameof(CardOrNoteFolderDetailViewModel.DeleteItemsCommand), nameof(CardOrNoteFolderDetailViewModel.SomethingSelected));
-            AddButton(AppResources.MoveItemPopupPageMoveHereButton, nameof(CardOrNoteFolderDetailViewModel.MoveItemsCommand), nameof(CardOrNoteFolderDetailViewModel.SomethingSelected));
+            AddButton(AppResources.SharedWithMeContextActionMenuMove, nameof(CardOrNoteFolderDetailViewModel.MoveItemsCommand), nameof(CardOrNoteFolderDetailViewModel.SomethingSelected));
             AddButton(AppResources.StringCancel, nameof(CardOrNoteFolderDetailViewModel.CloseActionsCommand), "MultiSelection.IsSelectionActive");
         }
     }
@@ -140,7 +140,7 @@ namespace Meldaza
     {
         public UnfiledFolderPage() : base(null, AppResources.CategoryUnfiled, typeof(FileListItemTemplate))
         {
-            AddButton(AppResources.MoveItemPopupPageMoveHereButton, nameof(UnfiledFolderViewModel.MoveItemsCommand), nameof(UnfiledFolderViewModel.SomethingSelected));
+            AddButton(AppResources.SharedWithMeContextActionMenuMove, nameof(UnfiledFolderViewModel.MoveItemsCommand), nameof(UnfiledFolderViewModel.SomethingSelected));
             AddButton(AppResources.StringCancel, nameof(UnfiledFolderViewModel.CancelMoveItemsCommand), "MultiSelectionDelegate.IsSelectionActive");
         }
     }

@@ -118,12 +118,14 @@ namespace Meldaza
             AddButton(AppResources.StringCancel, nameof(MoveItemPopupViewModel.CloseCommand));
         }
 
-        public static Task<HomeItemDTO> Show(HomeItemType folderType, string rootTitle, string[] currentParentIds, IPopupNavigation navigation,
+        public static async Task<HomeItemDTO> Show(HomeItemType folderType, string rootTitle, string[] currentParentIds, IPopupNavigation navigation,
             Func<HomeItemDTO, IEnumerable<HomeItemDTO>, Task<bool>> onDestinationPicked = null, bool allowCreatingHomeFolder = true)
         {
             var helper = new PopupHelper<HomeItemDTO>(navigation);
             var vm = new MoveItemPopupViewModel(folderType, rootTitle, currentParentIds, helper, onDestinationPicked, allowCreatingHomeFolder);
-            return Show(new MoveItemPopupPage(vm, helper), helper, navigation);
+            var page = new MoveItemPopupPage(vm, helper);
+            await vm.InitializeAsync();
+            return await Show(page, helper, navigation);
         }
     }
 
