@@ -7631,11 +7631,12 @@ namespace Meldaza.Resx {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to OK.
+        ///   Looks up a localized string similar to OK (the StringOK entry: the keys of a .resx are
+        ///   the same whatever their case).
         /// </summary>
         internal static string StringOk {
             get {
-                return ResourceManager.GetString("StringOk", resourceCulture);
+                return ResourceManager.GetString("StringOK", resourceCulture);
             }
         }
         
