@@ -34,6 +34,9 @@ namespace Meldaza.Host
             _screen = screen;
         }
 
+        /// <summary>Runs each time the UI has settled (the device shows what the app handed it).</summary>
+        public Action OnSettled = () => { };
+
         /// <summary>Runs work until the UI has settled, sending the page lifecycle as the screen changes.</summary>
         public void Settle()
         {
@@ -46,9 +49,11 @@ namespace Meldaza.Host
                 _loop.RunUntilIdle(Quiet, MaxWait);
             }
             while (before != _screen.Signature);
+            OnSettled();
         }
 
-        public void Run(TextReader input, TextWriter output)
+        /// <summary>Runs the commands read; each is written back before its effect when they come from a pipe (a terminal shows them as typed).</summary>
+        public void Run(TextReader input, TextWriter output, bool echo)
         {
             var lines = new BlockingCollection<string>();
             new Thread(() =>
@@ -98,12 +103,12 @@ namespace Meldaza.Host
                 {
                     var answer = _prompt;
                     _prompt = null;
-                    output.WriteLine("> " + line);
+                    if (echo) output.WriteLine("> " + line);
                     answer.SetResult(line);
                     print = true;
                     continue;
                 }
-                output.WriteLine("> " + line);
+                if (echo) output.WriteLine("> " + line);
                 var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length == 0) continue;
                 try
