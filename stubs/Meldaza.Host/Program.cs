@@ -24,9 +24,7 @@ namespace Meldaza.Host
             };
             var screen = new Screen();
             var repl = new Repl(HeadlessForms.Loop, screen);
-#if WITH_APP
             new Platform.MainActivity(device, repl, screen).OnCreate();
-#endif
             repl.Run(Console.In, Console.Out, Console.IsInputRedirected);
             screen.SendDisappearingAll();
         }

@@ -35,7 +35,7 @@ namespace Meldaza.Host
         }
 
         /// <summary>Names what is on top, so a change of page or popup can be told apart.</summary>
-        public string Signature => _alerts.Count + string.Join(">", Chain().Concat(Popups()).Select(p => p.GetType().Name + ":" + RuntimeHelpers.GetHashCode(p)));
+        public string Signature => string.Join(">", Chain().Concat(Popups()).Select(p => p.GetType().Name + ":" + RuntimeHelpers.GetHashCode(p)));
 
         /// <summary>The pages shown, root first: the main page, its modal pages and the current pages of containers.</summary>
         private static List<Page> Chain()
@@ -86,14 +86,6 @@ namespace Meldaza.Host
             sb.Append("== ").Append(string.Join(" > ", chain.Select(Describe)));
             foreach (var popup in popups) sb.Append(" > popup ").Append(Describe(popup));
             sb.Append(" ==\n");
-            if (_alerts.Count > 0)
-            {
-                var (text, answer, accept, cancel) = _alerts[_alerts.Count - 1];
-                Line(sb, 0, null, "alert \"" + text + "\"");
-                Line(sb, 1, new AlertButton(answer, true), "button [" + accept + "]");
-                if (cancel != null) Line(sb, 1, new AlertButton(answer, false), "button [" + cancel + "]");
-                return sb.ToString();
-            }
             if (popups.Count > 0)
             {
                 var top = popups[popups.Count - 1];
@@ -215,24 +207,6 @@ namespace Meldaza.Host
 
         private sealed record Outside(PopupPage Popup);
 
-        // A system alert shown over everything until one of its buttons is tapped.
-        private sealed record AlertButton(TaskCompletionSource<bool> Answer, bool Value);
-        private readonly List<(string text, TaskCompletionSource<bool> answer, string accept, string cancel)> _alerts = new();
-
-        private void Answer(TaskCompletionSource<bool> answer, bool value)
-        {
-            _alerts.RemoveAll(a => a.answer == answer);
-            answer.TrySetResult(value);
-        }
-
-        /// <summary>Shows a system alert; the task ends with true for accept, false for cancel.</summary>
-        public Task<bool> Alert(string title, string message, string accept, string cancel)
-        {
-            var answer = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
-            _alerts.Add(($"{title}: {message}", answer, accept, cancel));
-            return answer.Task;
-        }
-
         /// <summary>The item drawn through the view's own template (or its text when there is none).</summary>
         private View ItemView(ItemsView items, object item)
         {
@@ -272,7 +246,6 @@ namespace Meldaza.Host
                     ((IListViewController)list).NotifyRowTapped(((ITemplatedItemsView<Cell>)list).TemplatedItems.IndexOf(cell), cell);
                     return;
                 case ItemRef item: Select(item.View, item.Item); return;
-                case AlertButton button: Answer(button.Answer, button.Value); return;
                 case Outside outside: PopupNavigation.Instance.RemovePageAsync(outside.Popup); return;
                 case not Element: TapOther(target); return;
             }
@@ -329,11 +302,7 @@ namespace Meldaza.Host
         }
 
         /// <summary>The back key, as the activity's: the top popup first, else modal pages, else the main page's own back.</summary>
-        public void Back()
-        {
-            if (_alerts.Count > 0) Answer(_alerts[_alerts.Count - 1].answer, false);
-            else Popup.SendBackPressed(PageBack);
-        }
+        public void Back() => Popup.SendBackPressed(PageBack);
 
         private static void PageBack()
         {
