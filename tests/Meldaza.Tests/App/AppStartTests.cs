@@ -29,7 +29,13 @@ namespace Meldaza.Tests.App
                 var repl = new Repl(HeadlessForms.Loop, screen);
 
                 new MainActivity(device, repl, screen).OnCreate();
-                repl.Settle();
+                // The splash stays while the start awaits its services off the UI thread.
+                var started = DateTime.UtcNow;
+                do
+                {
+                    repl.Settle();
+                }
+                while (screen.Print().Contains("FakeSplashPage") && DateTime.UtcNow - started < TimeSpan.FromSeconds(60));
 
                 var printed = screen.Print();
                 Assert.Empty(errors);
