@@ -30,6 +30,13 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<SharedCardOrNoteDetailPage, SharedCardOrNoteDetailViewModel>(nameof(SharedCardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<SingleFlashcardDetailSearchPage, SingleFlashcardDetailSearchViewModel>(nameof(SingleFlashcardDetailSearchViewModel));
             containerRegistry.RegisterForNavigation<FlashcardQuizResultPage, FlashcardQuizResultViewModel>(nameof(FlashcardQuizResultViewModel));
+            containerRegistry.RegisterForNavigation<ProfilePage, ProfileViewModel>(nameof(ProfileViewModel));
+            containerRegistry.RegisterForNavigation<AccountOptionsPage, AccountOptionsViewModel>(nameof(AccountOptionsViewModel));
+            containerRegistry.RegisterForNavigation<ProfilePicturePage, ProfilePictureViewModel>(nameof(ProfilePictureViewModel));
+            containerRegistry.RegisterForNavigation<EvernoteSettingsPage, EvernoteSettingsViewModel>(nameof(EvernoteSettingsViewModel));
+            containerRegistry.RegisterForNavigation<CreateBackupEmailPage, CreateBackupEmailViewModel>(nameof(CreateBackupEmailViewModel));
+            containerRegistry.RegisterForNavigation<EmailSettingsPage, EmailSettingsViewModel>(nameof(EmailSettingsViewModel));
+            containerRegistry.RegisterForNavigation<ProfileCompletedPage, ProfileCompletedViewModel>(nameof(ProfileCompletedViewModel));
 
             containerRegistry.RegisterSingleton<IModelChangeNotifier, ModelChangeNotifier>();
             var dialogServices = new DialogServices();

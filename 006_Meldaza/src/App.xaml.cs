@@ -109,13 +109,14 @@ namespace Meldaza
             }
 
             var oldFileDeleted = false;
+            // The stored language is applied first, signed in or not (the account options save
+            // the one picked for the next start).
+            var language = await mobilePlatformHandler.GetLanguageFromSecureStorage();
+            LanguageHelper.SetAppUILanguage(language);
             if (!isConnected)
             {
-                var language = await mobilePlatformHandler.GetLanguageFromSecureStorage();
-
-                // The stored language is applied first. If nothing was stored, the language the
-                // helper now reports is saved so later starts read it back.
-                LanguageHelper.SetAppUILanguage(language);
+                // If nothing was stored, the language the helper now reports is saved so later
+                // starts read it back.
                 if (string.IsNullOrEmpty(language))
                 {
                     await mobilePlatformHandler.SetLanguageToSecureStorage(LanguageHelper.GetAppUILanguage());

@@ -147,6 +147,12 @@ namespace Meldaza
 
         public async Task<DialogResult<T>> PickValue<T>(string title, System.Collections.Generic.IEnumerable<T> values, T selected, System.Func<T, bool> isEnabled = null)
         {
+            // The external calendars have a popup of their own
+            if (values is System.Collections.Generic.IEnumerable<main_shared.ModelsDTO.Calendar.ExternalCalendarDTO> calendars)
+            {
+                var calendar = await SelectCalendarPopupPage.Show(calendars.ToList(), selected as main_shared.ModelsDTO.Calendar.ExternalCalendarDTO, this);
+                return calendar == null ? new DialogResult<T>(false) : new DialogResult<T>(true, (T)(object)calendar);
+            }
             var options = values.Where(v => isEnabled?.Invoke(v) ?? true)
                 .Select(v => new Models.OptionsPopupItem<T> { Title = v?.ToString(), Data = v, Selected = Equals(v, selected) })
                 .ToArray();
@@ -157,8 +163,7 @@ namespace Meldaza
         public async Task<LanguageHelper.Language> GetLanguage()
         {
             var current = LanguageHelper.GetAvailableLanguages().FirstOrDefault(l => l.Locale == LanguageHelper.CurrentCulture.TwoLetterISOLanguageName);
-            var picked = await PickValue(Resx.AppResources.AccountOptionsPageLanguage, LanguageHelper.GetAvailableLanguages(), current);
-            return picked.Success ? picked.Value : null;
+            return await SelectLanguagePopupPage.Show(current, this);
         }
 
         public async Task DisplaySuccessEmailSentAlertAsync(IDialogServices.SendEmailAction sendEmail)

@@ -57,6 +57,12 @@ namespace Meldaza.ViewModels
             if (parameters.GetNavigationMode() == NavigationMode.Back)
             {
                 _hasImageChanged = await GlobalNavigationParameter.CheckAndUpdateProfileImage(parameters, User.Image);
+                // Back from the e-mail settings, the e-mails were exchanged or the backup deleted:
+                // the user is read again.
+                if (parameters.ContainsKey(EmailSettingsViewModel.UserParam) || parameters.ContainsKey("EmailSettingsChanged"))
+                {
+                    User = await UserProfileViewModel.Create(ProfileService, AuthService, BackUpEmailService, ImageService, true);
+                }
                 // The User reference does not change here, so the notification is raised by hand
                 // to make bindings re-read it.
                 RaisePropertyChanged(nameof(User));
@@ -177,7 +183,7 @@ namespace Meldaza.ViewModels
 
             // Picking the current locale does nothing. A new locale is only saved here, and the
             // alert tells the user to restart for it to apply.
-            if (result.Locale != CurrentLaguage.Locale)
+            if (result.Locale != CurrentLaguage?.Locale)
             {
                 LanguageHelper.SaveLanguage(result.Locale);
                 await DialogServices.DisplayAlertAsync(AppResources.AccountOptionsPageRestartAppTitle, AppResources.AccountOptionsPageRestartAppMessage, AppResources.Ok);

@@ -118,7 +118,14 @@ namespace Meldaza.ViewModels
         public bool SyncCalendar
         {
             get => _syncCalendar;
-            set => SetProperty(ref _syncCalendar, value);
+            set
+            {
+                if (SetProperty(ref _syncCalendar, value) && _initialized)
+                {
+                    ExecuteBlocking(() => ProfileService.SetSyncCalendarEnabled(value)).Forget();
+                    SendAnalytics();
+                }
+            }
         }
 
         public ExternalCalendarDTO Calendar
@@ -130,7 +137,14 @@ namespace Meldaza.ViewModels
         public bool ScanReminderEnabled
         {
             get => _scanReminderEnabled;
-            set => SetProperty(ref _scanReminderEnabled, value);
+            set
+            {
+                if (SetProperty(ref _scanReminderEnabled, value) && _initialized)
+                {
+                    ExecuteBlocking(() => ProfileService.SetRemindMeToScanEnabled(value)).Forget();
+                    SendAnalytics();
+                }
+            }
         }
 
         public bool EvernoteAvailable

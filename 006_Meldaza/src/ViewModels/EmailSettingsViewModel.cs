@@ -57,7 +57,7 @@ namespace Meldaza.ViewModels
             var result = await ExecuteBlocking(() => BackUpEmailService.ExchangeBackUpEmailAsNewPrimaryEmail(User.BackupEmail, User.Email));
 
             // Any other status keeps this page open. On success the same User is passed back.
-            if (result.Result == ExchangeBackUpStatusType.Updated)
+            if (result.Result == ExchangeBackUpStatusType.SUCCESS_EXCHANGED_INFO)
             {
                 var parameters = new NavigationParameters
                     {

@@ -54,7 +54,8 @@ namespace Meldaza.ViewModels
                         await ProcessIncorrectCode();
                         return;
                     }
-                    await NavigationService.GoBackAsync();
+                    // The backup e-mail page below closes too when told so
+                    await NavigationService.GoBackAsync(new NavigationParameters { { CreateBackupEmailViewModel.GoBackParam, true } });
                     return;
                 default:
                     var activation = await ExecuteBlocking(() => AuthService.ActivateAccountAsync(Email, Code));
