@@ -1,0 +1,121 @@
+using System.Net.Http.Json;
+using System.Windows.Input;
+using Meldaza.Host;
+using Meldaza.Host.Platform;
+using Meldaza.Tests.Server;
+using Meldaza.ViewModels;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+
+namespace Meldaza.Tests.App
+{
+    /// <summary>
+    /// The app started headless as the console host starts it, for a user whose account the
+    /// server stand-in has made and activated (through its own routes), signed in on the login
+    /// page: the main page is on screen. The view models are reached on the pages shown and their
+    /// commands run as a tap runs them, the UI loop settled after each.
+    /// </summary>
+    public sealed class SignedInApp : IDisposable
+    {
+        public const string Password = "password-1";
+        private readonly string _previousHome = Environment.GetEnvironmentVariable("HOME");
+        private readonly SynchronizationContext _previousContext = SynchronizationContext.Current;
+        public readonly string Home = Directory.CreateTempSubdirectory("meldaza-app-").FullName;
+        public readonly List<Exception> Errors = new List<Exception>();
+        public readonly string Email;
+        private readonly Repl _repl;
+        private readonly Screen _screen;
+
+        public SignedInApp(StandIn server, string email)
+        {
+            Email = email;
+            CreateAccount(server, email).GetAwaiter().GetResult();
+            Environment.SetEnvironmentVariable("HOME", Home);
+            Directory.CreateDirectory(Path.Combine(Home, "Documents"));
+            var device = Directory.CreateDirectory(Path.Combine(Home, "device")).FullName;
+            HeadlessForms.Init();
+            HeadlessForms.Loop.OnError = Errors.Add;
+            _screen = new Screen();
+            _repl = new Repl(HeadlessForms.Loop, _screen);
+            new MainActivity(device, _repl, _screen).OnCreate();
+            _repl.Settle();
+
+            var login = Vm<LoginViewModel>();
+            login.Email.Value = email;
+            login.Password.Value = Password;
+            Run(login.LoginCommand);
+            CloseAllPopups();
+        }
+
+        private static async Task CreateAccount(StandIn server, string email)
+        {
+            var url = Environment.GetEnvironmentVariable("MELDAZA_SERVER_URL");
+            using var http = new HttpClient();
+            var token = await http.PostAsync(url + "/connect/token", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                { "client_id", "meldaza.mobile" }, { "grant_type", "client_credentials" }
+            }));
+            var access = (await token.Content.ReadFromJsonAsync<Dictionary<string, object>>())["access_token"].ToString();
+            http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", access);
+            (await http.PostAsJsonAsync(url + "/api/v1/account/create", new { email, password = Password, cguValidated = true, locale = "en" })).EnsureSuccessStatusCode();
+            (await http.PostAsJsonAsync(url + "/api/v1/account/activation", new { email, code = server.Code(email) })).EnsureSuccessStatusCode();
+        }
+
+        /// <summary>The page on top: the last modal one, else the main page, inside its navigation page.</summary>
+        public Page Current
+        {
+            get
+            {
+                var page = Application.Current.MainPage;
+                var modal = page.Navigation.ModalStack.LastOrDefault();
+                page = modal ?? page;
+                return page is NavigationPage navigation ? navigation.CurrentPage : page;
+            }
+        }
+
+        public T Vm<T>() => (T)Current.BindingContext;
+
+        /// <summary>The view model of the popup on top.</summary>
+        public T Popup<T>() => (T)PopupNavigation.Instance.PopupStack.Last().BindingContext;
+
+        public void Settle() => _repl.Settle();
+
+        public void Run(ICommand command, object parameter = null)
+        {
+            command.Execute(parameter);
+            _repl.Settle();
+        }
+
+        /// <summary>The device's back button.</summary>
+        public void Back()
+        {
+            _screen.Back();
+            _repl.Settle();
+        }
+
+        /// <summary>Answers the alert on top (accept or cancel), under the loader if one covers it.</summary>
+        public void Answer(bool accept)
+        {
+            var alert = PopupNavigation.Instance.PopupStack.Last(p => p.BindingContext is AlertPopupViewModel);
+            var vm = (AlertPopupViewModel)alert.BindingContext;
+            Run(accept ? vm.OkCommand : vm.CancelCommand);
+        }
+
+        public void CloseAllPopups()
+        {
+            while (PopupNavigation.Instance.PopupStack.Count > 0)
+            {
+                PopupNavigation.Instance.RemovePageAsync(PopupNavigation.Instance.PopupStack.Last());
+                _repl.Settle();
+            }
+        }
+
+        public void Dispose()
+        {
+            CloseAllPopups();
+            SynchronizationContext.SetSynchronizationContext(_previousContext);
+            Environment.SetEnvironmentVariable("HOME", _previousHome);
+            try { Directory.Delete(Home, true); } catch (IOException) { }
+        }
+    }
+}
