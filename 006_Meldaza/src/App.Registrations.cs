@@ -25,6 +25,8 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<AccountPreferencesPage, AccountPreferencesViewModel>(nameof(AccountPreferencesViewModel));
             containerRegistry.RegisterForNavigation<CardOrNoteDetailPage, CardOrNoteDetailViewModel>(nameof(CardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<CardOrNoteDetailEditionPage, CardOrNoteDetailEditionViewModel>(nameof(CardOrNoteDetailEditionViewModel));
+            containerRegistry.RegisterForNavigation<SelectCardOrNoteFilesPage, SelectCardOrNoteFilesViewModel>(nameof(SelectCardOrNoteFilesViewModel));
+            containerRegistry.RegisterForNavigation<LinkCardOrNoteToEventPage, LinkCardOrNoteToEventViewModel>(nameof(LinkCardOrNoteToEventViewModel));
             containerRegistry.RegisterForNavigation<CalendarSchedulerPage, CalendarSchedulerViewModel>(nameof(CalendarSchedulerViewModel));
             containerRegistry.RegisterForNavigation<CalendarEventPage, CalendarEventViewModel>(nameof(CalendarEventViewModel));
             containerRegistry.RegisterForNavigation<SharedCardOrNoteDetailPage, SharedCardOrNoteDetailViewModel>(nameof(SharedCardOrNoteDetailViewModel));

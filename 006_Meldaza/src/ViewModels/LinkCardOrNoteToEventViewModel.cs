@@ -262,8 +262,8 @@ namespace Meldaza.ViewModels
                 }
             });
 
-            // The popup closes after the blocking call has returned.
-            await PopupNavigationService.PopAsync();
+            // The page (opened by navigation) closes after the blocking call has returned.
+            await NavigationService.GoBackAsync();
         }
 
         /// <summary>
