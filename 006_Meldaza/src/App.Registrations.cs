@@ -30,6 +30,11 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<SharedCardOrNoteDetailPage, SharedCardOrNoteDetailViewModel>(nameof(SharedCardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<SingleFlashcardDetailSearchPage, SingleFlashcardDetailSearchViewModel>(nameof(SingleFlashcardDetailSearchViewModel));
             containerRegistry.RegisterForNavigation<FlashcardQuizResultPage, FlashcardQuizResultViewModel>(nameof(FlashcardQuizResultViewModel));
+            containerRegistry.RegisterForNavigation<FlashcardFolderDetailPage, FlashcardFolderDetailViewModel>(nameof(FlashcardFolderDetailViewModel));
+            containerRegistry.RegisterForNavigation<FlashcardDeckPage, FlashcardDeckViewModel>(nameof(FlashcardDeckViewModel));
+            containerRegistry.RegisterForNavigation<FlashCardStudySessionPage, FlashCardStudySessionViewModel>(nameof(FlashCardStudySessionViewModel));
+            containerRegistry.RegisterForNavigation<FlashcardQuizPage, FlashcardQuizViewModel>(nameof(FlashcardQuizViewModel));
+            containerRegistry.RegisterForNavigation<FlashCardProgressChartPage, FlashCardProgressChartViewModel>(nameof(FlashCardProgressChartViewModel));
 
             containerRegistry.RegisterSingleton<IModelChangeNotifier, ModelChangeNotifier>();
             var dialogServices = new DialogServices();

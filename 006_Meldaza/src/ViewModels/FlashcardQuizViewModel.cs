@@ -75,7 +75,7 @@ namespace Meldaza.ViewModels
         {
             _folderItem = parameters.GetValue<HomeItemDTO>(HomeItemParameterName);
             _isQuiz = parameters.ContainsKey(QuizParameterName);
-            if (_folderItem != null && _folderItem.HomeTypeDef == main_shared.ModelsDTO.Attributes.HomeItemType.FlashCardFolder)
+            if (_folderItem != null && (_folderItem.HomeTypeDef == main_shared.ModelsDTO.Attributes.HomeItemType.FlashCardFolder || _folderItem.HomeTypeDef == main_shared.ModelsDTO.Attributes.HomeItemType.FlashCardDeck))
             {
                 if (_isQuiz)
                 {
