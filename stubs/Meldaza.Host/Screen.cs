@@ -161,7 +161,7 @@ namespace Meldaza.Host
                     Line(sb, depth, check, "check " + (check.IsChecked ? "[x]" : "[ ]") + off);
                     return;
                 case Picker picker:
-                    Line(sb, depth, picker, $"picker \"{picker.SelectedItem}\" ({picker.Title}): " + string.Join(" | ", picker.ItemsSource?.Cast<object>() ?? picker.Items));
+                    Line(sb, depth, picker, $"picker \"{picker.SelectedItem}\" ({picker.Title}): " + string.Join(" | ", picker.Items.Count > 0 ? picker.Items : picker.ItemsSource?.Cast<object>() ?? picker.Items));
                     return;
                 case DatePicker date:
                     Line(sb, depth, date, "date " + date.Date.ToString("yyyy-MM-dd"));
@@ -319,7 +319,7 @@ namespace Meldaza.Host
                 case Editor editor: editor.Text = text; ((IEditorController)editor).SendCompleted(); break;
                 case SearchBar search: search.Text = text; ((ISearchBarController)search).OnSearchButtonPressed(); break;
                 case Picker picker:
-                    var items = (picker.ItemsSource ?? (IList)picker.Items).Cast<object>().ToList();
+                    var items = (picker.Items.Count > 0 ? (IList)picker.Items : picker.ItemsSource ?? (IList)picker.Items).Cast<object>().ToList();
                     picker.SelectedIndex = items.FindIndex(i => string.Equals(i?.ToString(), text, StringComparison.OrdinalIgnoreCase));
                     break;
                 case DatePicker date: date.Date = DateTime.Parse(text); break;

@@ -153,7 +153,7 @@ namespace Meldaza.ViewModels
             {
                 bool alternate = false;
                 var result = await MessagesService.Question("Last Session", "You already made this card during your last session do you want to change your last answer?", "Yes", "No", (r) => { alternate = r; });
-                if (result.Success)
+                if (result.Success && result.Result)
                 {
                     alreadyChangedLastResult = true;
                 }
@@ -259,7 +259,7 @@ namespace Meldaza.ViewModels
                     {
                         navigationParameter.Add("Score", score);
                         navigationParameter.Add("Count", correctAnswers);
-                        navigationParameter.Add("FolderId", folder);
+                        navigationParameter.Add("FolderId", folder ?? _folderItem.HomeItemId);
                         navigationParameter.Add("SessionCount", Files?.Count());
                         navigationParameter.Add("SessionMade", true);
                         navigationParameter.Add("Deck", _folderItem);
