@@ -39,6 +39,11 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<CreateBackupEmailPage, CreateBackupEmailViewModel>(nameof(CreateBackupEmailViewModel));
             containerRegistry.RegisterForNavigation<EmailSettingsPage, EmailSettingsViewModel>(nameof(EmailSettingsViewModel));
             containerRegistry.RegisterForNavigation<ProfileCompletedPage, ProfileCompletedViewModel>(nameof(ProfileCompletedViewModel));
+            containerRegistry.RegisterForNavigation<FlashcardFolderDetailPage, FlashcardFolderDetailViewModel>(nameof(FlashcardFolderDetailViewModel));
+            containerRegistry.RegisterForNavigation<FlashcardDeckPage, FlashcardDeckViewModel>(nameof(FlashcardDeckViewModel));
+            containerRegistry.RegisterForNavigation<FlashCardStudySessionPage, FlashCardStudySessionViewModel>(nameof(FlashCardStudySessionViewModel));
+            containerRegistry.RegisterForNavigation<FlashcardQuizPage, FlashcardQuizViewModel>(nameof(FlashcardQuizViewModel));
+            containerRegistry.RegisterForNavigation<FlashCardProgressChartPage, FlashCardProgressChartViewModel>(nameof(FlashCardProgressChartViewModel));
 
             containerRegistry.RegisterSingleton<IModelChangeNotifier, ModelChangeNotifier>();
             var dialogServices = new DialogServices();
