@@ -19,8 +19,10 @@ namespace main_shared.Services
 {
     /// <summary>
     /// Each screen syncs what it shows: the tables behind it (pull then push, through the table
-    /// services) and then the page images it needs (BlobFileSynchroAggregation). Nothing is
-    /// synced while offline; the calls then return false.
+    /// services) and then the page images it needs (BlobFileSynchroAggregation). As with the
+    /// table services and the aggregation, true means something was pulled, pushed or moved,
+    /// which the screens read as "reload". Nothing is synced while offline; the calls then
+    /// return false.
     /// </summary>
     public class SharedSynchronisationService : ISharedSynchronisationService
     {
@@ -45,7 +47,8 @@ namespace main_shared.Services
         private bool _IsConnected() => _containerService.Resolve<IHttpClientAccount>().IsConnectedToInternet();
 
         /// <summary>
-        /// Pulls then pushes each table in turn; every table is tried even when one fails.
+        /// Pulls then pushes each table in turn; true when any of them had work. A cancel ends it
+        /// as the loader expects one (TaskCanceledException).
         /// </summary>
         private async Task<bool> _SyncTablesAsync(CancellationToken token, params Func<CancellationToken, Task<bool>>[] tables)
         {
@@ -53,13 +56,16 @@ namespace main_shared.Services
             {
                 return false;
             }
-            bool allDone = true;
+            bool changed = false;
             foreach (var table in tables)
             {
-                token.ThrowIfCancellationRequested();
-                allDone &= await table(token);
+                if (token.IsCancellationRequested)
+                {
+                    throw new TaskCanceledException();
+                }
+                changed |= await table(token);
             }
-            return allDone;
+            return changed;
         }
 
         private Func<CancellationToken, Task<bool>> _Table<T>(Func<T, int, TimeSpan, CancellationToken, Task<bool>> sync)
@@ -98,16 +104,16 @@ namespace main_shared.Services
             }
             bool uploaded = await _blobFileSynchroAggregation.UploadBlobFileNotSynchronisedAsync(SharedConstant.cBlobSynchroUploadBatchMax, true, cancellationToken);
             bool removed = await _blobFileSynchroAggregation.RemoveBlobFileToBeDeletedAsync(SharedConstant.cBlobSynchroDeleteBatchMax, SharedConstant.cBlobDaysBeforeDeleted, cancellationToken);
-            return uploaded && removed;
+            return uploaded || removed;
         }
 
         /// <summary>
-        /// Every table of the home screen, then the pending files. The first full success is
+        /// Every table of the home screen, then the pending files. The first run done online is
         /// remembered in the settings (IsDatabaseSynchronizedOnce).
         /// </summary>
         public async Task<bool> SynchronisationMainPageViewAsync(CancellationToken cancellationToken = default)
         {
-            bool done = await _SyncTablesAsync(cancellationToken,
+            bool changed = await _SyncTablesAsync(cancellationToken,
                 _Table<IDeviceSettingService>((s, r, d, t) => s.SyncTableAsync(r, d, t)),
                 _Table<INoteFolderService>((s, r, d, t) => s.SyncTableAsync(r, d, t)),
                 _Table<INoteService>((s, r, d, t) => s.SyncTableAsync(r, d, t)),
@@ -127,16 +133,12 @@ namespace main_shared.Services
                 _Table<IOCRPageService>((s, r, d, t) => s.SyncTableAsync(r, d, t)),
                 _Table<ISharingDocumentService>((s, r, d, t) => s.SyncTableAsync(r, d, t)),
                 _Table<INotificationService>((s, r, d, t) => s.SyncTableAsync(r, d, t)));
-            if (!done)
-            {
-                return false;
-            }
-            done = await SynchronisationFileToUploadAsync(cancellationToken);
-            if (done)
+            changed |= await SynchronisationFileToUploadAsync(cancellationToken);
+            if (_IsConnected())
             {
                 await _containerService.Resolve<ISettingsPlatformService>().SetPropertyFromBoolAsync(SettingsConstant.cDatabaseSynchronizedDoneKey, true);
             }
-            return done;
+            return changed;
         }
 
         public async Task<bool> SynchronisationViewAsync(SynchroViewType synchro, CancellationToken cancellationToken = default)
@@ -171,14 +173,11 @@ namespace main_shared.Services
                         _Table<IAgendaService>((s, r, d, t) => s.SyncTableAsync(r, d, t)),
                         _Table<ICalendarPageService>((s, r, d, t) => s.SyncTableAsync(r, d, t)));
                 case SynchroViewType.SyncShareWithMeView:
-                    if (!await _SyncTablesAsync(cancellationToken,
+                    bool sharedChanged = await _SyncTablesAsync(cancellationToken,
                         _Table<ISharingDocumentService>((s, r, d, t) => s.SyncTableAsync(r, d, t)),
-                        _Table<INotificationService>((s, r, d, t) => s.SyncTableAsync(r, d, t))))
-                    {
-                        return false;
-                    }
+                        _Table<INotificationService>((s, r, d, t) => s.SyncTableAsync(r, d, t)));
                     var shared = _containerService.Resolve<ISharingDocumentService>().ListParentOrderedByCreationDateDesc();
-                    return await _blobFileSynchroAggregation.DownloadBlobFileForSharedItemsAsync(shared, false, cancellationToken);
+                    return await _blobFileSynchroAggregation.DownloadBlobFileForSharedItemsAsync(shared, false, cancellationToken) || sharedChanged;
                 case SynchroViewType.SyncUserProfileView:
                     return await _SyncTablesAsync(cancellationToken,
                         _Table<IDeviceSettingService>((s, r, d, t) => s.SyncTableAsync(r, d, t)));
@@ -262,20 +261,14 @@ namespace main_shared.Services
 
         public async Task<bool> SynchronisationAgendaMonthPagesViewAsync(string agendaid, int year, int month, CancellationToken cancellationToken = default)
         {
-            if (!await _SyncTablesAsync(cancellationToken, _Table<ICalendarPageService>((s, r, d, t) => s.SyncTableAsync(r, d, t))))
-            {
-                return false;
-            }
-            return await _blobFileSynchroAggregation.DownloadBlobFileForAgendaMonthPagesAsync(agendaid, year, month, false, cancellationToken);
+            bool changed = await _SyncTablesAsync(cancellationToken, _Table<ICalendarPageService>((s, r, d, t) => s.SyncTableAsync(r, d, t)));
+            return await _blobFileSynchroAggregation.DownloadBlobFileForAgendaMonthPagesAsync(agendaid, year, month, false, cancellationToken) || changed;
         }
 
         public async Task<bool> SynchronisationAllMemoPagesViewAsync(CancellationToken cancellationToken)
         {
-            if (!await _SyncTablesAsync(cancellationToken, _Table<IMemoPageService>((s, r, d, t) => s.SyncTableAsync(r, d, t))))
-            {
-                return false;
-            }
-            return await _blobFileSynchroAggregation.DownloadBlobFileForAllMemoPagesAsync(false, cancellationToken);
+            bool changed = await _SyncTablesAsync(cancellationToken, _Table<IMemoPageService>((s, r, d, t) => s.SyncTableAsync(r, d, t)));
+            return await _blobFileSynchroAggregation.DownloadBlobFileForAllMemoPagesAsync(false, cancellationToken) || changed;
         }
 
         public async Task<bool> SynchronisationListContactViewAsync(CancellationToken cancellationToken = default)

@@ -75,7 +75,7 @@ namespace sync_shared.Persistences.Contexts
             // The path is resolved each time the context is configured. Every instance therefore
             // opens whatever file AppDbStore reports at that moment.
             var dataFile = AppDbStore.GetDatabaseFile();
-            options.UseSqlite("Data Source=" + dataFile);
+            options.UseSqlite("Data Source=" + dataFile).ReplaceService<IConcurrencyDetector, SerialConcurrencyDetector>();
         }
         public async Task InitializeAsync()
         {
