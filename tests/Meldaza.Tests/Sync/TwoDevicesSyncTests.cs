@@ -1,0 +1,135 @@
+using System.Reflection;
+using DryIoc;
+using main_shared.Domain.Plateform;
+using main_shared.Domain.Services;
+using main_shared.ModelsDTO.Attributes;
+using main_shared.Services;
+using Meldaza.Tests.Main;
+using Meldaza.Tests.Server;
+using mixpanel_shared.Domain.Services;
+using mixpanel_shared.Services;
+using mobile_handler.Domain.Platform.Handlers;
+using mobile_handler.Domain.Services.Handlers;
+using sync_shared.Domain.Models;
+using sync_shared.Domain.Services;
+
+namespace Meldaza.Tests.Sync
+{
+    /// <summary>
+    /// One account on two phones, each with its own data folder, against the server stand-in and
+    /// azurite: what one makes, edits or deletes reaches the other through the sync the screens
+    /// run (ISharedSynchronisationService).
+    /// </summary>
+    [Collection("server")]
+    public class TwoDevicesSyncTests
+    {
+        private readonly StandIn _server;
+
+        public TwoDevicesSyncTests(StandIn server) => _server = server;
+
+        /// <summary>The phone; Online is what the platform reports as the network.</summary>
+        public class Phone : DispatchProxy
+        {
+            private readonly MainSession.Device _device = new MainSession.Device();
+            public bool Online = true;
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                if (method.Name == nameof(IMobilePlatformHandler.IsInternetConnected))
+                    return Online;
+                if (method.DeclaringType == typeof(IMobilePlatformHandler))
+                    return method.Invoke(_device, args);
+                return method.ReturnType == typeof(Task<bool>) ? Task.FromResult(true) : Task.CompletedTask;
+            }
+        }
+
+        private sealed class Device
+        {
+            public string Home;
+            public Phone Phone;
+            public IContainer Services;
+
+            public string Documents => Path.Combine(Home, "Documents");
+
+            /// <summary>The device's data folder is HOME's, read by the services as they run.</summary>
+            public T Use<T>()
+            {
+                Environment.SetEnvironmentVariable("HOME", Home);
+                return Services.Resolve<T>();
+            }
+
+            public async Task<bool> SyncAsync()
+            {
+                // A table is synced at most once a second.
+                await Task.Delay(1100);
+                return await Use<ISharedSynchronisationService>().SynchronisationMainPageViewAsync();
+            }
+        }
+
+        private async Task<Device> SignedIn(string email, bool signUp = false)
+        {
+            var device = new Device { Home = Directory.CreateTempSubdirectory("meldaza-phone-").FullName };
+            Directory.CreateDirectory(device.Documents);
+            Environment.SetEnvironmentVariable("HOME", device.Home);
+            var ioc = new SharedIOCContainerService();
+            var handler = DispatchProxy.Create<IMobilePlatformHandler, Phone>();
+            device.Phone = (Phone)(object)handler;
+            ioc.PlatformContainer.RegisterInstance(handler);
+            ioc.PlatformContainer.RegisterInstance(DispatchProxy.Create<IAppFormsViewHandler, Phone>());
+            ioc.PlatformContainer.RegisterInstance<IAnalyticService>(new AnalyticService(handler));
+            await ioc.RegisterServicesBeforeAuthentification();
+            var auth = ioc.PlatformContainer.Resolve<ISharedAuthService>();
+            if (signUp)
+            {
+                await auth.CreateAccountAsync(email, "pass-1", true, false, false);
+                await auth.ActivateAccountAsync(email, _server.Code(email));
+            }
+            Assert.True(await auth.ConnectAndGetTokenAsync(email, "pass-1"));
+            device.Services = ioc.PlatformContainer;
+            return device;
+        }
+
+        /// <summary>A scanned session of one note of two pages, as the camera hands it in.</summary>
+        private static async Task ScanNoteAsync(Device device, string title)
+        {
+            var tmp = Path.Combine(device.Home, "scans");
+            var session = Directory.CreateDirectory(Path.Combine(tmp, "cache1")).FullName;
+            string Page(int id) => $"{{\"page\":{{\"paperID\":1,\"paperName\":\"Note\",\"pageID\":{id},\"filename\":\"page{id}.png\",\"width\":60,\"height\":80}}}}";
+            File.WriteAllText(Path.Combine(session, "oxfordtags.json"),
+                $"{{\"IDSession\":1,\"session\":[{{\"document\":{{\"appID\":1,\"appName\":\"Notes\",\"category\":\"Notes\",\"title\":\"{title}\",\"titleID\":1,\"color\":\"blue\",\"colorID\":1,\"actionbox\":false,\"overwrite\":false,\"landscape\":false,\"pages\":[{Page(1)},{Page(2)}]}}}}]}}");
+            for (int i = 1; i <= 2; i++)
+                File.WriteAllBytes(Path.Combine(session, $"page{i}.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
+            Assert.True(await device.Use<IScanPagesPlatformService>().RegisterNewScanPagesInDataStore(1, tmp, CancellationToken.None));
+        }
+
+        [Fact]
+        public async Task WhatOnePhoneScansTheOtherGetsWithItsPagesAndItsEditsAndDeletionsComeBack()
+        {
+            var first = await SignedIn("two@example.org", signUp: true);
+            await ScanNoteAsync(first, "Biology");
+            var note = Assert.Single(first.Use<INoteService>().ListOrderedByCreationDateDesc(false));
+            var pages = first.Use<INotePageService>().ListOrderedByPageFromParentId(note.Id).Select(p => p.Id).ToList();
+            Assert.Equal(2, pages.Count);
+            Assert.True(await first.SyncAsync());
+
+            var second = await SignedIn("two@example.org");
+            Assert.True(await second.SyncAsync());
+            var pulled = Assert.Single(second.Use<INoteService>().ListOrderedByCreationDateDesc(false));
+            Assert.Equal(note.Id, pulled.Id);
+            Assert.True(await second.Use<ISharedSynchronisationService>().SynchronisationPagesViewAsync(SynchroPagesType.SyncNotePages, note.Id));
+            foreach (var page in pages)
+                Assert.Equal(File.ReadAllBytes(Path.Combine(first.Documents, page + ".jpg")), File.ReadAllBytes(Path.Combine(second.Documents, page + ".jpg")));
+
+            var folders = second.Use<INoteFolderService>();
+            var folder = await folders.GetByIdAsync(pulled.NoteFolderId);
+            await folders.UpdateAsync(folder.Id, new NoteFolder(folder) { Title = "Science", LastUpdatedDate = DateTimeOffset.UtcNow });
+            await second.Use<INoteService>().DeleteAsync(note.Id);
+            Assert.True(await second.SyncAsync());
+
+            Assert.True(await first.SyncAsync());
+            Assert.Empty(first.Use<INoteService>().ListOrderedByCreationDateDesc(false));
+            Assert.Equal("Science", (await first.Use<INoteFolderService>().GetByIdAsync(folder.Id)).Title);
+            Assert.False(await first.SyncAsync());
+        }
+    }
+}
