@@ -131,5 +131,56 @@ namespace Meldaza.Tests.Sync
             Assert.Equal("Science", (await first.Use<INoteFolderService>().GetByIdAsync(folder.Id)).Title);
             Assert.False(await first.SyncAsync());
         }
+        private static async Task<NoteFolder> RenameAsync(Device device, string id, string title)
+        {
+            var folders = device.Use<INoteFolderService>();
+            var folder = await folders.GetByIdAsync(id);
+            return await folders.UpdateAsync(id, new NoteFolder(folder) { Title = title, LastUpdatedDate = DateTimeOffset.UtcNow });
+        }
+
+        /// <summary>
+        /// Both phones rename one folder: the sync pulls before it pushes, so the rename that
+        /// reached the server first overwrites the other, whose own change is then dropped.
+        /// </summary>
+        [Fact]
+        public async Task OfTwoRenamesOfOneFolderTheOneSyncedFirstStaysOnBothPhones()
+        {
+            var first = await SignedIn("clash@example.org", signUp: true);
+            var folder = await first.Use<INoteFolderService>().AddAsync(new NoteFolder { Title = "Inbox" });
+            Assert.True(await first.SyncAsync());
+            var second = await SignedIn("clash@example.org");
+            Assert.True(await second.SyncAsync());
+
+            await RenameAsync(first, folder.Id, "Renamed first");
+            await RenameAsync(second, folder.Id, "Renamed second");
+            Assert.True(await first.SyncAsync());
+            Assert.True(await second.SyncAsync());
+            await first.SyncAsync();
+
+            Assert.Equal("Renamed first", (await second.Use<INoteFolderService>().GetByIdAsync(folder.Id)).Title);
+            Assert.Equal("Renamed first", (await first.Use<INoteFolderService>().GetByIdAsync(folder.Id)).Title);
+            Assert.False(second.Use<INoteFolderService>().HasPendingOperations());
+        }
+
+        [Fact]
+        public async Task OfflineASyncDoesNothingAndTheChangesGoOnceOnlineAgain()
+        {
+            var first = await SignedIn("away@example.org", signUp: true);
+            var folder = await first.Use<INoteFolderService>().AddAsync(new NoteFolder { Title = "Inbox" });
+            Assert.True(await first.SyncAsync());
+            var second = await SignedIn("away@example.org");
+            Assert.True(await second.SyncAsync());
+
+            second.Phone.Online = false;
+            await RenameAsync(second, folder.Id, "Renamed offline");
+            Assert.False(await second.SyncAsync());
+            await first.SyncAsync();
+            Assert.Equal("Inbox", (await first.Use<INoteFolderService>().GetByIdAsync(folder.Id)).Title);
+
+            second.Phone.Online = true;
+            Assert.True(await second.SyncAsync());
+            Assert.True(await first.SyncAsync());
+            Assert.Equal("Renamed offline", (await first.Use<INoteFolderService>().GetByIdAsync(folder.Id)).Title);
+        }
     }
 }
