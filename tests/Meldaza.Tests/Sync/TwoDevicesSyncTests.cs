@@ -131,6 +131,17 @@ namespace Meldaza.Tests.Sync
             Assert.Equal("Science", (await first.Use<INoteFolderService>().GetByIdAsync(folder.Id)).Title);
             Assert.False(await first.SyncAsync());
         }
+        /// <summary>Both phones on one account, with a folder the first made and both synced.</summary>
+        private async Task<(Device, Device, NoteFolder)> TwoPhonesWithAFolderAsync(string email)
+        {
+            var first = await SignedIn(email, signUp: true);
+            var folder = await first.Use<INoteFolderService>().AddAsync(new NoteFolder { Title = "Inbox" });
+            Assert.True(await first.SyncAsync());
+            var second = await SignedIn(email);
+            Assert.True(await second.SyncAsync());
+            return (first, second, folder);
+        }
+
         private static async Task<NoteFolder> RenameAsync(Device device, string id, string title)
         {
             var folders = device.Use<INoteFolderService>();
@@ -145,11 +156,7 @@ namespace Meldaza.Tests.Sync
         [Fact]
         public async Task OfTwoRenamesOfOneFolderTheOneSyncedFirstStaysOnBothPhones()
         {
-            var first = await SignedIn("clash@example.org", signUp: true);
-            var folder = await first.Use<INoteFolderService>().AddAsync(new NoteFolder { Title = "Inbox" });
-            Assert.True(await first.SyncAsync());
-            var second = await SignedIn("clash@example.org");
-            Assert.True(await second.SyncAsync());
+            var (first, second, folder) = await TwoPhonesWithAFolderAsync("clash@example.org");
 
             await RenameAsync(first, folder.Id, "Renamed first");
             await RenameAsync(second, folder.Id, "Renamed second");
@@ -165,11 +172,7 @@ namespace Meldaza.Tests.Sync
         [Fact]
         public async Task OfflineASyncDoesNothingAndTheChangesGoOnceOnlineAgain()
         {
-            var first = await SignedIn("away@example.org", signUp: true);
-            var folder = await first.Use<INoteFolderService>().AddAsync(new NoteFolder { Title = "Inbox" });
-            Assert.True(await first.SyncAsync());
-            var second = await SignedIn("away@example.org");
-            Assert.True(await second.SyncAsync());
+            var (first, second, folder) = await TwoPhonesWithAFolderAsync("away@example.org");
 
             second.Phone.Online = false;
             await RenameAsync(second, folder.Id, "Renamed offline");
