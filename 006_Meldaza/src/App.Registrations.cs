@@ -25,11 +25,20 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<AccountPreferencesPage, AccountPreferencesViewModel>(nameof(AccountPreferencesViewModel));
             containerRegistry.RegisterForNavigation<CardOrNoteDetailPage, CardOrNoteDetailViewModel>(nameof(CardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<CardOrNoteDetailEditionPage, CardOrNoteDetailEditionViewModel>(nameof(CardOrNoteDetailEditionViewModel));
+            containerRegistry.RegisterForNavigation<SelectCardOrNoteFilesPage, SelectCardOrNoteFilesViewModel>(nameof(SelectCardOrNoteFilesViewModel));
+            containerRegistry.RegisterForNavigation<LinkCardOrNoteToEventPage, LinkCardOrNoteToEventViewModel>(nameof(LinkCardOrNoteToEventViewModel));
             containerRegistry.RegisterForNavigation<CalendarSchedulerPage, CalendarSchedulerViewModel>(nameof(CalendarSchedulerViewModel));
             containerRegistry.RegisterForNavigation<CalendarEventPage, CalendarEventViewModel>(nameof(CalendarEventViewModel));
             containerRegistry.RegisterForNavigation<SharedCardOrNoteDetailPage, SharedCardOrNoteDetailViewModel>(nameof(SharedCardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<SingleFlashcardDetailSearchPage, SingleFlashcardDetailSearchViewModel>(nameof(SingleFlashcardDetailSearchViewModel));
             containerRegistry.RegisterForNavigation<FlashcardQuizResultPage, FlashcardQuizResultViewModel>(nameof(FlashcardQuizResultViewModel));
+            containerRegistry.RegisterForNavigation<ProfilePage, ProfileViewModel>(nameof(ProfileViewModel));
+            containerRegistry.RegisterForNavigation<AccountOptionsPage, AccountOptionsViewModel>(nameof(AccountOptionsViewModel));
+            containerRegistry.RegisterForNavigation<ProfilePicturePage, ProfilePictureViewModel>(nameof(ProfilePictureViewModel));
+            containerRegistry.RegisterForNavigation<EvernoteSettingsPage, EvernoteSettingsViewModel>(nameof(EvernoteSettingsViewModel));
+            containerRegistry.RegisterForNavigation<CreateBackupEmailPage, CreateBackupEmailViewModel>(nameof(CreateBackupEmailViewModel));
+            containerRegistry.RegisterForNavigation<EmailSettingsPage, EmailSettingsViewModel>(nameof(EmailSettingsViewModel));
+            containerRegistry.RegisterForNavigation<ProfileCompletedPage, ProfileCompletedViewModel>(nameof(ProfileCompletedViewModel));
 
             containerRegistry.RegisterSingleton<IModelChangeNotifier, ModelChangeNotifier>();
             var dialogServices = new DialogServices();
