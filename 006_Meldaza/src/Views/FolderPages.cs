@@ -70,14 +70,6 @@ namespace Meldaza
         }
     }
 
-    public class FlashcardFolderDetailPage : FolderListPage
-    {
-        public FlashcardFolderDetailPage() : base("CurrentFolder.Title", null, typeof(FileListItemTemplate))
-        {
-            AddButton(AppResources.AddFolderPopupPageNewFolder, nameof(FlashcardFolderDetailViewModel.AddFolderCommand));
-        }
-    }
-
     public class SubFolderPage : FolderListPage
     {
         public SubFolderPage() : base(null, null, typeof(FileListItemTemplate))
