@@ -2,7 +2,8 @@
 // (ICameraPlatformService): the native scanner reads the printed page codes and writes a session
 // folder (oxfordtags.json and the page images). Here `scan FOLDER` hands such a folder in while the
 // camera is open; it is copied to <tmp>/cache<session> with the session number set, and registered
-// through RegisterNewScanPagesInDataStore as the scanner's handler does.
+// through RegisterNewScanPagesInDataStore as the scanner's handler does, which then tells the app
+// (App.NewScanNotification) the folder the pages went to.
 using System.Text.Json.Nodes;
 using DryIoc;
 using main_shared.Domain.Plateform;
@@ -54,8 +55,14 @@ namespace Meldaza.Host.Platform
             var tags = JsonNode.Parse(File.ReadAllText(json));
             tags["IDSession"] = session;
             File.WriteAllText(Path.Combine(cache, "oxfordtags.json"), tags.ToJsonString());
-            var registered = await Task.Run(() => _container.Resolve<IScanPagesPlatformService>().RegisterNewScanPagesInDataStore(session, _tmp, CancellationToken.None));
+            var scanPages = _container.Resolve<IScanPagesPlatformService>();
+            // On the UI loop, as the screens: the app's one database context takes one operation at a time.
+            var registered = await scanPages.RegisterNewScanPagesInDataStore(session, _tmp, CancellationToken.None);
             Console.WriteLine($"[camera] session {session}: " + (registered ? "pages registered" : "the pages were not registered"));
+            // The scanner's handler then tells the app where the pages went (the main page marks
+            // that folder and says so).
+            if (registered && Xamarin.Forms.Application.Current is App app)
+                Xamarin.Forms.Device.BeginInvokeOnMainThread(() => app.NewScanNotification(scanPages.UpdatedFolderID, scanPages.UpdatedFolderTitle, scanPages.UpdatedFolderType));
             return registered;
         }
 

@@ -45,9 +45,23 @@ namespace Meldaza.Services.Handlers
             return Device.InvokeOnMainThreadAsync(app.LogoutAndGotoLoginPage);
         }
 
+        /// <summary>
+        /// The scanner names the kind of folder the pages went to; the screens watch the kind of
+        /// item scanned (a note, a card, a flash card, a memo, a diary page).
+        /// </summary>
         public Task ScanPagesReadyInDataStore(MobileHomeItemType itemType, CancellationToken token = default)
         {
-            _modelChangeNotifier?.NotifyScannedPagesReady((HomeItemType)(int)itemType);
+            var folderType = (HomeItemType)(int)itemType;
+            var scannedType = folderType switch
+            {
+                HomeItemType.NoteFolder => HomeItemType.Note,
+                HomeItemType.CardFolder => HomeItemType.Card,
+                HomeItemType.FlashCardFolder => HomeItemType.FlashCard,
+                HomeItemType.MemoFolder => HomeItemType.MemoPage,
+                HomeItemType.Agenda => HomeItemType.CalendarPage,
+                _ => folderType,
+            };
+            _modelChangeNotifier?.NotifyScannedPagesReady(scannedType);
             return Task.CompletedTask;
         }
 
