@@ -30,6 +30,13 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<SharedCardOrNoteDetailPage, SharedCardOrNoteDetailViewModel>(nameof(SharedCardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<SingleFlashcardDetailSearchPage, SingleFlashcardDetailSearchViewModel>(nameof(SingleFlashcardDetailSearchViewModel));
             containerRegistry.RegisterForNavigation<FlashcardQuizResultPage, FlashcardQuizResultViewModel>(nameof(FlashcardQuizResultViewModel));
+            containerRegistry.RegisterForNavigation<MemoFolderDetailPage, MemoFolderDetailViewModel>(nameof(MemoFolderDetailViewModel));
+            containerRegistry.RegisterForNavigation<MemoDetailPage, MemoDetailViewModel>(nameof(MemoDetailViewModel));
+            containerRegistry.RegisterForNavigation<NotificationCenterPage, NotificationCenterViewModel>(nameof(NotificationCenterViewModel));
+            containerRegistry.RegisterForNavigation<NotificationCenterWebViewPage, NotificationCenterWebViewViewModel>(nameof(NotificationCenterWebViewViewModel));
+            containerRegistry.RegisterForNavigation<ContactListPage, ContactListViewModel>(nameof(ContactListViewModel));
+            // A contact's page: its view model is made from the contact handed over
+            containerRegistry.RegisterForNavigation<ContactPage>(nameof(ContactViewModel));
 
             containerRegistry.RegisterSingleton<IModelChangeNotifier, ModelChangeNotifier>();
             var dialogServices = new DialogServices();

@@ -84,7 +84,13 @@ namespace Meldaza.ViewModels
     {
         public static async Task NavigationToDocument(INavigationService navigationService, HomeItemType type, string homeItemId)
         {
-            var item = await new Services.HomeItemService(BlockingBase.GetContainerService().Resolve<ISharedMainPageService>()).GetHomeItemDTO(homeItemId);
+            // A memo opens on its own page
+            if (type == HomeItemType.MemoPage)
+            {
+                await navigationService.NavigateAsync(nameof(MemoDetailViewModel), new NavigationParameters { { MemoDetailViewModel.SingleItemIdParameter, homeItemId } });
+                return;
+            }
+            var item = await BlockingBase.GetContainerService().Resolve<ISharedMainPageService>().GetHomeItemById(homeItemId, type);
             if (item != null)
             {
                 await NavigationHelper.Instance.NavigateToItemPage(item, navigationService);

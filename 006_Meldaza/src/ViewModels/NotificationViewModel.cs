@@ -102,7 +102,7 @@ namespace Meldaza.ViewModels
                         return Sentence;
                     case NotificationType.Filling:
                         // Scans of type Scan use the type of the scanned item for the wording.
-                        return string.Format(AppResources.NotificationCenterScanDocumentSentenceBase, _GetItemTypeNotificationString(ItemTypeDef, ScaneitemTypeDef));
+                        return string.Format(AppResources.NotificationCenterScanDocumentSentenceBase, _GetItemTypeNotificationString(ItemTypeDef, ScaneitemTypeDef), FolderTitle);
 
                     case NotificationType.SharedDocument:
                         return AppResources.NotificationCenterSharingDocumentSentenceBase;
