@@ -51,6 +51,13 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<RecentFolderPage, RecentFolderViewModel>(nameof(RecentFolderViewModel));
             containerRegistry.RegisterForNavigation<UnfiledFolderPage, UnfiledFolderViewModel>(nameof(UnfiledFolderViewModel));
             containerRegistry.RegisterForNavigation<WithReminderFolderPage, WithReminderFolderViewModel>(nameof(WithReminderFolderViewModel));
+            containerRegistry.RegisterForNavigation<MemoFolderDetailPage, MemoFolderDetailViewModel>(nameof(MemoFolderDetailViewModel));
+            containerRegistry.RegisterForNavigation<MemoDetailPage, MemoDetailViewModel>(nameof(MemoDetailViewModel));
+            containerRegistry.RegisterForNavigation<NotificationCenterPage, NotificationCenterViewModel>(nameof(NotificationCenterViewModel));
+            containerRegistry.RegisterForNavigation<NotificationCenterWebViewPage, NotificationCenterWebViewViewModel>(nameof(NotificationCenterWebViewViewModel));
+            containerRegistry.RegisterForNavigation<ContactListPage, ContactListViewModel>(nameof(ContactListViewModel));
+            // A contact's page: its view model is made from the contact handed over
+            containerRegistry.RegisterForNavigation<ContactPage>(nameof(ContactViewModel));
 
             containerRegistry.RegisterSingleton<IModelChangeNotifier, ModelChangeNotifier>();
             var dialogServices = new DialogServices();
