@@ -63,6 +63,8 @@ namespace Meldaza.ViewModels
             var deleteResult = await mobile_handler.Model.Saver.Get().DeleteNoteOrDeckOrFldAsync(item.HomeItemId);
             if (deleteResult.IsSucceed)
             {
+                item.DeleteItemFromParent();
+                ModelChangeNotifier.NotifyMainCategoryChanged();
                 MessengerService.ToastMessage(GetDeleteMessages(item.HomeTypeDef).successMsg);
                 // Analytics records a deletion only after the server reports success.
                 AnalyticService.TrackDeletedItem(AppResources.HomeTabTrash, item.Title);
@@ -75,7 +77,7 @@ namespace Meldaza.ViewModels
         private async Task RestoreItem(FolderItemViewModel item)
         {
             // Restoring also asks first, and it uses the delete confirmation text.
-            bool restore = await MessengerService.ConfirmDestructiveAction(item.Title, GetDeleteMessages(item.HomeTypeDef).confirmMsg);
+            bool restore = await MessengerService.ConfirmDestructiveAction(item.Title, GetRestoreMessages(item.HomeTypeDef).confirmMsg);
             if (!restore) return;
             // The check runs after confirmation. An item whose current folder is the Trash folder
             // itself, compared without regard to case, gets a warning and is not sent for restore.
@@ -88,7 +90,11 @@ namespace Meldaza.ViewModels
             // call takes a batch.
             var restoreResult = await mobile_handler.Model.Saver.Get().RestoreHomeItemsAsync(new HomeItemDTO[] { item });
             if (restoreResult.IsSucceed)
+            {
+                item.DeleteItemFromParent();
+                ModelChangeNotifier.NotifyMainCategoryChanged();
                 MessengerService.ToastMessage(GetRestoreMessages(item.HomeTypeDef).successMsg);
+            }
             else
                 MessengerService.ToastMessage(restoreResult.IsCancelled ? Resx.AppResources.OperationCanceled
                                                                         : Resx.AppResources.OperationFailed);

@@ -143,7 +143,11 @@ namespace Meldaza.ViewModels
             // Selection mode stays on after a failed delete, so the user can try again with the
             // same items.
             if (deletionResult.Status == BlockingBase.BlockingResultOperationStatus.Success)
+            {
                 DismissMultiselectionMode();
+                selected.ForEach(item => item.DeleteItemFromParent());
+                ModelChangeNotifier.NotifyMainCategoryChanged();
+            }
         }
 
         private async Task OnRestoreItemsCommand()
@@ -164,7 +168,11 @@ namespace Meldaza.ViewModels
 
             // As with delete, the selection is kept when the restore fails.
             if (res.Status == BlockingBase.BlockingResultOperationStatus.Success)
+            {
                 DismissMultiselectionMode();
+                selected.ForEach(item => item.DeleteItemFromParent());
+                ModelChangeNotifier.NotifyMainCategoryChanged();
+            }
         }
 
         void DismissMultiselectionMode()

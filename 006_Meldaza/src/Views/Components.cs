@@ -254,13 +254,13 @@ namespace Meldaza
     }
 
     /// <summary>
-    /// Where a trashed item was: its folders, outermost first.
+    /// Where a trashed item was: its folders, outermost first, then the item.
     /// </summary>
     public class PathView : Label
     {
         public static readonly BindableProperty PathProperty =
             BindableProperty.Create(nameof(Path), typeof(FolderItemViewModel), typeof(PathView),
-                propertyChanged: (b, o, n) => ((PathView)b).Text = string.Join(" > ", ((FolderItemViewModel)n)?.Dto.DeletedItemParentFolders ?? new string[0]));
+                propertyChanged: (b, o, n) => ((PathView)b).Text = n == null ? null : string.Join(" > ", (((FolderItemViewModel)n).Dto.DeletedItemParentFolders ?? new string[0]).Append(((FolderItemViewModel)n).Title)));
 
         public static readonly BindableProperty FontColorProperty =
             BindableProperty.Create(nameof(FontColor), typeof(Color), typeof(PathView), Color.Default, propertyChanged: (b, o, n) => ((PathView)b).TextColor = (Color)n);
