@@ -83,19 +83,19 @@ namespace Meldaza.ViewModels
             }
             else if (item.HomeTypeDef == HomeItemType.Note && !ShouldItemsBeOpenedAsReadonly)
             {
-                var parameters = new NavigationParameters { { CardOrNoteDetailViewModel.CardOrNoteParameter, item.GetDto() }, { "SelectedFolderType", item.HomeTypeDef } };
+                var parameters = new NavigationParameters { { CardOrNoteDetailViewModel.CardOrNoteParameter, item.GetDto() }, { "SelectedFolderType", item.HomeTypeDef }, { CardOrNoteViewModelBase.IsNoteWorkflowParameter, true } };
                 await NavigationService.NavigateAsync(nameof(CardOrNoteDetailViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.Card && !ShouldItemsBeOpenedAsReadonly)
             {
-                var parameters = new NavigationParameters { { CardOrNoteDetailViewModel.CardOrNoteParameter, item.GetDto() }, { "SelectedFolderType", item.HomeTypeDef } };
+                var parameters = new NavigationParameters { { CardOrNoteDetailViewModel.CardOrNoteParameter, item.GetDto() }, { "SelectedFolderType", item.HomeTypeDef }, { CardOrNoteViewModelBase.IsNoteWorkflowParameter, false } };
                 await NavigationService.NavigateAsync(nameof(CardOrNoteDetailViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.CardOrNote
                 || item.HomeTypeDef == HomeItemType.Note
                 || item.HomeTypeDef == HomeItemType.Card)
             {
-                var parameters = new NavigationParameters { { "CardOrNote", item.GetDto() } };
+                var parameters = new NavigationParameters { { "CardOrNote", item.GetDto() }, { CardOrNoteViewModelBase.IsNoteWorkflowParameter, item.HomeTypeDef == HomeItemType.Note } };
                 await NavigationService.NavigateAsync(nameof(CardOrNoteDetailViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.FlashCardDeck)

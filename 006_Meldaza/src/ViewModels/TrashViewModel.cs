@@ -210,12 +210,12 @@ namespace Meldaza.ViewModels
             }
             else if (item.HomeTypeDef == HomeItemType.Note)
             {
-                var parameters = new NavigationParameters { { CardOrNoteDetailViewModel.CardOrNoteParameter, item.GetDto() }, { IsTrashFlowParmeter, true } };
+                var parameters = new NavigationParameters { { CardOrNoteDetailViewModel.CardOrNoteParameter, item.GetDto() }, { IsTrashFlowParmeter, true }, { CardOrNoteViewModelBase.IsNoteWorkflowParameter, true } };
                 await NavigationService.NavigateAsync(nameof(CardOrNoteDetailViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.Card)
             {
-                var parameters = new NavigationParameters { { CardOrNoteDetailViewModel.CardOrNoteParameter, item.GetDto() }, { IsTrashFlowParmeter, true } };
+                var parameters = new NavigationParameters { { CardOrNoteDetailViewModel.CardOrNoteParameter, item.GetDto() }, { IsTrashFlowParmeter, true }, { CardOrNoteViewModelBase.IsNoteWorkflowParameter, false } };
                 await NavigationService.NavigateAsync(nameof(CardOrNoteDetailViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.FlashCardDeck)

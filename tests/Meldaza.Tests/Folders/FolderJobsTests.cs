@@ -1,0 +1,128 @@
+using DryIoc;
+using main_shared.Domain.Services;
+using main_shared.ModelsDTO;
+using Meldaza.Tests.App;
+using Meldaza.Tests.Server;
+using Meldaza.ViewModels;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+
+namespace Meldaza.Tests.Folders
+{
+    /// <summary>
+    /// Jobs 10 and 11 as a signed-in user does them: from the main page's view model,
+    /// through the option sheets and popups the app shows, the folder view models, down to main_shared's services and the local database.
+    /// </summary>
+    [Collection("server")]
+    public class FolderJobsTests
+    {
+        private readonly StandIn _server;
+
+        public FolderJobsTests(StandIn server) => _server = server;
+
+        private static T Service<T>() => BlockingBase.GetContainerService().Resolve<T>();
+
+        /// <summary>Runs a service call on the app's UI loop (as the app makes it) until it ends.</summary>
+        private static T Wait<T>(SignedInApp app, Func<Task<T>> call)
+        {
+            Task<T> task = null;
+            Device.BeginInvokeOnMainThread(() => task = call());
+            do app.Settle(); while (task == null || !task.IsCompleted);
+            return task.Result;
+        }
+
+        /// <summary>The option sheet on top: its buttons (options by their English text).</summary>
+        private static List<Button> Options() =>
+            ((StackLayout)((ContentPage)PopupNavigation.Instance.PopupStack.Last()).Content).Children.OfType<Button>().ToList();
+
+        /// <summary>Taps the option of the sheet on top whose text starts with the one given.</summary>
+        private static void Pick(SignedInApp app, string text) => app.Run(Options().First(b => b.Text.StartsWith(text)).Command);
+
+        /// <summary>Names the folder in the folder popup on top (a colour picked by index) and saves.</summary>
+        private static void Name(SignedInApp app, string title, int? colour = null)
+        {
+            var popup = app.Popup<AddFolderPopupViewModel>();
+            popup.Title = title;
+            if (colour != null)
+                app.Run(popup.ColorTappedCommand, popup.Colors[colour.Value]);
+            app.Run(popup.SaveCommand, title);
+        }
+
+        private static void AddRootFolder(SignedInApp app, string category, string title)
+        {
+            app.Run(app.Vm<MainViewModel>().AddFolderCommand);
+            Pick(app, category);
+            Name(app, title);
+        }
+
+        private static void OpenCategory(SignedInApp app, string category)
+        {
+            app.Run(app.Vm<MainViewModel>().FilterCommand);
+            Pick(app, category);
+        }
+
+        /// <summary>
+        /// Folders made on the main page are listed there; an empty name is refused, the category
+        /// filter keeps one kind, a folder is renamed, a sub-folder made, recoloured, moved to
+        /// another folder and deleted.
+        /// </summary>
+        [Fact]
+        public void Folders_are_created_renamed_recoloured_moved_and_deleted()
+        {
+            using var app = new SignedInApp(_server, "fay@example.org");
+            var main = app.Vm<MainViewModel>();
+            Assert.Empty(main.Items);
+
+            app.Run(main.AddFolderCommand);
+            Pick(app, "Lines and Boxes");
+            Assert.False(app.Popup<AddFolderPopupViewModel>().IsSaveEnabled);
+            Name(app, "Biology");
+            AddRootFolder(app, "Flash Cards", "Languages");
+            AddRootFolder(app, "Flash Cards", "Spanish");
+            Assert.Equal(new[] { "Biology", "Languages", "Spanish" }, main.Items.Select(i => i.Title).OrderBy(t => t));
+
+            OpenCategory(app, "Flash Cards");
+            Assert.Equal(new[] { "Languages", "Spanish" }, main.Items.Select(i => i.Title).OrderBy(t => t));
+            OpenCategory(app, "All files");
+            Assert.Equal(3, main.Items.Count);
+
+            app.Run(main.Items.Single(i => i.Title == "Biology").ItemDotsTappedCommand);
+            Pick(app, "Rename Folder");
+            Name(app, "Botany");
+            Assert.Contains(main.Items, i => i.Title == "Botany");
+            Assert.Contains(Wait(app, () => Service<ISharedMainPageService>().ListOfAllHomeItems()), i => i.Title == "Botany");
+
+            app.Run(main.Items.Single(i => i.Title == "Languages").ItemTappedCommand);
+            var languages = app.Vm<FlashcardFolderDetailViewModel>();
+            app.Run(languages.AddFolderCommand);
+            Name(app, "Verbs");
+            var verbs = languages.Items.Single(i => i.Title == "Verbs");
+
+            app.Run(verbs.ItemDotsTappedCommand);
+            Pick(app, "Rename Folder");
+            var colour = app.Popup<AddFolderPopupViewModel>().Colors[3].ColorValue;
+            Name(app, "Verbs", 3);
+            Assert.Equal(colour, verbs.ColorValue);
+
+            app.Run(verbs.ItemDotsTappedCommand);
+            Pick(app, "Flashcard moved to the subfolder");
+            var move = app.Popup<MoveItemPopupViewModel>();
+            app.Run(move.Items.Single(i => i.Title == "Spanish").ItemTappedCommand);
+            app.Run(move.MoveHereCommand);
+            Assert.DoesNotContain(languages.Items, i => i.Title == "Verbs");
+
+            app.Back();
+            app.Run(main.Items.Single(i => i.Title == "Spanish").ItemTappedCommand);
+            var spanish = app.Vm<FlashcardFolderDetailViewModel>();
+            var moved = spanish.Items.Single(i => i.Title == "Verbs");
+            Assert.Equal(colour, moved.ColorValue);
+
+            app.Run(moved.ItemDotsTappedCommand);
+            Pick(app, "Delete");
+            app.Answer(true);
+            Assert.DoesNotContain(spanish.Items, i => i.Title == "Verbs");
+            Assert.DoesNotContain(Wait(app, () => Service<ISharedMainPageService>().ListOfHomeItemsInFolder(spanish.CurrentFolder.GetDto())), i => i.Title == "Verbs");
+            Assert.Empty(app.Errors);
+        }
+    }
+}
