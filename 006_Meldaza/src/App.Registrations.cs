@@ -44,6 +44,13 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<FlashCardStudySessionPage, FlashCardStudySessionViewModel>(nameof(FlashCardStudySessionViewModel));
             containerRegistry.RegisterForNavigation<FlashcardQuizPage, FlashcardQuizViewModel>(nameof(FlashcardQuizViewModel));
             containerRegistry.RegisterForNavigation<FlashCardProgressChartPage, FlashCardProgressChartViewModel>(nameof(FlashCardProgressChartViewModel));
+            containerRegistry.RegisterForNavigation<MemoFolderDetailPage, MemoFolderDetailViewModel>(nameof(MemoFolderDetailViewModel));
+            containerRegistry.RegisterForNavigation<MemoDetailPage, MemoDetailViewModel>(nameof(MemoDetailViewModel));
+            containerRegistry.RegisterForNavigation<NotificationCenterPage, NotificationCenterViewModel>(nameof(NotificationCenterViewModel));
+            containerRegistry.RegisterForNavigation<NotificationCenterWebViewPage, NotificationCenterWebViewViewModel>(nameof(NotificationCenterWebViewViewModel));
+            containerRegistry.RegisterForNavigation<ContactListPage, ContactListViewModel>(nameof(ContactListViewModel));
+            // A contact's page: its view model is made from the contact handed over
+            containerRegistry.RegisterForNavigation<ContactPage>(nameof(ContactViewModel));
 
             containerRegistry.RegisterSingleton<IModelChangeNotifier, ModelChangeNotifier>();
             var dialogServices = new DialogServices();
