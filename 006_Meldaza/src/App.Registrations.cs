@@ -44,6 +44,13 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<FlashCardStudySessionPage, FlashCardStudySessionViewModel>(nameof(FlashCardStudySessionViewModel));
             containerRegistry.RegisterForNavigation<FlashcardQuizPage, FlashcardQuizViewModel>(nameof(FlashcardQuizViewModel));
             containerRegistry.RegisterForNavigation<FlashCardProgressChartPage, FlashCardProgressChartViewModel>(nameof(FlashCardProgressChartViewModel));
+            containerRegistry.RegisterForNavigation<CardOrNoteFolderDetailPage, CardOrNoteFolderDetailViewModel>(nameof(CardOrNoteFolderDetailViewModel));
+            containerRegistry.RegisterForNavigation<SubFolderPage, SubFolderViewModel>(nameof(SubFolderViewModel));
+            containerRegistry.RegisterForNavigation<TrashPage, TrashViewModel>(nameof(TrashViewModel));
+            containerRegistry.RegisterForNavigation<SharedFolderPage, SharedFolderViewModel>(nameof(SharedFolderViewModel));
+            containerRegistry.RegisterForNavigation<RecentFolderPage, RecentFolderViewModel>(nameof(RecentFolderViewModel));
+            containerRegistry.RegisterForNavigation<UnfiledFolderPage, UnfiledFolderViewModel>(nameof(UnfiledFolderViewModel));
+            containerRegistry.RegisterForNavigation<WithReminderFolderPage, WithReminderFolderViewModel>(nameof(WithReminderFolderViewModel));
             containerRegistry.RegisterForNavigation<MemoFolderDetailPage, MemoFolderDetailViewModel>(nameof(MemoFolderDetailViewModel));
             containerRegistry.RegisterForNavigation<MemoDetailPage, MemoDetailViewModel>(nameof(MemoDetailViewModel));
             containerRegistry.RegisterForNavigation<NotificationCenterPage, NotificationCenterViewModel>(nameof(NotificationCenterViewModel));
