@@ -37,6 +37,14 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<CreateBackupEmailPage, CreateBackupEmailViewModel>(nameof(CreateBackupEmailViewModel));
             containerRegistry.RegisterForNavigation<EmailSettingsPage, EmailSettingsViewModel>(nameof(EmailSettingsViewModel));
             containerRegistry.RegisterForNavigation<ProfileCompletedPage, ProfileCompletedViewModel>(nameof(ProfileCompletedViewModel));
+            containerRegistry.RegisterForNavigation<CardOrNoteFolderDetailPage, CardOrNoteFolderDetailViewModel>(nameof(CardOrNoteFolderDetailViewModel));
+            containerRegistry.RegisterForNavigation<FlashcardFolderDetailPage, FlashcardFolderDetailViewModel>(nameof(FlashcardFolderDetailViewModel));
+            containerRegistry.RegisterForNavigation<SubFolderPage, SubFolderViewModel>(nameof(SubFolderViewModel));
+            containerRegistry.RegisterForNavigation<TrashPage, TrashViewModel>(nameof(TrashViewModel));
+            containerRegistry.RegisterForNavigation<SharedFolderPage, SharedFolderViewModel>(nameof(SharedFolderViewModel));
+            containerRegistry.RegisterForNavigation<RecentFolderPage, RecentFolderViewModel>(nameof(RecentFolderViewModel));
+            containerRegistry.RegisterForNavigation<UnfiledFolderPage, UnfiledFolderViewModel>(nameof(UnfiledFolderViewModel));
+            containerRegistry.RegisterForNavigation<WithReminderFolderPage, WithReminderFolderViewModel>(nameof(WithReminderFolderViewModel));
 
             containerRegistry.RegisterSingleton<IModelChangeNotifier, ModelChangeNotifier>();
             var dialogServices = new DialogServices();
