@@ -22,6 +22,8 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<MainPage, MainViewModel>(nameof(MainViewModel));
             containerRegistry.RegisterForNavigation<ActivationCodePage, ActivationCodeViewModel>(nameof(ActivationCodeViewModel));
             containerRegistry.RegisterForNavigation<TermsAndConditionsPage, TermsAndConditionsViewModel>(nameof(TermsAndConditionsViewModel));
+            containerRegistry.RegisterForNavigation<EmailValidationPage, EmailValidationViewModel>(nameof(EmailValidationViewModel));
+            containerRegistry.RegisterForNavigation<PasswordValidationPage, PasswordValidationViewModel>(nameof(PasswordValidationViewModel));
             containerRegistry.RegisterForNavigation<AccountPreferencesPage, AccountPreferencesViewModel>(nameof(AccountPreferencesViewModel));
             containerRegistry.RegisterForNavigation<CardOrNoteDetailPage, CardOrNoteDetailViewModel>(nameof(CardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<CardOrNoteDetailEditionPage, CardOrNoteDetailEditionViewModel>(nameof(CardOrNoteDetailEditionViewModel));

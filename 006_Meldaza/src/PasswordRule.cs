@@ -40,7 +40,7 @@ namespace Meldaza
             new PasswordRule(AppResources.PasswordRuleLettersMinimum, v => v != null && v.Length >= 8),
             new PasswordRule(AppResources.PasswordRuleCapitalLetter,  v => v != null && v.Any(char.IsUpper)),
             new PasswordRule(AppResources.PasswordRuleNumberRequired, v => v != null && v.Any(char.IsDigit)), 
-            new PasswordRule(AppResources.PasswordRuleNoSpecialCharacters,    v => v != null && HasSpecialChar(v)),
+            new PasswordRule(AppResources.PasswordRuleNoSpecialCharacters,    v => v != null && !HasSpecialChar(v)),
             new PasswordRule(AppResources.PasswordRuleLowerLetter, v => v != null && v.Any(char.IsLower)),
             new PasswordRule(AppResources.PasswordRuleNoWhiteSpace, v => v != null && !v.Any(char.IsWhiteSpace))
           };

@@ -117,6 +117,10 @@ namespace Meldaza.Host
               .Append(new string(' ', depth * 2)).Append(text).Append('\n');
         }
 
+        // A text drawn in the app's colour for a check met (OkColor), as the sign-up's password rules are.
+        private static string Marked(Label label) =>
+            Application.Current?.Resources.TryGetValue("OkColor", out var ok) == true && label.TextColor.Equals(ok) ? " (ok)" : "";
+
         private static bool Tappable(View v) => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
         private void Walk(Element e, int depth, StringBuilder sb)
@@ -128,7 +132,7 @@ namespace Meldaza.Host
             {
                 case Label label:
                     var spans = label.FormattedText?.Spans;
-                    Line(sb, depth, label, "label \"" + (spans != null ? string.Concat(spans.Select(s => s.Text)) : label.Text) + "\"" + (Tappable(label) ? " (tap)" : ""));
+                    Line(sb, depth, label, "label \"" + (spans != null ? string.Concat(spans.Select(s => s.Text)) : label.Text) + "\"" + Marked(label) + (Tappable(label) ? " (tap)" : ""));
                     foreach (var span in spans?.Where(s => s.GestureRecognizers.OfType<TapGestureRecognizer>().Any()) ?? Enumerable.Empty<Span>())
                         Line(sb, depth + 1, span, "link \"" + span.Text + "\"");
                     return;
