@@ -27,6 +27,8 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<AccountPreferencesPage, AccountPreferencesViewModel>(nameof(AccountPreferencesViewModel));
             containerRegistry.RegisterForNavigation<CardOrNoteDetailPage, CardOrNoteDetailViewModel>(nameof(CardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<CardOrNoteDetailEditionPage, CardOrNoteDetailEditionViewModel>(nameof(CardOrNoteDetailEditionViewModel));
+            containerRegistry.RegisterForNavigation<SelectCardOrNoteFilesPage, SelectCardOrNoteFilesViewModel>(nameof(SelectCardOrNoteFilesViewModel));
+            containerRegistry.RegisterForNavigation<LinkCardOrNoteToEventPage, LinkCardOrNoteToEventViewModel>(nameof(LinkCardOrNoteToEventViewModel));
             containerRegistry.RegisterForNavigation<CalendarSchedulerPage, CalendarSchedulerViewModel>(nameof(CalendarSchedulerViewModel));
             containerRegistry.RegisterForNavigation<CalendarEventPage, CalendarEventViewModel>(nameof(CalendarEventViewModel));
             containerRegistry.RegisterForNavigation<SharedCardOrNoteDetailPage, SharedCardOrNoteDetailViewModel>(nameof(SharedCardOrNoteDetailViewModel));
@@ -39,14 +41,25 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<CreateBackupEmailPage, CreateBackupEmailViewModel>(nameof(CreateBackupEmailViewModel));
             containerRegistry.RegisterForNavigation<EmailSettingsPage, EmailSettingsViewModel>(nameof(EmailSettingsViewModel));
             containerRegistry.RegisterForNavigation<ProfileCompletedPage, ProfileCompletedViewModel>(nameof(ProfileCompletedViewModel));
-            containerRegistry.RegisterForNavigation<CardOrNoteFolderDetailPage, CardOrNoteFolderDetailViewModel>(nameof(CardOrNoteFolderDetailViewModel));
             containerRegistry.RegisterForNavigation<FlashcardFolderDetailPage, FlashcardFolderDetailViewModel>(nameof(FlashcardFolderDetailViewModel));
+            containerRegistry.RegisterForNavigation<FlashcardDeckPage, FlashcardDeckViewModel>(nameof(FlashcardDeckViewModel));
+            containerRegistry.RegisterForNavigation<FlashCardStudySessionPage, FlashCardStudySessionViewModel>(nameof(FlashCardStudySessionViewModel));
+            containerRegistry.RegisterForNavigation<FlashcardQuizPage, FlashcardQuizViewModel>(nameof(FlashcardQuizViewModel));
+            containerRegistry.RegisterForNavigation<FlashCardProgressChartPage, FlashCardProgressChartViewModel>(nameof(FlashCardProgressChartViewModel));
+            containerRegistry.RegisterForNavigation<CardOrNoteFolderDetailPage, CardOrNoteFolderDetailViewModel>(nameof(CardOrNoteFolderDetailViewModel));
             containerRegistry.RegisterForNavigation<SubFolderPage, SubFolderViewModel>(nameof(SubFolderViewModel));
             containerRegistry.RegisterForNavigation<TrashPage, TrashViewModel>(nameof(TrashViewModel));
             containerRegistry.RegisterForNavigation<SharedFolderPage, SharedFolderViewModel>(nameof(SharedFolderViewModel));
             containerRegistry.RegisterForNavigation<RecentFolderPage, RecentFolderViewModel>(nameof(RecentFolderViewModel));
             containerRegistry.RegisterForNavigation<UnfiledFolderPage, UnfiledFolderViewModel>(nameof(UnfiledFolderViewModel));
             containerRegistry.RegisterForNavigation<WithReminderFolderPage, WithReminderFolderViewModel>(nameof(WithReminderFolderViewModel));
+            containerRegistry.RegisterForNavigation<MemoFolderDetailPage, MemoFolderDetailViewModel>(nameof(MemoFolderDetailViewModel));
+            containerRegistry.RegisterForNavigation<MemoDetailPage, MemoDetailViewModel>(nameof(MemoDetailViewModel));
+            containerRegistry.RegisterForNavigation<NotificationCenterPage, NotificationCenterViewModel>(nameof(NotificationCenterViewModel));
+            containerRegistry.RegisterForNavigation<NotificationCenterWebViewPage, NotificationCenterWebViewViewModel>(nameof(NotificationCenterWebViewViewModel));
+            containerRegistry.RegisterForNavigation<ContactListPage, ContactListViewModel>(nameof(ContactListViewModel));
+            // A contact's page: its view model is made from the contact handed over
+            containerRegistry.RegisterForNavigation<ContactPage>(nameof(ContactViewModel));
 
             containerRegistry.RegisterSingleton<IModelChangeNotifier, ModelChangeNotifier>();
             var dialogServices = new DialogServices();
