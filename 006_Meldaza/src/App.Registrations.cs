@@ -24,6 +24,7 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<TermsAndConditionsPage, TermsAndConditionsViewModel>(nameof(TermsAndConditionsViewModel));
             containerRegistry.RegisterForNavigation<EmailValidationPage, EmailValidationViewModel>(nameof(EmailValidationViewModel));
             containerRegistry.RegisterForNavigation<PasswordValidationPage, PasswordValidationViewModel>(nameof(PasswordValidationViewModel));
+            containerRegistry.RegisterForNavigation<NewPasswordPage, NewPasswordViewModel>(nameof(NewPasswordViewModel));
             containerRegistry.RegisterForNavigation<AccountPreferencesPage, AccountPreferencesViewModel>(nameof(AccountPreferencesViewModel));
             containerRegistry.RegisterForNavigation<CardOrNoteDetailPage, CardOrNoteDetailViewModel>(nameof(CardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<CardOrNoteDetailEditionPage, CardOrNoteDetailEditionViewModel>(nameof(CardOrNoteDetailEditionViewModel));

@@ -121,12 +121,14 @@ namespace Meldaza.ViewModels
         {
             var browser = DependencyService.Get<IBrowser>();
             var rgdp = await ExecuteBlocking(() => AuthService.ConnectAndGetGoogleTokenAsync(browser));
-            if (!rgdp.Succeeded || rgdp.Result == null || !AuthService.IsAppReadyAndConnected())
+            if (!rgdp.Succeeded || rgdp.Result == null)
             {
                 return;
             }
 
-            if (rgdp.Result.RgdpAt == null)
+            // Without the consent of this version the sign-in keeps no tokens and tells so by
+            // an empty CguVersion.
+            if (rgdp.Result.CguVersion == null)
             {
                 await NavigationService.NavigateAsync(nameof(TermsAndConditionsViewModel), new NavigationParameters
                 {
@@ -139,7 +141,7 @@ namespace Meldaza.ViewModels
         }
 
         /// <summary>
-        /// The recovery code goes to the address typed; the password typed becomes the new one.
+        /// The recovery code goes to the address typed; the new password is asked once it is checked.
         /// </summary>
         private async Task OnForgotPasswordCommand()
         {
@@ -152,8 +154,7 @@ namespace Meldaza.ViewModels
             await NavigationService.NavigateAsync(nameof(ActivationCodeViewModel), new NavigationParameters
             {
                 { ActivationCodeViewModel.WorkflowParameter, WorkflowType.Recovery },
-                { ActivationCodeViewModel.EmailParameter, Email.Value },
-                { ActivationCodeViewModel.PasswordParameter, Password.Value }
+                { ActivationCodeViewModel.EmailParameter, Email.Value }
             });
         }
 

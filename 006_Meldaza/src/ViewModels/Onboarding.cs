@@ -12,7 +12,7 @@ namespace Meldaza.ViewModels
     {
         /// <summary>
         /// Checks the code for the page's workflow: an activated account signs in and goes to the
-        /// main page; a recovery (or change of password) sets the password typed at sign-in; an
+        /// main page; a recovery (or change of password) goes on to the new password; an
         /// account deletion deletes the account and shows it done; a backup address is activated
         /// and the page goes back. A wrong code is told and cleared.
         /// </summary>
@@ -33,8 +33,10 @@ namespace Meldaza.ViewModels
                         await ProcessIncorrectCode();
                         return;
                     }
-                    await ExecuteBlocking(() => AuthService.ChangePasswordAsync(Email, Password));
-                    IsCompleteState = true;
+                    await NavigationService.NavigateAsync(nameof(NewPasswordViewModel), new NavigationParameters
+                    {
+                        { NewPasswordViewModel.EmailParameter, Email }
+                    });
                     return;
                 case WorkflowType.DeleteAccount:
                     var deletion = await ExecuteBlocking(() => AuthService.ActivateDeleteRecoveryAsync(Email, Code));

@@ -33,4 +33,21 @@ namespace Meldaza
             AddButton(nameof(AppResources.PasswordValidationPageContinueButtonText), nameof(PasswordValidationViewModel.ContinueCommand), nameof(PasswordValidationViewModel.AllSet));
         }
     }
+
+    /// <summary>
+    /// The new password after a recovery code (NewPasswordViewModel): typed twice, on the rules.
+    /// </summary>
+    public class NewPasswordPage : ProfileSettingsPage
+    {
+        public NewPasswordPage() : base(nameof(AppResources.NewPasswordPageNewPassword))
+        {
+            AddLabel(nameof(AppResources.NewPasswordPageWriteNewPassword));
+            AddField(nameof(NewPasswordViewModel.Password), nameof(AppResources.NewPasswordPageNewPasswordPlaceholder), true);
+            AddField(nameof(NewPasswordViewModel.ConfirmPassword), nameof(AppResources.NewPasswordPageNewPasswordPlaceholder), true);
+            var rules = new ValidationRulesView();
+            rules.SetBinding(ValidationRulesView.RulesProperty, nameof(NewPasswordViewModel.Rules));
+            Layout.Children.Add(rules);
+            AddButton(nameof(AppResources.StringValidate), nameof(NewPasswordViewModel.ChangePasswordCommand), nameof(NewPasswordViewModel.AllSet));
+        }
+    }
 }
