@@ -27,6 +27,12 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<CardOrNoteDetailEditionPage, CardOrNoteDetailEditionViewModel>(nameof(CardOrNoteDetailEditionViewModel));
             containerRegistry.RegisterForNavigation<CalendarSchedulerPage, CalendarSchedulerViewModel>(nameof(CalendarSchedulerViewModel));
             containerRegistry.RegisterForNavigation<CalendarEventPage, CalendarEventViewModel>(nameof(CalendarEventViewModel));
+            containerRegistry.RegisterForNavigation<CalendarPastEventPage, CalendarPastEventViewModel>(nameof(CalendarPastEventViewModel));
+            containerRegistry.RegisterForNavigation<CalendarEventAttachmentsPage, CalendarEventAttachmentsViewModel>(nameof(CalendarEventAttachmentsViewModel));
+            containerRegistry.RegisterForNavigation<AvailableCalendarsPage, AvailableCalendarsViewModel>(nameof(AvailableCalendarsViewModel));
+            containerRegistry.RegisterForNavigation<AgendasPage, AgendasViewModel>(nameof(AgendasViewModel));
+            containerRegistry.RegisterForNavigation<DairyFolderPage, DairyFolderViewModel>(nameof(DairyFolderViewModel));
+            containerRegistry.RegisterForNavigation<DairyDetailPage, DairyDetailViewModel>(nameof(DairyDetailViewModel));
             containerRegistry.RegisterForNavigation<SharedCardOrNoteDetailPage, SharedCardOrNoteDetailViewModel>(nameof(SharedCardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<SingleFlashcardDetailSearchPage, SingleFlashcardDetailSearchViewModel>(nameof(SingleFlashcardDetailSearchViewModel));
             containerRegistry.RegisterForNavigation<FlashcardQuizResultPage, FlashcardQuizResultViewModel>(nameof(FlashcardQuizResultViewModel));

@@ -153,8 +153,10 @@ namespace Syncfusion.SfCalendar.XForms
                 Children.Add(new Label { Text = labels[i] }, i, 0);
             }
 
-            // Weeks start on Sunday; a month view starts with the week of the 1st.
-            var shown = NumberOfWeeksInView == 1 ? MoveToDate.Date : new DateTime(MoveToDate.Year, MoveToDate.Month, 1);
+            // Weeks start on Sunday; a month view starts with the week of the 1st. A date bound
+            // before its source is set (DateTime's default) shows today.
+            var moveTo = MoveToDate == default ? DateTime.Today : MoveToDate;
+            var shown = NumberOfWeeksInView == 1 ? moveTo.Date : new DateTime(moveTo.Year, moveTo.Month, 1);
             var first = shown.AddDays(-(int)shown.DayOfWeek);
             for (var i = 0; i < 7 * NumberOfWeeksInView; i++)
             {

@@ -124,7 +124,10 @@ namespace main_shared.Aggregations
 
         public async Task<IEnumerable<CalendarEventDTO>> ListNoteEvent(DateTimeOffset startDate, DateTimeOffset endDate)
         {
-            var noteEvents = _containerService.Resolve<INoteEventService>().ListNotOrderedInDateRange(startDate, endDate, true, false);
+            // A recurrent event ends after its month when its recurrence does, so the events are
+            // those starting in the range.
+            var noteEvents = _containerService.Resolve<INoteEventService>().ListNotOrderedInDateRange(startDate, DateTimeOffset.MaxValue, true, false)
+                .Where(p => p.StartDate <= endDate);
             return await Task.FromResult(noteEvents.Select(_MapNoteEvent).ToList());
         }
 
@@ -289,7 +292,11 @@ namespace main_shared.Aggregations
         {
             noteEvent.Title = calendarEvent.Title;
             noteEvent.StartDate = calendarEvent.StartDate;
-            noteEvent.EndDate = calendarEvent.EndDate;
+            // A recurrent event keeps the day its recurrence ends in EndDate, at the end time of
+            // each occurrence: the event form reads the recurrence end from there.
+            noteEvent.EndDate = calendarEvent.IsRecurrentEvent && calendarEvent.RecurrentEndDate.HasValue
+                ? new DateTimeOffset(calendarEvent.RecurrentEndDate.Value.UtcDateTime.Date + calendarEvent.EndDate.UtcDateTime.TimeOfDay, TimeSpan.Zero)
+                : calendarEvent.EndDate;
             noteEvent.ColorValue = calendarEvent.ColorValue;
             noteEvent.AlertDelayMinutes = calendarEvent.AlertDelayMinutes;
             noteEvent.IsNotified = calendarEvent.IsNotified;

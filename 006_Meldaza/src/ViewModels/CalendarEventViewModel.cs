@@ -87,7 +87,7 @@ namespace Meldaza.ViewModels
             set => SetProperty(ref _eventTitle, value, nameof(EventTitle), nameof(IsSaveEnabled));
         }
 
-        public bool IsNoteEvent => EventType == CalendarType.Event;
+        public bool IsNoteEvent => EventType == CalendarType.NoteEvent;
 
         public CalendarType EventType
         {
@@ -218,7 +218,7 @@ namespace Meldaza.ViewModels
                 RemindMeTime = @event.AlertDelayMinutes;
                 IEnumerable<HomeItemDTO> a = await CalendarEventService.ListOfHomeItemsForAnEvent(eventId, eventType);
                 Attachments = a == null ? new List<HomeItemDTO>() : new List<HomeItemDTO>(a);
-                if (eventType == CalendarType.Event)
+                if (eventType == CalendarType.NoteEvent)
                 {
                     IsRecurrent = @event.IsRecurrentEvent;
                     if (@event.IsRecurrentEvent)
@@ -272,7 +272,7 @@ namespace Meldaza.ViewModels
             }
             else
             {
-                EventType = CalendarType.Event;
+                EventType = CalendarType.NoteEvent;
                 StartDate = parameters.GetValue<DateTime>(StartDateParameter);
                 EndDate = StartDate.AddMinutes(60);
                 RemindMeTime = 10;
@@ -467,6 +467,8 @@ namespace Meldaza.ViewModels
                 StartDate = startDateUtc,
                 EndDate = endDateUtc,
                 AlertDelayMinutes = RemindMeTime,
+                // The form's events remind RemindMeTime minutes before they start
+                IsNotified = true,
                 ColorValue = Colors.FirstOrDefault(x => x.IsSelected)?.ColorValue,
                 AppointmentImage = AppointmentImage,
                 IsRecurrentEvent = IsRecurrent,

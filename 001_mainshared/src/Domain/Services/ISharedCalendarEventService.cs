@@ -36,11 +36,16 @@ namespace main_shared.Domain.Services
         // The same operations under the names the app's event pages use
 
         /// <summary>
-        /// Creates the user's event, then links the items attached to it.
+        /// Creates the user's event (the event given takes its id), then links the items attached
+        /// to it.
         /// </summary>
         async Task<CalendarEventDTO> CreateAsync(CalendarEventDTO calendarEvent)
         {
             var created = await CreateCalendarEventOfTypeNoteEvent(calendarEvent);
+            if (created != null)
+            {
+                calendarEvent.Id = created.Id;
+            }
             if (created != null && calendarEvent.Attachments?.Count > 0)
             {
                 await LinkHomeItemToCalendarEvent(calendarEvent.Attachments, created);
@@ -48,7 +53,18 @@ namespace main_shared.Domain.Services
             return created;
         }
 
-        Task<bool> UpdateAsync(CalendarEventDTO calendarEvent) => UpdateCalendarEvent(calendarEvent);
+        /// <summary>
+        /// Updates the event; the items attached to it become those of the event given.
+        /// </summary>
+        async Task<bool> UpdateAsync(CalendarEventDTO calendarEvent)
+        {
+            var updated = await UpdateCalendarEvent(calendarEvent);
+            if (updated && calendarEvent.Attachments != null)
+            {
+                await LinkHomeItemToCalendarEvent(calendarEvent.Attachments, calendarEvent);
+            }
+            return updated;
+        }
 
         Task<bool> DeleteAsync(CalendarEventDTO calendarEvent) => RemoveCalendarEventOfTypeNoteEvent(calendarEvent);
 
@@ -64,7 +80,9 @@ namespace main_shared.Domain.Services
             {
                 return (false, "event not found");
             }
-            return await LinkHomeItemToCalendarEvent(items, calendarEvent) ? (true, null) : (false, "link failed");
+            // Linking replaces the event's links, so the items it has stay in the list
+            var attached = await ListOfHomeItemsForAnEvent(calendarEventId, type) ?? Enumerable.Empty<HomeItemDTO>();
+            return await LinkHomeItemToCalendarEvent(attached.Concat(items), calendarEvent) ? (true, null) : (false, "link failed");
         }
     }
 }

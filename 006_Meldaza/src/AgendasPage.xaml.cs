@@ -1,0 +1,10 @@
+namespace Meldaza
+{
+    public partial class AgendasPage : ContentPageBase
+    {
+        public AgendasPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

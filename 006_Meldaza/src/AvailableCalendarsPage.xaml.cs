@@ -1,0 +1,10 @@
+namespace Meldaza
+{
+    public partial class AvailableCalendarsPage : ContentPageBase
+    {
+        public AvailableCalendarsPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

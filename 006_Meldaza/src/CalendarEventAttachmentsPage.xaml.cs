@@ -1,0 +1,10 @@
+namespace Meldaza
+{
+    public partial class CalendarEventAttachmentsPage : ContentPageBase
+    {
+        public CalendarEventAttachmentsPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

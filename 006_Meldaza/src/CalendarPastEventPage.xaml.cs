@@ -1,0 +1,10 @@
+namespace Meldaza
+{
+    public partial class CalendarPastEventPage : ContentPageBase
+    {
+        public CalendarPastEventPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Meldaza
+{
+    public partial class DairyDetailPage : ContentPageBase
+    {
+        public DairyDetailPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

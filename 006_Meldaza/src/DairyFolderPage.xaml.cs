@@ -1,0 +1,10 @@
+namespace Meldaza
+{
+    public partial class DairyFolderPage : ContentPageBase
+    {
+        public DairyFolderPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
