@@ -3,7 +3,8 @@
 // label a time slot ("08:00", in DayLabelSettings.TimeFormat), and after the slot of its start, one
 // view a DataSource appointment, made by AppointmentTemplate (a selector or a template) with the
 // appointment as its BindingContext. Tapping a slot runs CellTappedCommand for an empty cell at
-// that time; an appointment's own view handles its taps.
+// that time; tapping an appointment runs it for its cell with the appointment (its views may
+// handle their own taps too).
 using System.Collections;
 using System.Collections.Specialized;
 using System.Windows.Input;
@@ -128,6 +129,8 @@ namespace Syncfusion.SfSchedule.XForms
                 var template = AppointmentTemplate is DataTemplateSelector selector ? selector.SelectTemplate(appointment, this) : AppointmentTemplate;
                 var view = template?.CreateContent() as View ?? new Label { Text = appointment.Subject };
                 view.BindingContext = appointment;
+                // A tap on an appointment is a tap on its cell, with the appointment in it.
+                view.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => TapSlot(appointment.StartTime, appointment)) });
                 // Just after the slot it starts in; one of another day goes first.
                 var minute = appointment.StartTime.Date == day ? appointment.StartTime.Hour * 60 : settings.StartHour * 60;
                 rows.Add((Math.Max(minute, settings.StartHour * 60) + 0.5, view));
@@ -139,9 +142,9 @@ namespace Syncfusion.SfSchedule.XForms
             }
         }
 
-        private void TapSlot(DateTime time)
+        private void TapSlot(DateTime time, ScheduleAppointment appointment = null)
         {
-            var args = new CellTappedEventArgs(null, time);
+            var args = new CellTappedEventArgs(appointment, time);
             if (CellTappedCommand?.CanExecute(args) == true)
             {
                 CellTappedCommand.Execute(args);
