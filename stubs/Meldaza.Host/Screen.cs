@@ -178,6 +178,8 @@ namespace Meldaza.Host
                 case ItemsView items:
                     var source = items.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
                     Line(sb, depth, null, $"{(items is CarouselView ? "carousel" : "list")} ({source.Count} items)");
+                    // The platform's carousel makes the item it shows first (at its position) the current one.
+                    if (items is CarouselView shown && shown.CurrentItem == null && source.Count > 0) shown.CurrentItem = source.ElementAtOrDefault(shown.Position);
                     foreach (var item in source)
                     {
                         var view = ItemView(items, item);
