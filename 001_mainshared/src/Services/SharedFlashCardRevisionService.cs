@@ -250,8 +250,14 @@ namespace main_shared.Services
             }
         }
 
+        /// <summary>
+        /// A card of the open study session moves in its Leitner box; any other card is a quiz card
+        /// and its quiz status is set.
+        /// </summary>
         public async Task<ServiceResult<bool>> ChangeLearnAndRevision(string folderId, string flashCardId, bool goodAnswer) =>
-            new ServiceResult<bool>(goodAnswer ? await RegisterFlashCardForRevisionToGoodAnswer(flashCardId) : await RegisterFlashCardForRevisionToBadAnswer(flashCardId), true);
+            _currentSessionListFlashCards?.Any(c => c.Id == flashCardId) != true
+                ? new ServiceResult<bool>(goodAnswer ? await UpdateFlashCardForQuizStatusToRevised(flashCardId) : await UpdateFlashCardForQuizStatusToNotRevised(flashCardId), true)
+                : new ServiceResult<bool>(goodAnswer ? await RegisterFlashCardForRevisionToGoodAnswer(flashCardId) : await RegisterFlashCardForRevisionToBadAnswer(flashCardId), true);
 
         /// <summary>
         /// The folder's score after the answers registered: the quiz score or the study score.

@@ -180,7 +180,7 @@ namespace Meldaza.ViewModels
                     if (revisionResult.Success)
                     {
                         CurrentCardIndex++;
-                        await CheckIfFinished();
+                        await CheckIfFinishedWithStudyScore();
                     }
                     else
                     {
@@ -195,8 +195,17 @@ namespace Meldaza.ViewModels
             else
             {
                 CurrentCardIndex++;
-                await CheckIfFinished();
+                await CheckIfFinishedWithStudyScore();
             }
+        }
+
+        /// <summary>
+        /// The study summary receives the folder's study score and the session's good answers.
+        /// </summary>
+        private async Task CheckIfFinishedWithStudyScore()
+        {
+            var studyScore = _isQuiz ? null : await FlashCardRevisionService.GetFlashCardFolderStudyScore(_folderItem.HomeItemId);
+            await CheckIfFinished(studyScore?.ScorePercentage ?? 0, studyScore?.GoodAnswerCount ?? 0);
         }
 
         /// <summary>
@@ -237,8 +246,7 @@ namespace Meldaza.ViewModels
         }
 
         /// <summary>
-        /// Runs on the main thread because it navigates. Files being null counts as finished. With
-        /// the defaults, the summary receives Score 0, Count 0 and a null FolderId.
+        /// Runs on the main thread because it navigates. Files being null counts as finished.
         /// </summary>
         private Task CheckIfFinished(int score = 0, int correctAnswers = 0, string folder = null)
         {

@@ -46,6 +46,7 @@ namespace Meldaza.ViewModels
 
 			var parameters = new NavigationParameters();
 			parameters.Add(FlashcardQuizViewModel.HomeItemParameterName, currentDeck);
+			parameters.Add(FlashcardQuizViewModel.QuizParameterName, true);
 
 			// Landscape is locked before the modal quiz opens, so the quiz page is laid out in
 			// landscape from the start.
