@@ -39,7 +39,8 @@ namespace main_shared.Aggregations
             {
                 return false;
             }
-            return await _contactAggregation.UploadBlobPictureFromContact(userId, blobToken.Item, token) == CloudErrorType.Cloud_Ok;
+            return await _contactAggregation.UploadBlobPictureFromContact(userId, blobToken.Item, token) == CloudErrorType.Cloud_Ok
+                && await _SetPictureOperation(userId, true, CloudOperationType.Uploaded);
         }
 
         public async Task<bool> GetUserPseudoName(string userId, CancellationToken token = default)
@@ -153,7 +154,8 @@ namespace main_shared.Aggregations
             foreach (var picture in pictures)
             {
                 var blobToken = new sync_shared.Services.OpenAPI.v2.PictureTokenDTO() { UrlToken = picture.UrlToken };
-                allDone &= await _contactAggregation.DownloadBlobPictureToContact(picture.ContactID, blobToken, token) == CloudErrorType.Cloud_Ok;
+                allDone &= await _contactAggregation.DownloadBlobPictureToContact(picture.ContactID, blobToken, token) == CloudErrorType.Cloud_Ok
+                    && await _SetPictureOperation(picture.ContactID, false, CloudOperationType.Downloaded);
             }
             return allDone;
         }
@@ -165,7 +167,22 @@ namespace main_shared.Aggregations
             {
                 return false;
             }
-            return await _contactAggregation.DownloadBlobPictureToContact(userId, blobToken.Item, token) == CloudErrorType.Cloud_Ok;
+            return await _contactAggregation.DownloadBlobPictureToContact(userId, blobToken.Item, token) == CloudErrorType.Cloud_Ok
+                && await _SetPictureOperation(userId, true, CloudOperationType.Downloaded);
+        }
+
+        /// <summary>
+        /// Records on the contact (added when missing) that its picture is held locally, as the
+        /// picture reads of the local image service require: a thumbnail, uploaded or downloaded.
+        /// </summary>
+        private async Task<bool> _SetPictureOperation(string contactid, bool isuser, CloudOperationType cloudOp)
+        {
+            var contactService = _containerService.Resolve<IContactService>();
+            if (await contactService.GetByIdAsync(contactid, isuser) == null)
+            {
+                return await contactService.AddAsync(contactid, null, isuser, cloudOp, BlobImageType.Thumbnail, 0) != null;
+            }
+            return await contactService.UpdateOperationAsync(contactid, cloudOp, 0, CloudErrorType.Cloud_Ok, null) != null;
         }
 
         private async Task _StoreContact(string contactid, string pseudoname, bool isuser)
@@ -173,7 +190,7 @@ namespace main_shared.Aggregations
             var contactService = _containerService.Resolve<IContactService>();
             if (await contactService.GetByIdAsync(contactid, isuser) == null)
             {
-                await contactService.AddAsync(contactid, pseudoname, isuser, CloudOperationType.None, BlobImageType.ImageJpg, 0);
+                await contactService.AddAsync(contactid, pseudoname, isuser, CloudOperationType.None, BlobImageType.Thumbnail, 0);
             }
             else
             {

@@ -103,6 +103,28 @@ namespace Meldaza.Tests.Profile
         }
 
         /// <summary>
+        /// An image picked from the device on the profile picture page becomes the user's picture:
+        /// the page shows it (kept by the profile service, which uploads it to blob storage).
+        /// </summary>
+        [Fact]
+        public void A_picked_image_becomes_the_users_picture()
+        {
+            using var app = new SignedInApp(_server, "pat@example.org");
+            var inbox = Directory.CreateDirectory(Path.Combine(app.Home, "Documents", "pick-inbox")).FullName;
+            File.WriteAllBytes(Path.Combine(inbox, "face.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 0xFF, 0xD9 });
+            OpenProfile(app);
+            app.Run(app.Vm<ProfileViewModel>().AccountOptionsCommand);
+            app.Run(app.Vm<AccountOptionsViewModel>().ProfilePictureCommand);
+            var picture = app.Vm<ProfilePictureViewModel>();
+            app.Run(picture.EditPictureCommand);
+            app.Run(app.Popup<EditPicturePopupViewModel>().PickPictureCommand);
+
+            Assert.False(string.IsNullOrEmpty(picture.User.Image));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(inbox, "face.jpg")), File.ReadAllBytes(picture.User.Image));
+            Assert.Empty(app.Errors);
+        }
+
+        /// <summary>
         /// A backup e-mail is created with its password, confirmed with the mailed code (a wrong
         /// one refused first), exchanged with the account's e-mail, then deleted.
         /// </summary>
