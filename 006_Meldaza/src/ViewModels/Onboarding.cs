@@ -138,10 +138,10 @@ namespace Meldaza.ViewModels
         /// </summary>
         private async Task ValidateRGDP()
         {
-            var email = AuthService.UserEmailAddress;
-            var validated = await ExecuteBlocking(() => AuthService.ValidateRGDPAsync(email, Provider, TermsAndConditionsAccepted, RecievingInformationAccepted, CompatibleProductsAccepted));
-            var registered = validated.Result?.RgdpAt != null ? await ExecuteBlocking(() => IOCContainerService.RegisterServicesIfAuthentificated()) : null;
-            if (registered?.Result != true)
+            // No e-mail on this path: the account signed in through the provider gives its own.
+            var validated = await ExecuteBlocking(() => AuthService.ValidateRGDPAsync(Email, Provider, TermsAndConditionsAccepted, RecievingInformationAccepted, CompatibleProductsAccepted));
+            // The consent given registers the user's services (database included).
+            if (validated.Result?.RgdpAt == null || !DryIoc.Registrator.IsRegistered<sync_shared.Persistences.AppDbStore>(IOCContainerService.PlatformContainer))
             {
                 await DialogServices.DisplayAlertAsync(AppResources.StringErrorTitle, AppResources.StringErrorMessage, AppResources.StringOK);
                 return;
