@@ -26,10 +26,12 @@ namespace Meldaza.Tests.App
         private readonly Repl _repl;
         private readonly Screen _screen;
 
-        public SignedInApp(StandIn server, string email)
+        /// <param name="signIn">false: no account made, the app left on its login page.</param>
+        public SignedInApp(StandIn server, string email, bool signIn = true)
         {
             Email = email;
-            CreateAccount(server, email).GetAwaiter().GetResult();
+            if (signIn)
+                CreateAccount(server, email).GetAwaiter().GetResult();
             Environment.SetEnvironmentVariable("HOME", Home);
             Directory.CreateDirectory(Path.Combine(Home, "Documents"));
             var device = Directory.CreateDirectory(Path.Combine(Home, "device")).FullName;
@@ -39,6 +41,8 @@ namespace Meldaza.Tests.App
             _repl = new Repl(HeadlessForms.Loop, _screen);
             new MainActivity(device, _repl, _screen).OnCreate();
             _repl.Settle();
+            if (!signIn)
+                return;
 
             var login = Vm<LoginViewModel>();
             login.Email.Value = email;
