@@ -32,6 +32,12 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<LinkCardOrNoteToEventPage, LinkCardOrNoteToEventViewModel>(nameof(LinkCardOrNoteToEventViewModel));
             containerRegistry.RegisterForNavigation<CalendarSchedulerPage, CalendarSchedulerViewModel>(nameof(CalendarSchedulerViewModel));
             containerRegistry.RegisterForNavigation<CalendarEventPage, CalendarEventViewModel>(nameof(CalendarEventViewModel));
+            containerRegistry.RegisterForNavigation<CalendarPastEventPage, CalendarPastEventViewModel>(nameof(CalendarPastEventViewModel));
+            containerRegistry.RegisterForNavigation<CalendarEventAttachmentsPage, CalendarEventAttachmentsViewModel>(nameof(CalendarEventAttachmentsViewModel));
+            containerRegistry.RegisterForNavigation<AvailableCalendarsPage, AvailableCalendarsViewModel>(nameof(AvailableCalendarsViewModel));
+            containerRegistry.RegisterForNavigation<AgendasPage, AgendasViewModel>(nameof(AgendasViewModel));
+            containerRegistry.RegisterForNavigation<DairyFolderPage, DairyFolderViewModel>(nameof(DairyFolderViewModel));
+            containerRegistry.RegisterForNavigation<DairyDetailPage, DairyDetailViewModel>(nameof(DairyDetailViewModel));
             containerRegistry.RegisterForNavigation<SharedCardOrNoteDetailPage, SharedCardOrNoteDetailViewModel>(nameof(SharedCardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<SingleFlashcardDetailSearchPage, SingleFlashcardDetailSearchViewModel>(nameof(SingleFlashcardDetailSearchViewModel));
             containerRegistry.RegisterForNavigation<FlashcardQuizResultPage, FlashcardQuizResultViewModel>(nameof(FlashcardQuizResultViewModel));
@@ -42,12 +48,12 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<CreateBackupEmailPage, CreateBackupEmailViewModel>(nameof(CreateBackupEmailViewModel));
             containerRegistry.RegisterForNavigation<EmailSettingsPage, EmailSettingsViewModel>(nameof(EmailSettingsViewModel));
             containerRegistry.RegisterForNavigation<ProfileCompletedPage, ProfileCompletedViewModel>(nameof(ProfileCompletedViewModel));
+            containerRegistry.RegisterForNavigation<CardOrNoteFolderDetailPage, CardOrNoteFolderDetailViewModel>(nameof(CardOrNoteFolderDetailViewModel));
             containerRegistry.RegisterForNavigation<FlashcardFolderDetailPage, FlashcardFolderDetailViewModel>(nameof(FlashcardFolderDetailViewModel));
             containerRegistry.RegisterForNavigation<FlashcardDeckPage, FlashcardDeckViewModel>(nameof(FlashcardDeckViewModel));
             containerRegistry.RegisterForNavigation<FlashCardStudySessionPage, FlashCardStudySessionViewModel>(nameof(FlashCardStudySessionViewModel));
             containerRegistry.RegisterForNavigation<FlashcardQuizPage, FlashcardQuizViewModel>(nameof(FlashcardQuizViewModel));
             containerRegistry.RegisterForNavigation<FlashCardProgressChartPage, FlashCardProgressChartViewModel>(nameof(FlashCardProgressChartViewModel));
-            containerRegistry.RegisterForNavigation<CardOrNoteFolderDetailPage, CardOrNoteFolderDetailViewModel>(nameof(CardOrNoteFolderDetailViewModel));
             containerRegistry.RegisterForNavigation<SubFolderPage, SubFolderViewModel>(nameof(SubFolderViewModel));
             containerRegistry.RegisterForNavigation<TrashPage, TrashViewModel>(nameof(TrashViewModel));
             containerRegistry.RegisterForNavigation<SharedFolderPage, SharedFolderViewModel>(nameof(SharedFolderViewModel));
