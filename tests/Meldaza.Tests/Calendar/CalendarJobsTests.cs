@@ -1,0 +1,198 @@
+using DryIoc;
+using main_shared.Domain.Services;
+using main_shared.ModelsDTO.Attributes;
+using Meldaza.Models;
+using Meldaza.Tests.App;
+using Meldaza.Tests.Server;
+using Meldaza.ViewModels;
+using Rg.Plugins.Popup.Services;
+using sync_shared.Domain.Models;
+using sync_shared.Domain.Services;
+using Syncfusion.SfSchedule.XForms;
+using Xamarin.Forms;
+
+namespace Meldaza.Tests.Calendar
+{
+    /// <summary>
+    /// Jobs 20 and 21 as a signed-in user does them: the calendar tab of the main page, its day
+    /// view and event form, and the diary pages, down to the local store and the reminders set.
+    /// </summary>
+    [Collection("server")]
+    public class CalendarJobsTests
+    {
+        private static readonly string Png = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC";
+        private readonly StandIn _server;
+
+        public CalendarJobsTests(StandIn server) => _server = server;
+
+        private static T Service<T>() => BlockingBase.GetContainerService().Resolve<T>();
+
+        /// <summary>The day view of the day, from the calendar tab.</summary>
+        private static CalendarSchedulerViewModel OpenDay(SignedInApp app, DateTime day)
+        {
+            app.Run(app.Vm<MainViewModel>().CalendarCommand);
+            app.Vm<MainViewModel>().SelectedDate = day;
+            app.Settle();
+            return app.Vm<CalendarSchedulerViewModel>();
+        }
+
+        /// <summary>Taps the button of the popup on top.</summary>
+        private static void TapPopupButton(SignedInApp app, string text)
+        {
+            var page = PopupNavigation.Instance.PopupStack.Last();
+            var button = ((IElementController)page).LogicalChildren.SelectMany(Descendants).OfType<Button>().First(b => b.Text == text);
+            app.Run(button.Command, button.CommandParameter);
+        }
+
+        private static IEnumerable<Element> Descendants(Element e) =>
+            new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Descendants));
+
+        /// <summary>An agenda of scanned diary pages, in the store as a scan leaves them.</summary>
+        private static string Diary(params DateTime[] days)
+        {
+            var agendaId = Guid.NewGuid().ToString();
+            Service<IAgendaService>().AddAsync(new Agenda { Id = agendaId, Title = "Planner - 2026", SubTitle = "Planner - 2026", Millesim = 2026, PaperId = 5, PagesCount = days.Length }).GetAwaiter().GetResult();
+            foreach (var day in days)
+            {
+                var id = Guid.NewGuid().ToString();
+                Service<ICalendarPageService>().AddAsync(new CalendarPage { Id = id, CalendarId = agendaId, BlobImageId = id, PaperId = 5, PageId = day.Day, PageMonth = day.Month,
+                    StartDateRange = day, EndDateRange = day, CreationDate = DateTimeOffset.UtcNow }).GetAwaiter().GetResult();
+            }
+            return agendaId;
+        }
+
+        /// <summary>
+        /// An event is made on an empty slot of a day to come (refused without a title), recurrent,
+        /// coloured, reminding 10 minutes before; it is edited (the recurrence end read back) and
+        /// deleted, its reminder with it.
+        /// </summary>
+        [Fact]
+        public void An_event_is_created_edited_and_deleted_with_its_reminder()
+        {
+            using var app = new SignedInApp(_server, "eve@example.org");
+            var day = DateTime.Today.AddDays(2);
+            var scheduler = OpenDay(app, day);
+            app.Run(scheduler.CellTappedCommand, new CellTappedEventArgs(null, day.AddHours(10)));
+            var form = app.Vm<CalendarEventViewModel>();
+            Assert.False(form.IsSaveEnabled);
+            form.EventTitle = "Dentist";
+            form.IsRecurrent = true;
+            Assert.Equal(day.AddHours(10).AddDays(14), form.RecurrenceEndDate.Value.DateTime);
+            app.Run(form.ColorTappedCommand, form.Colors[3]);
+            Assert.True(form.IsSaveEnabled);
+            // Reminders are on (the device settings are read again at the next start)
+            Service<ISharedUserProfileService>().ReminderPopupEnabled = true;
+            app.Run(form.SaveCommand);
+
+            Assert.Same(scheduler, app.Vm<CalendarSchedulerViewModel>());
+            var appointment = Assert.Single(scheduler.Events);
+            var events = Service<ISharedCalendarEventService>();
+            var saved = events.GetCalendarEvent(appointment.Id, CalendarType.NoteEvent).GetAwaiter().GetResult();
+            Assert.Equal(("Dentist", form.Colors[3].ColorValue, true), (saved.Title, saved.ColorValue, saved.IsRecurrentEvent));
+            Assert.Equal(day.AddDays(14), saved.EndDate.LocalDateTime.Date);
+            var reminder = Service<ILocalNotificationService>().FindByAlertId(saved.Id);
+            Assert.Equal(day.AddHours(10).AddMinutes(-10), reminder.AlarmDate.LocalDateTime);
+
+            app.Run(scheduler.CellTappedCommand, new CellTappedEventArgs(appointment, appointment.StartTime));
+            form = app.Vm<CalendarEventViewModel>();
+            Assert.True(form.IsEdition);
+            Assert.Equal(day.AddDays(14), form.RecurrenceEndDate.Value.Date);
+            form.EventTitle = "Dentist visit";
+            app.Run(form.SaveCommand);
+            app.Answer(true);
+            Assert.Equal("Dentist visit", events.GetCalendarEvent(saved.Id, CalendarType.NoteEvent).GetAwaiter().GetResult().Title);
+
+            app.Run(scheduler.CellTappedCommand, new CellTappedEventArgs(appointment, appointment.StartTime));
+            app.Run(app.Vm<CalendarEventViewModel>().DeleteCommand);
+            app.Answer(true);
+            Assert.Null(events.GetCalendarEvent(saved.Id, CalendarType.NoteEvent).GetAwaiter().GetResult());
+            Assert.Null(Service<ILocalNotificationService>().FindByAlertId(saved.Id));
+        }
+
+        /// <summary>
+        /// An event already past opens the past event's page (a coming one, the form); the device
+        /// calendar's events are on the day view once the calendar is
+        /// picked in the preferences; the agenda picked is the active one.
+        /// </summary>
+        [Fact]
+        public void A_past_event_opens_its_page_the_device_calendar_shows_and_the_agenda_switches()
+        {
+            using var app = new SignedInApp(_server, "pat@example.org");
+            Diary(DateTime.Today);
+            var day = DateTime.Today.AddDays(-1);
+            var scheduler = OpenDay(app, day);
+            app.Run(scheduler.CellTappedCommand, new CellTappedEventArgs(null, day.AddHours(9)));
+            app.Vm<CalendarEventViewModel>().EventTitle = "Lecture";
+            app.Run(app.Vm<CalendarEventViewModel>().SaveCommand);
+
+            var lecture = Assert.Single(scheduler.Events);
+            app.Run(scheduler.CellTappedCommand, new CellTappedEventArgs(lecture, lecture.StartTime));
+            var past = app.Vm<CalendarPastEventViewModel>();
+            Assert.Equal("Lecture", past.EventTitle);
+            Assert.True(past.AttachmentsEmpty);
+            app.Back();
+            app.Back();
+
+            File.WriteAllText(Path.Combine(app.Home, "device", "device-calendar.json"),
+                "{\"Calendars\":[{\"Title\":\"Work\",\"MobileCalendarId\":\"work-1\"}],\"Events\":[{\"Title\":\"Team meeting\",\"StartDate\":\"" +
+                DateTime.Today.AddDays(1).AddHours(9).ToString("s") + "\",\"EndDate\":\"" + DateTime.Today.AddDays(1).AddHours(10).ToString("s") + "\",\"MobileEventId\":\"ev-1\",\"MobileCalendarId\":\"work-1\"}]}");
+            app.Run(app.Vm<MainViewModel>().UserProfileCommand);
+            app.Run(app.Vm<ProfileViewModel>().PreferencesCommand);
+            app.Vm<AccountPreferencesViewModel>().SyncCalendar = true;
+            app.Run(app.Vm<AccountPreferencesViewModel>().SelectCalendarCommand);
+            app.Run(app.Popup<SelectCalendarPopupViewModel>().SelectCalendarCommand, app.Popup<SelectCalendarPopupViewModel>().Calendars.First(c => c.Title == "Work"));
+            app.Back();
+            app.Back();
+            scheduler = OpenDay(app, DateTime.Today.AddDays(1));
+            var meeting = Assert.Single(scheduler.Events);
+            Assert.Equal((CalendarType.EventExternal, "Team meeting"), (meeting.Type, meeting.Subject));
+            app.Back();
+
+            app.Run(app.Vm<MainViewModel>().SwitchAgendaCommand);
+            var agendas = app.Vm<AvailableCalendarsViewModel>();
+            app.Run(agendas.AgendaTappedCommand, agendas.Items.Single(a => a.Title == "Planner - 2026"));
+            Assert.Equal("Planner - 2026", app.Vm<MainViewModel>().CalendarData.ActiveAgenda.Title);
+            Assert.True(Service<ISharedCalendarPagesService>().GetActiveAgenda().GetAwaiter().GetResult().IsCurrent);
+        }
+
+        /// <summary>
+        /// The diary's pages of a month, from the agendas: a reminder is set on one (its local
+        /// notification armed), and it is deleted, the other page left.
+        /// </summary>
+        [Fact]
+        public void Diary_pages_are_browsed_by_month_reminded_and_deleted()
+        {
+            using var app = new SignedInApp(_server, "dia@example.org");
+            Diary(new DateTime(2026, 12, 10), new DateTime(2026, 12, 14));
+            // The main page lists them when it is back on screen
+            app.Run(app.Vm<MainViewModel>().UserProfileCommand);
+            app.Back();
+            var diary = app.Vm<MainViewModel>().Items.First(i => i.HomeTypeDef == HomeItemType.DairyPagesRootFolder);
+            app.Run(diary.ItemTappedCommand, diary);
+            var agenda = Assert.Single(app.Vm<AgendasViewModel>().Items);
+            app.Run(agenda.ItemTappedCommand, agenda);
+            var month = Assert.Single(app.Vm<DairyFolderViewModel>().Items);
+            Assert.Equal(2, month.Count);
+            app.Run(month.ItemTappedCommand, month);
+            var pages = app.Vm<DairyDetailViewModel>();
+            Assert.Equal(new[] { 10, 14 }, pages.Items.Select(p => p.StartDateRange.Day).OrderBy(d => d));
+            pages.CurrentItem = pages.Items.First(p => p.StartDateRange.Day == 14);
+
+            var at = DateTime.Today.AddDays(1).AddHours(8);
+            app.Run(pages.ThreeDotsCommand);
+            TapPopupButton(app, "Set reminder");
+            app.Popup<ReminderPopupViewModel>().SelectedDate = new System.Collections.ObjectModel.ObservableCollection<object> { new PickerDisplayDate("", at.Date), "08", "00" };
+            app.Run(app.Popup<ReminderPopupViewModel>().OkCommand);
+            app.Answer(true);
+            var reminders = Service<ISharedReminderService>();
+            Assert.Equal(at, reminders.GetCalendarPageReminder(pages.CurrentItem.Id).GetAwaiter().GetResult().Value.LocalDateTime);
+
+            var deleted = pages.CurrentItem;
+            app.Run(pages.ThreeDotsCommand);
+            TapPopupButton(app, "Delete");
+            app.Answer(true);
+            Assert.Equal(10, Assert.Single(pages.Items).StartDateRange.Day);
+            Assert.DoesNotContain(Service<ISharedCalendarPagesService>().GetCalendarPagesForMonth(deleted.CalendarId, 12).GetAwaiter().GetResult(), p => p.Id == deleted.Id);
+        }
+    }
+}
