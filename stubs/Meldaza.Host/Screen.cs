@@ -182,8 +182,10 @@ namespace Meldaza.Host
                 case ItemsView items:
                     var source = items.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
                     Line(sb, depth, null, $"{(items is CarouselView ? "carousel" : "list")} ({source.Count} items)");
-                    // The platform's carousel makes the item it shows first (at its position) the current one.
-                    if (items is CarouselView shown && shown.CurrentItem == null && source.Count > 0) shown.CurrentItem = source.ElementAtOrDefault(shown.Position);
+                    // The platform's carousel makes the item it shows (at its position) the current one, first and when
+                    // the current one is removed.
+                    if (items is CarouselView shown && source.Count > 0 && (shown.CurrentItem == null || !source.Contains(shown.CurrentItem)))
+                        shown.CurrentItem = source.ElementAtOrDefault(Math.Min(shown.Position, source.Count - 1));
                     foreach (var item in source)
                     {
                         var view = ItemView(items, item);
