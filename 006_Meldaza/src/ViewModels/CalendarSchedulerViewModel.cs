@@ -178,7 +178,8 @@ namespace Meldaza.ViewModels
                     });
                 }
 
-                if (parameters.GetValue<bool>(RefreshCalendarEventsReturnParameter))
+                // The event form asks for it as ShouldSync once an event is saved or deleted
+                if (parameters.GetValue<bool>(RefreshCalendarEventsReturnParameter) || parameters.GetValue<bool>("ShouldSync"))
                 {
                     await ExecuteBlocking(RefreshCalendar, SelectedDate, true, false, false);
                 }

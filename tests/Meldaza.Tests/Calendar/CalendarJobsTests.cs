@@ -106,6 +106,7 @@ namespace Meldaza.Tests.Calendar
             app.Run(app.Vm<CalendarEventViewModel>().DeleteCommand);
             app.Answer(true);
             Assert.Null(events.GetCalendarEvent(saved.Id, CalendarType.NoteEvent).GetAwaiter().GetResult());
+            Assert.Empty(scheduler.Events);
             Assert.Null(Service<ILocalNotificationService>().FindByAlertId(saved.Id));
         }
 
