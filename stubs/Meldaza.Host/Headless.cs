@@ -16,6 +16,8 @@ namespace Meldaza.Host
         public readonly int ThreadId = Environment.CurrentManagedThreadId;
         public DateTime LastWork { get; private set; } = DateTime.UtcNow;
         public Action<Exception> OnError = e => Console.WriteLine("[error] " + e);
+        /// <summary>The state of an animation frame: frames run but are no work (a page may fade a label forever).</summary>
+        public static readonly object Frame = new object();
 
         public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
 
@@ -36,9 +38,10 @@ namespace Meldaza.Host
             while (!(finished = done()) && DateTime.UtcNow < end)
             {
                 if (!_queue.TryTake(out var work, 10)) continue;
-                LastWork = DateTime.UtcNow;
+                var frame = work.state == Frame;
+                if (!frame) LastWork = DateTime.UtcNow;
                 try { work.callback(work.state); } catch (Exception e) { OnError(e); }
-                LastWork = DateTime.UtcNow;
+                if (!frame) LastWork = DateTime.UtcNow;
             }
             return finished;
         }
@@ -47,7 +50,7 @@ namespace Meldaza.Host
         public void RunUntilIdle(TimeSpan quiet, TimeSpan max)
         {
             LastWork = DateTime.UtcNow;
-            RunUntil(() => DateTime.UtcNow - LastWork >= quiet && _queue.Count == 0, max);
+            RunUntil(() => DateTime.UtcNow - LastWork >= quiet && _queue.All(w => w.state == Frame), max);
         }
     }
 
@@ -56,7 +59,7 @@ namespace Meldaza.Host
         private readonly UiLoop _loop;
         private Timer _timer;
         public LoopTicker(UiLoop loop) => _loop = loop;
-        protected override void EnableTimer() => _timer = new Timer(_ => _loop.Post(__ => SendSignals(), null), null, 16, 16);
+        protected override void EnableTimer() => _timer = new Timer(_ => _loop.Post(__ => SendSignals(), UiLoop.Frame), null, 16, 16);
         protected override void DisableTimer() { _timer?.Dispose(); _timer = null; }
     }
 

@@ -56,6 +56,8 @@ namespace Meldaza.ViewModels
                 : ReminderService.SetCardPageReminder(CurrentPage.Id, date.Value));
             if (set.Result)
             {
+                // The page's AlertId (which HasReminder reads) is set in the store: the pages are read again.
+                await ReloadPages();
                 HasReminder = true;
                 AnalyticService.TrackReminderAdd(CurrentCardOrNote.IsNote ? "Notes" : "Index Cards");
             }

@@ -86,6 +86,13 @@ namespace Meldaza.Tests.App
             _repl.Settle();
         }
 
+        /// <summary>A device event of the host (scan FOLDER, link URL), as typed at its prompt.</summary>
+        public void Device(string name, string argument)
+        {
+            _repl.DeviceEvents[name](argument);
+            _repl.Settle();
+        }
+
         /// <summary>The device's back button.</summary>
         public void Back()
         {
@@ -103,10 +110,18 @@ namespace Meldaza.Tests.App
 
         public void CloseAllPopups()
         {
+            // The back button first, as a user closes them (the page that opened one then knows it
+            // is closed); what back leaves open is taken off.
             while (PopupNavigation.Instance.PopupStack.Count > 0)
             {
-                PopupNavigation.Instance.RemovePageAsync(PopupNavigation.Instance.PopupStack.Last());
+                var count = PopupNavigation.Instance.PopupStack.Count;
+                _screen.Back();
                 _repl.Settle();
+                if (PopupNavigation.Instance.PopupStack.Count >= count)
+                {
+                    PopupNavigation.Instance.RemovePageAsync(PopupNavigation.Instance.PopupStack.Last());
+                    _repl.Settle();
+                }
             }
         }
 

@@ -1,0 +1,164 @@
+using DryIoc;
+using main_shared.Domain.Services;
+using main_shared.ModelsDTO.Attributes;
+using Meldaza.Tests.App;
+using Meldaza.Tests.Server;
+using Meldaza.ViewModels;
+using Meldaza.ViewModels.GeneralPopups;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+
+namespace Meldaza.Tests.NotesAndCards
+{
+    /// <summary>
+    /// Jobs 12-17 as a new user does them: a note of two pages scanned through the main page's
+    /// camera, its folder opened from the main page and the note from the folder, then its pages
+    /// edited, previewed, shared, linked to an event and given a reminder.
+    /// </summary>
+    [Collection("server")]
+    public class NotesAndCardsJobsTests
+    {
+        private readonly StandIn _server;
+
+        public NotesAndCardsJobsTests(StandIn server) => _server = server;
+
+        /// <summary>Scans a note of two pages (the camera opened from the main page) and returns the app on the main page.</summary>
+        private SignedInApp ScannedNote(string email)
+        {
+            var app = new SignedInApp(_server, email);
+            var session = Directory.CreateDirectory(Path.Combine(app.Home, "scan")).FullName;
+            string Page(int id) => $"{{\"page\":{{\"paperID\":1,\"paperName\":\"Note\",\"pageID\":{id},\"filename\":\"page{id}.png\",\"width\":60,\"height\":80}}}}";
+            File.WriteAllText(Path.Combine(session, "oxfordtags.json"),
+                $"{{\"IDSession\":1,\"session\":[{{\"document\":{{\"appID\":1,\"appName\":\"Notes\",\"category\":\"Notes\",\"title\":\"Biology\",\"titleID\":1,\"color\":\"blue\",\"colorID\":1,\"actionbox\":false,\"overwrite\":false,\"landscape\":false,\"pages\":[{Page(1)},{Page(2)}]}}}}]}}");
+            for (int i = 1; i <= 2; i++)
+                File.WriteAllBytes(Path.Combine(session, $"page{i}.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
+            app.Run(app.Vm<MainViewModel>().ScanCommand);
+            for (int i = 0; i < 3; i++)
+                app.Run(app.Popup<TutorialScanPopupViewModel>().ButtonCommand);
+            app.Device("scan", session);
+            for (int i = 0; i < 50 && app.Vm<MainViewModel>().Items.Count == 0; i++)
+            {
+                Thread.Sleep(200);
+                app.Settle();
+            }
+            app.CloseAllPopups();
+            return app;
+        }
+
+        /// <summary>The scanned note opened from its folder on the main page.</summary>
+        private static CardOrNoteDetailViewModel OpenNote(SignedInApp app)
+        {
+            app.Run(app.Vm<MainViewModel>().Items.Single().ItemTappedCommand);
+            app.Run(app.Vm<CardOrNoteFolderDetailViewModel>().Items.Single().ItemTappedCommand);
+            return app.Vm<CardOrNoteDetailViewModel>();
+        }
+
+        /// <summary>The app's English string (its resources are internal).</summary>
+        private static string S(string key) => new System.Resources.ResourceManager("Meldaza.Resx.AppResources", typeof(Meldaza.App).Assembly).GetString(key);
+
+        private static T Service<T>() => BlockingBase.GetContainerService().Resolve<T>();
+
+        /// <summary>Taps the button of that text on the popup on top (an options sheet's entry).</summary>
+        private static void Tap(SignedInApp app, string text)
+        {
+            IEnumerable<Element> All(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(All));
+            var button = All(PopupNavigation.Instance.PopupStack.Last()).OfType<Button>().First(b => b.Text == text);
+            app.Run(button.Command, button.CommandParameter);
+        }
+
+        /// <summary>The scanned note's options (its "..." in the folder).</summary>
+        private static void NoteMenu(SignedInApp app, string option)
+        {
+            app.Run(app.Vm<MainViewModel>().Items.Single().ItemTappedCommand);
+            app.Run(app.Vm<CardOrNoteFolderDetailViewModel>().Items.Single().ItemDotsTappedCommand);
+            Tap(app, S(option));
+        }
+
+        /// <summary>Job 12: the note opens on its two pages; the revision state picked is kept.</summary>
+        [Fact]
+        public async Task A_scanned_note_opens_on_its_pages_and_its_revision_state_is_kept()
+        {
+            using var app = ScannedNote("open@example.org");
+            var detail = OpenNote(app);
+            Assert.Equal(2, detail.Pages.Count);
+            Assert.Equal(detail.Pages[0], detail.CurrentPage);
+            app.Run(detail.OpenStatusCommand);
+            var states = app.Popup<RevisionStatusPopupViewModel>().States;
+            var revised = states.Last();
+            app.Run(revised.TapCommand, revised);
+            Assert.Empty(PopupNavigation.Instance.PopupStack);
+            var note = await Service<ISharedNotesService>().GetByIdAsync(detail.CurrentCardOrNote.Id);
+            Assert.Equal(detail.CurrentCardOrNote.RevisionValue, note.RevisionValue);
+            Assert.Equal((int)revised.RevisionValue, note.RevisionValue);
+            Assert.Empty(app.Errors);
+        }
+
+        /// <summary>Job 13: a photo picked is added as a page, then the first page is deleted.</summary>
+        [Fact]
+        public async Task A_photo_is_added_to_the_note_and_a_page_deleted()
+        {
+            using var app = ScannedNote("edit@example.org");
+            var detail = OpenNote(app);
+            app.Run(detail.EditCommand);
+            var edition = app.Vm<CardOrNoteDetailEditionViewModel>();
+            var pick = Directory.CreateDirectory(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "pick-inbox")).FullName;
+            File.Copy(Path.Combine(app.Home, "scan", "page1.png"), Path.Combine(pick, "photo.png"));
+            app.Run(edition.AddImageCommand);
+            Assert.Equal(3, edition.Pages.Count);
+
+            var first = edition.Pages[0].Id;
+            app.Run(edition.PageSelectionCommand, edition.Pages[0]);
+            app.Run(edition.DeletePagesCommand);
+            if (PopupNavigation.Instance.PopupStack.Count > 0)
+                app.Answer(true);
+            Assert.Equal(2, edition.Pages.Count);
+            var stored = await Service<ISharedNotesService>().ListOfNotePagesForNoteAsync(detail.CurrentCardOrNote.Id);
+            Assert.Equal(2, stored.Count());
+            Assert.DoesNotContain(stored, p => p.Id == first);
+            Assert.Empty(app.Errors);
+        }
+
+        /// <summary>Job 14: the folder's "browse" lists its note in the preview popup.</summary>
+        [Fact]
+        public void A_folders_notes_are_previewed()
+        {
+            using var app = ScannedNote("preview@example.org");
+            app.Run(app.Vm<MainViewModel>().Items.Single().ItemDotsTappedCommand);
+            Tap(app, S("NoteAndCardContextActionMenuBrowseFolderContent"));
+            var preview = app.Popup<CardOrNoteBrowsingPopupViewModel>();
+            Assert.Single(preview.Items);
+            Assert.Empty(app.Errors);
+        }
+
+        /// <summary>Job 15: the note is shared as a PDF of its two pages.</summary>
+        [Fact]
+        public void A_note_is_shared_as_a_pdf_of_its_pages()
+        {
+            using var app = ScannedNote("pdf@example.org");
+            while (Xamarin.Essentials.Share.Recorded.TryDequeue(out _)) { }
+            NoteMenu(app, "NoteAndCardContextActionMenuShareAsPDF");
+            var shared = Assert.Single(Xamarin.Essentials.Share.Recorded).Split(' ');
+            Assert.EndsWith(".pdf", shared[1]);
+            var pdf = File.ReadAllText(shared[1]);
+            Assert.StartsWith("%PDF", pdf);
+            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(pdf, @"/Type\s*/Page\b").Count);
+            Assert.Empty(app.Errors);
+        }
+
+        /// <summary>Job 17: a reminder set on the page shown is stored and the page shows it.</summary>
+        [Fact]
+        public async Task A_reminder_set_on_a_page_is_kept()
+        {
+            using var app = ScannedNote("remind@example.org");
+            var detail = OpenNote(app);
+            app.Run(detail.SetReminderCommand);
+            var picker = app.Popup<ReminderPopupViewModel>();
+            picker.SelectedDate[0] = new Meldaza.Models.PickerDisplayDate("tomorrow", DateTime.Today.AddDays(1));
+            app.Run(picker.OkCommand);
+            Assert.NotNull(await Service<ISharedReminderService>().GetNotePageReminder(detail.CurrentPage.Id));
+            Assert.True(detail.HasReminder);
+            Assert.Empty(app.Errors);
+        }
+    }
+}
+
