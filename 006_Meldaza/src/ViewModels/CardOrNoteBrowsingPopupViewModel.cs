@@ -47,7 +47,7 @@ namespace Meldaza.ViewModels
         /// <summary>
         /// Chooses which preview subtype the items are cast to during synchronisation.
         /// </summary>
-        public bool IsNoteWorkflow => Folder.HomeTypeDef == HomeItemType.Note ? true : false;
+        public bool IsNoteWorkflow => Folder.HomeTypeDef == HomeItemType.Note || Folder.HomeTypeDef == HomeItemType.NoteFolder ? true : false;
         public bool ShouldEmptyImageBeShown => Items == null || Items.Count == 0;
         public ICommand CloseCommand { get; }
         public ICommand NavigateToNoteCommand { get; }

@@ -32,16 +32,17 @@ namespace Meldaza.Tests.NotesAndCards
                 $"{{\"IDSession\":1,\"session\":[{{\"document\":{{\"appID\":1,\"appName\":\"Notes\",\"category\":\"Notes\",\"title\":\"Biology\",\"titleID\":1,\"color\":\"blue\",\"colorID\":1,\"actionbox\":false,\"overwrite\":false,\"landscape\":false,\"pages\":[{Page(1)},{Page(2)}]}}}}]}}");
             for (int i = 1; i <= 2; i++)
                 File.WriteAllBytes(Path.Combine(session, $"page{i}.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
+            app.CloseAllPopups();
             app.Run(app.Vm<MainViewModel>().ScanCommand);
             for (int i = 0; i < 3; i++)
                 app.Run(app.Popup<TutorialScanPopupViewModel>().ButtonCommand);
             app.Device("scan", session);
-            for (int i = 0; i < 50 && app.Vm<MainViewModel>().Items.Count == 0; i++)
+            app.CloseAllPopups();
+            for (int i = 0; i < 25 && app.Vm<MainViewModel>().Items.Count == 0; i++)
             {
                 Thread.Sleep(200);
                 app.Settle();
             }
-            app.CloseAllPopups();
             return app;
         }
 
@@ -135,13 +136,29 @@ namespace Meldaza.Tests.NotesAndCards
         public void A_note_is_shared_as_a_pdf_of_its_pages()
         {
             using var app = ScannedNote("pdf@example.org");
-            while (Xamarin.Essentials.Share.Recorded.TryDequeue(out _)) { }
             NoteMenu(app, "NoteAndCardContextActionMenuShareAsPDF");
-            var shared = Assert.Single(Xamarin.Essentials.Share.Recorded).Split(' ');
-            Assert.EndsWith(".pdf", shared[1]);
-            var pdf = File.ReadAllText(shared[1]);
+            var pdf = File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(app.Home, "Documents", "exportpdf"), "*.pdf")));
             Assert.StartsWith("%PDF", pdf);
             Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(pdf, @"/Type\s*/Page\b").Count);
+            Assert.Empty(app.Errors);
+        }
+
+        /// <summary>Job 16: the note is linked to the day's event picked on the link page.</summary>
+        [Fact]
+        public async Task A_note_is_linked_to_an_event_of_the_day()
+        {
+            using var app = ScannedNote("link@example.org");
+            var events = Service<ISharedCalendarEventService>();
+            var start = new DateTimeOffset(DateTime.Today.AddHours(12));
+            var lesson = await events.CreateCalendarEventOfTypeNoteEvent(new main_shared.ModelsDTO.CalendarEventDTO { Type = CalendarType.NoteEvent, Title = "Biology lesson", StartDate = start, EndDate = start.AddHours(1) });
+            NoteMenu(app, "NoteAndCardContextActionMenuModelLink");
+            var link = app.Vm<LinkCardOrNoteToEventViewModel>();
+            var choice = Assert.Single(link.SelectableEvents);
+            Assert.False(choice.IsSelected);
+            app.Run(link.CheckCommand, choice);
+            app.Run(link.LinkNoteToEventCommand);
+            var note = app.Vm<CardOrNoteFolderDetailViewModel>().Items.Single().GetDto();
+            Assert.True(await events.IsCardOrNoteLinkedToEvent(note, lesson));
             Assert.Empty(app.Errors);
         }
 
