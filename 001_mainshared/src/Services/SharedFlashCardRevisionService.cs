@@ -40,6 +40,11 @@ namespace main_shared.Services
         /// so the study score can still report it afterwards.
         /// </summary>
         private int _goodAnswersCount = 0;
+        /// <summary>
+        /// True from a quiz's card list to the next study session start: answers then set the
+        /// cards' quiz status.
+        /// </summary>
+        private bool _quizOpen = false;
 
 
         public SharedFlashCardRevisionService(IContainer containerService)
@@ -70,6 +75,7 @@ namespace main_shared.Services
                 { 
                     return null; 
                 }
+                _quizOpen = true;
 
                 // Only cards never revised or last answered wrongly are offered in a quiz. Revised
                 // cards are left out until reset.
@@ -251,11 +257,10 @@ namespace main_shared.Services
         }
 
         /// <summary>
-        /// A card of the open study session moves in its Leitner box; any other card is a quiz card
-        /// and its quiz status is set.
+        /// A quiz answer sets the card's quiz status; a study answer moves the card in its Leitner box.
         /// </summary>
         public async Task<ServiceResult<bool>> ChangeLearnAndRevision(string folderId, string flashCardId, bool goodAnswer) =>
-            _currentSessionListFlashCards?.Any(c => c.Id == flashCardId) != true
+            _quizOpen
                 ? new ServiceResult<bool>(goodAnswer ? await UpdateFlashCardForQuizStatusToRevised(flashCardId) : await UpdateFlashCardForQuizStatusToNotRevised(flashCardId), true)
                 : new ServiceResult<bool>(goodAnswer ? await RegisterFlashCardForRevisionToGoodAnswer(flashCardId) : await RegisterFlashCardForRevisionToBadAnswer(flashCardId), true);
 
@@ -363,6 +368,7 @@ namespace main_shared.Services
                 // continues the same folder even if another id is passed.
                 var flashcardFolder = _currentSessionFlashCardFolder ?? await folderService.GetByIdAsync(folderId);
                 _currentSessionFlashCardFolder = flashcardFolder;
+                _quizOpen = false;
 
                 if (_currentSessionFlashCardFolder != null)
                 {
