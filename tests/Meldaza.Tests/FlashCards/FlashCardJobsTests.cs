@@ -131,6 +131,12 @@ namespace Meldaza.Tests.FlashCards
             Assert.False(card.IsFlashCardRevisted);
             Assert.Equal(0, (await revision.GetFlashCardFolderQuizScore(deck.CurrentDeck.HomeItemId)).FolderQuizScore);
 
+            // The card's menu shares it as a PDF of its two pages.
+            app.Run(deck.ItemOptionsCommand, card);
+            Pick(app, "Share as PDF");
+            var pdf = Assert.Single(Directory.GetFiles(app.Home, "*.pdf", SearchOption.AllDirectories));
+            Assert.StartsWith("%PDF", File.ReadAllText(pdf));
+
             // The deck's quiz mode quizzes the cards again (a quiz, not a study session).
             app.Run(deck.QuizModeCommand);
             app.Run(app.Popup<TutorialPopupViewModelBase>().CloseCommand);
