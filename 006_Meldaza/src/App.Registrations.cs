@@ -44,6 +44,8 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<FlashCardStudySessionPage, FlashCardStudySessionViewModel>(nameof(FlashCardStudySessionViewModel));
             containerRegistry.RegisterForNavigation<FlashcardQuizPage, FlashcardQuizViewModel>(nameof(FlashcardQuizViewModel));
             containerRegistry.RegisterForNavigation<FlashCardProgressChartPage, FlashCardProgressChartViewModel>(nameof(FlashCardProgressChartViewModel));
+            containerRegistry.RegisterForNavigation<SingleFlashcardDetailPage, SingleFlashcardDetailViewModel>(nameof(SingleFlashcardDetailViewModel));
+            containerRegistry.RegisterForNavigation<SharedFlashcardDeckPage, SharedFlashcardDeckViewModel>(nameof(SharedFlashcardDeckViewModel));
 
             containerRegistry.RegisterSingleton<IModelChangeNotifier, ModelChangeNotifier>();
             var dialogServices = new DialogServices();
