@@ -22,6 +22,9 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<MainPage, MainViewModel>(nameof(MainViewModel));
             containerRegistry.RegisterForNavigation<ActivationCodePage, ActivationCodeViewModel>(nameof(ActivationCodeViewModel));
             containerRegistry.RegisterForNavigation<TermsAndConditionsPage, TermsAndConditionsViewModel>(nameof(TermsAndConditionsViewModel));
+            containerRegistry.RegisterForNavigation<EmailValidationPage, EmailValidationViewModel>(nameof(EmailValidationViewModel));
+            containerRegistry.RegisterForNavigation<PasswordValidationPage, PasswordValidationViewModel>(nameof(PasswordValidationViewModel));
+            containerRegistry.RegisterForNavigation<NewPasswordPage, NewPasswordViewModel>(nameof(NewPasswordViewModel));
             containerRegistry.RegisterForNavigation<AccountPreferencesPage, AccountPreferencesViewModel>(nameof(AccountPreferencesViewModel));
             containerRegistry.RegisterForNavigation<CardOrNoteDetailPage, CardOrNoteDetailViewModel>(nameof(CardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<CardOrNoteDetailEditionPage, CardOrNoteDetailEditionViewModel>(nameof(CardOrNoteDetailEditionViewModel));
@@ -29,6 +32,12 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<LinkCardOrNoteToEventPage, LinkCardOrNoteToEventViewModel>(nameof(LinkCardOrNoteToEventViewModel));
             containerRegistry.RegisterForNavigation<CalendarSchedulerPage, CalendarSchedulerViewModel>(nameof(CalendarSchedulerViewModel));
             containerRegistry.RegisterForNavigation<CalendarEventPage, CalendarEventViewModel>(nameof(CalendarEventViewModel));
+            containerRegistry.RegisterForNavigation<CalendarPastEventPage, CalendarPastEventViewModel>(nameof(CalendarPastEventViewModel));
+            containerRegistry.RegisterForNavigation<CalendarEventAttachmentsPage, CalendarEventAttachmentsViewModel>(nameof(CalendarEventAttachmentsViewModel));
+            containerRegistry.RegisterForNavigation<AvailableCalendarsPage, AvailableCalendarsViewModel>(nameof(AvailableCalendarsViewModel));
+            containerRegistry.RegisterForNavigation<AgendasPage, AgendasViewModel>(nameof(AgendasViewModel));
+            containerRegistry.RegisterForNavigation<DairyFolderPage, DairyFolderViewModel>(nameof(DairyFolderViewModel));
+            containerRegistry.RegisterForNavigation<DairyDetailPage, DairyDetailViewModel>(nameof(DairyDetailViewModel));
             containerRegistry.RegisterForNavigation<SharedCardOrNoteDetailPage, SharedCardOrNoteDetailViewModel>(nameof(SharedCardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<SingleFlashcardDetailSearchPage, SingleFlashcardDetailSearchViewModel>(nameof(SingleFlashcardDetailSearchViewModel));
             containerRegistry.RegisterForNavigation<FlashcardQuizResultPage, FlashcardQuizResultViewModel>(nameof(FlashcardQuizResultViewModel));
@@ -39,6 +48,7 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<CreateBackupEmailPage, CreateBackupEmailViewModel>(nameof(CreateBackupEmailViewModel));
             containerRegistry.RegisterForNavigation<EmailSettingsPage, EmailSettingsViewModel>(nameof(EmailSettingsViewModel));
             containerRegistry.RegisterForNavigation<ProfileCompletedPage, ProfileCompletedViewModel>(nameof(ProfileCompletedViewModel));
+            containerRegistry.RegisterForNavigation<CardOrNoteFolderDetailPage, CardOrNoteFolderDetailViewModel>(nameof(CardOrNoteFolderDetailViewModel));
             containerRegistry.RegisterForNavigation<FlashcardFolderDetailPage, FlashcardFolderDetailViewModel>(nameof(FlashcardFolderDetailViewModel));
             containerRegistry.RegisterForNavigation<FlashcardDeckPage, FlashcardDeckViewModel>(nameof(FlashcardDeckViewModel));
             containerRegistry.RegisterForNavigation<FlashCardStudySessionPage, FlashCardStudySessionViewModel>(nameof(FlashCardStudySessionViewModel));
@@ -46,6 +56,19 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<FlashCardProgressChartPage, FlashCardProgressChartViewModel>(nameof(FlashCardProgressChartViewModel));
             containerRegistry.RegisterForNavigation<SingleFlashcardDetailPage, SingleFlashcardDetailViewModel>(nameof(SingleFlashcardDetailViewModel));
             containerRegistry.RegisterForNavigation<SharedFlashcardDeckPage, SharedFlashcardDeckViewModel>(nameof(SharedFlashcardDeckViewModel));
+            containerRegistry.RegisterForNavigation<SubFolderPage, SubFolderViewModel>(nameof(SubFolderViewModel));
+            containerRegistry.RegisterForNavigation<TrashPage, TrashViewModel>(nameof(TrashViewModel));
+            containerRegistry.RegisterForNavigation<SharedFolderPage, SharedFolderViewModel>(nameof(SharedFolderViewModel));
+            containerRegistry.RegisterForNavigation<RecentFolderPage, RecentFolderViewModel>(nameof(RecentFolderViewModel));
+            containerRegistry.RegisterForNavigation<UnfiledFolderPage, UnfiledFolderViewModel>(nameof(UnfiledFolderViewModel));
+            containerRegistry.RegisterForNavigation<WithReminderFolderPage, WithReminderFolderViewModel>(nameof(WithReminderFolderViewModel));
+            containerRegistry.RegisterForNavigation<MemoFolderDetailPage, MemoFolderDetailViewModel>(nameof(MemoFolderDetailViewModel));
+            containerRegistry.RegisterForNavigation<MemoDetailPage, MemoDetailViewModel>(nameof(MemoDetailViewModel));
+            containerRegistry.RegisterForNavigation<NotificationCenterPage, NotificationCenterViewModel>(nameof(NotificationCenterViewModel));
+            containerRegistry.RegisterForNavigation<NotificationCenterWebViewPage, NotificationCenterWebViewViewModel>(nameof(NotificationCenterWebViewViewModel));
+            containerRegistry.RegisterForNavigation<ContactListPage, ContactListViewModel>(nameof(ContactListViewModel));
+            // A contact's page: its view model is made from the contact handed over
+            containerRegistry.RegisterForNavigation<ContactPage>(nameof(ContactViewModel));
 
             containerRegistry.RegisterSingleton<IModelChangeNotifier, ModelChangeNotifier>();
             var dialogServices = new DialogServices();

@@ -117,17 +117,22 @@ namespace Meldaza.Host
               .Append(new string(' ', depth * 2)).Append(text).Append('\n');
         }
 
+        // A text drawn in the app's colour for a check met (OkColor), as the sign-up's password rules are.
+        private static string Marked(Label label) =>
+            Application.Current?.Resources.TryGetValue("OkColor", out var ok) == true && label.TextColor.Equals(ok) ? " (ok)" : "";
+
         private static bool Tappable(View v) => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
         private void Walk(Element e, int depth, StringBuilder sb)
         {
             if (e is VisualElement ve && !ve.IsVisible) return;
-            string off = e is VisualElement { IsEnabled: false } ? " (disabled)" : "";
+            // A view that lets touches through (InputTransparent) takes none itself: shown as disabled.
+            string off = e is VisualElement { IsEnabled: false } or VisualElement { InputTransparent: true } ? " (disabled)" : "";
             switch (e)
             {
                 case Label label:
                     var spans = label.FormattedText?.Spans;
-                    Line(sb, depth, label, "label \"" + (spans != null ? string.Concat(spans.Select(s => s.Text)) : label.Text) + "\"" + (Tappable(label) ? " (tap)" : ""));
+                    Line(sb, depth, label, "label \"" + (spans != null ? string.Concat(spans.Select(s => s.Text)) : label.Text) + "\"" + Marked(label) + (Tappable(label) ? " (tap)" : ""));
                     foreach (var span in spans?.Where(s => s.GestureRecognizers.OfType<TapGestureRecognizer>().Any()) ?? Enumerable.Empty<Span>())
                         Line(sb, depth + 1, span, "link \"" + span.Text + "\"");
                     return;
@@ -177,6 +182,8 @@ namespace Meldaza.Host
                 case ItemsView items:
                     var source = items.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
                     Line(sb, depth, null, $"{(items is CarouselView ? "carousel" : "list")} ({source.Count} items)");
+                    // The platform's carousel makes the item it shows first (at its position) the current one.
+                    if (items is CarouselView shown && shown.CurrentItem == null && source.Count > 0) shown.CurrentItem = source.ElementAtOrDefault(shown.Position);
                     foreach (var item in source)
                     {
                         var view = ItemView(items, item);
@@ -235,7 +242,7 @@ namespace Meldaza.Host
             var target = Target(n);
             switch (target)
             {
-                case Button b: if (b.IsEnabled) ((IButtonController)b).SendClicked(); return;
+                case Button b: if (b.IsEnabled && !b.InputTransparent) ((IButtonController)b).SendClicked(); return;
                 case ImageButton ib: if (ib.IsEnabled) ((IButtonController)ib).SendClicked(); return;
                 case Switch s: if (s.IsEnabled) s.IsToggled = !s.IsToggled; return;
                 case CheckBox c: if (c.IsEnabled) c.IsChecked = !c.IsChecked; return;
@@ -252,7 +259,7 @@ namespace Meldaza.Host
             // A touch on anything else goes to the nearest view, itself or around it, that takes taps.
             for (var e = target as Element; e != null; e = e.Parent)
             {
-                if (e is VisualElement { IsEnabled: false }) return;
+                if (e is VisualElement { IsEnabled: false } or VisualElement { InputTransparent: true }) return;
                 if (e is View v && Tappable(v))
                 {
                     foreach (var tap in v.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) Tapped(tap, v, v);
