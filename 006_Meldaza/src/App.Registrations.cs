@@ -22,6 +22,9 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<MainPage, MainViewModel>(nameof(MainViewModel));
             containerRegistry.RegisterForNavigation<ActivationCodePage, ActivationCodeViewModel>(nameof(ActivationCodeViewModel));
             containerRegistry.RegisterForNavigation<TermsAndConditionsPage, TermsAndConditionsViewModel>(nameof(TermsAndConditionsViewModel));
+            containerRegistry.RegisterForNavigation<EmailValidationPage, EmailValidationViewModel>(nameof(EmailValidationViewModel));
+            containerRegistry.RegisterForNavigation<PasswordValidationPage, PasswordValidationViewModel>(nameof(PasswordValidationViewModel));
+            containerRegistry.RegisterForNavigation<NewPasswordPage, NewPasswordViewModel>(nameof(NewPasswordViewModel));
             containerRegistry.RegisterForNavigation<AccountPreferencesPage, AccountPreferencesViewModel>(nameof(AccountPreferencesViewModel));
             containerRegistry.RegisterForNavigation<CardOrNoteDetailPage, CardOrNoteDetailViewModel>(nameof(CardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<CardOrNoteDetailEditionPage, CardOrNoteDetailEditionViewModel>(nameof(CardOrNoteDetailEditionViewModel));
@@ -29,6 +32,12 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<LinkCardOrNoteToEventPage, LinkCardOrNoteToEventViewModel>(nameof(LinkCardOrNoteToEventViewModel));
             containerRegistry.RegisterForNavigation<CalendarSchedulerPage, CalendarSchedulerViewModel>(nameof(CalendarSchedulerViewModel));
             containerRegistry.RegisterForNavigation<CalendarEventPage, CalendarEventViewModel>(nameof(CalendarEventViewModel));
+            containerRegistry.RegisterForNavigation<CalendarPastEventPage, CalendarPastEventViewModel>(nameof(CalendarPastEventViewModel));
+            containerRegistry.RegisterForNavigation<CalendarEventAttachmentsPage, CalendarEventAttachmentsViewModel>(nameof(CalendarEventAttachmentsViewModel));
+            containerRegistry.RegisterForNavigation<AvailableCalendarsPage, AvailableCalendarsViewModel>(nameof(AvailableCalendarsViewModel));
+            containerRegistry.RegisterForNavigation<AgendasPage, AgendasViewModel>(nameof(AgendasViewModel));
+            containerRegistry.RegisterForNavigation<DairyFolderPage, DairyFolderViewModel>(nameof(DairyFolderViewModel));
+            containerRegistry.RegisterForNavigation<DairyDetailPage, DairyDetailViewModel>(nameof(DairyDetailViewModel));
             containerRegistry.RegisterForNavigation<SharedCardOrNoteDetailPage, SharedCardOrNoteDetailViewModel>(nameof(SharedCardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<SingleFlashcardDetailSearchPage, SingleFlashcardDetailSearchViewModel>(nameof(SingleFlashcardDetailSearchViewModel));
             containerRegistry.RegisterForNavigation<FlashcardQuizResultPage, FlashcardQuizResultViewModel>(nameof(FlashcardQuizResultViewModel));
@@ -39,12 +48,14 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<CreateBackupEmailPage, CreateBackupEmailViewModel>(nameof(CreateBackupEmailViewModel));
             containerRegistry.RegisterForNavigation<EmailSettingsPage, EmailSettingsViewModel>(nameof(EmailSettingsViewModel));
             containerRegistry.RegisterForNavigation<ProfileCompletedPage, ProfileCompletedViewModel>(nameof(ProfileCompletedViewModel));
+            containerRegistry.RegisterForNavigation<CardOrNoteFolderDetailPage, CardOrNoteFolderDetailViewModel>(nameof(CardOrNoteFolderDetailViewModel));
             containerRegistry.RegisterForNavigation<FlashcardFolderDetailPage, FlashcardFolderDetailViewModel>(nameof(FlashcardFolderDetailViewModel));
             containerRegistry.RegisterForNavigation<FlashcardDeckPage, FlashcardDeckViewModel>(nameof(FlashcardDeckViewModel));
             containerRegistry.RegisterForNavigation<FlashCardStudySessionPage, FlashCardStudySessionViewModel>(nameof(FlashCardStudySessionViewModel));
             containerRegistry.RegisterForNavigation<FlashcardQuizPage, FlashcardQuizViewModel>(nameof(FlashcardQuizViewModel));
             containerRegistry.RegisterForNavigation<FlashCardProgressChartPage, FlashCardProgressChartViewModel>(nameof(FlashCardProgressChartViewModel));
-            containerRegistry.RegisterForNavigation<CardOrNoteFolderDetailPage, CardOrNoteFolderDetailViewModel>(nameof(CardOrNoteFolderDetailViewModel));
+            containerRegistry.RegisterForNavigation<SingleFlashcardDetailPage, SingleFlashcardDetailViewModel>(nameof(SingleFlashcardDetailViewModel));
+            containerRegistry.RegisterForNavigation<SharedFlashcardDeckPage, SharedFlashcardDeckViewModel>(nameof(SharedFlashcardDeckViewModel));
             containerRegistry.RegisterForNavigation<SubFolderPage, SubFolderViewModel>(nameof(SubFolderViewModel));
             containerRegistry.RegisterForNavigation<TrashPage, TrashViewModel>(nameof(TrashViewModel));
             containerRegistry.RegisterForNavigation<SharedFolderPage, SharedFolderViewModel>(nameof(SharedFolderViewModel));
