@@ -69,7 +69,7 @@ namespace Meldaza.Tests.Calendar
         [Fact]
         public void An_event_is_created_edited_and_deleted_with_its_reminder()
         {
-            using var app = new SignedInApp(_server, "eve@example.org");
+            using var app = new SignedInApp(_server, "dentist@example.org");
             var day = DateTime.Today.AddDays(2);
             var scheduler = OpenDay(app, day);
             app.Run(scheduler.CellTappedCommand, new CellTappedEventArgs(null, day.AddHours(10)));
@@ -118,7 +118,7 @@ namespace Meldaza.Tests.Calendar
         [Fact]
         public void A_past_event_opens_its_page_the_device_calendar_shows_and_the_agenda_switches()
         {
-            using var app = new SignedInApp(_server, "pat@example.org");
+            using var app = new SignedInApp(_server, "lecture@example.org");
             Diary(DateTime.Today);
             var day = DateTime.Today.AddDays(-1);
             var scheduler = OpenDay(app, day);
@@ -163,7 +163,7 @@ namespace Meldaza.Tests.Calendar
         [Fact]
         public void Diary_pages_are_browsed_by_month_reminded_and_deleted()
         {
-            using var app = new SignedInApp(_server, "dia@example.org");
+            using var app = new SignedInApp(_server, "diary@example.org");
             Diary(new DateTime(2026, 12, 10), new DateTime(2026, 12, 14));
             // The main page lists them when it is back on screen
             app.Run(app.Vm<MainViewModel>().UserProfileCommand);
