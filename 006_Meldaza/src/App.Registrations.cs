@@ -40,6 +40,8 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<DairyDetailPage, DairyDetailViewModel>(nameof(DairyDetailViewModel));
             containerRegistry.RegisterForNavigation<SharedCardOrNoteDetailPage, SharedCardOrNoteDetailViewModel>(nameof(SharedCardOrNoteDetailViewModel));
             containerRegistry.RegisterForNavigation<SingleFlashcardDetailSearchPage, SingleFlashcardDetailSearchViewModel>(nameof(SingleFlashcardDetailSearchViewModel));
+            containerRegistry.RegisterForNavigation<SearchPage, SearchViewModel>(nameof(SearchViewModel));
+            containerRegistry.RegisterForNavigation<DateSelectionPage, DateSelectionViewModel>(nameof(DateSelectionViewModel));
             containerRegistry.RegisterForNavigation<FlashcardQuizResultPage, FlashcardQuizResultViewModel>(nameof(FlashcardQuizResultViewModel));
             containerRegistry.RegisterForNavigation<ProfilePage, ProfileViewModel>(nameof(ProfileViewModel));
             containerRegistry.RegisterForNavigation<AccountOptionsPage, AccountOptionsViewModel>(nameof(AccountOptionsViewModel));

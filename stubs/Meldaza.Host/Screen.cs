@@ -96,6 +96,8 @@ namespace Meldaza.Host
             if (chain.OfType<NavigationPage>().Any(n => n.Navigation.NavigationStack.Count > 1)) sb.Append("   (back)\n");
             foreach (var tool in chain.SelectMany(p => p.ToolbarItems))
                 Line(sb, 0, tool, "tool [" + (string.IsNullOrEmpty(tool.Text) ? Describe(tool.IconImageSource) : tool.Text) + "]");
+            // What the page puts in the navigation bar (a search field) comes first, as on screen.
+            if (NavigationPage.GetTitleView(page) is View titleView) Walk(titleView, 0, sb);
             Walk(page, 0, sb);
             return sb.ToString();
         }

@@ -416,4 +416,30 @@ namespace Meldaza
             Content = layout;
         }
     }
+
+    /// <summary>
+    /// A row of the search page (a SearchRowViewModel): its title over its detail; a tap runs the
+    /// row's TapCommand.
+    /// </summary>
+    public class SearchItemTemplate : ContentView
+    {
+        public SearchItemTemplate()
+        {
+            var title = new Label();
+            title.SetBinding(Label.TextProperty, nameof(SearchRowViewModel.Title));
+            var detail = new Label { FontSize = 12 };
+            detail.SetBinding(Label.TextProperty, nameof(SearchRowViewModel.Detail));
+            Content = new StackLayout { Padding = new Thickness(20, 10), Children = { title, detail } };
+            var tap = new TapGestureRecognizer();
+            tap.SetBinding(TapGestureRecognizer.CommandProperty, nameof(SearchRowViewModel.TapCommand));
+            GestureRecognizers.Add(tap);
+        }
+    }
+
+    /// <summary>
+    /// A recent query of the search page, shown and tapped as a result row is.
+    /// </summary>
+    public class RecentQueryItemTemplate : SearchItemTemplate
+    {
+    }
 }
