@@ -86,6 +86,13 @@ namespace Meldaza.Tests.App
             _repl.Settle();
         }
 
+        /// <summary>A device event as the host's line gives it (`scan FOLDER`, `link URL`).</summary>
+        public void Event(string name, string argument)
+        {
+            _repl.DeviceEvents[name](argument);
+            _repl.Settle();
+        }
+
         /// <summary>The device's back button.</summary>
         public void Back()
         {
