@@ -56,6 +56,8 @@ namespace Meldaza
             containerRegistry.RegisterForNavigation<FlashCardStudySessionPage, FlashCardStudySessionViewModel>(nameof(FlashCardStudySessionViewModel));
             containerRegistry.RegisterForNavigation<FlashcardQuizPage, FlashcardQuizViewModel>(nameof(FlashcardQuizViewModel));
             containerRegistry.RegisterForNavigation<FlashCardProgressChartPage, FlashCardProgressChartViewModel>(nameof(FlashCardProgressChartViewModel));
+            containerRegistry.RegisterForNavigation<SingleFlashcardDetailPage, SingleFlashcardDetailViewModel>(nameof(SingleFlashcardDetailViewModel));
+            containerRegistry.RegisterForNavigation<SharedFlashcardDeckPage, SharedFlashcardDeckViewModel>(nameof(SharedFlashcardDeckViewModel));
             containerRegistry.RegisterForNavigation<SubFolderPage, SubFolderViewModel>(nameof(SubFolderViewModel));
             containerRegistry.RegisterForNavigation<TrashPage, TrashViewModel>(nameof(TrashViewModel));
             containerRegistry.RegisterForNavigation<SharedFolderPage, SharedFolderViewModel>(nameof(SharedFolderViewModel));

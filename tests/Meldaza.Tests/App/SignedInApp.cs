@@ -26,10 +26,12 @@ namespace Meldaza.Tests.App
         private readonly Repl _repl;
         private readonly Screen _screen;
 
-        public SignedInApp(StandIn server, string email)
+        /// <param name="signIn">false: no account made, the app left on its login page.</param>
+        public SignedInApp(StandIn server, string email, bool signIn = true)
         {
             Email = email;
-            CreateAccount(server, email).GetAwaiter().GetResult();
+            if (signIn)
+                CreateAccount(server, email).GetAwaiter().GetResult();
             Environment.SetEnvironmentVariable("HOME", Home);
             Directory.CreateDirectory(Path.Combine(Home, "Documents"));
             var device = Directory.CreateDirectory(Path.Combine(Home, "device")).FullName;
@@ -39,6 +41,8 @@ namespace Meldaza.Tests.App
             _repl = new Repl(HeadlessForms.Loop, _screen);
             new MainActivity(device, _repl, _screen).OnCreate();
             _repl.Settle();
+            if (!signIn)
+                return;
 
             var login = Vm<LoginViewModel>();
             login.Email.Value = email;
@@ -86,8 +90,8 @@ namespace Meldaza.Tests.App
             _repl.Settle();
         }
 
-        /// <summary>A device event as the host's line gives it (`scan FOLDER`, `link URL`).</summary>
-        public void Event(string name, string argument)
+        /// <summary>A device event of the host (scan FOLDER, link URL), as typed at its prompt.</summary>
+        public void Device(string name, string argument)
         {
             _repl.DeviceEvents[name](argument);
             _repl.Settle();
@@ -110,10 +114,18 @@ namespace Meldaza.Tests.App
 
         public void CloseAllPopups()
         {
+            // The back button first, as a user closes them (the page that opened one then knows it
+            // is closed); what back leaves open is taken off.
             while (PopupNavigation.Instance.PopupStack.Count > 0)
             {
-                PopupNavigation.Instance.RemovePageAsync(PopupNavigation.Instance.PopupStack.Last());
+                var count = PopupNavigation.Instance.PopupStack.Count;
+                _screen.Back();
                 _repl.Settle();
+                if (PopupNavigation.Instance.PopupStack.Count >= count)
+                {
+                    PopupNavigation.Instance.RemovePageAsync(PopupNavigation.Instance.PopupStack.Last());
+                    _repl.Settle();
+                }
             }
         }
 

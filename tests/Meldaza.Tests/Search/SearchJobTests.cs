@@ -38,7 +38,7 @@ namespace Meldaza.Tests.Search
             using var app = new SignedInApp(_server, "search@example.org");
             app.Run(app.Vm<MainViewModel>().ScanCommand);
             app.Back();
-            app.Event("scan", ScannedNote());
+            app.Device("scan", ScannedNote());
             app.CloseAllPopups();
             app.Run(app.Vm<MainViewModel>().SearchTappedCommand);
             var search = app.Vm<SearchViewModel>();
