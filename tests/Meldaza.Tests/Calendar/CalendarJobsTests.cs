@@ -118,7 +118,6 @@ namespace Meldaza.Tests.Calendar
         [Fact]
         public void A_past_event_opens_its_page_the_device_calendar_shows_and_the_agenda_switches()
         {
-            using var app = new SignedInApp(_server, "paul@example.org");
             using var app = new SignedInApp(_server, "lecture@example.org");
             Diary(DateTime.Today);
             var day = DateTime.Today.AddDays(-1);
