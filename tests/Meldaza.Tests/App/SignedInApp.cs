@@ -1,4 +1,5 @@
 using System.Net.Http.Json;
+using System.Text.RegularExpressions;
 using System.Windows.Input;
 using Meldaza.Host;
 using Meldaza.Host.Platform;
@@ -47,7 +48,7 @@ namespace Meldaza.Tests.App
             CloseAllPopups();
         }
 
-        private static async Task CreateAccount(StandIn server, string email)
+        public static async Task CreateAccount(StandIn server, string email)
         {
             var url = Environment.GetEnvironmentVariable("MELDAZA_SERVER_URL");
             using var http = new HttpClient();
@@ -79,6 +80,36 @@ namespace Meldaza.Tests.App
         public T Popup<T>() => (T)PopupNavigation.Instance.PopupStack.Last().BindingContext;
 
         public void Settle() => _repl.Settle();
+
+        public string Print() => _screen.Print();
+
+        /// <summary>Taps the first (or last) line shown that holds the text, by its number.</summary>
+        public void Tap(string text, bool last = false)
+        {
+            _screen.Tap(Number(text, last));
+            _repl.Settle();
+        }
+
+        public void Type(string text, string typed)
+        {
+            _screen.Type(Number(text, false), typed);
+            _repl.Settle();
+        }
+
+        private int Number(string text, bool last)
+        {
+            var lines = Print().Split('\n').Where(l => l.Contains(text) && Regex.IsMatch(l, @"^\s*\d+ "));
+            var line = last ? lines.LastOrDefault() : lines.FirstOrDefault();
+            Assert.True(line != null, "not on the screen: " + text + "\n" + Print());
+            return int.Parse(line.Trim().Split(' ')[0]);
+        }
+
+        /// <summary>A device event as the host's command of that name sends it (`scan FOLDER`, `link URL`).</summary>
+        public void Event(string name, string argument)
+        {
+            _repl.DeviceEvents[name](argument);
+            _repl.Settle();
+        }
 
         public void Run(ICommand command, object parameter = null)
         {
