@@ -36,6 +36,20 @@ namespace Meldaza.Tests.Calendar
             return app.Vm<CalendarSchedulerViewModel>();
         }
 
+        /// <summary>What a screen or the store shows once the work a command started has ended (the UI settles before it does).</summary>
+        private static T Eventually<T>(SignedInApp app, Func<T> read, Func<T, bool> done)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(30);
+            var value = read();
+            while (!done(value) && DateTime.UtcNow < deadline)
+            {
+                Thread.Sleep(100);
+                app.Settle();
+                value = read();
+            }
+            return value;
+        }
+
         /// <summary>Taps the button of the popup on top.</summary>
         private static void TapPopupButton(SignedInApp app, string text)
         {
@@ -85,12 +99,12 @@ namespace Meldaza.Tests.Calendar
             app.Run(form.SaveCommand);
 
             Assert.Same(scheduler, app.Vm<CalendarSchedulerViewModel>());
-            var appointment = Assert.Single(scheduler.Events);
+            var appointment = Assert.Single(Eventually(app, () => scheduler.Events, e => e.Count == 1 && e[0].Id != null));
             var events = Service<ISharedCalendarEventService>();
             var saved = events.GetCalendarEvent(appointment.Id, CalendarType.NoteEvent).GetAwaiter().GetResult();
             Assert.Equal(("Dentist", form.Colors[3].ColorValue, true), (saved.Title, saved.ColorValue, saved.IsRecurrentEvent));
             Assert.Equal(day.AddDays(14), saved.EndDate.LocalDateTime.Date);
-            var reminder = Service<ILocalNotificationService>().FindByAlertId(saved.Id);
+            var reminder = Eventually(app, () => Service<ILocalNotificationService>().FindByAlertId(saved.Id), r => r != null);
             Assert.Equal(day.AddHours(10).AddMinutes(-10), reminder.AlarmDate.LocalDateTime);
 
             app.Run(scheduler.CellTappedCommand, new CellTappedEventArgs(appointment, appointment.StartTime));
@@ -100,14 +114,14 @@ namespace Meldaza.Tests.Calendar
             form.EventTitle = "Dentist visit";
             app.Run(form.SaveCommand);
             app.Answer(true);
-            Assert.Equal("Dentist visit", events.GetCalendarEvent(saved.Id, CalendarType.NoteEvent).GetAwaiter().GetResult().Title);
+            Assert.Equal("Dentist visit", Eventually(app, () => events.GetCalendarEvent(saved.Id, CalendarType.NoteEvent).GetAwaiter().GetResult().Title, t => t == "Dentist visit"));
 
             app.Run(scheduler.CellTappedCommand, new CellTappedEventArgs(appointment, appointment.StartTime));
             app.Run(app.Vm<CalendarEventViewModel>().DeleteCommand);
             app.Answer(true);
-            Assert.Null(events.GetCalendarEvent(saved.Id, CalendarType.NoteEvent).GetAwaiter().GetResult());
-            Assert.Empty(scheduler.Events);
-            Assert.Null(Service<ILocalNotificationService>().FindByAlertId(saved.Id));
+            Assert.Null(Eventually(app, () => events.GetCalendarEvent(saved.Id, CalendarType.NoteEvent).GetAwaiter().GetResult(), e => e == null));
+            Assert.Empty(Eventually(app, () => scheduler.Events, e => e.Count == 0));
+            Assert.Null(Eventually(app, () => Service<ILocalNotificationService>().FindByAlertId(saved.Id), r => r == null));
         }
 
         /// <summary>
@@ -126,7 +140,7 @@ namespace Meldaza.Tests.Calendar
             app.Vm<CalendarEventViewModel>().EventTitle = "Lecture";
             app.Run(app.Vm<CalendarEventViewModel>().SaveCommand);
 
-            var lecture = Assert.Single(scheduler.Events);
+            var lecture = Assert.Single(Eventually(app, () => scheduler.Events, e => e.Count == 1 && e[0].Id != null));
             app.Run(scheduler.CellTappedCommand, new CellTappedEventArgs(lecture, lecture.StartTime));
             var past = app.Vm<CalendarPastEventViewModel>();
             Assert.Equal("Lecture", past.EventTitle);
@@ -145,7 +159,7 @@ namespace Meldaza.Tests.Calendar
             app.Back();
             app.Back();
             scheduler = OpenDay(app, DateTime.Today.AddDays(1));
-            var meeting = Assert.Single(scheduler.Events);
+            var meeting = Assert.Single(Eventually(app, () => scheduler.Events, e => e.Count == 1));
             Assert.Equal((CalendarType.EventExternal, "Team meeting"), (meeting.Type, meeting.Subject));
             app.Back();
 
@@ -186,7 +200,7 @@ namespace Meldaza.Tests.Calendar
             app.Run(app.Popup<ReminderPopupViewModel>().OkCommand);
             app.Answer(true);
             var reminders = Service<ISharedReminderService>();
-            Assert.Equal(at, reminders.GetCalendarPageReminder(pages.CurrentItem.Id).GetAwaiter().GetResult().Value.LocalDateTime);
+            Assert.Equal(at, Eventually(app, () => reminders.GetCalendarPageReminder(pages.CurrentItem.Id).GetAwaiter().GetResult(), r => r != null).Value.LocalDateTime);
 
             var deleted = pages.CurrentItem;
             app.Run(pages.ThreeDotsCommand);
