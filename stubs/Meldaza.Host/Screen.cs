@@ -188,8 +188,20 @@ namespace Meldaza.Host
                     // the current one is removed.
                     if (items is CarouselView shown && source.Count > 0 && (shown.CurrentItem == null || !source.Contains(shown.CurrentItem)))
                         shown.CurrentItem = source.ElementAtOrDefault(Math.Min(shown.Position, source.Count - 1));
-                    foreach (var item in source)
+                    foreach (var entry in source)
                     {
+                        // A grouped list shows each group's header, then the group's own items.
+                        if (items is GroupableItemsView { IsGrouped: true } grouped && entry is System.Collections.IEnumerable group)
+                        {
+                            if (grouped.GroupHeaderTemplate != null) Walk(ItemView(items, (group, "header"), grouped.GroupHeaderTemplate, group), depth + 1, sb);
+                            foreach (var groupItem in group)
+                            {
+                                Line(sb, depth + 1, null, "item");
+                                Walk(ItemView(items, groupItem), depth + 2, sb);
+                            }
+                            continue;
+                        }
+                        var item = entry;
                         var view = ItemView(items, item);
                         // A carousel shows one item at a time; tapping another swipes to it.
                         if (items is CarouselView carousel && !Equals(carousel.CurrentItem ?? source.ElementAtOrDefault(carousel.Position), item))
@@ -219,17 +231,18 @@ namespace Meldaza.Host
         private sealed record Outside(PopupPage Popup);
 
         /// <summary>The item drawn through the view's own template (or its text when there is none).</summary>
-        private View ItemView(ItemsView items, object item)
+        private View ItemView(ItemsView items, object item) => ItemView(items, item, items.ItemTemplate, item);
+
+        private View ItemView(ItemsView items, object key, DataTemplate template, object item)
         {
             var views = _itemViews.GetOrCreateValue(items);
-            if (views.TryGetValue(item, out var view)) return view;
-            var template = items.ItemTemplate;
+            if (views.TryGetValue(key, out var view)) return view;
             if (template is DataTemplateSelector selector) template = selector.SelectTemplate(item, items);
             var content = template?.CreateContent();
             view = content as View ?? (content as ViewCell)?.View ?? new Label { Text = item?.ToString() };
             view.BindingContext = item;
             view.Parent = items;
-            views[item] = view;
+            views[key] = view;
             return view;
         }
 
@@ -313,6 +326,22 @@ namespace Meldaza.Host
         }
 
         /// <summary>The back key, as the activity's: the top popup first, else modal pages, else the main page's own back.</summary>
+        /// <summary>A finger held on one element and dropped on another: the drag gesture nearest the first, the drop gesture nearest the second.</summary>
+        public void Drag(int from, int to)
+        {
+            T Nearest<T>(int n, out View view) where T : GestureRecognizer
+            {
+                for (var e = Target(n) as Element; e != null; e = e.Parent)
+                    if (e is View v && v.GestureRecognizers.OfType<T>().FirstOrDefault() is T found) { view = v; return found; }
+                throw new ArgumentException($"element {n} takes no " + typeof(T).Name);
+            }
+            var drag = Nearest<DragGestureRecognizer>(from, out var source);
+            var drop = Nearest<DropGestureRecognizer>(to, out _);
+            var data = drag.SendDragStarting(source).Data;
+            drop.SendDragOver(new DragEventArgs(data));
+            drop.SendDrop(new DropEventArgs(data.View));
+        }
+
         public void Back() => Popup.SendBackPressed(PageBack);
 
         private static void PageBack()

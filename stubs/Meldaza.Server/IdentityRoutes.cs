@@ -495,10 +495,11 @@ namespace Meldaza.Server
                     int count = 0;
                     foreach (var id in (dto.ListOfContactId ?? new List<string>()).Distinct().Where(user.Contacts.ContainsKey).Where(id => User(state, id) != null))
                     {
+                        // A top one (no parent): the app lists the shared documents that have none.
                         var document = store.AddRow(id, "SharingDocument", new JsonObject
                         {
                             ["jsonItem"] = "[" + json + "]", ["hashItem"] = Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(json))),
-                            ["tableType"] = zipType, ["parentId"] = dto.ItemId, ["blobImageId"] = dto.ZipId, ["contactId"] = user.Id,
+                            ["tableType"] = zipType, ["blobImageId"] = dto.ZipId, ["contactId"] = user.Id,
                         });
                         store.AddRow(id, "Notification", new JsonObject
                         {

@@ -45,8 +45,8 @@ namespace Meldaza
 
     /// <summary>
     /// A page of the note or card being edited: its image; a tap runs ItemTappedCommand with the
-    /// page when the pages can be selected. Dragging pages to reorder them is a gesture of the
-    /// phone's screen: its commands are held for the platform.
+    /// page when the pages can be selected. With CanDragAndDrop, dragging a page onto another runs
+    /// the drag and drop commands (Forms' drag and drop gestures).
     /// </summary>
     public class EditCardOrNoteItemTemplate : ContentView
     {
@@ -79,7 +79,30 @@ namespace Meldaza
             });
         }
 
-        public bool CanDragAndDrop { get; set; }
+        private bool _canDragAndDrop;
+        public bool CanDragAndDrop
+        {
+            get => _canDragAndDrop;
+            set
+            {
+                if (value && !_canDragAndDrop)
+                {
+                    var drag = new DragGestureRecognizer();
+                    drag.SetBinding(DragGestureRecognizer.DragStartingCommandProperty, new Binding(nameof(DragStartingCommand), source: this));
+                    drag.SetBinding(DragGestureRecognizer.DragStartingCommandParameterProperty, new Binding(nameof(DragStartingCommandParameter), source: this));
+                    var drop = new DropGestureRecognizer();
+                    drop.SetBinding(DropGestureRecognizer.DragOverCommandProperty, new Binding(nameof(DragOverCommand), source: this));
+                    drop.SetBinding(DropGestureRecognizer.DragOverCommandParameterProperty, new Binding(nameof(DragOverCommandParameter), source: this));
+                    drop.SetBinding(DropGestureRecognizer.DragLeaveCommandProperty, new Binding(nameof(DragLeaveCommand), source: this));
+                    drop.SetBinding(DropGestureRecognizer.DragLeaveCommandParameterProperty, new Binding(nameof(DragLeaveCommandParameter), source: this));
+                    drop.SetBinding(DropGestureRecognizer.DropCommandProperty, new Binding(nameof(DropCommand), source: this));
+                    drop.SetBinding(DropGestureRecognizer.DropCommandParameterProperty, new Binding(nameof(DropCommandParameter), source: this));
+                    GestureRecognizers.Add(drag);
+                    GestureRecognizers.Add(drop);
+                }
+                _canDragAndDrop = value;
+            }
+        }
         public bool IsSelectable { get => (bool)GetValue(IsSelectableProperty); set => SetValue(IsSelectableProperty, value); }
         public ICommand ItemTappedCommand { get => (ICommand)GetValue(ItemTappedCommandProperty); set => SetValue(ItemTappedCommandProperty, value); }
         public ICommand DragStartingCommand { get => (ICommand)GetValue(DragStartingCommandProperty); set => SetValue(DragStartingCommandProperty, value); }
