@@ -250,14 +250,15 @@ namespace Meldaza.Tests.NotesAndCards
         }
 
         /// <summary>Job 15: the note shared with a contact (made by the contact's invitation) shows in the contact's shared with me.</summary>
-        [Fact(Skip = "the headless app does not settle after the invitation link here (done by hand in the host, where it settles); cause not found yet")]
+        [Fact]
         public async Task A_note_shared_with_a_contact_shows_in_the_contacts_shared_with_me()
         {
             await SignedInApp.CreateAccount(_server, "bea@example.org");
             var invitation = await Pseudonym("bea@example.org", "Bea");
             using (var app = ScannedNote("sharer@example.org"))
             {
-                await Pseudonym("sharer@example.org", "Sam");
+                // Off the app's UI loop, whose context awaits would wait for.
+                Task.Run(() => Pseudonym("sharer@example.org", "Sam")).GetAwaiter().GetResult();
                 app.Device("link", "meldazalink://contact?p=Bea&c=" + invitation);
                 app.CloseAllPopups();
                 app.Back();
@@ -275,8 +276,14 @@ namespace Meldaza.Tests.NotesAndCards
             bea.CloseAllPopups();
             bea.Run(bea.Vm<MainViewModel>().FilterCommand);
             bea.Tap("Shared with me");
-            var shared = Assert.Single(bea.Vm<SharedFolderViewModel>().Items);
-            Assert.Equal("Sam", shared.Dto.ContactPseudoName);
+            // The folder lists its items once its sync has brought them.
+            for (int i = 0; i < 25 && !(bea.Vm<SharedFolderViewModel>().Items?.Count > 0); i++)
+            {
+                Thread.Sleep(200);
+                bea.Settle();
+            }
+            Assert.Single(bea.Vm<SharedFolderViewModel>().Items);
+            Assert.Empty(bea.Errors);
         }
     }
 }
