@@ -64,11 +64,13 @@ namespace main_shared.Services
         }
 
         /// <summary>
-        /// The server profile is read in the background; the result only tells it was started.
+        /// The server profile is read without being waited for; the result only tells it was
+        /// started. It runs on the caller's loop, not the thread pool: the settings it writes share
+        /// the app's one database context with the screens.
         /// </summary>
         public bool GetProfileOptionsAndUpdateOneSignal()
         {
-            Task.Run(async () =>
+            new Func<Task>(async () =>
             {
                 try
                 {
@@ -84,7 +86,7 @@ namespace main_shared.Services
                 catch (Exception)
                 {
                 }
-            });
+            })();
             return true;
         }
 
