@@ -88,9 +88,9 @@ namespace Meldaza.ViewModels
         {
             var deck = parameters.GetValue<SharedItemDTO>(DeckParameterName);
 
-            // Shared diary items use the zip synchronization, and everything else is synchronized
-            // as a flashcard deck by Id.
-            if (deck.SharedType == SharedItemType.DairySharedWith)
+            // Shared diary items and decks shared from the app (a zip) use the zip synchronization,
+            // and everything else is synchronized as a flashcard deck by Id.
+            if (deck.SharedType == SharedItemType.DairySharedWith || deck.SharedType == SharedItemType.FlashCardFolderZip)
             {
                 return SynchronisationService.SynchronisationZipSharedWithMePagesViewAsync(deck, cancellationToken);
             }

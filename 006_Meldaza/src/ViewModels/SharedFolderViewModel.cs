@@ -82,7 +82,7 @@ namespace Meldaza.ViewModels
                 await NavigationService.NavigateAsync(nameof(SharedCardOrNoteDetailViewModel), parameters);
             }
             else if (item.SharedType == SharedItemType.FlashcardDeck ||
-                            item.SharedType == SharedItemType.MyLernyDeck)
+                            item.SharedType == SharedItemType.MyLernyDeck || item.SharedType == SharedItemType.FlashCardFolderZip)
             {
                 var parameters = new NavigationParameters { { "Deck", item.Dto } };
                 await NavigationService.NavigateAsync(nameof(SharedFlashcardDeckViewModel), parameters);

@@ -104,6 +104,35 @@ namespace Meldaza.Tests.FlashCards
             Assert.Empty(app.Errors);
         }
 
+        [Fact]
+        public void An_interrupted_study_session_resumes_with_the_cards_not_answered_yet()
+        {
+            using var app = new SignedInApp(_server, "flick@example.org");
+            ScanCards(app, 3);
+            var deck = OpenDeck(app);
+            app.Run(deck.StudySessionCommand);
+            app.Run(app.Popup<TutorialPopupViewModelBase>().CloseCommand);
+            app.Run(app.Vm<FlashCardStudySessionViewModel>().NewSessionCommand);
+            var quiz = app.Vm<FlashcardQuizViewModel>();
+            Assert.Equal(3, quiz.Files.Count);
+            var answered = quiz.Files[0].Id;
+            app.Run(quiz.OkCommand, quiz.Files[0]);
+            app.Answer(false);
+
+            // Closed after one card: the popup tells 1/3 reviewed; Resume leaves the session open.
+            app.Run(quiz.CloseCommand);
+            Assert.Contains("1/3", app.Print());
+            app.Tap("button [Resume]");
+            Assert.Same(deck, app.Vm<FlashcardDeckViewModel>());
+
+            app.Run(deck.StudySessionCommand);
+            app.Run(app.Vm<FlashCardStudySessionViewModel>().NewSessionCommand);
+            quiz = app.Vm<FlashcardQuizViewModel>();
+            Assert.Equal(2, quiz.Files.Count);
+            Assert.DoesNotContain(quiz.Files, f => f.Id == answered);
+            Assert.Empty(app.Errors);
+        }
+
         /// <summary>Taps the option of the options sheet on top with this title.</summary>
         private static void Pick(SignedInApp app, string title)
         {
