@@ -184,9 +184,9 @@ namespace Meldaza.Host
                 case ItemsView items:
                     var source = items.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
                     Line(sb, depth, null, $"{(items is CarouselView ? "carousel" : "list")} ({source.Count} items)");
-                    // The platform's carousel makes the item it shows (at its position) the current one, first and when
-                    // the current one is removed.
-                    if (items is CarouselView shown && source.Count > 0 && (shown.CurrentItem == null || !source.Contains(shown.CurrentItem)))
+                    // The platform's carousel makes the item it shows (at its position) the current one, first, when
+                    // the current one is removed and when the position is moved.
+                    if (items is CarouselView shown && source.Count > 0 && source.IndexOf(shown.CurrentItem) != Math.Min(shown.Position, source.Count - 1))
                         shown.CurrentItem = source.ElementAtOrDefault(Math.Min(shown.Position, source.Count - 1));
                     foreach (var item in source)
                     {
@@ -290,7 +290,7 @@ namespace Meldaza.Host
                 case SelectableItemsView sel when sel.SelectionMode == SelectionMode.Multiple:
                     if (!sel.SelectedItems.Remove(item)) sel.SelectedItems.Add(item);
                     break;
-                case CarouselView carousel: carousel.CurrentItem = item; break;
+                case CarouselView carousel: carousel.Position = carousel.ItemsSource.Cast<object>().ToList().IndexOf(item); carousel.CurrentItem = item; break;
                 default: Console.WriteLine("[finger] the list takes no selection"); break;
             }
         }
