@@ -125,6 +125,9 @@ namespace Meldaza.Host
 
         private static bool Tappable(View v) => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
+        // The position each carousel had when last shown.
+        private static readonly ConditionalWeakTable<CarouselView, StrongBox<int>> _positions = new ConditionalWeakTable<CarouselView, StrongBox<int>>();
+
         private void Walk(Element e, int depth, StringBuilder sb)
         {
             if (e is VisualElement ve && !ve.IsVisible) return;
@@ -185,9 +188,11 @@ namespace Meldaza.Host
                     var source = items.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
                     Line(sb, depth, null, $"{(items is CarouselView ? "carousel" : "list")} ({source.Count} items)");
                     // The platform's carousel makes the item it shows (at its position) the current one, first, when
-                    // the current one is removed and when the position is moved.
-                    if (items is CarouselView shown && source.Count > 0 && source.IndexOf(shown.CurrentItem) != Math.Min(shown.Position, source.Count - 1))
+                    // the current one is removed and when the app moves the position.
+                    if (items is CarouselView shown && source.Count > 0 && (shown.CurrentItem == null || !source.Contains(shown.CurrentItem)
+                        || _positions.TryGetValue(shown, out var last) && last.Value != shown.Position))
                         shown.CurrentItem = source.ElementAtOrDefault(Math.Min(shown.Position, source.Count - 1));
+                    if (items is CarouselView moved) _positions.AddOrUpdate(moved, new StrongBox<int>(moved.Position));
                     foreach (var item in source)
                     {
                         var view = ItemView(items, item);
@@ -290,7 +295,7 @@ namespace Meldaza.Host
                 case SelectableItemsView sel when sel.SelectionMode == SelectionMode.Multiple:
                     if (!sel.SelectedItems.Remove(item)) sel.SelectedItems.Add(item);
                     break;
-                case CarouselView carousel: carousel.Position = carousel.ItemsSource.Cast<object>().ToList().IndexOf(item); carousel.CurrentItem = item; break;
+                case CarouselView carousel: carousel.CurrentItem = item; break;
                 default: Console.WriteLine("[finger] the list takes no selection"); break;
             }
         }
