@@ -68,7 +68,9 @@ namespace main_shared.Services
         /// </summary>
         public bool GetProfileOptionsAndUpdateOneSignal()
         {
-            Task.Run(async () =>
+            // Not awaited, but the settings are written on the caller's thread: the store's
+            // context is shared and the main page writes its own settings meanwhile.
+            new Func<Task>(async () =>
             {
                 try
                 {
@@ -84,7 +86,7 @@ namespace main_shared.Services
                 catch (Exception)
                 {
                 }
-            });
+            })();
             return true;
         }
 

@@ -59,7 +59,6 @@ namespace Meldaza.ViewModels
                 // The page's AlertId (which HasReminder reads) is set in the store: the pages are read again.
                 await ReloadPages();
                 HasReminder = true;
-                AnalyticService.TrackReminderAdd(CurrentCardOrNote.IsNote ? "Notes" : "Index Cards");
             }
         }
 
@@ -157,10 +156,11 @@ namespace Meldaza.ViewModels
         /// </summary>
         private async Task SetReminder(TItem item)
         {
+            // The reminder service tracks a reminder added (not one moved).
             var date = await ReminderPopupPage.Show(PopupNavigationService);
-            if (date != null && await ReminderService.SetMemoPageReminder(GetItemId(item), date.Value))
+            if (date != null)
             {
-                AnalyticService.TrackReminderAdd("Memos");
+                await ReminderService.SetMemoPageReminder(GetItemId(item), date.Value);
             }
         }
     }

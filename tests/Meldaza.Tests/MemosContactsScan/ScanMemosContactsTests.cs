@@ -34,7 +34,7 @@ namespace Meldaza.Tests.MemosContactsScan
         /// the memo reach the data store and the main page lists them, the scan is told in a toast
         /// and listed in the notification centre.
         /// </summary>
-        [Fact(Skip = "after sign-in on the shared SignedInApp the main page lists no home items (list 0 items, even with the scan registered), cause not found yet; the contact test also meets UNIQUE Settings.KeyId (OneSignalLastDate) in MainViewModel.OnInitializeAsync and hangs after the invitation share")]
+        [Fact]
         public void A_scanned_session_is_listed_on_the_main_page_and_in_the_notification_centre()
         {
             using var app = new SignedInApp(_server, "scan@example.org");
@@ -60,7 +60,7 @@ namespace Meldaza.Tests.MemosContactsScan
         /// Job 22: the memos from the main page, one memo opened, a reminder set from its menu (the
         /// local notification armed), then deleted after the confirmation: the list is empty.
         /// </summary>
-        [Fact(Skip = "after sign-in on the shared SignedInApp the main page lists no home items (list 0 items, even with the scan registered), cause not found yet; the contact test also meets UNIQUE Settings.KeyId (OneSignalLastDate) in MainViewModel.OnInitializeAsync and hangs after the invitation share")]
+        [Fact]
         public void A_memo_is_opened_given_a_reminder_and_deleted()
         {
             using var app = new SignedInApp(_server, "memo@example.org");
@@ -77,7 +77,7 @@ namespace Meldaza.Tests.MemosContactsScan
             app.Tap("tool [⋮]");
             app.Tap("Memo Page");
             app.Tap("button [OK]");
-            Assert.Single(System.IO.File.ReadAllLines(System.IO.Path.Combine(app.Home, "device", "services.log")), l => l.Contains("Reminder"));
+            Assert.Single(System.IO.File.ReadAllLines(System.IO.Path.Combine(app.Home, "device", "services.log")), l => l.Contains("reminder_add"));
 
             app.Tap("tool [⋮]");
             app.Tap("button [Delete memo]");
@@ -92,7 +92,7 @@ namespace Meldaza.Tests.MemosContactsScan
         /// Job 28: the second account's invitation link opened (`link`): the contact is added on
         /// both sides and the contacts page lists it; renamed, then deleted from its options.
         /// </summary>
-        [Fact(Skip = "after sign-in on the shared SignedInApp the main page lists no home items (list 0 items, even with the scan registered), cause not found yet; the contact test also meets UNIQUE Settings.KeyId (OneSignalLastDate) in MainViewModel.OnInitializeAsync and hangs after the invitation share")]
+        [Fact]
         public async Task An_invitation_link_adds_the_contact_who_is_renamed_and_deleted()
         {
             await SignedInApp.CreateAccount(_server, "inviter@example.org");
@@ -117,7 +117,8 @@ namespace Meldaza.Tests.MemosContactsScan
             contacts = app.Vm<Meldaza.ViewModels.ContactListViewModel>();
             var bob = Assert.Single(contacts.Contacts);
             Assert.Equal("Bob", bob.Name);
-            var inviterContacts = JsonNode.Parse(await http.GetStringAsync("/api/v3/contact/list"));
+            // The app's UI loop is this thread's context now: the server is asked without awaiting on it.
+            var inviterContacts = JsonNode.Parse(http.GetStringAsync("/api/v3/contact/list").GetAwaiter().GetResult());
             Assert.Contains("Ana", inviterContacts.ToJsonString());
 
             app.Run(bob.OptionsTappedCommand);
