@@ -84,6 +84,13 @@ namespace Meldaza.ViewModels
     {
         public static async Task NavigationToDocument(INavigationService navigationService, HomeItemType type, string homeItemId)
         {
+            // A shared document's notification carries no item id: the items shared with the user
+            // are in the shared-with-me folder.
+            if (string.IsNullOrEmpty(homeItemId))
+            {
+                await navigationService.NavigateAsync(nameof(SharedFolderViewModel));
+                return;
+            }
             // A memo opens on its own page
             if (type == HomeItemType.MemoPage)
             {

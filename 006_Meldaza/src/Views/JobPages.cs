@@ -164,7 +164,7 @@ namespace Meldaza
         public ContactListPage()
         {
             Title = AppResources.ContactListPageTitle;
-            AddList(nameof(ContactListViewModel.Contacts), () => new ContactListItemTemplate());
+            AddList(nameof(ContactListViewModel.Contacts), () => new ContactListItemTemplate { ShowOptions = true });
             AddButton("+", nameof(ContactListViewModel.AddContactCommand));
         }
     }

@@ -121,13 +121,15 @@ namespace Meldaza.Tests.MemosContactsScan
             var inviterContacts = JsonNode.Parse(http.GetStringAsync("/api/v3/contact/list").GetAwaiter().GetResult());
             Assert.Contains("Ana", inviterContacts.ToJsonString());
 
-            app.Run(bob.OptionsTappedCommand);
+            // The toast off, the row's options button
+            app.CloseAllPopups();
+            app.Tap("\uE941");
             app.Tap("Rename");
             app.Type("entry", "Bobby");
             app.Tap("button [Save]");
             Assert.Equal("Bobby", Assert.Single(app.Vm<Meldaza.ViewModels.ContactListViewModel>().Contacts).Name);
 
-            app.Run(Assert.Single(app.Vm<Meldaza.ViewModels.ContactListViewModel>().Contacts).OptionsTappedCommand);
+            app.Tap("\uE941");
             app.Tap("Delete");
             app.Tap("button [Delete]");
             Assert.Empty(app.Vm<Meldaza.ViewModels.ContactListViewModel>().Contacts);
