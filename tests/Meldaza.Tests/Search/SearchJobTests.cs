@@ -12,25 +12,32 @@ namespace Meldaza.Tests.Search
 
         public SearchJobTests(StandIn server) => _server = server;
 
-        /// <summary>A scanned session as the scanner writes it: a note of one page.</summary>
-        private static string ScannedNote()
+        /// <summary>
+        /// A scanned session as the scanner writes it: two notes of one page, each with the title
+        /// written on the page and the words read of it (the OCR of the title); the second one's
+        /// words are read too badly (mean score under 85) for its title to be kept.
+        /// </summary>
+        private static string ScannedNotes()
         {
             var folder = Directory.CreateTempSubdirectory("meldaza-scan-").FullName;
             File.WriteAllBytes(Path.Combine(folder, "page1.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
-            var page = new JsonObject { ["page"] = new JsonObject { ["paperID"] = 1, ["paperName"] = "Note", ["pageID"] = 1, ["filename"] = "page1.png", ["width"] = 60, ["height"] = 80 } };
-            var document = new JsonObject { ["document"] = new JsonObject
+            JsonObject Word(string word, int score) => new JsonObject { ["ocrWord"] = new JsonObject { ["word"] = word, ["score"] = score, ["line"] = 1 } };
+            JsonObject Document(string title, int score) => new JsonObject { ["document"] = new JsonObject
             {
                 ["appID"] = 1, ["appName"] = "", ["category"] = "", ["color"] = "blue", ["colorID"] = 1,
-                ["actionbox"] = false, ["overwrite"] = false, ["landscape"] = false, ["pages"] = new JsonArray(page),
+                ["actionbox"] = false, ["overwrite"] = false, ["landscape"] = false,
+                ["title"] = title, ["titleID"] = 999, ["ocrTitle"] = new JsonArray(Word(title.Split(' ')[0], score), Word(title.Split(' ')[1], score)),
+                ["pages"] = new JsonArray(new JsonObject { ["page"] = new JsonObject { ["paperID"] = 1, ["paperName"] = "Note", ["pageID"] = 1, ["filename"] = "page1.png", ["width"] = 60, ["height"] = 80 } }),
             } };
-            File.WriteAllText(Path.Combine(folder, "oxfordtags.json"), new JsonObject { ["IDSession"] = 0, ["session"] = new JsonArray(document) }.ToJsonString());
+            File.WriteAllText(Path.Combine(folder, "oxfordtags.json"), new JsonObject { ["IDSession"] = 0, ["session"] = new JsonArray(Document("Photosynthesis lesson", 90), Document("Photosynthesis homework", 60)) }.ToJsonString());
             return folder;
         }
 
         /// <summary>
-        /// Job 23: a note scanned, then the main page's search: its title finds it, a word that is
-        /// nowhere gives the empty result, the query is kept among the recent ones, and the result
-        /// found opens the note.
+        /// Job 23: notes scanned, then the main page's search: a word of the title read on the page
+        /// finds that note (not the one whose title was read too badly), a word that is nowhere
+        /// gives the empty result, the query is kept among the recent ones, and the result found
+        /// opens the note.
         /// </summary>
         [Fact]
         public void A_scanned_note_is_found_by_title_and_opened_and_a_word_nowhere_finds_nothing()
@@ -38,7 +45,7 @@ namespace Meldaza.Tests.Search
             using var app = new SignedInApp(_server, "search@example.org");
             app.Run(app.Vm<MainViewModel>().ScanCommand);
             app.Back();
-            app.Device("scan", ScannedNote());
+            app.Device("scan", ScannedNotes());
             app.CloseAllPopups();
             app.Run(app.Vm<MainViewModel>().SearchTappedCommand);
             var search = app.Vm<SearchViewModel>();
@@ -48,14 +55,24 @@ namespace Meldaza.Tests.Search
             Assert.True(search.ShouldEmptyListBeVisible);
             Assert.Empty(search.Items);
 
-            search.SearchTerm = "Note";
+            search.SearchTerm = "photosynthesis";
             app.Run(search.SearchCommand);
             Assert.True(search.ShouldSearchResultBeVisible);
-            var found = Assert.Single(search.Items);
+            Assert.Single(search.Items);
             Assert.Contains(search.RecentSearchs, query => query.Title == "zebracorn");
 
+            // The day before the scan picked on the date page: nothing; the filter taken off: found
+            app.Run(search.CalendarCommand);
+            var dates = app.Vm<DateSelectionViewModel>();
+            dates.SelectedRange = new Syncfusion.SfCalendar.XForms.SelectionRange(DateTime.Today.AddDays(-1), null);
+            app.Run(dates.ApplyDateCommand);
+            Assert.True(search.AreDatesVisible);
+            Assert.Empty(search.Items);
+            app.Run(search.DeleteDateFilterCommand);
+            var found = Assert.Single(search.Items);
+
             app.Run(found.TapCommand);
-            Assert.Equal("Note", app.Vm<CardOrNoteDetailViewModel>().CurrentCardOrNote.Title);
+            Assert.Equal("Photosynthesis lesson", app.Vm<CardOrNoteDetailViewModel>().CurrentCardOrNote.Title);
             Assert.Empty(app.Errors);
         }
     }
