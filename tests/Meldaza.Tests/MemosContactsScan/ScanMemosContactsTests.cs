@@ -57,8 +57,9 @@ namespace Meldaza.Tests.MemosContactsScan
         }
 
         /// <summary>
-        /// Job 22: the memos from the main page, one memo opened, a reminder set from its menu (the
-        /// local notification armed), then deleted after the confirmation: the list is empty.
+        /// Jobs 22 and 27: the memos from the main page, one memo opened, a reminder set from its
+        /// menu (tracked once), the reminder opened from the notification centre, the memo deleted
+        /// there after the confirmation: the main page lists no memo.
         /// </summary>
         [Fact]
         public void A_memo_is_opened_given_a_reminder_and_deleted()
@@ -79,12 +80,20 @@ namespace Meldaza.Tests.MemosContactsScan
             app.Tap("button [OK]");
             Assert.Single(System.IO.File.ReadAllLines(System.IO.Path.Combine(app.Home, "device", "services.log")), l => l.Contains("reminder_add"));
 
+            // Job 27: the reminder, among the notification centre's reminders, opens the memo
+            app.Back();
+            app.Back();
+            app.Run(app.Vm<Meldaza.ViewModels.MainViewModel>().OpenNotificationsCommand);
+            app.Tap("Reminders");
+            app.Tap("tap NotificationItem");
+            Assert.Contains("MemoDetailPage", app.Print());
+
             app.Tap("tool [⋮]");
             app.Tap("button [Delete memo]");
             app.Tap("button [Delete]");
+            // Back in the notification centre, then on the main page: no memo left
             app.Back();
-            var memos = app.Vm<Meldaza.ViewModels.MemoFolderDetailViewModel>();
-            Assert.Empty(memos.Items);
+            Assert.DoesNotContain("My Memos", app.Print());
             Assert.Empty(app.Errors);
         }
 
