@@ -1,6 +1,8 @@
 // Stand-in for Xamarin.Essentials Share, Clipboard and Launcher: the NuGet build throws on this
 // platform. There is no other app to hand things to: what is shared and what is opened is recorded,
 // so a run (the console host) can show it; the clipboard is held in memory, and the host sets it.
+// A file shared is copied first to the folder the other app reads from (the data folder's
+// "shared"), as the Android build copies it before handing it over: the app may then delete its own.
 using System.Collections.Concurrent;
 
 namespace Xamarin.Essentials
@@ -47,7 +49,11 @@ namespace Xamarin.Essentials
 
         public static Task RequestAsync(ShareFileRequest request)
         {
-            Recorded.Enqueue($"file {request.File.FullPath} {request.File.ContentType} {request.Title}".TrimEnd());
+            var folder = Path.Combine(FileSystem.AppDataDirectory, "shared");
+            Directory.CreateDirectory(folder);
+            var copy = Path.Combine(folder, Path.GetFileName(request.File.FullPath));
+            File.Copy(request.File.FullPath, copy, true);
+            Recorded.Enqueue($"file {copy} {request.File.ContentType} {request.Title}".TrimEnd());
             return Task.CompletedTask;
         }
     }

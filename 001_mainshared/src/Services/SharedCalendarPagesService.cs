@@ -1,11 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using DryIoc;
+using main_shared.Aggregations;
 using main_shared.Domain.Services;
 using main_shared.ModelsDTO;
 using main_shared.ModelsDTO.Attributes;
+using main_shared.ModelsDTO.Calendar;
+using SkiaSharp;
 using sync_shared.Domain.Models;
 using sync_shared.Domain.Services;
 using sync_shared.Services.OpenAPI.v1;
@@ -79,6 +84,72 @@ namespace main_shared.Services
             return false;
 
 
+        }
+
+        public async Task<ProcessResult<CalendarPageContentDTO>> GetSingleCalendarPage(string calendarPageId, bool withContent, bool withImage, bool trash, CancellationToken? token, bool forceDownload)
+        {
+            try
+            {
+                var calendarpage = await _calendarPageService.GetByIdAsync(calendarPageId);
+
+                // A page in the trash is found only when the trash is asked for.
+                if (calendarpage == null || calendarpage.DeletedDate.HasValue != trash)
+                {
+                    return new ProcessResult<CalendarPageContentDTO>(false);
+                }
+
+                var content = new CalendarPageContentDTO { Page = calendarpage };
+
+                if (withImage)
+                {
+                    var imageService = _containerService.Resolve<ISharedLocalImageService>();
+                    content.ImagePath = await imageService.GetCalendarPageImagePath(calendarpage.BlobImageId);
+
+                    if (content.ImagePath == null || forceDownload)
+                    {
+                        await new BlobFileSynchroAggregation(_containerService).DownloadBlobFileForCalendarPageAsync(calendarPageId, trash, token ?? CancellationToken.None);
+                        content.ImagePath = await imageService.GetCalendarPageImagePath(calendarpage.BlobImageId);
+                    }
+                }
+
+                return new ProcessResult<CalendarPageContentDTO>(true, content);
+            }
+            catch (Exception e)
+            {
+
+            }
+
+            return new ProcessResult<CalendarPageContentDTO>(false);
+        }
+
+        public async Task<ProcessResult<string>> ShareAsImage(string calendarPageId, ImageFormatDef format, string sharedImagePath)
+        {
+            try
+            {
+                var page = await GetSingleCalendarPage(calendarPageId, false, true, false, null, false);
+
+                // The image is there once the page's blob is synced.
+                if (!page.IsSuccess || page.Value.ImagePath == null)
+                {
+                    return new ProcessResult<string>(false);
+                }
+
+                var path = Path.Combine(Path.GetTempPath(), sharedImagePath);
+
+                using (var image = SKBitmap.Decode(page.Value.ImagePath))
+                using (var data = image.Encode(format == ImageFormatDef.Png ? SKEncodedImageFormat.Png : SKEncodedImageFormat.Jpeg, 100))
+                {
+                    File.WriteAllBytes(path, data.ToArray());
+                }
+
+                return new ProcessResult<string>(true, path);
+            }
+            catch (Exception e)
+            {
+
+            }
+
+            return new ProcessResult<string>(false);
         }
 
         public async Task<AgendaDTO> GetActiveAgenda()

@@ -89,24 +89,55 @@ namespace Meldaza.ViewModels
             }
         }
 
-        /// <summary>
-        /// Shares the scanned image of the diary page.
-        /// </summary>
         private async Task ShareAsImage(CalendarPageDTO item)
         {
-            var path = await ImageService.GetCalendarPageImagePath(item.BlobImageId);
-            if (string.IsNullOrEmpty(path))
-            {
-                await DialogServices.ShowAlert(AppResources.StringError, AppResources.ShareTypePopupShareDialogErrorMessage, AppResources.StringOk);
-                return;
-            }
+            // Fetches the page first so text content can be shared as plain text without making an
+            // image.
+            var res = await CalendarPageService.GetSingleCalendarPage(
+                item.Id, true, false, false, null, false);
 
-            await Xamarin.Essentials.Share.RequestAsync(new Xamarin.Essentials.ShareFileRequest
+            // Only blank or missing content, or a failed fetch, falls through to image sharing.
+            if (res.IsSuccess && !string.IsNullOrWhiteSpace(res.Value.Content))
             {
-                Title = AppResources.LabelShareImageTitle,
-                File = new Xamarin.Essentials.ShareFile(path, "image/jpeg")
-            });
-            await DialogServices.ShowSuccessToast(AppResources.ShareTypePopupShareDialogSuccessMessage);
+                await Xamarin.Essentials.Share.RequestAsync(new Xamarin.Essentials.ShareTextRequest
+                {
+                    Text = res.Value.Content
+                });
+            }
+            else
+            {
+                var choiceRes = await DialogServices.ShowChoicePopup(AppResources.ShareTypePopupShareDialogMessage,
+                    AppResources.StringJpeg, AppResources.StringPng);
+                if (!choiceRes.Success)
+                {
+                    return;
+                }
+
+                // Choice 0 is JPEG; any other index is PNG, following the order of the buttons.
+                var imgFormart = choiceRes.Value == 0  ? ImageFormatDef.Jpeg : ImageFormatDef.Png;
+
+                // A new GUID filename keeps separate shares from overwriting each other's cache
+                // file.
+                var sharedImagePath = $"{Guid.NewGuid()}.{(imgFormart == ImageFormatDef.Jpeg ? AppConstants.EditPreviewImageFormat.JPEG : AppConstants.EditPreviewImageFormat.PNG)}";
+                var processResult = await CalendarPageService.ShareAsImage(item.Id, imgFormart, sharedImagePath);
+
+                if (processResult.IsSuccess)
+                {
+                    var result = await PlatformSpecificTools.ShareImage(processResult.Value,
+                        AppResources.LabelShareImageTitle);
+                    if (result)
+                    {
+                        await DialogServices.ShowSuccessToast(AppResources.ShareTypePopupShareDialogSuccessMessage);
+                    }
+                }
+                else
+                {
+                    await DialogServices.ShowAlert(AppResources.StringError, AppResources.ShareTypePopupShareDialogErrorMessage, AppResources.StringOk);
+                }
+
+                // Runs after both success and failure, so the cache file is removed either way.
+                PlatformSpecificTools.DeleteCacheFile(sharedImagePath);
+            }
         }
 
         private async Task DeleteItem(CalendarPageDTO item)

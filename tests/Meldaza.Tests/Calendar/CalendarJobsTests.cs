@@ -7,6 +7,7 @@ using Meldaza.Tests.Server;
 using Meldaza.ViewModels;
 using Rg.Plugins.Popup.Services;
 using sync_shared.Domain.Models;
+using sync_shared.Domain.Models.Attributes;
 using sync_shared.Domain.Services;
 using Syncfusion.SfSchedule.XForms;
 using Xamarin.Forms;
@@ -61,7 +62,7 @@ namespace Meldaza.Tests.Calendar
         private static IEnumerable<Element> Descendants(Element e) =>
             new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Descendants));
 
-        /// <summary>An agenda of scanned diary pages, in the store as a scan leaves them.</summary>
+        /// <summary>An agenda of scanned diary pages, in the store and the documents as a scan leaves them once synced.</summary>
         private static string Diary(params DateTime[] days)
         {
             var agendaId = Guid.NewGuid().ToString();
@@ -71,6 +72,8 @@ namespace Meldaza.Tests.Calendar
                 var id = Guid.NewGuid().ToString();
                 Service<ICalendarPageService>().AddAsync(new CalendarPage { Id = id, CalendarId = agendaId, BlobImageId = id, PaperId = 5, PageId = day.Day, PageMonth = day.Month,
                     StartDateRange = day, EndDateRange = day, CreationDate = DateTimeOffset.UtcNow }).GetAwaiter().GetResult();
+                File.WriteAllBytes(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), id + ".jpg"), Convert.FromBase64String(Png));
+                Service<IFileSyncOperationService>().AddAsync(id, CloudOperationType.Uploaded, BlobImageType.Thumbnail).GetAwaiter().GetResult();
             }
             return agendaId;
         }
@@ -172,7 +175,8 @@ namespace Meldaza.Tests.Calendar
 
         /// <summary>
         /// The diary's pages of a month, from the agendas: a reminder is set on one (its local
-        /// notification armed), and it is deleted, the other page left.
+        /// notification armed), its image (once synced) is shared as a PNG, and it is deleted, the
+        /// other page left.
         /// </summary>
         [Fact]
         public void Diary_pages_are_browsed_by_month_reminded_and_deleted()
@@ -201,6 +205,13 @@ namespace Meldaza.Tests.Calendar
             app.Answer(true);
             var reminders = Service<ISharedReminderService>();
             Assert.Equal(at, Eventually(app, () => reminders.GetCalendarPageReminder(pages.CurrentItem.Id).GetAwaiter().GetResult(), r => r != null).Value.LocalDateTime);
+
+            app.Run(pages.ThreeDotsCommand);
+            TapPopupButton(app, "Share");
+            TapPopupButton(app, "PNG");
+            var shared = Assert.Single(Directory.GetFiles(Path.Combine(app.Home, "Documents", "shared"), "*.png"));
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(shared).Take(4));
+            Assert.False(File.Exists(Path.Combine(Path.GetTempPath(), Path.GetFileName(shared))));
 
             var deleted = pages.CurrentItem;
             app.Run(pages.ThreeDotsCommand);

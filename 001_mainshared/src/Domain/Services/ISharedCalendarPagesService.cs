@@ -1,7 +1,9 @@
 using main_shared.ModelsDTO;
 using main_shared.ModelsDTO.Attributes;
+using main_shared.ModelsDTO.Calendar;
 using sync_shared.Services.OpenAPI.v1;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace main_shared.Domain.Services
@@ -27,6 +29,19 @@ namespace main_shared.Domain.Services
         /// </summary>
         Task<IEnumerable<CalendarPageDTO>> GetCalendarPagesForMonth(HomeItemDTO item);
         Task<bool> DeleteCalendarPage(string calendarPageId);
+
+        /// <summary>
+        /// One page, with its image path when asked (downloaded first when missing or forced). A
+        /// page in the trash is found only with trash set. The store holds no text for a scanned
+        /// page, so Content stays empty.
+        /// </summary>
+        Task<ProcessResult<CalendarPageContentDTO>> GetSingleCalendarPage(string calendarPageId, bool withContent, bool withImage, bool trash, CancellationToken? token, bool forceDownload);
+
+        /// <summary>
+        /// Writes the page's image in the format asked under the file name given, in the device's
+        /// cache folder (the temporary folder); the value is the file's full path.
+        /// </summary>
+        Task<ProcessResult<string>> ShareAsImage(string calendarPageId, ImageFormatDef format, string sharedImagePath);
 
         /// <summary>
         /// The page by its id, with Success or NotFound.
