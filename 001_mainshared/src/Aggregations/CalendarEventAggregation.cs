@@ -124,11 +124,38 @@ namespace main_shared.Aggregations
 
         public async Task<IEnumerable<CalendarEventDTO>> ListNoteEvent(DateTimeOffset startDate, DateTimeOffset endDate)
         {
-            // A recurrent event ends after its month when its recurrence does, so the events are
-            // those starting in the range.
-            var noteEvents = _containerService.Resolve<INoteEventService>().ListNotOrderedInDateRange(startDate, DateTimeOffset.MaxValue, true, false)
-                .Where(p => p.StartDate <= endDate);
-            return await Task.FromResult(noteEvents.Select(_MapNoteEvent).ToList());
+            // A recurrent event comes back every day from its start to the day its recurrence ends
+            // (kept in its end date), so it is in the range while any of its days is.
+            var noteEvents = _containerService.Resolve<INoteEventService>().ListNotOrderedInDateRange(DateTimeOffset.MinValue, DateTimeOffset.MaxValue, true, false)
+                .Where(p => p.StartDate <= endDate && (p.IsRecurrentEvent ? p.EndDate >= startDate : p.StartDate >= startDate));
+            return await Task.FromResult(noteEvents.SelectMany(p => _ListOccurrences(p, startDate, endDate)).ToList());
+        }
+
+        /// <summary>
+        /// A recurrent event gives one event a day of the range, at its times and under its id; any
+        /// other event, itself.
+        /// </summary>
+        private IEnumerable<CalendarEventDTO> _ListOccurrences(NoteEvent noteEvent, DateTimeOffset startDate, DateTimeOffset endDate)
+        {
+            var calendarEvent = _MapNoteEvent(noteEvent);
+            if (!noteEvent.IsRecurrentEvent)
+            {
+                return new[] { calendarEvent };
+            }
+
+            var occurrences = new List<CalendarEventDTO>();
+            var length = noteEvent.EndDate.TimeOfDay - noteEvent.StartDate.TimeOfDay;
+            for (var day = noteEvent.StartDate; day.Date <= noteEvent.EndDate.Date && day <= endDate; day = day.AddDays(1))
+            {
+                if (day >= startDate)
+                {
+                    var occurrence = calendarEvent.Clone();
+                    occurrence.StartDate = day;
+                    occurrence.EndDate = day + length;
+                    occurrences.Add(occurrence);
+                }
+            }
+            return occurrences;
         }
 
         /// <summary>

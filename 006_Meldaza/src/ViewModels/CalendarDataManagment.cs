@@ -115,9 +115,9 @@ namespace Meldaza.ViewModels
                                                                                .TotalMinutes);
    
 
-                // An id seen before is replaced by the fresh copy, so Events never holds the same
-                // id twice.
-                if (Events.Where(o => o.Id == calendarEvent.Id).FirstOrDefault() == null)
+                // An event seen before (its id, on that day: a recurrent one is there every day)
+                // is replaced by the fresh copy, so Events never holds the same one twice.
+                if (Events.Where(o => o.Id == calendarEvent.Id && o.StartDate == calendarEvent.StartDate).FirstOrDefault() == null)
                 {
                     Events.Add(calendarEvent);
                 }
@@ -125,7 +125,7 @@ namespace Meldaza.ViewModels
                 {
                     var itemPresent =
                         Events.FirstOrDefault(o =>
-                            o.Id == calendarEvent.Id);
+                            o.Id == calendarEvent.Id && o.StartDate == calendarEvent.StartDate);
                     
                     if (itemPresent != null)
                     {

@@ -128,6 +128,35 @@ namespace Meldaza.Tests.Calendar
         }
 
         /// <summary>
+        /// A recurrent event is an event of each day from its start to its recurrence end (the
+        /// month's days marked, each day's view showing it), not of the day after.
+        /// </summary>
+        [Fact]
+        public void A_recurrent_event_shows_on_each_day_until_its_recurrence_ends()
+        {
+            using var app = new SignedInApp(_server, "standup@example.org");
+            var first = DateTime.Today;
+            var day = new DateTime(first.Year, first.Month, 1).AddMonths(1).AddDays(2);
+            var scheduler = OpenDay(app, day);
+            app.Run(scheduler.CellTappedCommand, new CellTappedEventArgs(null, day.AddHours(10)));
+            var form = app.Vm<CalendarEventViewModel>();
+            form.EventTitle = "Standup";
+            form.IsRecurrent = true;
+            form.RecurrenceEndDate = day.AddDays(2);
+            app.Run(form.SaveCommand);
+            var id = Eventually(app, () => scheduler.Events, e => e.Count == 1 && e[0].Id != null)[0].Id;
+            app.Back();
+
+            var days = Eventually(app, () => app.Vm<MainViewModel>().CalendarData.Events.Where(e => e.Id == id).Select(e => e.StartDate.Date).ToList(), d => d.Count >= 3);
+            Assert.Equal(new[] { day, day.AddDays(1), day.AddDays(2) }, days.OrderBy(d => d));
+            scheduler = OpenDay(app, day.AddDays(2));
+            Assert.Equal("Standup", Assert.Single(Eventually(app, () => scheduler.Events, e => e.Count == 1)).Subject);
+            app.Back();
+            scheduler = OpenDay(app, day.AddDays(3));
+            Assert.Empty(scheduler.Events);
+        }
+
+        /// <summary>
         /// An event already past opens the past event's page (a coming one, the form); the device
         /// calendar's events are on the day view once the calendar is
         /// picked in the preferences; the agenda picked is the active one.
