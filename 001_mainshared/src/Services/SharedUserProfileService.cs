@@ -263,14 +263,15 @@ namespace main_shared.Services
         }
 
         /// <summary>
-        /// The first start writes the local settings from the device record; later starts take
-        /// the record's values again. The record then gets the running app and OS versions.
+        /// The first start writes the local settings from the device record, then sets those the
+        /// device must set anew (reminders, calendar); later starts keep them. The record then gets
+        /// the running app and OS versions.
         /// </summary>
         public async Task<bool> InitSettingsPlateformAndDeviceAsyncs()
         {
             try
             {
-                if (!await _settings.InitSettingsPlateformAndDevices())
+                if (await _settings.InitSettingsPlateformAndDevices())
                 {
                     await _settings.SynchronisePlateformSettingsWithDeviceSettingsAsync();
                 }

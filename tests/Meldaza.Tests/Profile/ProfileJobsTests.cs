@@ -53,6 +53,9 @@ namespace Meldaza.Tests.Profile
             Assert.True(again.ScanReminderEnabled);
             Assert.Equal(monday, again.DayValues[1].Selected);
             Assert.Equal(monday, (Service<ISharedUserProfileService>().RemindMeToScanDays & 2) != 0);
+            // A later start sets the settings up again: the preferences stay.
+            Assert.True(Task.Run(() => Service<ISharedUserProfileService>().InitSettingsPlateformAndDeviceAsyncs()).Result);
+            Assert.True(Service<ISharedUserProfileService>().RemindMeToScanEnabled);
 
             app.Back();
             app.Run(app.Vm<ProfileViewModel>().AccountOptionsCommand);
