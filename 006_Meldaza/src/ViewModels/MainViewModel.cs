@@ -393,6 +393,11 @@ namespace Meldaza.ViewModels
 
         protected override async Task OnInitializeAsync(INavigationParameters parameters)
         {
+            // The shared services keep the app's language (the account options show it); they
+            // take it once their camera text is stored.
+            TranslationServices.CamTargetMarkerText = AppResources.StringCamTargetMarkerText;
+            await TranslationServices.SetLanguageAsync(LanguageHelper.CurrentCulture.TwoLetterISOLanguageName);
+
             // The stored date is written with the invariant short date format below, so it must be
             // parsed with the same culture.
             var welcomelast = DateTime.Parse(TranslationServices.WelcomeLastDate, System.Globalization.CultureInfo.InvariantCulture);

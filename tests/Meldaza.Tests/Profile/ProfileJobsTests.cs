@@ -59,6 +59,7 @@ namespace Meldaza.Tests.Profile
 
             app.Back();
             app.Run(app.Vm<ProfileViewModel>().AccountOptionsCommand);
+            Assert.Equal("en", app.Vm<AccountOptionsViewModel>().CurrentLaguage?.Locale);
             app.Run(app.Vm<AccountOptionsViewModel>().LanguageCommand);
             var languages = app.Popup<SelectLanguagePopupViewModel>();
             app.Run(languages.SelectCommand, languages.Languages.Single(l => l.Id == "fr"));
