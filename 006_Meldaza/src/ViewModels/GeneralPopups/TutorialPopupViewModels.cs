@@ -42,6 +42,16 @@ namespace Meldaza.ViewModels.GeneralPopups
             CloseCommand = new XCommand(() => PopupHelper.ClosePopupAsync(false));
         }
 
+        /// <summary>
+        /// The slides' texts are the resources of the two keys numbered 1 to count.
+        /// </summary>
+        protected TutorialPopupViewModelBase(PopupHelper<bool> helper, string lastButtonText, string titleKey, string subtitleKey, int count)
+            : this(helper, lastButtonText, Enumerable.Range(1, count)
+                .Select(i => new TutorialItem(AppResources.ResourceManager.GetString(titleKey + i, AppResources.Culture), AppResources.ResourceManager.GetString(subtitleKey + i, AppResources.Culture)))
+                .ToArray())
+        {
+        }
+
         protected PopupHelper<bool> PopupHelper { get; }
 
         private string LastButtonText { get; }
@@ -83,12 +93,7 @@ namespace Meldaza.ViewModels.GeneralPopups
     public class WelcomeNewUserPopupViewModel : TutorialPopupViewModelBase
     {
         public WelcomeNewUserPopupViewModel(PopupHelper<bool> helper)
-            : base(helper, AppResources.TutorialPopupPageCloseButtonText,
-                new TutorialItem(AppResources.WelcomePopUpNewUserTitle1, AppResources.WelcomePopUpNewUserSubTitle1),
-                new TutorialItem(AppResources.WelcomePopUpNewUserTitle2, AppResources.WelcomePopUpNewUserSubTitle2),
-                new TutorialItem(AppResources.WelcomePopUpNewUserTitle3, AppResources.WelcomePopUpNewUserSubTitle3),
-                new TutorialItem(AppResources.WelcomePopUpNewUserTitle4, AppResources.WelcomePopUpNewUserSubTitle4),
-                new TutorialItem(AppResources.WelcomePopUpNewUserTitle5, AppResources.WelcomePopUpNewUserSubTitle5))
+            : base(helper, AppResources.TutorialPopupPageCloseButtonText, "WelcomePopUpNewUserTitle", "WelcomePopUpNewUserSubTitle", 5)
         {
         }
     }
@@ -96,12 +101,7 @@ namespace Meldaza.ViewModels.GeneralPopups
     public class WelcomeOldUserPopupViewModel : TutorialPopupViewModelBase
     {
         public WelcomeOldUserPopupViewModel(PopupHelper<bool> helper)
-            : base(helper, AppResources.TutorialPopupPageCloseButtonText,
-                new TutorialItem(AppResources.WelcomePopUpOldUserTitle1, AppResources.WelcomePopUpOldUserSubTitle1),
-                new TutorialItem(AppResources.WelcomePopUpOldUserTitle2, AppResources.WelcomePopUpOldUserSubTitle2),
-                new TutorialItem(AppResources.WelcomePopUpOldUserTitle3, AppResources.WelcomePopUpOldUserSubTitle3),
-                new TutorialItem(AppResources.WelcomePopUpOldUserTitle4, AppResources.WelcomePopUpOldUserSubTitle4),
-                new TutorialItem(AppResources.WelcomePopUpOldUserTitle5, AppResources.WelcomePopUpOldUserSubTitle5))
+            : base(helper, AppResources.TutorialPopupPageCloseButtonText, "WelcomePopUpOldUserTitle", "WelcomePopUpOldUserSubTitle", 5)
         {
         }
     }
@@ -109,10 +109,7 @@ namespace Meldaza.ViewModels.GeneralPopups
     public class TutorialScanPopupViewModel : TutorialPopupViewModelBase
     {
         public TutorialScanPopupViewModel(PopupHelper<bool> helper)
-            : base(helper, AppResources.QuickTipScanPopupPageGotItButton,
-                new TutorialItem(AppResources.ScanTutorialPopupTitle1, AppResources.ScanTutorialPopupSubTitle1),
-                new TutorialItem(AppResources.ScanTutorialPopupTitle2, AppResources.ScanTutorialPopupSubTitle2),
-                new TutorialItem(AppResources.ScanTutorialPopupTitle3, AppResources.ScanTutorialPopupSubTitle3))
+            : base(helper, AppResources.QuickTipScanPopupPageGotItButton, "ScanTutorialPopupTitle", "ScanTutorialPopupSubTitle", 3)
         {
         }
     }
@@ -120,11 +117,7 @@ namespace Meldaza.ViewModels.GeneralPopups
     public class TutorialDirectSharingPopupViewModel : TutorialPopupViewModelBase
     {
         public TutorialDirectSharingPopupViewModel(PopupHelper<bool> helper)
-            : base(helper, AppResources.NewDeckPopupPageGotIt,
-                new TutorialItem(AppResources.DirectSharingPopupTitle1, AppResources.DirectSharingPopupSubTitle1),
-                new TutorialItem(AppResources.DirectSharingPopupTitle2, AppResources.DirectSharingPopupSubTitle2),
-                new TutorialItem(AppResources.DirectSharingPopupTitle3, AppResources.DirectSharingPopupSubTitle3),
-                new TutorialItem(AppResources.DirectSharingPopupTitle4, AppResources.DirectSharingPopupSubTitle4))
+            : base(helper, AppResources.NewDeckPopupPageGotIt, "DirectSharingPopupTitle", "DirectSharingPopupSubTitle", 4)
         {
         }
     }
@@ -132,10 +125,7 @@ namespace Meldaza.ViewModels.GeneralPopups
     public class FlashcardTutorialPopupViewModel : TutorialPopupViewModelBase
     {
         public FlashcardTutorialPopupViewModel(PopupHelper<bool> helper)
-            : base(helper, AppResources.StringCamHelpFCGotItText,
-                new TutorialItem(AppResources.FlashcardTutorialPopupTitle1, AppResources.FlashcardTutorialPopupSubTitle1),
-                new TutorialItem(AppResources.FlashcardTutorialPopupTitle2, AppResources.FlashcardTutorialPopupSubTitle2),
-                new TutorialItem(AppResources.FlashcardTutorialPopupTitle3, AppResources.FlashcardTutorialPopupSubTitle3))
+            : base(helper, AppResources.StringCamHelpFCGotItText, "FlashcardTutorialPopupTitle", "FlashcardTutorialPopupSubTitle", 3)
         {
         }
     }
