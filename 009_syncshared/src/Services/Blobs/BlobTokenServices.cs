@@ -12,17 +12,31 @@ using sync_shared.Services.OpenAPI.v2;
 namespace sync_shared.Services.Blobs
 {
 	/// <summary>
-	/// The answer of a token call, or, when it fails, the error response made from its message as
-	/// BlobCorpusTokenService makes it.
+	/// What the token services share: the account, their remote repository on the blob-token API
+	/// (the host BlobCorpusTokenService names), and the answer of a call, or, when it fails, the
+	/// error response made from its message as BlobCorpusTokenService makes it.
 	/// </summary>
-	internal static class TokenAnswer
+	public abstract class BlobTokenServiceBase<TRemote>
 	{
-		/// <summary>
-		/// The host of the blob-token API, as BlobCorpusTokenService names it.
-		/// </summary>
-		internal const string BlobServiceUrl = "https://newdata-eu-mservice.notesync.example";
+		private const string BlobServiceUrl = "https://newdata-eu-mservice.notesync.example";
+		private readonly IHttpClientAccount _httpClientAccount;
+		protected readonly TRemote Remote;
 
-		internal static async Task<TResponse> Of<TResponse>(IHttpClientAccount httpClientAccount, Func<Task<TResponse>> call, Func<string, TResponse> error)
+		protected BlobTokenServiceBase(IHttpClientAccount httpClientAccount, Func<string, IHttpClientAccount, TRemote> remote)
+		{
+			_httpClientAccount = httpClientAccount;
+			Remote = remote(BlobServiceUrl, httpClientAccount);
+		}
+
+		/// <summary>
+		/// A container token, or the response of the failure's message.
+		/// </summary>
+		protected Task<BlobTokenResponse> Token(Func<TRemote, Task<BlobTokenDTO>> call)
+		{
+			return Answer(async () => new BlobTokenResponse(await call(Remote)), message => new BlobTokenResponse(message));
+		}
+
+		protected async Task<TResponse> Answer<TResponse>(Func<Task<TResponse>> call, Func<string, TResponse> error)
 		{
 			try
 			{
@@ -34,7 +48,7 @@ namespace sync_shared.Services.Blobs
 			}
 			catch (ApiException exc)
 			{
-				if (exc.StatusCode == 401) await httpClientAccount.TryAuthentificateOrDisconnect();
+				if (exc.StatusCode == 401) await _httpClientAccount.TryAuthentificateOrDisconnect();
 				return error("Not authorized.");
 			}
 			catch (TimeoutRejectedException)
@@ -51,145 +65,75 @@ namespace sync_shared.Services.Blobs
 	/// <summary>
 	/// Read and write tokens of the image blob containers; a failed list gives null.
 	/// </summary>
-	public class BlobImageTokenService : IBlobImageTokenService
+	public class BlobImageTokenService : BlobTokenServiceBase<IBlobImageTokenRemoteRepository>, IBlobImageTokenService
 	{
-		private readonly IHttpClientAccount _httpClientAccount;
-		private readonly IBlobImageTokenRemoteRepository _blobImageTokenRemoteRepository;
-		public BlobImageTokenService(IHttpClientAccount httpClientAccount)
-		{
-			_httpClientAccount = httpClientAccount;
-			_blobImageTokenRemoteRepository = new BlobImageTokenRemoteRepository(TokenAnswer.BlobServiceUrl, httpClientAccount);
-		}
+		public BlobImageTokenService(IHttpClientAccount httpClientAccount) : base(httpClientAccount, (url, account) => new BlobImageTokenRemoteRepository(url, account)) { }
 
-		public Task<BlobTokenResponse> GetBlobImageReadContainerTokenAsync(string Id)
-		{
-			return TokenAnswer.Of(_httpClientAccount, async () => new BlobTokenResponse(await _blobImageTokenRemoteRepository.GetBlobImageReadContainerTokenAsync(Id)), message => new BlobTokenResponse(message));
-		}
+		public Task<BlobTokenResponse> GetBlobImageReadContainerTokenAsync(string Id) => Token(remote => remote.GetBlobImageReadContainerTokenAsync(Id));
 
-		public Task<BlobTokenResponse> SetBlobImageWriteContainerTokenAsync(string Id, bool retry = false)
-		{
-			return TokenAnswer.Of(_httpClientAccount, async () => new BlobTokenResponse(await _blobImageTokenRemoteRepository.SetBlobImageWriteContainerTokenAsync(Id, retry)), message => new BlobTokenResponse(message));
-		}
+		public Task<BlobTokenResponse> SetBlobImageWriteContainerTokenAsync(string Id, bool retry = false) => Token(remote => remote.SetBlobImageWriteContainerTokenAsync(Id, retry));
 
-		public Task<IEnumerable<BlobTokenDTO>> ListBlobImageContainerTokenAsync(List<string> listIds)
-		{
-			return TokenAnswer.Of(_httpClientAccount, () => _blobImageTokenRemoteRepository.ListBlobImageContainerTokenAsync(listIds), message => (IEnumerable<BlobTokenDTO>)null);
-		}
+		public Task<IEnumerable<BlobTokenDTO>> ListBlobImageContainerTokenAsync(List<string> listIds) => Answer(() => Remote.ListBlobImageContainerTokenAsync(listIds), message => null);
 	}
 
 	/// <summary>
 	/// Read and write tokens of the layer blob containers; a failed list gives null.
 	/// </summary>
-	public class BlobLayerTokenService : IBlobLayerTokenService
+	public class BlobLayerTokenService : BlobTokenServiceBase<IBlobLayerTokenRemoteRepository>, IBlobLayerTokenService
 	{
-		private readonly IHttpClientAccount _httpClientAccount;
-		private readonly IBlobLayerTokenRemoteRepository _blobLayerTokenRemoteRepository;
-		public BlobLayerTokenService(IHttpClientAccount httpClientAccount)
-		{
-			_httpClientAccount = httpClientAccount;
-			_blobLayerTokenRemoteRepository = new BlobLayerTokenRemoteRepository(TokenAnswer.BlobServiceUrl, httpClientAccount);
-		}
+		public BlobLayerTokenService(IHttpClientAccount httpClientAccount) : base(httpClientAccount, (url, account) => new BlobLayerTokenRemoteRepository(url, account)) { }
 
-		public Task<BlobTokenResponse> GetBlobLayerReadContainerTokenAsync(string Id)
-		{
-			return TokenAnswer.Of(_httpClientAccount, async () => new BlobTokenResponse(await _blobLayerTokenRemoteRepository.GetBlobLayerReadContainerTokenAsync(Id)), message => new BlobTokenResponse(message));
-		}
+		public Task<BlobTokenResponse> GetBlobLayerReadContainerTokenAsync(string Id) => Token(remote => remote.GetBlobLayerReadContainerTokenAsync(Id));
 
-		public Task<BlobTokenResponse> SetBlobLayerWriteContainerTokenAsync(string Id, bool retry = false)
-		{
-			return TokenAnswer.Of(_httpClientAccount, async () => new BlobTokenResponse(await _blobLayerTokenRemoteRepository.SetBlobLayerWriteContainerTokenAsync(Id, retry)), message => new BlobTokenResponse(message));
-		}
+		public Task<BlobTokenResponse> SetBlobLayerWriteContainerTokenAsync(string Id, bool retry = false) => Token(remote => remote.SetBlobLayerWriteContainerTokenAsync(Id, retry));
 
-		public Task<IEnumerable<BlobTokenDTO>> ListBlobLayerContainerTokenAsync(List<string> listIds)
-		{
-			return TokenAnswer.Of(_httpClientAccount, () => _blobLayerTokenRemoteRepository.ListBlobLayerContainerTokenAsync(listIds), message => (IEnumerable<BlobTokenDTO>)null);
-		}
+		public Task<IEnumerable<BlobTokenDTO>> ListBlobLayerContainerTokenAsync(List<string> listIds) => Answer(() => Remote.ListBlobLayerContainerTokenAsync(listIds), message => null);
 	}
 
 	/// <summary>
 	/// Tokens of the shared zips: written by the sender, read by the contact it was shared with.
 	/// </summary>
-	public class BlobSharingZipTokenService : IBlobSharingZipTokenService
+	public class BlobSharingZipTokenService : BlobTokenServiceBase<IBlobSharingZipTokenRemoteRepository>, IBlobSharingZipTokenService
 	{
-		private readonly IHttpClientAccount _httpClientAccount;
-		private readonly IBlobSharingZipTokenRemoteRepository _blobSharingZipTokenRemoteRepository;
-		public BlobSharingZipTokenService(IHttpClientAccount httpClientAccount)
-		{
-			_httpClientAccount = httpClientAccount;
-			_blobSharingZipTokenRemoteRepository = new BlobSharingZipTokenRemoteRepository(TokenAnswer.BlobServiceUrl, httpClientAccount);
-		}
+		public BlobSharingZipTokenService(IHttpClientAccount httpClientAccount) : base(httpClientAccount, (url, account) => new BlobSharingZipTokenRemoteRepository(url, account)) { }
 
 		public Task<BlobTokenResponse> GetBlobSharingZipReadContainerTokenAsync(string zipId, string fromContactId, TableTypeDef tableType)
 		{
-			var dto = new SharingZipDTO { ZipId = zipId, FromContactId = fromContactId, TableType = tableType };
-			return TokenAnswer.Of(_httpClientAccount, async () => new BlobTokenResponse(await _blobSharingZipTokenRemoteRepository.GetBlobSharingZipReadContainerTokenAsync(dto)), message => new BlobTokenResponse(message));
+			return Token(remote => remote.GetBlobSharingZipReadContainerTokenAsync(new SharingZipDTO { ZipId = zipId, FromContactId = fromContactId, TableType = tableType }));
 		}
 
-		public Task<BlobTokenResponse> SetBlobSharingZipWriteContainerTokenAsync(string Id, bool retry = false)
-		{
-			return TokenAnswer.Of(_httpClientAccount, async () => new BlobTokenResponse(await _blobSharingZipTokenRemoteRepository.SetBlobSharingZipWriteContainerTokenAsync(Id, retry)), message => new BlobTokenResponse(message));
-		}
+		public Task<BlobTokenResponse> SetBlobSharingZipWriteContainerTokenAsync(string Id, bool retry = false) => Token(remote => remote.SetBlobSharingZipWriteContainerTokenAsync(Id, retry));
 	}
 
 	/// <summary>
 	/// Read token of a news thumbnail.
 	/// </summary>
-	public class BlobThumbnailTokenService : IBlobThumbnailTokenService
+	public class BlobThumbnailTokenService : BlobTokenServiceBase<IBlobThumbnailTokenRemoteRepository>, IBlobThumbnailTokenService
 	{
-		private readonly IHttpClientAccount _httpClientAccount;
-		private readonly IBlobThumbnailTokenRemoteRepository _blobThumbnailTokenRemoteRepository;
-		public BlobThumbnailTokenService(IHttpClientAccount httpClientAccount)
-		{
-			_httpClientAccount = httpClientAccount;
-			_blobThumbnailTokenRemoteRepository = new BlobThumbnailTokenRemoteRepository(TokenAnswer.BlobServiceUrl, httpClientAccount);
-		}
+		public BlobThumbnailTokenService(IHttpClientAccount httpClientAccount) : base(httpClientAccount, (url, account) => new BlobThumbnailTokenRemoteRepository(url, account)) { }
 
-		public Task<ThumbnailTokenResponse> GetBlobThumbnailReadTokenAsync(string lang)
-		{
-			return TokenAnswer.Of(_httpClientAccount, async () => new ThumbnailTokenResponse(await _blobThumbnailTokenRemoteRepository.GetBlobThumbnailReadTokenAsync(lang)), message => new ThumbnailTokenResponse(message));
-		}
+		public Task<ThumbnailTokenResponse> GetBlobThumbnailReadTokenAsync(string lang) => Answer(async () => new ThumbnailTokenResponse(await Remote.GetBlobThumbnailReadTokenAsync(lang)), message => new ThumbnailTokenResponse(message));
 	}
 
 	/// <summary>
 	/// Read token of the model of a language.
 	/// </summary>
-	public class BlobModelTokenService : IBlobModelTokenService
+	public class BlobModelTokenService : BlobTokenServiceBase<IBlobModelTokenRemoteRepository>, IBlobModelTokenService
 	{
-		private readonly IHttpClientAccount _httpClientAccount;
-		private readonly IBlobModelTokenRemoteRepository _blobModelTokenRemoteRepository;
-		public BlobModelTokenService(IHttpClientAccount httpClientAccount)
-		{
-			_httpClientAccount = httpClientAccount;
-			_blobModelTokenRemoteRepository = new BlobModelTokenRemoteRepository(TokenAnswer.BlobServiceUrl, httpClientAccount);
-		}
+		public BlobModelTokenService(IHttpClientAccount httpClientAccount) : base(httpClientAccount, (url, account) => new BlobModelTokenRemoteRepository(url, account)) { }
 
-		public Task<ModelTokenResponse> GetBlobModelReadTokenAsync(string lang)
-		{
-			return TokenAnswer.Of(_httpClientAccount, async () => new ModelTokenResponse(await _blobModelTokenRemoteRepository.GetBlobModelReadTokenAsync(lang)), message => new ModelTokenResponse(message));
-		}
+		public Task<ModelTokenResponse> GetBlobModelReadTokenAsync(string lang) => Answer(async () => new ModelTokenResponse(await Remote.GetBlobModelReadTokenAsync(lang)), message => new ModelTokenResponse(message));
 	}
 
 	/// <summary>
 	/// Read and write tokens of the user's picture.
 	/// </summary>
-	public class BlobPictureTokenService : IBlobPictureTokenService
+	public class BlobPictureTokenService : BlobTokenServiceBase<IBlobPictureTokenRemoteRepository>, IBlobPictureTokenService
 	{
-		private readonly IHttpClientAccount _httpClientAccount;
-		private readonly IBlobPictureTokenRemoteRepository _blobPictureTokenRemoteRepository;
-		public BlobPictureTokenService(IHttpClientAccount httpClientAccount)
-		{
-			_httpClientAccount = httpClientAccount;
-			_blobPictureTokenRemoteRepository = new BlobPictureTokenRemoteRepository(TokenAnswer.BlobServiceUrl, httpClientAccount);
-		}
+		public BlobPictureTokenService(IHttpClientAccount httpClientAccount) : base(httpClientAccount, (url, account) => new BlobPictureTokenRemoteRepository(url, account)) { }
 
-		public Task<PictureTokenResponse> GetBlobPictureReadTokenAsync()
-		{
-			return TokenAnswer.Of(_httpClientAccount, async () => new PictureTokenResponse(await _blobPictureTokenRemoteRepository.GetBlobPictureReadTokenAsync()), message => new PictureTokenResponse(message));
-		}
+		public Task<PictureTokenResponse> GetBlobPictureReadTokenAsync() => Answer(async () => new PictureTokenResponse(await Remote.GetBlobPictureReadTokenAsync()), message => new PictureTokenResponse(message));
 
-		public Task<PictureTokenResponse> SetBlobPictureWriteTokenAsync()
-		{
-			return TokenAnswer.Of(_httpClientAccount, async () => new PictureTokenResponse(await _blobPictureTokenRemoteRepository.SetBlobPictureWriteTokenAsync()), message => new PictureTokenResponse(message));
-		}
+		public Task<PictureTokenResponse> SetBlobPictureWriteTokenAsync() => Answer(async () => new PictureTokenResponse(await Remote.SetBlobPictureWriteTokenAsync()), message => new PictureTokenResponse(message));
 	}
 }
