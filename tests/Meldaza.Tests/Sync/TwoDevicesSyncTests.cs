@@ -1,4 +1,7 @@
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using DryIoc;
 using main_shared.Domain.Plateform;
 using main_shared.Domain.Services;
@@ -6,12 +9,14 @@ using main_shared.ModelsDTO.Attributes;
 using main_shared.Services;
 using Meldaza.Tests.Main;
 using Meldaza.Tests.Server;
+using Microsoft.AspNetCore.Builder;
 using mixpanel_shared.Domain.Services;
 using mixpanel_shared.Services;
 using mobile_handler.Domain.Platform.Handlers;
 using mobile_handler.Domain.Services.Handlers;
 using sync_shared.Domain.Models;
 using sync_shared.Domain.Services;
+using ServerApp = Meldaza.Server.ServerApp;
 
 namespace Meldaza.Tests.Sync
 {
@@ -66,7 +71,7 @@ namespace Meldaza.Tests.Sync
             }
         }
 
-        private async Task<Device> SignedIn(string email, bool signUp = false)
+        private async Task<Device> SignedIn(string email, bool signUp = false, Func<string, string> code = null)
         {
             var device = new Device { Home = Directory.CreateTempSubdirectory("meldaza-phone-").FullName };
             Directory.CreateDirectory(device.Documents);
@@ -82,7 +87,7 @@ namespace Meldaza.Tests.Sync
             if (signUp)
             {
                 await auth.CreateAccountAsync(email, "pass-1", true, false, false);
-                await auth.ActivateAccountAsync(email, _server.Code(email));
+                await auth.ActivateAccountAsync(email, (code ?? _server.Code)(email));
             }
             Assert.True(await auth.ConnectAndGetTokenAsync(email, "pass-1"));
             device.Services = ioc.PlatformContainer;
@@ -132,9 +137,9 @@ namespace Meldaza.Tests.Sync
             Assert.False(await first.SyncAsync());
         }
         /// <summary>Both phones on one account, with a folder the first made and both synced.</summary>
-        private async Task<(Device, Device, NoteFolder)> TwoPhonesWithAFolderAsync(string email)
+        private async Task<(Device, Device, NoteFolder)> TwoPhonesWithAFolderAsync(string email, Func<string, string> code = null)
         {
-            var first = await SignedIn(email, signUp: true);
+            var first = await SignedIn(email, signUp: true, code: code);
             var folder = await first.Use<INoteFolderService>().AddAsync(new NoteFolder { Title = "Inbox" });
             Assert.True(await first.SyncAsync());
             var second = await SignedIn(email);
@@ -184,6 +189,71 @@ namespace Meldaza.Tests.Sync
             Assert.True(await second.SyncAsync());
             Assert.True(await first.SyncAsync());
             Assert.Equal("Renamed offline", (await first.Use<INoteFolderService>().GetByIdAsync(folder.Id)).Title);
+        }
+
+        /// <summary>
+        /// One phone deletes a folder and syncs while the other renames it: the deletion reaches
+        /// the other phone, whose rename of a folder no longer there is dropped.
+        /// </summary>
+        [Fact]
+        public async Task AFolderDeletedOnOnePhoneIsGoneFromTheOtherThatRenamedIt()
+        {
+            var (first, second, folder) = await TwoPhonesWithAFolderAsync("gone@example.org");
+
+            await first.Use<INoteFolderService>().DeleteAsync(folder.Id);
+            Assert.True(await first.SyncAsync());
+            await RenameAsync(second, folder.Id, "Renamed");
+            Assert.True(await second.SyncAsync());
+            await first.SyncAsync();
+
+            Assert.Null(await second.Use<INoteFolderService>().GetByIdAsync(folder.Id));
+            Assert.False(second.Use<INoteFolderService>().HasPendingOperations());
+            Assert.Null(await first.Use<INoteFolderService>().GetByIdAsync(folder.Id));
+        }
+
+        /// <summary>
+        /// The server stopped while the phones run (the network is up): a sync reaches nothing,
+        /// the change made meanwhile stays on the phone, pending, and goes once the server is back.
+        /// </summary>
+        [Fact]
+        public async Task WithTheServerStoppedTheChangeStaysOnThePhoneAndGoesOnceItIsBack()
+        {
+            var shared = Environment.GetEnvironmentVariable("MELDAZA_SERVER_URL");
+            var data = Directory.CreateTempSubdirectory("meldaza-server-").FullName;
+            var port = new TcpListener(IPAddress.Loopback, 0);
+            port.Start();
+            var url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
+            port.Stop();
+            WebApplication Start()
+            {
+                var app = ServerApp.Build(new[] { "--urls", url, "--Server:DataFolder", data });
+                app.StartAsync().GetAwaiter().GetResult();
+                return app;
+            }
+            var server = Start();
+            Environment.SetEnvironmentVariable("MELDAZA_SERVER_URL", url);
+            try
+            {
+                var (first, second, folder) = await TwoPhonesWithAFolderAsync("down@example.org",
+                    email => Regex.Match(File.ReadAllText(Path.Combine(data, "mail.log")), @"code is (\d{6})").Groups[1].Value);
+                await server.StopAsync();
+
+                await RenameAsync(second, folder.Id, "Renamed while down");
+                await second.SyncAsync();
+                Assert.Equal("Renamed while down", (await second.Use<INoteFolderService>().GetByIdAsync(folder.Id)).Title);
+                Assert.True(second.Use<INoteFolderService>().HasPendingOperations());
+
+                server = Start();
+                Assert.True(await second.SyncAsync());
+                Assert.False(second.Use<INoteFolderService>().HasPendingOperations());
+                Assert.True(await first.SyncAsync());
+                Assert.Equal("Renamed while down", (await first.Use<INoteFolderService>().GetByIdAsync(folder.Id)).Title);
+            }
+            finally
+            {
+                await server.StopAsync();
+                Environment.SetEnvironmentVariable("MELDAZA_SERVER_URL", shared);
+            }
         }
     }
 }
