@@ -7,6 +7,7 @@ using Meldaza.Tests.Server;
 using Meldaza.ViewModels;
 using Rg.Plugins.Popup.Services;
 using sync_shared.Domain.Models;
+using sync_shared.Domain.Models.Attributes;
 using sync_shared.Domain.Services;
 using Syncfusion.SfSchedule.XForms;
 using Xamarin.Forms;
@@ -61,7 +62,7 @@ namespace Meldaza.Tests.Calendar
         private static IEnumerable<Element> Descendants(Element e) =>
             new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Descendants));
 
-        /// <summary>An agenda of scanned diary pages, in the store as a scan leaves them.</summary>
+        /// <summary>An agenda of scanned diary pages, in the store and the documents as a scan leaves them once synced.</summary>
         private static string Diary(params DateTime[] days)
         {
             var agendaId = Guid.NewGuid().ToString();
@@ -71,6 +72,8 @@ namespace Meldaza.Tests.Calendar
                 var id = Guid.NewGuid().ToString();
                 Service<ICalendarPageService>().AddAsync(new CalendarPage { Id = id, CalendarId = agendaId, BlobImageId = id, PaperId = 5, PageId = day.Day, PageMonth = day.Month,
                     StartDateRange = day, EndDateRange = day, CreationDate = DateTimeOffset.UtcNow }).GetAwaiter().GetResult();
+                File.WriteAllBytes(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), id + ".jpg"), Convert.FromBase64String(Png));
+                Service<IFileSyncOperationService>().AddAsync(id, CloudOperationType.Uploaded, BlobImageType.Thumbnail).GetAwaiter().GetResult();
             }
             return agendaId;
         }
@@ -125,6 +128,35 @@ namespace Meldaza.Tests.Calendar
         }
 
         /// <summary>
+        /// A recurrent event is an event of each day from its start to its recurrence end (the
+        /// month's days marked, each day's view showing it), not of the day after.
+        /// </summary>
+        [Fact]
+        public void A_recurrent_event_shows_on_each_day_until_its_recurrence_ends()
+        {
+            using var app = new SignedInApp(_server, "standup@example.org");
+            var first = DateTime.Today;
+            var day = new DateTime(first.Year, first.Month, 1).AddMonths(1).AddDays(2);
+            var scheduler = OpenDay(app, day);
+            app.Run(scheduler.CellTappedCommand, new CellTappedEventArgs(null, day.AddHours(10)));
+            var form = app.Vm<CalendarEventViewModel>();
+            form.EventTitle = "Standup";
+            form.IsRecurrent = true;
+            form.RecurrenceEndDate = day.AddDays(2);
+            app.Run(form.SaveCommand);
+            var id = Eventually(app, () => scheduler.Events, e => e.Count == 1 && e[0].Id != null)[0].Id;
+            app.Back();
+
+            var days = Eventually(app, () => app.Vm<MainViewModel>().CalendarData.Events.Where(e => e.Id == id).Select(e => e.StartDate.Date).ToList(), d => d.Count >= 3);
+            Assert.Equal(new[] { day, day.AddDays(1), day.AddDays(2) }, days.OrderBy(d => d));
+            scheduler = OpenDay(app, day.AddDays(2));
+            Assert.Equal("Standup", Assert.Single(Eventually(app, () => scheduler.Events, e => e.Count == 1)).Subject);
+            app.Back();
+            scheduler = OpenDay(app, day.AddDays(3));
+            Assert.Empty(scheduler.Events);
+        }
+
+        /// <summary>
         /// An event already past opens the past event's page (a coming one, the form); the device
         /// calendar's events are on the day view once the calendar is
         /// picked in the preferences; the agenda picked is the active one.
@@ -172,7 +204,8 @@ namespace Meldaza.Tests.Calendar
 
         /// <summary>
         /// The diary's pages of a month, from the agendas: a reminder is set on one (its local
-        /// notification armed), and it is deleted, the other page left.
+        /// notification armed), its image (once synced) is shared as a PNG, and it is deleted, the
+        /// other page left.
         /// </summary>
         [Fact]
         public void Diary_pages_are_browsed_by_month_reminded_and_deleted()
@@ -201,6 +234,13 @@ namespace Meldaza.Tests.Calendar
             app.Answer(true);
             var reminders = Service<ISharedReminderService>();
             Assert.Equal(at, Eventually(app, () => reminders.GetCalendarPageReminder(pages.CurrentItem.Id).GetAwaiter().GetResult(), r => r != null).Value.LocalDateTime);
+
+            app.Run(pages.ThreeDotsCommand);
+            TapPopupButton(app, "Share");
+            TapPopupButton(app, "PNG");
+            var shared = Assert.Single(Directory.GetFiles(Path.Combine(app.Home, "Documents", "shared"), "*.png"));
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(shared).Take(4));
+            Assert.False(File.Exists(Path.Combine(Path.GetTempPath(), Path.GetFileName(shared))));
 
             var deleted = pages.CurrentItem;
             app.Run(pages.ThreeDotsCommand);

@@ -53,9 +53,13 @@ namespace Meldaza.Tests.Profile
             Assert.True(again.ScanReminderEnabled);
             Assert.Equal(monday, again.DayValues[1].Selected);
             Assert.Equal(monday, (Service<ISharedUserProfileService>().RemindMeToScanDays & 2) != 0);
+            // A later start sets the settings up again: the preferences stay.
+            Assert.True(Task.Run(() => Service<ISharedUserProfileService>().InitSettingsPlateformAndDeviceAsyncs()).Result);
+            Assert.True(Service<ISharedUserProfileService>().RemindMeToScanEnabled);
 
             app.Back();
             app.Run(app.Vm<ProfileViewModel>().AccountOptionsCommand);
+            Assert.Equal("en", app.Vm<AccountOptionsViewModel>().CurrentLaguage?.Locale);
             app.Run(app.Vm<AccountOptionsViewModel>().LanguageCommand);
             var languages = app.Popup<SelectLanguagePopupViewModel>();
             app.Run(languages.SelectCommand, languages.Languages.Single(l => l.Id == "fr"));
