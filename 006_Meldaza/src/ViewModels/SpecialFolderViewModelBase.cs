@@ -93,9 +93,11 @@ namespace Meldaza.ViewModels
             }
             else if (item.HomeTypeDef == HomeItemType.CardOrNote
                 || item.HomeTypeDef == HomeItemType.Note
-                || item.HomeTypeDef == HomeItemType.Card)
+                || item.HomeTypeDef == HomeItemType.Card
+                || item.HomeTypeDef == HomeItemType.NotePage
+                || item.HomeTypeDef == HomeItemType.CardPage)
             {
-                var parameters = new NavigationParameters { { "CardOrNote", item.GetDto() }, { CardOrNoteViewModelBase.IsNoteWorkflowParameter, item.HomeTypeDef == HomeItemType.Note } };
+                var parameters = new NavigationParameters { { "CardOrNote", item.GetDto() }, { CardOrNoteViewModelBase.IsNoteWorkflowParameter, item.HomeTypeDef == HomeItemType.Note || item.HomeTypeDef == HomeItemType.NotePage } };
                 await NavigationService.NavigateAsync(nameof(CardOrNoteDetailViewModel), parameters);
             }
             else if (item.HomeTypeDef == HomeItemType.FlashCardDeck)

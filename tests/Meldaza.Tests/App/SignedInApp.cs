@@ -128,6 +128,33 @@ namespace Meldaza.Tests.App
             _repl.Settle();
         }
 
+        /// <summary>
+        /// Scans a note of that many pages (the main page's camera, its tutorial first, then the
+        /// host's `scan FOLDER` of the session in Home/scan) and waits for the main page to count it.
+        /// </summary>
+        public void ScanNote(string title, int pages = 1)
+        {
+            var session = Directory.CreateDirectory(Path.Combine(Home, "scan")).FullName;
+            string Page(int id) => $"{{\"page\":{{\"paperID\":1,\"paperName\":\"Note\",\"pageID\":{id},\"filename\":\"page{id}.png\",\"width\":60,\"height\":80}}}}";
+            File.WriteAllText(Path.Combine(session, "oxfordtags.json"),
+                $"{{\"IDSession\":1,\"session\":[{{\"document\":{{\"appID\":1,\"appName\":\"Notes\",\"category\":\"Notes\",\"title\":\"{title}\",\"titleID\":1,\"color\":\"blue\",\"colorID\":1,\"actionbox\":false,\"overwrite\":false,\"landscape\":false,\"pages\":[{string.Join(",", Enumerable.Range(1, pages).Select(Page))}]}}}}]}}");
+            for (int i = 1; i <= pages; i++)
+                File.WriteAllBytes(Path.Combine(session, $"page{i}.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
+            CloseAllPopups();
+            var main = Vm<MainViewModel>();
+            var count = main.Items.Sum(item => item.Count);
+            Run(main.ScanCommand);
+            for (int i = 0; i < 5 && PopupNavigation.Instance.PopupStack.LastOrDefault()?.BindingContext is Meldaza.ViewModels.GeneralPopups.TutorialScanPopupViewModel tutorial; i++)
+                Run(tutorial.ButtonCommand);
+            Device("scan", session);
+            CloseAllPopups();
+            for (int i = 0; i < 25 && main.Items.Sum(item => item.Count) == count; i++)
+            {
+                Thread.Sleep(200);
+                Settle();
+            }
+        }
+
         /// <summary>The device's back button.</summary>
         public void Back()
         {

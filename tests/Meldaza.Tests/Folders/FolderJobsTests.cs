@@ -10,8 +10,9 @@ using Xamarin.Forms;
 namespace Meldaza.Tests.Folders
 {
     /// <summary>
-    /// Jobs 10 and 11 as a signed-in user does them: from the main page's view model,
-    /// through the option sheets and popups the app shows, the folder view models, down to main_shared's services and the local database.
+    /// Jobs 10, 11, 24 and 26 as a signed-in user does them: from the main page's view model,
+    /// through the option sheets and popups the app shows, the folder, trash and special folder
+    /// view models, down to main_shared's services and the local database.
     /// </summary>
     [Collection("server")]
     public class FolderJobsTests
@@ -122,6 +123,89 @@ namespace Meldaza.Tests.Folders
             app.Answer(true);
             Assert.DoesNotContain(spanish.Items, i => i.Title == "Verbs");
             Assert.DoesNotContain(Wait(app, () => Service<ISharedMainPageService>().ListOfHomeItemsInFolder(spanish.CurrentFolder.GetDto())), i => i.Title == "Verbs");
+            Assert.Empty(app.Errors);
+        }
+
+        /// <summary>
+        /// Job 24: a note deleted in its folder is in the trash (the main page's filter), restored
+        /// from there to its folder, deleted again and deleted for good.
+        /// </summary>
+        [Fact]
+        public void A_deleted_note_is_restored_from_the_trash_then_deleted_for_good()
+        {
+            using var app = new SignedInApp(_server, "tom@example.org");
+            app.ScanNote("Mitosis");
+            var main = app.Vm<MainViewModel>();
+            var folder = main.Items.Single(i => i.Count == 1);
+
+            void DeleteNote()
+            {
+                app.Run(folder.ItemTappedCommand);
+                var notes = app.Vm<CardOrNoteFolderDetailViewModel>();
+                app.Run(notes.Items.Single().ItemDotsTappedCommand);
+                Pick(app, "Delete");
+                app.Answer(true);
+                Assert.Empty(notes.Items);
+                app.CloseAllPopups();
+                app.Back();
+            }
+
+            void FromTrash(string option)
+            {
+                OpenCategory(app, "Category deleted");
+                var trash = app.Vm<TrashViewModel>();
+                app.Run(trash.Items.Single().ItemDotsTappedCommand);
+                Pick(app, option);
+                app.Answer(true);
+                Assert.Empty(trash.Items);
+                app.CloseAllPopups();
+            }
+
+            DeleteNote();
+            FromTrash("Restore file");
+            app.Back();
+            Assert.Single(Wait(app, () => Service<ISharedMainPageService>().ListOfHomeItemsInFolder(folder.GetDto())));
+
+            DeleteNote();
+            FromTrash("Delete file");
+            Assert.Empty(Wait(app, () => Service<ISharedMainPageService>().ListOfDeletedHomeItems()));
+            Assert.Empty(Wait(app, () => Service<ISharedMainPageService>().ListOfHomeItemsInFolder(folder.GetDto())));
+            Assert.Empty(app.Errors);
+        }
+
+        /// <summary>
+        /// Job 26: a note scanned with the notes' classification off is in unfiled, opens from
+        /// there and is given a reminder; with reminder then lists it and opens it; recent lists it.
+        /// </summary>
+        [Fact]
+        public void Unfiled_with_reminder_and_recent_list_and_open_the_scanned_note()
+        {
+            using var app = new SignedInApp(_server, "ida@example.org");
+            // The preferences page writes the setting so (a blocking write).
+            Task.Run(() => Service<ISharedUserProfileService>().NotesClassificationEnabled = false).Wait();
+            app.ScanNote("Osmosis");
+            var note = Wait(app, () => Service<ISharedMainPageService>().ListOfUnfilledHomeItems()).Single();
+
+            OpenCategory(app, "Unfiled");
+            app.Run(app.Vm<UnfiledFolderViewModel>().Items.Single().ItemTappedCommand);
+            var detail = app.Vm<CardOrNoteDetailViewModel>();
+            Assert.Equal(note.HomeItemId, detail.CurrentCardOrNote.Id);
+            app.Run(detail.SetReminderCommand);
+            var picker = app.Popup<ReminderPopupViewModel>();
+            picker.SelectedDate[0] = new Meldaza.Models.PickerDisplayDate("tomorrow", DateTime.Today.AddDays(1));
+            app.Run(picker.OkCommand);
+            app.CloseAllPopups();
+            app.Back();
+            app.Back();
+
+            OpenCategory(app, "With Reminders");
+            app.Run(app.Vm<WithReminderFolderViewModel>().Items.Single().ItemTappedCommand);
+            Assert.Equal(note.HomeItemId, app.Vm<CardOrNoteDetailViewModel>().CurrentCardOrNote.Id);
+            app.Back();
+            app.Back();
+
+            OpenCategory(app, "Recent");
+            Assert.Equal(note.HomeItemId, app.Vm<RecentFolderViewModel>().Items.Single().HomeItemId);
             Assert.Empty(app.Errors);
         }
     }

@@ -26,23 +26,7 @@ namespace Meldaza.Tests.NotesAndCards
         private SignedInApp ScannedNote(string email)
         {
             var app = new SignedInApp(_server, email);
-            var session = Directory.CreateDirectory(Path.Combine(app.Home, "scan")).FullName;
-            string Page(int id) => $"{{\"page\":{{\"paperID\":1,\"paperName\":\"Note\",\"pageID\":{id},\"filename\":\"page{id}.png\",\"width\":60,\"height\":80}}}}";
-            File.WriteAllText(Path.Combine(session, "oxfordtags.json"),
-                $"{{\"IDSession\":1,\"session\":[{{\"document\":{{\"appID\":1,\"appName\":\"Notes\",\"category\":\"Notes\",\"title\":\"Biology\",\"titleID\":1,\"color\":\"blue\",\"colorID\":1,\"actionbox\":false,\"overwrite\":false,\"landscape\":false,\"pages\":[{Page(1)},{Page(2)}]}}}}]}}");
-            for (int i = 1; i <= 2; i++)
-                File.WriteAllBytes(Path.Combine(session, $"page{i}.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
-            app.CloseAllPopups();
-            app.Run(app.Vm<MainViewModel>().ScanCommand);
-            for (int i = 0; i < 3; i++)
-                app.Run(app.Popup<TutorialScanPopupViewModel>().ButtonCommand);
-            app.Device("scan", session);
-            app.CloseAllPopups();
-            for (int i = 0; i < 25 && app.Vm<MainViewModel>().Items.Count == 0; i++)
-            {
-                Thread.Sleep(200);
-                app.Settle();
-            }
+            app.ScanNote("Biology", 2);
             return app;
         }
 
