@@ -477,7 +477,9 @@ namespace Meldaza.Server
             }));
 
             // The zip (zip{ZipId}.zip and its .json, in the sender's sharing container) goes to
-            // each contact named as a shared document with a notification, which their sync brings.
+            // each contact named as a shared document with a notification, which their sync brings;
+            // the document has no parent (only the parts of a shared item have one: the app lists
+            // those without as the items shared with the user).
             api.MapPost("/share", async (HttpContext context, SharingItemDTO dto) =>
             {
                 var userId = UserId(context, store);
@@ -498,7 +500,7 @@ namespace Meldaza.Server
                         var document = store.AddRow(id, "SharingDocument", new JsonObject
                         {
                             ["jsonItem"] = "[" + json + "]", ["hashItem"] = Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(json))),
-                            ["tableType"] = zipType, ["parentId"] = dto.ItemId, ["blobImageId"] = dto.ZipId, ["contactId"] = user.Id,
+                            ["tableType"] = zipType, ["parentId"] = null, ["blobImageId"] = dto.ZipId, ["contactId"] = user.Id,
                         });
                         store.AddRow(id, "Notification", new JsonObject
                         {

@@ -2249,8 +2249,13 @@ namespace main_shared.Aggregations
                         await sharingDocumentService.DeleteAsync(sharingDocument.Id);
                         _fileAggregation.CleanShareZipFolder(sharingDocument.BlobImageId);
                         break;
-                    // Calendar pages, images and documents share the memo handling: delete the
-                    // record, then clean the zip folder keyed by BlobImageId.
+                    // Calendar pages, images, documents and the zipped notes, cards and flash cards
+                    // share the memo handling: delete the record, then clean the zip folder keyed
+                    // by BlobImageId.
+                    case TableTypeDef.NoteZip:
+                    case TableTypeDef.CardZip:
+                    case TableTypeDef.FlashCardZip:
+                    case TableTypeDef.FlashCardFolderZip:
                     case TableTypeDef.CalendarPage:
                     case TableTypeDef.Image:
                     case TableTypeDef.Document:

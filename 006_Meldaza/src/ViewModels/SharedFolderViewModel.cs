@@ -74,7 +74,8 @@ namespace Meldaza.ViewModels
         /// </summary>
         protected async Task OnItemTappedCommand(SharedItemViewModel item)
         {
-            if (item.SharedType == SharedItemType.Card || item.SharedType == SharedItemType.Note)
+            if (item.SharedType == SharedItemType.Card || item.SharedType == SharedItemType.Note
+                || item.SharedType == SharedItemType.CardFolder || item.SharedType == SharedItemType.NoteFolder)
             {
                 // The parameter keys ("CardOrNote", "Deck", "FlashCard") are read by the target
                 // screens, so renaming one breaks that screen's load.

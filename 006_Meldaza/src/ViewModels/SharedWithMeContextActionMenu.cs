@@ -99,6 +99,7 @@ namespace Meldaza.ViewModels
                 var result = await mobile_handler.Model.Saver.Get().DeleteSharedItemAsync(item.SharedItemId);
                 if (result.IsSucceed)
                 {
+                    item.DeleteItemFromParent();
                     MessengerService.ToastMessage(Resx.AppResources.OperationSucceed);
                     // Analytics records a deletion only after the server reports success.
                     AnalyticService.TrackDeletedItem(AppResources.SharedWithMe, item.Title);

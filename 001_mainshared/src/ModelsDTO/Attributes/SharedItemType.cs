@@ -23,10 +23,11 @@ namespace main_shared.ModelsDTO.Attributes
         FLASH_CARDS_FOLDER = FlashCardDeck,
         NOTES_FOLDER = Note,
         CARDS_FOLDER = Card,
+        // a note or cards shared from the app (a zip), the shared detail page's zip path
+        NoteFolder = NoteZip,
+        CardFolder = CardZip,
 
         // Kinds of the code bases some of the app's files come from; no shared item here has them
-        NoteFolder = 900,
-        CardFolder = 901,
         Notes_Folder = 902,
         Cards_Folder = 903,
         Flash_Cards_Folder = 904,
