@@ -28,10 +28,11 @@ namespace Meldaza.Tests.App
         private readonly Screen _screen;
 
         /// <param name="signIn">false: no account made, the app left on its login page.</param>
-        public SignedInApp(StandIn server, string email, bool signIn = true)
+        /// <param name="create">false: the account is there already (CreateAccount).</param>
+        public SignedInApp(StandIn server, string email, bool signIn = true, bool create = true)
         {
             Email = email;
-            if (signIn)
+            if (signIn && create)
                 CreateAccount(server, email).GetAwaiter().GetResult();
             Environment.SetEnvironmentVariable("HOME", Home);
             Directory.CreateDirectory(Path.Combine(Home, "Documents"));
@@ -64,6 +65,21 @@ namespace Meldaza.Tests.App
             http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", access);
             (await http.PostAsJsonAsync(url + "/api/v1/account/create", new { email, password = Password, cguValidated = true, locale = "en" })).EnsureSuccessStatusCode();
             (await http.PostAsJsonAsync(url + "/api/v1/account/activation", new { email, code = server.Code(email) })).EnsureSuccessStatusCode();
+        }
+
+        /// <summary>
+        /// The invitation link the account's contacts page shares (meldazalink://contact?p=NAME&amp;c=TOKEN),
+        /// its pseudonym set: made through the server's routes.
+        /// </summary>
+        public static async Task<string> InvitationLink(string email, string pseudo)
+        {
+            using var http = new HttpClient { BaseAddress = new Uri(Environment.GetEnvironmentVariable("MELDAZA_SERVER_URL")) };
+            var token = await http.PostAsync("/connect/token", new FormUrlEncodedContent(new Dictionary<string, string>
+                { { "client_id", "meldaza.mobile" }, { "grant_type", "password" }, { "username", email }, { "password", Password } }));
+            http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", (await token.Content.ReadFromJsonAsync<Dictionary<string, object>>())["access_token"].ToString());
+            (await http.PostAsJsonAsync("/api/v3/contact/pseudo", new { pseudoName = pseudo })).EnsureSuccessStatusCode();
+            var invitation = await http.GetFromJsonAsync<Dictionary<string, object>>("/api/v3/contact/pseudotoken");
+            return $"meldazalink://contact?p={pseudo}&c={invitation["contactToken"]}";
         }
 
         /// <summary>The page on top: the last modal one, else the main page, inside its navigation page.</summary>

@@ -10,9 +10,9 @@ using Xamarin.Forms;
 namespace Meldaza.Tests.Folders
 {
     /// <summary>
-    /// Jobs 10, 11, 24 and 26 as a signed-in user does them: from the main page's view model,
-    /// through the option sheets and popups the app shows, the folder, trash and special folder
-    /// view models, down to main_shared's services and the local database.
+    /// Jobs 10, 11, 24, 25 and 26 as a signed-in user does them: from the main page's view model,
+    /// through the option sheets and popups the app shows, the folder, trash, shared and special
+    /// folder view models, down to main_shared's services and the local database.
     /// </summary>
     [Collection("server")]
     public class FolderJobsTests
@@ -206,6 +206,50 @@ namespace Meldaza.Tests.Folders
 
             OpenCategory(app, "Recent");
             Assert.Equal(note.HomeItemId, app.Vm<RecentFolderViewModel>().Items.Single().HomeItemId);
+            Assert.Empty(app.Errors);
+        }
+
+        /// <summary>
+        /// Job 25: a contact (added by opening their invitation link) shares a scanned note with
+        /// this user, whose shared with me lists it after its sync; it opens on its page and is
+        /// deleted from its options.
+        /// </summary>
+        [Fact]
+        public async Task A_note_shared_by_a_contact_is_opened_then_deleted_from_shared_with_me()
+        {
+            // Both have chosen their pseudonym (the contacts page asks for it first).
+            await SignedInApp.CreateAccount(_server, "liv@example.org");
+            var invitation = await SignedInApp.InvitationLink("liv@example.org", "Liv");
+            await SignedInApp.CreateAccount(_server, "max@example.org");
+            await SignedInApp.InvitationLink("max@example.org", "Max");
+            using (var sender = new SignedInApp(_server, "max@example.org", create: false))
+            {
+                sender.Device("link", invitation);
+                sender.CloseAllPopups();
+                sender.Back();
+                sender.ScanNote("Mitosis");
+                sender.Run(sender.Vm<MainViewModel>().Items.Single().ItemTappedCommand);
+                sender.Run(sender.Vm<CardOrNoteFolderDetailViewModel>().Items.Single().ItemDotsTappedCommand);
+                Pick(sender, "SHARED WITH CONTACT");
+                var contacts = sender.Popup<ContactListPopupViewModel>();
+                contacts.Contacts.Single(c => c.Name == "Liv").IsSelected = true;
+                sender.Run(contacts.ShareCommand);
+                Assert.Empty(sender.Errors);
+            }
+
+            using var app = new SignedInApp(_server, "liv@example.org", create: false);
+            OpenCategory(app, "Shared with me");
+            var shared = app.Vm<SharedFolderViewModel>();
+            var item = shared.Items.Single();
+            app.Run(item.ItemTappedCommand);
+            Assert.Single(app.Vm<SharedCardOrNoteDetailViewModel>().Pages);
+            app.Back();
+
+            app.Run(item.ItemDotsTappedCommand);
+            Pick(app, "Delete");
+            app.Answer(true);
+            Assert.Empty(shared.Items);
+            Assert.Empty(Wait(app, () => Service<ISharedMainPageService>().ListOfHomeItemInSharedWithMe()));
             Assert.Empty(app.Errors);
         }
     }
