@@ -15,8 +15,8 @@ namespace Meldaza.Services
         /// </summary>
         void NotifyChildCountChanged(string affectedId, int countDelta);
         /// <summary>
-        /// The same delta applies to both folders, for example moving 3 items takes 3 from the
-        /// origin and adds 3 to the target.
+        /// Moving 3 items takes 3 from the origin; the target is told its content changed (its
+        /// callers add the 3 to the target themselves).
         /// </summary>
         void NotifyMove(string originId, string targetId, int countDelta);
         void NotifyDeleted(string affectedId);

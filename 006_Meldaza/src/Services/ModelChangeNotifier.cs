@@ -30,7 +30,6 @@ namespace Meldaza.Services
         public void NotifyMove(string originId, string targetId, int countDelta)
         {
             NotifyChildCountChanged(originId, -countDelta);
-            NotifyChildCountChanged(targetId, countDelta);
             NotifyFolderChanged(targetId);
         }
 
