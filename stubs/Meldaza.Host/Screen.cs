@@ -303,7 +303,7 @@ namespace Meldaza.Host
                 case Editor editor: editor.Text = text; ((IEditorController)editor).SendCompleted(); break;
                 case SearchBar search: search.Text = text; ((ISearchBarController)search).OnSearchButtonPressed(); break;
                 case Picker picker:
-                    var items = (picker.Items.Count > 0 ? (IList)picker.Items : picker.ItemsSource ?? (IList)picker.Items).Cast<object>().ToList();
+                    var items = (picker.Items.Count > 0 ? picker.Items.Cast<object>() : picker.ItemsSource?.Cast<object>() ?? picker.Items).ToList();
                     picker.SelectedIndex = items.FindIndex(i => string.Equals(i?.ToString(), text, StringComparison.OrdinalIgnoreCase));
                     break;
                 case DatePicker date: date.Date = DateTime.Parse(text); break;
