@@ -64,12 +64,12 @@ namespace main_shared.Services
         }
 
         /// <summary>
-        /// The server profile is read without being waited for; the result only tells it was
-        /// started. It runs on the caller's loop, not the thread pool: the settings it writes share
-        /// the app's one database context with the screens.
+        /// The server profile is read in the background; the result only tells it was started.
         /// </summary>
         public bool GetProfileOptionsAndUpdateOneSignal()
         {
+            // Not awaited, but the settings are written on the caller's thread: the store's
+            // context is shared and the main page writes its own settings meanwhile.
             new Func<Task>(async () =>
             {
                 try
@@ -265,14 +265,15 @@ namespace main_shared.Services
         }
 
         /// <summary>
-        /// The first start writes the local settings from the device record; later starts take
-        /// the record's values again. The record then gets the running app and OS versions.
+        /// The first start writes the local settings from the device record, then sets those the
+        /// device must set anew (reminders, calendar); later starts keep them. The record then gets
+        /// the running app and OS versions.
         /// </summary>
         public async Task<bool> InitSettingsPlateformAndDeviceAsyncs()
         {
             try
             {
-                if (!await _settings.InitSettingsPlateformAndDevices())
+                if (await _settings.InitSettingsPlateformAndDevices())
                 {
                     await _settings.SynchronisePlateformSettingsWithDeviceSettingsAsync();
                 }
