@@ -163,7 +163,7 @@ namespace Meldaza.Tests.FlashCards
             // The card's menu shares it as a PDF of its two pages.
             app.Run(deck.ItemOptionsCommand, card);
             Pick(app, "Share as PDF");
-            var pdf = Assert.Single(Directory.GetFiles(app.Home, "*.pdf", SearchOption.AllDirectories));
+            var pdf = Assert.Single(Directory.GetFiles(Path.Combine(app.Home, "Documents", "exportpdf"), "*.pdf"));
             Assert.StartsWith("%PDF", File.ReadAllText(pdf));
 
             // The deck's quiz mode quizzes the cards again (a quiz, not a study session).
