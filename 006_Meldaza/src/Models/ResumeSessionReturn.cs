@@ -8,7 +8,7 @@ namespace Meldaza.Models
         Resume,
         End,
         Close,
-        // The name the quiz uses for Close
-        Quit = Close
+        // the quiz stays on its cards; the popup's buttons give the other three
+        Quit
     }
 }
