@@ -125,6 +125,9 @@ namespace Meldaza.Host
 
         private static bool Tappable(View v) => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
+        // The position each carousel had when last shown.
+        private static readonly ConditionalWeakTable<CarouselView, StrongBox<int>> _positions = new ConditionalWeakTable<CarouselView, StrongBox<int>>();
+
         private void Walk(Element e, int depth, StringBuilder sb)
         {
             if (e is VisualElement ve && !ve.IsVisible) return;
@@ -184,10 +187,12 @@ namespace Meldaza.Host
                 case ItemsView items:
                     var source = items.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
                     Line(sb, depth, null, $"{(items is CarouselView ? "carousel" : "list")} ({source.Count} items)");
-                    // The platform's carousel makes the item it shows (at its position) the current one, first and when
-                    // the current one is removed.
-                    if (items is CarouselView shown && source.Count > 0 && (shown.CurrentItem == null || !source.Contains(shown.CurrentItem)))
+                    // The platform's carousel makes the item it shows (at its position) the current one, first, when
+                    // the current one is removed and when the app moves the position.
+                    if (items is CarouselView shown && source.Count > 0 && (shown.CurrentItem == null || !source.Contains(shown.CurrentItem)
+                        || _positions.TryGetValue(shown, out var last) && last.Value != shown.Position))
                         shown.CurrentItem = source.ElementAtOrDefault(Math.Min(shown.Position, source.Count - 1));
+                    if (items is CarouselView moved) _positions.AddOrUpdate(moved, new StrongBox<int>(moved.Position));
                     foreach (var entry in source)
                     {
                         // A grouped list shows each group's header, then the group's own items.
@@ -316,7 +321,7 @@ namespace Meldaza.Host
                 case Editor editor: editor.Text = text; ((IEditorController)editor).SendCompleted(); break;
                 case SearchBar search: search.Text = text; ((ISearchBarController)search).OnSearchButtonPressed(); break;
                 case Picker picker:
-                    var items = (picker.Items.Count > 0 ? (IList)picker.Items : picker.ItemsSource ?? (IList)picker.Items).Cast<object>().ToList();
+                    var items = (picker.Items.Count > 0 ? picker.Items.Cast<object>() : picker.ItemsSource?.Cast<object>() ?? picker.Items.Cast<object>()).ToList();
                     picker.SelectedIndex = items.FindIndex(i => string.Equals(i?.ToString(), text, StringComparison.OrdinalIgnoreCase));
                     break;
                 case DatePicker date: date.Date = DateTime.Parse(text); break;

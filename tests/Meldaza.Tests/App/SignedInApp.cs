@@ -28,10 +28,11 @@ namespace Meldaza.Tests.App
         private readonly Screen _screen;
 
         /// <param name="signIn">false: no account made, the app left on its login page.</param>
-        public SignedInApp(StandIn server, string email, bool signIn = true)
+        /// <param name="create">false: the account is there already (CreateAccount).</param>
+        public SignedInApp(StandIn server, string email, bool signIn = true, bool create = true)
         {
             Email = email;
-            if (signIn)
+            if (signIn && create)
                 CreateAccount(server, email).GetAwaiter().GetResult();
             Environment.SetEnvironmentVariable("HOME", Home);
             Directory.CreateDirectory(Path.Combine(Home, "Documents"));
@@ -64,6 +65,21 @@ namespace Meldaza.Tests.App
             http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", access);
             (await http.PostAsJsonAsync(url + "/api/v1/account/create", new { email, password = Password, cguValidated = true, locale = "en" })).EnsureSuccessStatusCode();
             (await http.PostAsJsonAsync(url + "/api/v1/account/activation", new { email, code = server.Code(email) })).EnsureSuccessStatusCode();
+        }
+
+        /// <summary>
+        /// The invitation link the account's contacts page shares (meldazalink://contact?p=NAME&amp;c=TOKEN),
+        /// its pseudonym set: made through the server's routes.
+        /// </summary>
+        public static async Task<string> InvitationLink(string email, string pseudo)
+        {
+            using var http = new HttpClient { BaseAddress = new Uri(Environment.GetEnvironmentVariable("MELDAZA_SERVER_URL")) };
+            var token = await http.PostAsync("/connect/token", new FormUrlEncodedContent(new Dictionary<string, string>
+                { { "client_id", "meldaza.mobile" }, { "grant_type", "password" }, { "username", email }, { "password", Password } }));
+            http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", (await token.Content.ReadFromJsonAsync<Dictionary<string, object>>())["access_token"].ToString());
+            (await http.PostAsJsonAsync("/api/v3/contact/pseudo", new { pseudoName = pseudo })).EnsureSuccessStatusCode();
+            var invitation = await http.GetFromJsonAsync<Dictionary<string, object>>("/api/v3/contact/pseudotoken");
+            return $"meldazalink://contact?p={pseudo}&c={invitation["contactToken"]}";
         }
 
         /// <summary>The page on top: the last modal one, else the main page, inside its navigation page.</summary>
@@ -126,6 +142,33 @@ namespace Meldaza.Tests.App
         {
             _repl.DeviceEvents[name](argument);
             _repl.Settle();
+        }
+
+        /// <summary>
+        /// Scans a note of that many pages (the main page's camera, its tutorial first, then the
+        /// host's `scan FOLDER` of the session in Home/scan) and waits for the main page to count it.
+        /// </summary>
+        public void ScanNote(string title, int pages = 1)
+        {
+            var session = Directory.CreateDirectory(Path.Combine(Home, "scan")).FullName;
+            string Page(int id) => $"{{\"page\":{{\"paperID\":1,\"paperName\":\"Note\",\"pageID\":{id},\"filename\":\"page{id}.png\",\"width\":60,\"height\":80}}}}";
+            File.WriteAllText(Path.Combine(session, "oxfordtags.json"),
+                $"{{\"IDSession\":1,\"session\":[{{\"document\":{{\"appID\":1,\"appName\":\"Notes\",\"category\":\"Notes\",\"title\":\"{title}\",\"titleID\":1,\"color\":\"blue\",\"colorID\":1,\"actionbox\":false,\"overwrite\":false,\"landscape\":false,\"pages\":[{string.Join(",", Enumerable.Range(1, pages).Select(Page))}]}}}}]}}");
+            for (int i = 1; i <= pages; i++)
+                File.WriteAllBytes(Path.Combine(session, $"page{i}.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
+            CloseAllPopups();
+            var main = Vm<MainViewModel>();
+            var count = main.Items.Sum(item => item.Count);
+            Run(main.ScanCommand);
+            for (int i = 0; i < 5 && PopupNavigation.Instance.PopupStack.LastOrDefault()?.BindingContext is Meldaza.ViewModels.GeneralPopups.TutorialScanPopupViewModel tutorial; i++)
+                Run(tutorial.ButtonCommand);
+            Device("scan", session);
+            CloseAllPopups();
+            for (int i = 0; i < 25 && main.Items.Sum(item => item.Count) == count; i++)
+            {
+                Thread.Sleep(200);
+                Settle();
+            }
         }
 
         /// <summary>The device's back button.</summary>

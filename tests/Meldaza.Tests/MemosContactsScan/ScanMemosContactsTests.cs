@@ -34,7 +34,7 @@ namespace Meldaza.Tests.MemosContactsScan
         /// the memo reach the data store and the main page lists them, the scan is told in a toast
         /// and listed in the notification centre.
         /// </summary>
-        [Fact(Skip = "after sign-in on the shared SignedInApp the main page lists no home items (list 0 items, even with the scan registered), cause not found yet; the contact test also meets UNIQUE Settings.KeyId (OneSignalLastDate) in MainViewModel.OnInitializeAsync and hangs after the invitation share")]
+        [Fact]
         public void A_scanned_session_is_listed_on_the_main_page_and_in_the_notification_centre()
         {
             using var app = new SignedInApp(_server, "scan@example.org");
@@ -57,10 +57,11 @@ namespace Meldaza.Tests.MemosContactsScan
         }
 
         /// <summary>
-        /// Job 22: the memos from the main page, one memo opened, a reminder set from its menu (the
-        /// local notification armed), then deleted after the confirmation: the list is empty.
+        /// Jobs 22 and 27: the memos from the main page, one memo opened, a reminder set from its
+        /// menu (tracked once), the reminder opened from the notification centre, the memo deleted
+        /// there after the confirmation: the main page lists no memo.
         /// </summary>
-        [Fact(Skip = "after sign-in on the shared SignedInApp the main page lists no home items (list 0 items, even with the scan registered), cause not found yet; the contact test also meets UNIQUE Settings.KeyId (OneSignalLastDate) in MainViewModel.OnInitializeAsync and hangs after the invitation share")]
+        [Fact]
         public void A_memo_is_opened_given_a_reminder_and_deleted()
         {
             using var app = new SignedInApp(_server, "memo@example.org");
@@ -77,14 +78,22 @@ namespace Meldaza.Tests.MemosContactsScan
             app.Tap("tool [⋮]");
             app.Tap("Memo Page");
             app.Tap("button [OK]");
-            Assert.Single(System.IO.File.ReadAllLines(System.IO.Path.Combine(app.Home, "device", "services.log")), l => l.Contains("Reminder"));
+            Assert.Single(System.IO.File.ReadAllLines(System.IO.Path.Combine(app.Home, "device", "services.log")), l => l.Contains("reminder_add"));
+
+            // Job 27: the reminder, among the notification centre's reminders, opens the memo
+            app.Back();
+            app.Back();
+            app.Run(app.Vm<Meldaza.ViewModels.MainViewModel>().OpenNotificationsCommand);
+            app.Tap("Reminders");
+            app.Tap("tap NotificationItem");
+            Assert.Contains("MemoDetailPage", app.Print());
 
             app.Tap("tool [⋮]");
             app.Tap("button [Delete memo]");
             app.Tap("button [Delete]");
+            // Back in the notification centre, then on the main page: no memo left
             app.Back();
-            var memos = app.Vm<Meldaza.ViewModels.MemoFolderDetailViewModel>();
-            Assert.Empty(memos.Items);
+            Assert.DoesNotContain("My Memos", app.Print());
             Assert.Empty(app.Errors);
         }
 
@@ -92,7 +101,7 @@ namespace Meldaza.Tests.MemosContactsScan
         /// Job 28: the second account's invitation link opened (`link`): the contact is added on
         /// both sides and the contacts page lists it; renamed, then deleted from its options.
         /// </summary>
-        [Fact(Skip = "after sign-in on the shared SignedInApp the main page lists no home items (list 0 items, even with the scan registered), cause not found yet; the contact test also meets UNIQUE Settings.KeyId (OneSignalLastDate) in MainViewModel.OnInitializeAsync and hangs after the invitation share")]
+        [Fact]
         public async Task An_invitation_link_adds_the_contact_who_is_renamed_and_deleted()
         {
             await SignedInApp.CreateAccount(_server, "inviter@example.org");
@@ -117,16 +126,19 @@ namespace Meldaza.Tests.MemosContactsScan
             contacts = app.Vm<Meldaza.ViewModels.ContactListViewModel>();
             var bob = Assert.Single(contacts.Contacts);
             Assert.Equal("Bob", bob.Name);
-            var inviterContacts = JsonNode.Parse(await http.GetStringAsync("/api/v3/contact/list"));
+            // The app's UI loop is this thread's context now: the server is asked without awaiting on it.
+            var inviterContacts = JsonNode.Parse(http.GetStringAsync("/api/v3/contact/list").GetAwaiter().GetResult());
             Assert.Contains("Ana", inviterContacts.ToJsonString());
 
-            app.Run(bob.OptionsTappedCommand);
+            // The toast off, the row's options button
+            app.CloseAllPopups();
+            app.Tap("\uE941");
             app.Tap("Rename");
             app.Type("entry", "Bobby");
             app.Tap("button [Save]");
             Assert.Equal("Bobby", Assert.Single(app.Vm<Meldaza.ViewModels.ContactListViewModel>().Contacts).Name);
 
-            app.Run(Assert.Single(app.Vm<Meldaza.ViewModels.ContactListViewModel>().Contacts).OptionsTappedCommand);
+            app.Tap("\uE941");
             app.Tap("Delete");
             app.Tap("button [Delete]");
             Assert.Empty(app.Vm<Meldaza.ViewModels.ContactListViewModel>().Contacts);

@@ -27,32 +27,8 @@ namespace Meldaza.Tests.NotesAndCards
         {
             var app = new SignedInApp(_server, email);
             for (int note = 0; note < notes; note++)
-                Scan(app, 10 * note + 1);
+                app.ScanNote("Biology", 2);
             return app;
-        }
-
-        /// <summary>A note of two pages (page ids first, first + 1) scanned through the main page's camera.</summary>
-        private static void Scan(SignedInApp app, int first)
-        {
-            var session = Directory.CreateDirectory(Path.Combine(app.Home, "scan" + first)).FullName;
-            string Page(int id) => $"{{\"page\":{{\"paperID\":1,\"paperName\":\"Note\",\"pageID\":{id},\"filename\":\"page{id}.png\",\"width\":60,\"height\":80}}}}";
-            File.WriteAllText(Path.Combine(session, "oxfordtags.json"),
-                $"{{\"IDSession\":1,\"session\":[{{\"document\":{{\"appID\":1,\"appName\":\"Notes\",\"category\":\"Notes\",\"title\":\"Biology\",\"titleID\":1,\"color\":\"blue\",\"colorID\":1,\"actionbox\":false,\"overwrite\":false,\"landscape\":false,\"pages\":[{Page(first)},{Page(first + 1)}]}}}}]}}");
-            for (int i = first; i <= first + 1; i++)
-                File.WriteAllBytes(Path.Combine(session, $"page{i}.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
-            app.CloseAllPopups();
-            var count = app.Vm<MainViewModel>().Items.Count;
-            app.Run(app.Vm<MainViewModel>().ScanCommand);
-            // The scan tutorial shows before the first scan only.
-            while (PopupNavigation.Instance.PopupStack.LastOrDefault()?.BindingContext is TutorialScanPopupViewModel tutorial)
-                app.Run(tutorial.ButtonCommand);
-            app.Device("scan", session);
-            app.CloseAllPopups();
-            for (int i = 0; i < 25 && app.Vm<MainViewModel>().Items.Count == count && count == 0; i++)
-            {
-                Thread.Sleep(200);
-                app.Settle();
-            }
         }
 
         /// <summary>The scanned note opened from its folder on the main page.</summary>
@@ -112,7 +88,7 @@ namespace Meldaza.Tests.NotesAndCards
             app.Run(detail.EditCommand);
             var edition = app.Vm<CardOrNoteDetailEditionViewModel>();
             var pick = Directory.CreateDirectory(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, "pick-inbox")).FullName;
-            File.Copy(Path.Combine(app.Home, "scan1", "page1.png"), Path.Combine(pick, "photo.png"));
+            File.Copy(Path.Combine(app.Home, "scan", "page1.png"), Path.Combine(pick, "photo.png"));
             app.Run(edition.AddImageCommand);
             Assert.Equal(3, edition.Pages.Count);
 
