@@ -229,8 +229,8 @@ namespace Meldaza.Tests.NotesAndCards
         [Fact]
         public async Task A_note_shared_with_a_contact_shows_in_the_contacts_shared_with_me()
         {
-            await SignedInApp.CreateAccount(_server, "bea@example.org");
-            var invitation = await Pseudonym("bea@example.org", "Bea");
+            await SignedInApp.CreateAccount(_server, "bella@example.org");
+            var invitation = await Pseudonym("bella@example.org", "Bea");
             using (var app = ScannedNote("sharer@example.org"))
             {
                 // Off the app's UI loop, whose context awaits would wait for.
@@ -244,9 +244,9 @@ namespace Meldaza.Tests.NotesAndCards
                 app.Run(contacts.ShareCommand);
                 Assert.Empty(app.Errors);
             }
-            using var bea = new SignedInApp(_server, "bea@example.org", signIn: false);
+            using var bea = new SignedInApp(_server, "bella@example.org", signIn: false);
             var login = bea.Vm<LoginViewModel>();
-            login.Email.Value = "bea@example.org";
+            login.Email.Value = "bella@example.org";
             login.Password.Value = SignedInApp.Password;
             bea.Run(login.LoginCommand);
             bea.CloseAllPopups();
