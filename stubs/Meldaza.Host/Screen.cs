@@ -330,7 +330,6 @@ namespace Meldaza.Host
             }
         }
 
-        /// <summary>The back key, as the activity's: the top popup first, else modal pages, else the main page's own back.</summary>
         /// <summary>A finger held on one element and dropped on another: the drag gesture nearest the first, the drop gesture nearest the second.</summary>
         public void Drag(int from, int to)
         {
@@ -347,6 +346,7 @@ namespace Meldaza.Host
             drop.SendDrop(new DropEventArgs(data.View));
         }
 
+        /// <summary>The back key, as the activity's: the top popup first, else modal pages, else the main page's own back.</summary>
         public void Back() => Popup.SendBackPressed(PageBack);
 
         private static void PageBack()

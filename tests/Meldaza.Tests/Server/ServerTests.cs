@@ -58,16 +58,18 @@ namespace Meldaza.Tests.Server
     }
 
     /// <summary>
-    /// The phone, online: MainSession's device with the network up; the Forms side does nothing.
+    /// The phone: MainSession's device; Online is what the platform reports as the network (up
+    /// unless a test takes it down); the Forms side does nothing.
     /// </summary>
     public class OnlineDevice : DispatchProxy
     {
         private readonly MainSession.Device _device = new MainSession.Device();
+        public bool Online = true;
 
         protected override object Invoke(MethodInfo method, object[] args)
         {
             if (method.Name == nameof(IMobilePlatformHandler.IsInternetConnected))
-                return true;
+                return Online;
             if (method.DeclaringType == typeof(IMobilePlatformHandler))
                 return method.Invoke(_device, args);
             return method.ReturnType == typeof(Task<bool>) ? Task.FromResult(true) : Task.CompletedTask;

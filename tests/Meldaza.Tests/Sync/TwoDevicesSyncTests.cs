@@ -32,26 +32,10 @@ namespace Meldaza.Tests.Sync
 
         public TwoDevicesSyncTests(StandIn server) => _server = server;
 
-        /// <summary>The phone; Online is what the platform reports as the network.</summary>
-        public class Phone : DispatchProxy
-        {
-            private readonly MainSession.Device _device = new MainSession.Device();
-            public bool Online = true;
-
-            protected override object Invoke(MethodInfo method, object[] args)
-            {
-                if (method.Name == nameof(IMobilePlatformHandler.IsInternetConnected))
-                    return Online;
-                if (method.DeclaringType == typeof(IMobilePlatformHandler))
-                    return method.Invoke(_device, args);
-                return method.ReturnType == typeof(Task<bool>) ? Task.FromResult(true) : Task.CompletedTask;
-            }
-        }
-
         private sealed class Device
         {
             public string Home;
-            public Phone Phone;
+            public OnlineDevice Phone;
             public IContainer Services;
 
             public string Documents => Path.Combine(Home, "Documents");
@@ -77,10 +61,10 @@ namespace Meldaza.Tests.Sync
             Directory.CreateDirectory(device.Documents);
             Environment.SetEnvironmentVariable("HOME", device.Home);
             var ioc = new SharedIOCContainerService();
-            var handler = DispatchProxy.Create<IMobilePlatformHandler, Phone>();
-            device.Phone = (Phone)(object)handler;
+            var handler = DispatchProxy.Create<IMobilePlatformHandler, OnlineDevice>();
+            device.Phone = (OnlineDevice)(object)handler;
             ioc.PlatformContainer.RegisterInstance(handler);
-            ioc.PlatformContainer.RegisterInstance(DispatchProxy.Create<IAppFormsViewHandler, Phone>());
+            ioc.PlatformContainer.RegisterInstance(DispatchProxy.Create<IAppFormsViewHandler, OnlineDevice>());
             ioc.PlatformContainer.RegisterInstance<IAnalyticService>(new AnalyticService(handler));
             await ioc.RegisterServicesBeforeAuthentification();
             var auth = ioc.PlatformContainer.Resolve<ISharedAuthService>();
