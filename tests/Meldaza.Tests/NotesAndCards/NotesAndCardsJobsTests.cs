@@ -214,28 +214,17 @@ namespace Meldaza.Tests.NotesAndCards
             Assert.Empty(app.Errors);
         }
 
-        /// <summary>The pseudonym given to the account on the server; its invitation token.</summary>
-        private static async Task<string> Pseudonym(string email, string name)
-        {
-            using var http = new HttpClient { BaseAddress = new Uri(Environment.GetEnvironmentVariable("MELDAZA_SERVER_URL")) };
-            var token = await http.PostAsync("/connect/token", new FormUrlEncodedContent(new Dictionary<string, string>
-                { ["client_id"] = http_shared.Services.ServerRoutes.ClientId, ["grant_type"] = "password", ["username"] = email, ["password"] = SignedInApp.Password }));
-            http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", System.Text.Json.Nodes.JsonNode.Parse(await token.Content.ReadAsStringAsync())["access_token"].ToString());
-            await http.PostAsync("/api/v3/contact/pseudo", new StringContent("{\"pseudoName\":\"" + name + "\"}", System.Text.Encoding.UTF8, "application/json"));
-            return System.Text.Json.Nodes.JsonNode.Parse(await http.GetStringAsync("/api/v3/contact/pseudotoken"))["contactToken"].ToString();
-        }
-
         /// <summary>Job 15: the note shared with a contact (made by the contact's invitation) shows in the contact's shared with me.</summary>
         [Fact]
         public async Task A_note_shared_with_a_contact_shows_in_the_contacts_shared_with_me()
         {
             await SignedInApp.CreateAccount(_server, "bella@example.org");
-            var invitation = await Pseudonym("bella@example.org", "Bea");
+            var invitation = await SignedInApp.InvitationLink("bella@example.org", "Bea");
             using (var app = ScannedNote("sharer@example.org"))
             {
                 // Off the app's UI loop, whose context awaits would wait for.
-                Task.Run(() => Pseudonym("sharer@example.org", "Sam")).GetAwaiter().GetResult();
-                app.Device("link", "meldazalink://contact?p=Bea&c=" + invitation);
+                Task.Run(() => SignedInApp.InvitationLink("sharer@example.org", "Sam")).GetAwaiter().GetResult();
+                app.Device("link", invitation);
                 app.CloseAllPopups();
                 app.Back();
                 NoteMenu(app, "StringSharedWithContact");
