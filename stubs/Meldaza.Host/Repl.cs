@@ -121,10 +121,11 @@ namespace Meldaza.Host
                         case "tap": _screen.Tap(int.Parse(words[1])); break;
                         case "type": _screen.Type(int.Parse(words[1]), words.Length > 2 ? words[2] : ""); break;
                         case "drag": _screen.Drag(int.Parse(words[1]), int.Parse(words[2])); break;
+                        case "pinch": _screen.Pinch(int.Parse(words[1]), double.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture)); break;
                         case "back": if (!OnBack()) _screen.Back(); break;
                         default:
                             if (DeviceEvents.TryGetValue(words[0], out var deviceEvent)) deviceEvent(line.Trim().Substring(words[0].Length).Trim());
-                            else { output.WriteLine("commands: screen | tap N | type N text | drag N M | back | " + string.Join(" | ", DeviceEvents.Keys) + " | quit"); print = false; }
+                            else { output.WriteLine("commands: screen | tap N | type N text | drag N M | pinch N SCALE | back | " + string.Join(" | ", DeviceEvents.Keys) + " | quit"); print = false; }
                             break;
                     }
                 }

@@ -225,6 +225,12 @@ namespace Meldaza.Host
                 Line(sb, depth, v, "tap " + v.GetType().Name + off);
                 depth++;
             }
+            // A view that takes a pinch (`pinch N SCALE`), with its content's scale once zoomed.
+            else if (e is View z && z.GestureRecognizers.OfType<PinchGestureRecognizer>().Any())
+            {
+                Line(sb, depth, z, "pinch " + z.GetType().Name + (z is ContentView { Content.Scale: not 1d } c ? $" (scale {c.Content.Scale:0.##})" : "") + off);
+                depth++;
+            }
             foreach (var child in ((IElementController)e).LogicalChildren.ToList()) Walk(child, depth, sb);
         }
 
@@ -308,7 +314,11 @@ namespace Meldaza.Host
                 case SelectableItemsView sel when sel.SelectionMode == SelectionMode.Multiple:
                     if (!sel.SelectedItems.Remove(item)) sel.SelectedItems.Add(item);
                     break;
-                case CarouselView carousel: carousel.CurrentItem = item; break;
+                // A swipe, as the platform's carousel makes it: the item shown, then its position (PositionChanged reads the item).
+                case CarouselView carousel:
+                    carousel.CurrentItem = item;
+                    carousel.Position = carousel.ItemsSource.Cast<object>().ToList().IndexOf(item);
+                    break;
                 default: Console.WriteLine("[finger] the list takes no selection"); break;
             }
         }
@@ -333,17 +343,29 @@ namespace Meldaza.Host
         /// <summary>A finger held on one element and dropped on another: the drag gesture nearest the first, the drop gesture nearest the second.</summary>
         public void Drag(int from, int to)
         {
-            T Nearest<T>(int n, out View view) where T : GestureRecognizer
-            {
-                for (var e = Target(n) as Element; e != null; e = e.Parent)
-                    if (e is View v && v.GestureRecognizers.OfType<T>().FirstOrDefault() is T found) { view = v; return found; }
-                throw new ArgumentException($"element {n} takes no " + typeof(T).Name);
-            }
             var drag = Nearest<DragGestureRecognizer>(from, out var source);
             var drop = Nearest<DropGestureRecognizer>(to, out _);
             var data = drag.SendDragStarting(source).Data;
             drop.SendDragOver(new DragEventArgs(data));
             drop.SendDrop(new DropEventArgs(data.View));
+        }
+
+        /// <summary>Two fingers spread (scale above 1) or closed on an element: the pinch gesture nearest it, started, scaled by that much about its centre, ended.</summary>
+        public void Pinch(int n, double scale)
+        {
+            var pinch = Nearest<PinchGestureRecognizer>(n, out var view);
+            var centre = new Point(0.5, 0.5);
+            pinch.SendPinchStarted(view, centre);
+            pinch.SendPinch(view, scale, centre);
+            pinch.SendPinchEnded(view);
+        }
+
+        /// <summary>The gesture of that kind on the element or the nearest view around it that has one.</summary>
+        private T Nearest<T>(int n, out View view) where T : GestureRecognizer
+        {
+            for (var e = Target(n) as Element; e != null; e = e.Parent)
+                if (e is View v && v.GestureRecognizers.OfType<T>().FirstOrDefault() is T found) { view = v; return found; }
+            throw new ArgumentException($"element {n} takes no " + typeof(T).Name);
         }
 
         /// <summary>The back key, as the activity's: the top popup first, else modal pages, else the main page's own back.</summary>

@@ -33,6 +33,12 @@ namespace Meldaza.ViewModels
             var path = CurrentCardOrNote.IsNote
                 ? await ImageService.GetNotePageImagePath(CurrentPage.BlobImageId)
                 : await ImageService.GetCardPageImagePath(CurrentPage.BlobImageId);
+            // No path while the page's image is not synced yet: the diary page's share says so too.
+            if (path == null)
+            {
+                await DialogServices.ShowAlert(AppResources.StringError, AppResources.ShareTypePopupShareDialogErrorMessage, AppResources.StringOk);
+                return;
+            }
             await Share.RequestAsync(new ShareFileRequest { Title = CurrentCardOrNote.Title, File = new ShareFile(path, "image/jpeg") });
             AnalyticService.TrackFileItemShare(CurrentCardOrNote.IsNote ? "Notes" : "Index Cards", false, true);
         }

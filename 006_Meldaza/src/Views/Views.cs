@@ -10,8 +10,26 @@ namespace Meldaza
     /// </summary>
     public class ZoomView : ContentView
     {
+        // Unzoomed from the view model, the content is back at its size.
         public static readonly BindableProperty IsZoomedProperty =
-            BindableProperty.Create(nameof(IsZoomed), typeof(bool), typeof(ZoomView), false, BindingMode.TwoWay);
+            BindableProperty.Create(nameof(IsZoomed), typeof(bool), typeof(ZoomView), false, BindingMode.TwoWay,
+                propertyChanged: (view, old, zoomed) => { if (!(bool)zoomed && ((ZoomView)view).Content != null) ((ZoomView)view).Content.Scale = 1; });
+
+        public ZoomView()
+        {
+            // A pinch scales the content (never below its size); it is zoomed while larger.
+            var pinch = new PinchGestureRecognizer();
+            pinch.PinchUpdated += (sender, e) =>
+            {
+                if (e.Status != GestureStatus.Running || Content == null)
+                {
+                    return;
+                }
+                Content.Scale = System.Math.Max(1, Content.Scale * e.Scale);
+                IsZoomed = Content.Scale > 1;
+            };
+            GestureRecognizers.Add(pinch);
+        }
 
         public bool IsZoomed
         {

@@ -116,6 +116,13 @@ namespace Meldaza.Tests.App
             _repl.Settle();
         }
 
+        /// <summary>Pinches the first line shown that holds the text (`pinch N SCALE`).</summary>
+        public void Pinch(string text, double scale)
+        {
+            _screen.Pinch(Number(text, false), scale);
+            _repl.Settle();
+        }
+
         private int Number(string text, bool last)
         {
             var lines = Print().Split('\n').Where(l => l.Contains(text) && Regex.IsMatch(l, @"^\s*\d+ "));

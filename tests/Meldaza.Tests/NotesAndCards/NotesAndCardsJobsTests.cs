@@ -79,6 +79,18 @@ namespace Meldaza.Tests.NotesAndCards
             Assert.Empty(app.Errors);
         }
 
+        /// <summary>Job 12: a pinch spreading the page shown zooms it, closing it unzooms it.</summary>
+        [Fact]
+        public void A_pinch_zooms_the_page_shown()
+        {
+            using var app = ScannedNote("s24-zoom@example.com");
+            var detail = OpenNote(app);
+            app.Pinch("pinch ZoomView", 2);
+            Assert.True(detail.IsZoomed);
+            app.Pinch("pinch ZoomView", 0.5);
+            Assert.False(detail.IsZoomed);
+        }
+
         /// <summary>Job 13: a photo picked is added as a page, then the first page is deleted.</summary>
         [Fact]
         public async Task A_photo_is_added_to_the_note_and_a_page_deleted()
