@@ -5,6 +5,7 @@
 using System.Collections;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
@@ -171,6 +172,15 @@ namespace Meldaza.Host
                 case TimePicker time:
                     Line(sb, depth, time, "time " + time.Time.ToString(@"hh\:mm"));
                     return;
+                case WebView web:
+                    // What the web view shows: an HTML source's text, or a URL source's address.
+                    Line(sb, depth, null, "web " + (web.Source switch
+                    {
+                        HtmlWebViewSource html => "\"" + HtmlText(html.Html) + "\"",
+                        UrlWebViewSource url => url.Url,
+                        _ => ""
+                    }));
+                    return;
                 case ActivityIndicator busy:
                     if (busy.IsRunning) Line(sb, depth, null, "(busy)");
                     return;
@@ -227,6 +237,10 @@ namespace Meldaza.Host
             }
             foreach (var child in ((IElementController)e).LogicalChildren.ToList()) Walk(child, depth, sb);
         }
+
+        // The text an HTML page shows: its head, scripts and tags left out, white space made single.
+        private static string HtmlText(string html) => System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(
+            Regex.Replace(html ?? "", @"<(head|script|style)\b[\s\S]*?</\1>", "", RegexOptions.IgnoreCase), "<[^>]*>", " "), @"\s+", " ")).Trim();
 
         private static bool IsSelected(SelectableItemsView view, object item) =>
             view.SelectionMode == SelectionMode.Single ? Equals(view.SelectedItem, item) : view.SelectedItems?.Contains(item) == true;

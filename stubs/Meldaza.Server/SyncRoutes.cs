@@ -108,7 +108,8 @@ namespace Meldaza.Server
             }));
 
             // The news of a locale, read by every user; written by whoever runs the server
-            // (news.json in the data folder: {"en-GB": [{"title": ..., "sentence": ...}]}).
+            // (news.json in the data folder: {"en": [{"title": ..., "sentence": ..., "expirationDate": ...}]},
+            // its fields in the README).
             var news = app.MapGroup("/api/v1/GlobalNotification/{locale}");
             IResult OnNews(HttpContext context, string locale, Func<Dictionary<string, Row>, IResult> f) =>
                 string.IsNullOrWhiteSpace(locale) ? Fail(400, "Language incorrect") : AsUser(context, (state, user) => f(state.News.TryGetValue(locale, out var rows) ? rows : new()));

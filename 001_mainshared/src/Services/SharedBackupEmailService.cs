@@ -222,6 +222,7 @@ namespace main_shared.Services
                         provider = "meldaza",
                     };
                     await _platformHandler.SaveAuthTokensToSecureStorage(authtokens);
+                    this._httpClientAccount.UpdateAccountTokens(backupEmail, authtokens.accesstoken, authtokens.refreshtoken, authtokens.provider, !this._httpClientAccount.IsDisconnected);
 
                     //save current email
                     var settingService = this._containerService.Resolve<ISettingService>();

@@ -329,7 +329,7 @@ namespace Meldaza.ViewModels
 
         public override HomeItemType[] ItemTypes { get; } = { HomeItemType.CalendarPage };
 
-        public override HomeItemType GetItemType(FolderItemViewModel item) => HomeItemType.CalendarPage;
+        public override HomeItemType GetItemType(FolderItemViewModel item) => item.HomeTypeDef;
 
         public override string CustomTitle => _pageMenu.CustomTitle;
 

@@ -150,7 +150,6 @@ namespace Meldaza
         {
             var web = new WebView();
             web.SetBinding(WebView.SourceProperty, nameof(NotificationCenterWebViewViewModel.Url));
-            Layout.Children.Add(BoundLabel(nameof(NotificationCenterWebViewViewModel.Url)));
             Layout.Children.Add(web);
         }
     }

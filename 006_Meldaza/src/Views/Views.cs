@@ -1,6 +1,12 @@
+using System.Threading.Tasks;
 using System.Windows.Input;
+using DryIoc;
+using main_shared.Domain.Services;
 using Meldaza.Resx;
 using Meldaza.ViewModels;
+using Prism;
+using Prism.Ioc;
+using Prism.Navigation;
 using Xamarin.Forms;
 
 namespace Meldaza
@@ -107,10 +113,13 @@ namespace Meldaza
 
     /// <summary>
     /// A row of the notification centre: title, text and date; with the contact's image for the
-    /// contact notifications.
+    /// contact notifications. A news row opens its article (the web view page on the item's link)
+    /// and tells the server of the click.
     /// </summary>
     public class NotificationItemWithoutImageControlTemplate : ContentView
     {
+        private readonly TapGestureRecognizer _newsTap = new TapGestureRecognizer();
+
         public NotificationItemWithoutImageControlTemplate()
         {
             var layout = new StackLayout();
@@ -118,6 +127,29 @@ namespace Meldaza
             layout.Children.Add(NotificationLabel(nameof(NotificationViewModel.DisplaySentence)));
             layout.Children.Add(NotificationLabel(nameof(NotificationViewModel.NotificationDate)));
             Content = layout;
+            _newsTap.Tapped += async (sender, e) => await OpenNews((NotificationViewModel)BindingContext);
+        }
+
+        /// <summary>
+        /// Only a news row takes the tap itself; the other rows leave it to the list's.
+        /// </summary>
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            GestureRecognizers.Remove(_newsTap);
+            if (BindingContext is NotificationViewModel { NotificationType: ViewModels.NotificationType.News })
+            {
+                GestureRecognizers.Add(_newsTap);
+            }
+        }
+
+        private static async Task OpenNews(NotificationViewModel news)
+        {
+            await PrismApplicationBase.Current.Container.Resolve<INavigationService>().NavigateAsync(nameof(NotificationCenterWebViewViewModel), new NavigationParameters
+            {
+                { NotificationCenterWebViewViewModel.UrlParameter, news.LinkWithLocale }
+            });
+            await BlockingBase.GetContainerService().Resolve<ISharedNotificationCenterService>().RegisterAClickOnAGlobalNotification(news.Id);
         }
 
         internal static Label NotificationLabel(string path)

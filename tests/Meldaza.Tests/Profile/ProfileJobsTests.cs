@@ -27,6 +27,12 @@ namespace Meldaza.Tests.Profile
             Assert.Equal(app.Email, app.Vm<ProfileViewModel>().User.Email);
         }
 
+        private static void OpenAccountOptions(SignedInApp app)
+        {
+            OpenProfile(app);
+            app.Run(app.Vm<ProfileViewModel>().AccountOptionsCommand);
+        }
+
         /// <summary>
         /// Preferences changed on their page are read back by the page opened again; the language
         /// picked is kept for the next start, where the screens' strings are French.
@@ -116,8 +122,7 @@ namespace Meldaza.Tests.Profile
             using var app = new SignedInApp(_server, "pat@example.org");
             var inbox = Directory.CreateDirectory(Path.Combine(app.Home, "Documents", "pick-inbox")).FullName;
             File.WriteAllBytes(Path.Combine(inbox, "face.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 0xFF, 0xD9 });
-            OpenProfile(app);
-            app.Run(app.Vm<ProfileViewModel>().AccountOptionsCommand);
+            OpenAccountOptions(app);
             app.Run(app.Vm<AccountOptionsViewModel>().ProfilePictureCommand);
             var picture = app.Vm<ProfilePictureViewModel>();
             app.Run(picture.EditPictureCommand);
@@ -136,17 +141,8 @@ namespace Meldaza.Tests.Profile
         public void A_backup_email_is_created_confirmed_exchanged_and_deleted()
         {
             using var app = new SignedInApp(_server, "bea@example.org");
-            OpenProfile(app);
-            app.Run(app.Vm<ProfileViewModel>().AccountOptionsCommand);
-            app.Run(app.Vm<AccountOptionsViewModel>().BackupEmailCommand);
-            var create = app.Vm<CreateBackupEmailViewModel>();
-            create.Email.Value = "bea.backup@example.org";
-            create.Password.Value = "backup-pass-1";
-            app.Run(create.SendCodeCommand);
-            app.Answer(true);
-            app.CloseAllPopups();
-
-            var code = app.Vm<ActivationCodeViewModel>();
+            OpenAccountOptions(app);
+            var code = SendBackupCode(app, "bea.backup@example.org");
             var mailed = _server.Code("bea.backup@example.org");
             code.Code = mailed.Substring(0, 5) + (mailed[5] == '0' ? '1' : '0');
             app.Run(code.ActivateAccountCommand);
@@ -170,6 +166,45 @@ namespace Meldaza.Tests.Profile
             var state = File.ReadAllText(Path.Combine(_server.Folder, "state.json"));
             Assert.DoesNotContain("bea@example.org", state);
             Assert.Empty(app.Errors);
+        }
+
+        /// <summary>
+        /// After an exchange (and the old e-mail's removal as backup), a new backup e-mail is
+        /// created for the account's new e-mail: its code is mailed and asked for.
+        /// </summary>
+        [Fact]
+        public void A_backup_email_is_created_again_after_an_exchange()
+        {
+            using var app = new SignedInApp(_server, "s26-bex@example.com");
+            OpenAccountOptions(app);
+            var code = SendBackupCode(app, "s26-bex.first@example.com");
+            code.Code = _server.Code("s26-bex.first@example.com");
+            app.Run(code.ActivateAccountCommand);
+            app.Run(app.Vm<AccountOptionsViewModel>().EmailCommand);
+            app.Run(app.Vm<EmailSettingsViewModel>().SaveCommand);
+            app.Run(app.Vm<AccountOptionsViewModel>().EmailCommand);
+            app.Run(app.Vm<EmailSettingsViewModel>().DeleteCommand);
+            app.Answer(true);
+
+            SendBackupCode(app, "s26-bex.second@example.com");
+            Assert.Equal(6, _server.Code("s26-bex.second@example.com").Length);
+            Assert.Empty(app.Errors);
+        }
+
+        /// <summary>
+        /// From the account options: the backup e-mail page creates the address given, and the
+        /// success alert leads to the activation code page.
+        /// </summary>
+        private static ActivationCodeViewModel SendBackupCode(SignedInApp app, string email)
+        {
+            app.Run(app.Vm<AccountOptionsViewModel>().BackupEmailCommand);
+            var create = app.Vm<CreateBackupEmailViewModel>();
+            create.Email.Value = email;
+            create.Password.Value = "backup-pass-1";
+            app.Run(create.SendCodeCommand);
+            app.Answer(true);
+            app.CloseAllPopups();
+            return app.Vm<ActivationCodeViewModel>();
         }
     }
 }
