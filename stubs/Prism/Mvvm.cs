@@ -77,4 +77,18 @@ namespace Prism.Mvvm
             setDataContextCallback(view, CreateViewModel(view, viewModelType));
         }
     }
+
+    /// <summary>
+    /// ViewModelLocator.AutowireViewModel: unset or true, a page navigated to gets its view model
+    /// from the locator; false, it gets none (the page sets its own).
+    /// </summary>
+    public static class ViewModelLocator
+    {
+        public static readonly Xamarin.Forms.BindableProperty AutowireViewModelProperty =
+            Xamarin.Forms.BindableProperty.CreateAttached("AutowireViewModel", typeof(bool?), typeof(ViewModelLocator), null);
+
+        public static bool? GetAutowireViewModel(Xamarin.Forms.BindableObject bindable) => (bool?)bindable.GetValue(AutowireViewModelProperty);
+
+        public static void SetAutowireViewModel(Xamarin.Forms.BindableObject bindable, bool? value) => bindable.SetValue(AutowireViewModelProperty, value);
+    }
 }

@@ -19,8 +19,9 @@ namespace Meldaza.ViewModels
         public static NavigationHelper Instance { get; } = new NavigationHelper();
 
         /// <summary>
-        /// Opens the page of the item by its kind: a note or card, a flash card, a deck, a flash
-        /// card folder, a note or card folder, a diary page, the memos. Other kinds open nothing.
+        /// Opens the page of the item by its kind: a note or card (or one of its pages), a flash
+        /// card, a deck, a flash card folder, a note or card folder, a diary page, the memos. Other
+        /// kinds open nothing.
         /// </summary>
         public Task<INavigationResult> NavigateToItemPage(HomeItemDTO item, INavigationService navigationService, INavigationParameters parameters = null)
         {
@@ -38,9 +39,11 @@ namespace Meldaza.ViewModels
             {
                 case HomeItemType.Note:
                 case HomeItemType.Card:
+                case HomeItemType.NotePage:
+                case HomeItemType.CardPage:
                     key = nameof(CardOrNoteDetailViewModel);
                     navigation.Add(CardOrNoteDetailViewModel.CardOrNoteParameter, item);
-                    navigation.Add(CardOrNoteViewModelBase.IsNoteWorkflowParameter, item.HomeTypeDef == HomeItemType.Note);
+                    navigation.Add(CardOrNoteViewModelBase.IsNoteWorkflowParameter, item.HomeTypeDef == HomeItemType.Note || item.HomeTypeDef == HomeItemType.NotePage);
                     break;
                 case HomeItemType.FlashCard:
                     key = nameof(SingleFlashcardDetailViewModel);

@@ -64,8 +64,10 @@ namespace Meldaza.ViewModels
                         switch (ItemTypeDef)
                         {
                             case HomeItemType.CardItem:
+                            case HomeItemType.CardPage:
                                 return AppResources.NotificationCenterReminderTitleCard;
                             case HomeItemType.NoteItem:
+                            case HomeItemType.NotePage:
                                 return AppResources.NotificationCenterReminderTitleNote;
                             case HomeItemType.FlashCardFolder:
                                 return AppResources.NotificationCenterReminderTitleFlashCardFolder;

@@ -35,8 +35,9 @@ namespace Meldaza.ViewModels
         {
             CloseCommand = new XCommand(OnCloseCommand);
             PageSelectionCommand = new XCommand<CardOrNotePage>(OnPageSelectionCommand);
-            CopyFilesCommand = new XCommand(OnCopyFilesCommand);
-            MoveNotesCommand = new XCommand(OnMoveNotesCommand);
+            // Forms' Button takes IsEnabled from its command: both run only with pages ticked.
+            CopyFilesCommand = new XCommand(OnCopyFilesCommand, () => ShowOptions);
+            MoveNotesCommand = new XCommand(OnMoveNotesCommand, () => ShowOptions);
             SyncPagesCommand = new XCommand<CardOrNoteBrwosingGrouped>(OnSyncPagesCommand);
         }
 
@@ -55,7 +56,14 @@ namespace Meldaza.ViewModels
         public bool ShowOptions
         {
             get => _showOptions;
-            set => SetProperty(ref _showOptions, value);
+            set
+            {
+                if (SetProperty(ref _showOptions, value))
+                {
+                    ((XCommand)CopyFilesCommand).ChangeCanExecute();
+                    ((XCommand)MoveNotesCommand).ChangeCanExecute();
+                }
+            }
         }
         protected override async Task OnInitializeCardOrNoteAsync(INavigationParameters parameters)
         {

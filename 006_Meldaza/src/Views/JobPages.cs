@@ -177,6 +177,8 @@ namespace Meldaza
     {
         public ContactPage()
         {
+            // Its view model is made from the contact handed over (Initialize), not by the locator.
+            Prism.Mvvm.ViewModelLocator.SetAutowireViewModel(this, false);
             var image = new ImageControl { Kind = ImageKind.Contact, ErrorImage = "contactplaceholder" };
             image.SetBinding(ImageControl.ImageProperty, nameof(ContactViewModel.Id));
             Layout.Children.Add(image);

@@ -156,7 +156,8 @@ namespace Meldaza.Host.Platform
         public Task<bool> AddNotification(string title, string message, string alertid, MobileLocalNotificationType type, DateTimeOffset alarmdate, int delayminutes, bool sound, CancellationToken token = default) =>
             _container.Resolve<INotificationManager>().AddNotification(new LocalNotification
             {
-                Id = Guid.NewGuid().ToString(),
+                // The key a tap hands back to the app, which looks its item up by it (the alert id).
+                Id = alertid,
                 Title = title,
                 Message = message,
                 AlertId = alertid,

@@ -191,7 +191,7 @@ namespace Prism.Navigation
             var page = (Page)_container.Resolve(pageType);
             if (viewModelType != null)
                 page.BindingContext = ViewModelLocationProvider.CreateViewModel(page, viewModelType);
-            else
+            else if (ViewModelLocator.GetAutowireViewModel(page) != false)
                 ViewModelLocationProvider.AutoWireViewModelChanged(page, (view, viewModel) => ((Page)view).BindingContext = viewModel);
             PageUtilities.AttachLifecycle(page);
             return page;

@@ -71,13 +71,16 @@ namespace Meldaza.Tests.App
         /// The invitation link the account's contacts page shares (meldazalink://contact?p=NAME&amp;c=TOKEN),
         /// its pseudonym set: made through the server's routes.
         /// </summary>
-        public static async Task<string> InvitationLink(string email, string pseudo)
+        /// <param name="opened">another account's link this one opens (the server's add), which tells that account.</param>
+        public static async Task<string> InvitationLink(string email, string pseudo, string opened = null)
         {
             using var http = new HttpClient { BaseAddress = new Uri(Environment.GetEnvironmentVariable("MELDAZA_SERVER_URL")) };
             var token = await http.PostAsync("/connect/token", new FormUrlEncodedContent(new Dictionary<string, string>
                 { { "client_id", "meldaza.mobile" }, { "grant_type", "password" }, { "username", email }, { "password", Password } }));
             http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", (await token.Content.ReadFromJsonAsync<Dictionary<string, object>>())["access_token"].ToString());
             (await http.PostAsJsonAsync("/api/v3/contact/pseudo", new { pseudoName = pseudo })).EnsureSuccessStatusCode();
+            if (opened != null)
+                (await http.PostAsJsonAsync("/api/v3/contact/add", new { contactToken = opened.Split("c=")[1] })).EnsureSuccessStatusCode();
             var invitation = await http.GetFromJsonAsync<Dictionary<string, object>>("/api/v3/contact/pseudotoken");
             return $"meldazalink://contact?p={pseudo}&c={invitation["contactToken"]}";
         }
@@ -116,11 +119,29 @@ namespace Meldaza.Tests.App
             _repl.Settle();
         }
 
-        private int Number(string text, bool last)
+        /// <summary>Taps the notification that holds the text once it is shown (the host's `notify`, then `tap N`).</summary>
+        public void TapNotification(string text)
         {
-            var lines = Print().Split('\n').Where(l => l.Contains(text) && Regex.IsMatch(l, @"^\s*\d+ "));
+            var shade = "";
+            for (int i = 0; i < 25 && !shade.Contains(text); i++)
+            {
+                Thread.Sleep(200);
+                var output = Console.Out;
+                var shown = new StringWriter();
+                Console.SetOut(shown);
+                try { Device("notify", ""); }
+                finally { Console.SetOut(output); }
+                shade = shown.ToString();
+            }
+            _screen.Tap(Number(text, false, shade));
+            _repl.Settle();
+        }
+
+        private int Number(string text, bool last, string shown = null)
+        {
+            var lines = (shown ?? Print()).Split('\n').Where(l => l.Contains(text) && Regex.IsMatch(l, @"^\s*\d+ "));
             var line = last ? lines.LastOrDefault() : lines.FirstOrDefault();
-            Assert.True(line != null, "not on the screen: " + text + "\n" + Print());
+            Assert.True(line != null, "not on the screen: " + text + "\n" + (shown ?? Print()));
             return int.Parse(line.Trim().Split(' ')[0]);
         }
 

@@ -250,5 +250,75 @@ namespace Meldaza.Tests.NotesAndCards
             Assert.Single(bea.Vm<SharedFolderViewModel>().Items);
             Assert.Empty(bea.Errors);
         }
+
+        /// <summary>A reminder set on the page shown at this minute (the picker's default): it fires at once.</summary>
+        private static CardOrNoteDetailViewModel Remind(SignedInApp app)
+        {
+            var detail = OpenNote(app);
+            app.Run(detail.SetReminderCommand);
+            app.Run(app.Popup<ReminderPopupViewModel>().OkCommand);
+            return detail;
+        }
+
+        /// <summary>Jobs 17 and 27: the reminder's notification tapped opens its note.</summary>
+        [Fact]
+        public void A_reminders_notification_opens_its_note()
+        {
+            using var app = ScannedNote("s23-notify@example.com");
+            var detail = Remind(app);
+            app.TapNotification("You have a reminder");
+            var opened = app.Vm<CardOrNoteDetailViewModel>();
+            Assert.NotSame(detail, opened);
+            Assert.Equal(detail.CurrentCardOrNote.Id, opened.CurrentCardOrNote.Id);
+            Assert.Empty(app.Errors);
+        }
+
+        /// <summary>Job 27: a page's reminder in the notification centre is titled as a note's and opens its note.</summary>
+        [Fact]
+        public void A_pages_reminder_in_the_notification_centre_opens_its_note()
+        {
+            using var app = ScannedNote("s23-centre@example.com");
+            var note = Remind(app).CurrentCardOrNote.Id;
+            app.Back();
+            app.Back();
+            app.Run(app.Vm<MainViewModel>().OpenNotificationsCommand);
+            app.Tap("Reminders");
+            Assert.Equal(S("NotificationCenterReminderTitleNote"), Assert.Single(app.Vm<NotificationCenterViewModel>().Items).DisplayTitle);
+            app.Tap("tap NotificationItem");
+            Assert.Equal(note, app.Vm<CardOrNoteDetailViewModel>().CurrentCardOrNote.Id);
+            Assert.Empty(app.Errors);
+        }
+
+        /// <summary>Job 27: the notification of a contact who opened one's link opens the contact's page.</summary>
+        [Fact]
+        public async Task A_contacts_notification_opens_the_contacts_page()
+        {
+            await SignedInApp.CreateAccount(_server, "s23-carl@example.com");
+            using var app = new SignedInApp(_server, "s23-contact@example.com");
+            // Off the app's UI loop, whose context awaits would wait for.
+            var carl = Task.Run(async () => await SignedInApp.InvitationLink("s23-carl@example.com", "Carl", await SignedInApp.InvitationLink(app.Email, "Ann"))).GetAwaiter().GetResult();
+            // The contacts page (its sync brings Carl), then the notification centre
+            app.Device("link", carl);
+            app.CloseAllPopups();
+            app.Back();
+            app.Run(app.Vm<MainViewModel>().OpenNotificationsCommand);
+            app.Tap("Carl is now");
+            Assert.Equal("Carl", app.Vm<ContactViewModel>().Name);
+            Assert.Empty(app.Errors);
+        }
+
+        /// <summary>Job 13: with no page ticked, Copy and Move are disabled and a tap leaves the page.</summary>
+        [Fact]
+        public void Copy_and_move_stay_disabled_with_no_page_ticked()
+        {
+            using var app = ScannedNote("s23-copy@example.com");
+            app.Run(Edit(app, 2).AddFileCommand);
+            Assert.Contains($"button [{S("SelectCardOrNoteFilesPageCopy")}] (disabled)", app.Print());
+            Assert.Contains($"button [{S("SelectCardOrNoteFilesPageMove")}] (disabled)", app.Print());
+            app.Tap($"button [{S("SelectCardOrNoteFilesPageCopy")}]");
+            Assert.IsType<SelectCardOrNoteFilesViewModel>(app.Vm<object>());
+            Assert.Empty(PopupNavigation.Instance.PopupStack);
+            Assert.Empty(app.Errors);
+        }
     }
 }
