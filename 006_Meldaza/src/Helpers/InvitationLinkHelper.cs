@@ -17,7 +17,7 @@ namespace Meldaza.Helpers
     {
         /// <summary>
         /// meldazalink://contact?...: the contact of the invitation is added, then the contacts
-        /// page opens with the new contact's name.
+        /// page opens with the new contact's name and the server's answer.
         /// </summary>
         public static async Task ProcessLink(ISharedIOCContainerService iocContainer, IContainerProvider container, string url)
         {
@@ -29,11 +29,11 @@ namespace Meldaza.Helpers
 
             var sharingService = iocContainer.PlatformContainer.Resolve<ISharedSharingToContactService>();
             var contactName = sharingService.ParseInvitationLinkPseudoName(url);
-            await sharingService.AddContactWithInvitationLink(url, CancellationToken.None);
+            var status = await sharingService.AddContactWithInvitationLink(url, CancellationToken.None);
 
             container.Resolve<IEventAggregator>()
                 .GetEvent<NewContactFromLinkEvent>()
-                .Publish(new NewContactFromLinkPayload { ContactName = contactName });
+                .Publish(new NewContactFromLinkPayload { ContactName = contactName, Status = status });
         }
 
         /// <summary>

@@ -131,6 +131,11 @@ namespace Meldaza
     public class NewContactFromLinkPayload : PayloadBase
     {
         public string ContactName { get; set; }
+
+        /// <summary>
+        /// What the server answered to the link.
+        /// </summary>
+        public oauth_shared.Services.OpenAPI.v3.ContactStatusType Status { get; set; }
     }
 
     /// <summary>

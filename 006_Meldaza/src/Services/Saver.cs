@@ -43,7 +43,8 @@ namespace mobile_handler.Model
         public Task<Result> DeleteNoteOrDeckOrFldAsync(string homeItemId) => Run(async () =>
         {
             var mainPage = _container.Resolve<ISharedMainPageService>();
-            var all = (await mainPage.ListOfAllHomeItems()).Concat(await mainPage.ListOfDeletedHomeItems());
+            var all = (await mainPage.ListOfAllHomeItems()).Concat(await mainPage.ListOfDeletedHomeItems())
+                .Concat(await mainPage.ListOfUnfilledHomeItems());
             var item = all.FirstOrDefault(home => home.HomeItemId == homeItemId);
             if (item == null)
             {

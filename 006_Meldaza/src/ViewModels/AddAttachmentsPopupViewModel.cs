@@ -210,11 +210,11 @@ namespace Meldaza.ViewModels
             }
         }
 
-        private async Task OnItemTappedCommand(FolderItemViewModel item)
+        private async Task OnItemTappedCommand(FolderAttachmentViewModel item)
         {
             // Tapping a non-folder does nothing here; selection is handled by the multi-selection
             // delegate.
-            if (item.HomeTypeDef != HomeItemType.Folder)
+            if (!item.IsFolder)
             {
                 return;
             }
@@ -240,8 +240,7 @@ namespace Meldaza.ViewModels
             // Items already attached to the event are left out of every folder.
             IEnumerable<FolderItemViewModel> folderItems = items
                 .Where(this.IsNotAlreadyAttached)
-                .Select(x => new FolderItemViewModel(x, OnItemTappedCommand, null, null,
-                    this.MultiSelection));
+                .Select(x => new FolderAttachmentViewModel(x, OnItemTappedCommand, this.MultiSelection));
 
             return new Frame(parent?.GetDto(), folderItems);
         }
@@ -274,13 +273,13 @@ namespace Meldaza.ViewModels
         private OptionsPopupItem<CategoryType> _filterSelected;
 
         /// <summary>
-        /// Unknown categories match nothing; for example Notes keeps Note and AudioNote only.
+        /// Unknown categories match nothing; for example Notes keeps notes and their folders.
         /// </summary>
         public bool DoesMatchFilter(FolderItemViewModel item) => FilterSelected.Data switch
         {
-            CategoryType.FlashCards => item.HomeTypeDef is HomeItemType.RevisionSheet or HomeItemType.Summary,
-            CategoryType.Notes => item.HomeTypeDef is HomeItemType.Note or HomeItemType.AudioNote,
-            CategoryType.Cards => item.HomeTypeDef is HomeItemType.CardA or HomeItemType.CardB,
+            CategoryType.FlashCards => item.HomeTypeDef is HomeItemType.RevisionSheet or HomeItemType.Summary or HomeItemType.FlashCardFolder or HomeItemType.FlashCardDeck or HomeItemType.FlashCard,
+            CategoryType.Notes => item.HomeTypeDef is HomeItemType.Note or HomeItemType.AudioNote or HomeItemType.NoteFolder,
+            CategoryType.Cards => item.HomeTypeDef is HomeItemType.CardA or HomeItemType.CardB or HomeItemType.CardFolder or HomeItemType.Card,
             CategoryType.AllItems => true,
             _ => false,
         };

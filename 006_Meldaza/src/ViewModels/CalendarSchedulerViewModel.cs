@@ -165,11 +165,11 @@ namespace Meldaza.ViewModels
 
                         if (success)
                         {
-                            // The events and the diary are reloaded and the view moves to them
-                            // before ActiveAgenda is replaced with the agenda the user picked.
-                            await RefreshCalendar(SelectedDate, true, true, true);
-
+                            // ActiveAgenda is the agenda the user picked before the events and
+                            // its diary are reloaded and the view moves to them.
                             CalendarData.ActiveAgenda = agenda;
+
+                            await RefreshCalendar(SelectedDate, true, true, true);
                         }
                         else
                         {

@@ -58,10 +58,24 @@ namespace Meldaza.ViewModels
             await base.OnNavigatedToAsync(parameters);
 
             // Set when the page is reached after adding a contact from a link; the value is the
-            // name shown in the toast.
+            // name shown in the toast, which says what the server answered.
             if (parameters.TryGetValue("AddContacFromLinkFlow", out string addContacFromLinkFlow))
             {
-                await this.DialogServices.ShowSuccesToast(string.Format(AppResources.ContactAddedFromLinkSuccessToast, addContacFromLinkFlow));
+                switch (parameters.GetValue<ContactStatusType>(GlobalNavigationParameter.ContactStatusFromLink))
+                {
+                    case ContactStatusType.Added:
+                        await this.DialogServices.ShowSuccesToast(string.Format(AppResources.ContactAddedFromLinkSuccessToast, addContacFromLinkFlow));
+                        break;
+                    case ContactStatusType.Found:
+                        await this.DialogServices.ShowErrorToast(AppResources.ContactAddedFromLinkExistsErrorToast);
+                        break;
+                    case ContactStatusType.TokenNotFound:
+                        await this.DialogServices.ShowErrorToast(AppResources.ContactAddedFromLinkTokenExpiredToast);
+                        break;
+                    default:
+                        await this.DialogServices.ShowErrorToast(AppResources.ContactAddedFromLinkErrorToast);
+                        break;
+                }
             }
         }
 

@@ -227,6 +227,25 @@ namespace Meldaza.ViewModels
 	}
 
 	/// <summary>
+	/// A row of the popup that picks an event's attachments: a tap opens a folder or deck, even
+	/// while the other rows are being selected.
+	/// </summary>
+	public class FolderAttachmentViewModel : FolderItemViewModel
+	{
+		private readonly Func<FolderAttachmentViewModel, Task> _itemTappedAction;
+
+		public FolderAttachmentViewModel(HomeItemDTO dto, Func<FolderAttachmentViewModel, Task> itemTappedAction, MultiSelectionDelegate multiSelectionDelegate)
+			: base(dto, null, null, null, multiSelectionDelegate)
+		{
+			_itemTappedAction = itemTappedAction;
+		}
+
+		public bool IsFolder => HomeTypeDef is HomeItemType.NoteFolder or HomeItemType.CardFolder or HomeItemType.FlashCardFolder or HomeItemType.FlashCardDeck;
+
+		protected override Task OnItemTapped() => IsFolder ? _itemTappedAction(this) : base.OnItemTapped();
+	}
+
+	/// <summary>
 	/// Variant that carries an extra caller-defined payload alongside the item.
 	/// </summary>
 	public class FolderItemViewModel<TPayload> : FolderItemViewModel

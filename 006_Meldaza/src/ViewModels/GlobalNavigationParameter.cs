@@ -12,6 +12,7 @@ namespace Meldaza.ViewModels
         public const string LocalNotificationId = nameof(LocalNotificationId);
         public const string UpdateUserImage = nameof(UpdateUserImage);
         public const string ContactNameFromLink = "AddContacFromLinkFlow";
+        public const string ContactStatusFromLink = nameof(ContactStatusFromLink);
 
         /// <summary>
         /// Returns whether UpdateUserImage was set to true; the image cache is only cleared when a

@@ -57,7 +57,7 @@ namespace Meldaza.ViewModels
         /// <summary>
         /// In multi-selection a tap selects or unselects the row; otherwise it opens it.
         /// </summary>
-        private Task OnItemTapped()
+        protected virtual Task OnItemTapped()
         {
             if (MultiSelectionDelegate.IsSelectionActive)
             {

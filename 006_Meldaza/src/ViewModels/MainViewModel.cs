@@ -90,7 +90,7 @@ namespace Meldaza.ViewModels
 
             _newContactFromLinkSubscription = eventAggregator.GetEvent<NewContactFromLinkEvent>().Subscribe(payload =>
             {
-                this.ProcessNewContactFromLink(payload.ContactName);
+                this.ProcessNewContactFromLink(payload.ContactName, payload.Status);
             });
 
             _pendingNotificationSubscription = eventAggregator.GetEvent<PendingNotificationEvent>().Subscribe(payload =>
@@ -792,11 +792,12 @@ namespace Meldaza.ViewModels
 
             }
         }
-        private void ProcessNewContactFromLink(string contactName)
+        private void ProcessNewContactFromLink(string contactName, oauth_shared.Services.OpenAPI.v3.ContactStatusType status)
         {
             var parameters = new NavigationParameters
             {
-                { GlobalNavigationParameter.ContactNameFromLink, contactName }
+                { GlobalNavigationParameter.ContactNameFromLink, contactName },
+                { GlobalNavigationParameter.ContactStatusFromLink, status }
             };
             this.NavigationService.NavigateAsync(nameof(ContactListViewModel), parameters);
         }
@@ -882,8 +883,8 @@ namespace Meldaza.ViewModels
                         // the switch.
                         if (await this.CalendarPageService.SetActiveAgenda(agenda.Id))
                         {
-                            await CalendarData.RefreshCalendar(ActualDate, true, true);
                             CalendarData.ActiveAgenda = agenda;
+                            await CalendarData.RefreshCalendar(ActualDate, true, true);
                         }
                         else
                         {

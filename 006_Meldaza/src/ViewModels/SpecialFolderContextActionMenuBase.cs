@@ -43,6 +43,7 @@ namespace Meldaza.ViewModels
             // A null result fails this check and goes to the failure branch.
             if (deleteResult?.IsSucceed is true)
             {
+                ModelChangeNotifier.NotifyDeleted(item.HomeItemId);
                 MessengerService.ToastMessage(GetDeleteMessages(item.FolderType).successMsg);
                 // Analytics logs the Unfiled tab for the Unfiled category and the Favorites tab
                 // for every other category.

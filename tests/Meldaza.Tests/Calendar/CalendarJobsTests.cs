@@ -203,6 +203,61 @@ namespace Meldaza.Tests.Calendar
         }
 
         /// <summary>
+        /// Job 20: the agenda picked gives the month the dots of its own diary pages, not those of
+        /// the agenda left.
+        /// </summary>
+        [Fact]
+        public void The_month_shows_the_dots_of_the_agenda_picked()
+        {
+            using var app = new SignedInApp(_server, "s25-agenda@example.com");
+            var month = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+            var first = Diary(month.AddDays(9));
+            var second = Diary(month.AddDays(19));
+            app.Run(app.Vm<MainViewModel>().CalendarCommand);
+            foreach (var (agenda, day) in new[] { (first, month.AddDays(9)), (second, month.AddDays(19)) })
+            {
+                app.Run(app.Vm<MainViewModel>().SwitchAgendaCommand);
+                var agendas = app.Vm<AvailableCalendarsViewModel>();
+                app.Run(agendas.AgendaTappedCommand, agendas.Items.Single(a => a.Id == agenda));
+                var data = app.Vm<MainViewModel>().CalendarData;
+                Assert.Equal(agenda, data.ActiveAgenda.Id);
+                Assert.Equal(new[] { day }, data.EventsOnePerDay.Select(e => e.StartTime.Date));
+            }
+        }
+
+        /// <summary>
+        /// Job 20: "Link an element" on the event form: the Notes filter lists the notes folder,
+        /// a tap opens it, a tap on its note selects it, and the note is attached to the event saved.
+        /// </summary>
+        [Fact]
+        public void A_note_is_picked_inside_its_folder_and_attached_to_the_event()
+        {
+            using var app = new SignedInApp(_server, "s25-attach@example.com");
+            app.ScanNote("Osmosis");
+            var day = DateTime.Today.AddDays(2);
+            var scheduler = OpenDay(app, day);
+            app.Run(scheduler.CellTappedCommand, new CellTappedEventArgs(null, day.AddHours(10)));
+            var form = app.Vm<CalendarEventViewModel>();
+            form.EventTitle = "Lab";
+            app.Run(form.AttachmentsCommand);
+            var popup = app.Popup<AddAttachmentsPopupViewModel>();
+            app.Run(popup.FilterCommand);
+            app.Tap("Lines and Boxes");
+            Assert.Equal(HomeItemType.NoteFolder, Assert.Single(popup.Items).HomeTypeDef);
+            app.Run(popup.Items.Single().ItemTappedCommand);
+            var note = Assert.Single(popup.Items);
+            Assert.Equal(HomeItemType.Note, note.HomeTypeDef);
+            app.Run(note.ItemTappedCommand);
+            app.Run(popup.AddCommand);
+            Assert.Equal(note.HomeItemId, Assert.Single(form.Attachments).HomeItemId);
+
+            app.Run(form.SaveCommand);
+            var saved = Eventually(app, () => scheduler.Events, e => e.Count == 1 && e[0].Id != null)[0];
+            var attached = Service<ISharedCalendarEventService>().ListOfHomeItemsForAnEvent(saved.Id, CalendarType.NoteEvent).GetAwaiter().GetResult();
+            Assert.Equal(note.HomeItemId, Assert.Single(attached).HomeItemId);
+        }
+
+        /// <summary>
         /// The diary's pages of a month, from the agendas: a reminder is set on one (its local
         /// notification armed), its image (once synced) is shared as a PNG, and it is deleted, the
         /// other page left.

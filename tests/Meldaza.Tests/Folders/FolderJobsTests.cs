@@ -210,6 +210,27 @@ namespace Meldaza.Tests.Folders
         }
 
         /// <summary>
+        /// Job 26: a note in unfiled is deleted from its options there: it goes to the trash and
+        /// leaves the list.
+        /// </summary>
+        [Fact]
+        public void An_unfiled_note_is_deleted_from_unfiled()
+        {
+            using var app = new SignedInApp(_server, "s25-unfiled@example.com");
+            Task.Run(() => Service<ISharedUserProfileService>().NotesClassificationEnabled = false).Wait();
+            app.ScanNote("Osmosis");
+            OpenCategory(app, "Unfiled");
+            var unfiled = app.Vm<UnfiledFolderViewModel>();
+            var note = unfiled.Items.Single();
+            app.Run(note.ItemDotsTappedCommand);
+            Pick(app, "Delete");
+            app.Answer(true);
+            Assert.Empty(unfiled.Items);
+            Assert.Empty(Wait(app, () => Service<ISharedMainPageService>().ListOfUnfilledHomeItems()));
+            Assert.Contains(Wait(app, () => Service<ISharedMainPageService>().ListOfDeletedHomeItems()), i => i.HomeItemId == note.HomeItemId);
+        }
+
+        /// <summary>
         /// Job 25: a contact (added by opening their invitation link) shares a scanned note with
         /// this user, whose shared with me lists it after its sync; it opens on its page and is
         /// deleted from its options.

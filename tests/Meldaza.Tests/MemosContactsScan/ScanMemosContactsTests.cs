@@ -145,6 +145,26 @@ namespace Meldaza.Tests.MemosContactsScan
             Assert.Empty(app.Errors);
         }
 
+        /// <summary>
+        /// Job 28: a link the server refuses (opened before one's pseudonym is chosen, or with an
+        /// unknown token) opens the contacts page with the toast of that answer, not the success.
+        /// </summary>
+        [Fact]
+        public void A_refused_invitation_link_says_so_on_the_contacts_page()
+        {
+            using var app = new SignedInApp(_server, "s25-link@example.com");
+            app.Event("link", "meldazalink://contact?p=Bob&c=0123456789abcdef0123456789abcdef");
+            Assert.Contains("ContactListPage", app.Print());
+            Assert.Contains("There was a problem adding the Contact. Please, try again.", app.Print());
+            app.CloseAllPopups();
+
+            Task.Run(() => SignedInApp.InvitationLink("s25-link@example.com", "Ana")).Wait();
+            app.Event("link", "meldazalink://contact?p=Bob&c=0123456789abcdef0123456789abcdef");
+            Assert.Contains("Your invitation has expired. Please request a new one.", app.Print());
+            Assert.DoesNotContain("Contact added successfully", app.Print());
+            Assert.Empty(app.Vm<Meldaza.ViewModels.ContactListViewModel>().Contacts);
+        }
+
         private static StringContent JsonContent(string json) => new StringContent(json, System.Text.Encoding.UTF8, "application/json");
     }
 }
