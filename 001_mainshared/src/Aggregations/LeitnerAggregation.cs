@@ -266,11 +266,12 @@ namespace main_shared.Aggregations
                 // caller's list.
                 flashCardFolder.SessionScore = GetFolderScore(_flashCardDictionnary.Values.ToList());
 
-                // Progress is the share of viewed cards among SessionCurrentCount, as a
+                // Progress is the share of the folder's viewed cards among SessionCurrentCount (a
+                // resumed session's list holds only the cards not answered yet), as a
                 // percentage. For example, 6 viewed of 15 gives 40. If SessionCurrentCount is 0,
                 // the division yields infinity and Convert throws, so the catch returns the -1
                 // result. Only exactly 100 writes the daily tracker entry.
-                int sessionProgression = Convert.ToInt32((float)GetSessionRevised(flashcards) / (float)flashCardFolder.SessionCurrentCount * _sessionPercentMultiplier);
+                int sessionProgression = Convert.ToInt32((float)GetSessionRevised(_flashCardDictionnary.Values.ToList()) / (float)flashCardFolder.SessionCurrentCount * _sessionPercentMultiplier);
 
                 if (sessionProgression == 100)
                 {

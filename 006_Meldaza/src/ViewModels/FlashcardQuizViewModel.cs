@@ -165,12 +165,8 @@ namespace Meldaza.ViewModels
             }
             if (!alreadyChangedLastResult)
             {
-                // In quiz mode every answer is sent as correct, so wrong taps never lower revision
-                // data.
-                if (_isQuiz)
-                {
-                    affirmative = true;
-                }
+                // In quiz mode the answer only sets the card's quiz status, so wrong taps never
+                // lower revision data.
                 var result = await FlashCardRevisionService.ChangeLearnAndRevision(_folderItem.HomeItemId, item.Id, affirmative);
                 if (result.Success)
                 {

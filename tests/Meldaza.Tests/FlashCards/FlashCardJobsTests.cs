@@ -105,7 +105,25 @@ namespace Meldaza.Tests.FlashCards
         }
 
         [Fact]
-        public void An_interrupted_study_session_resumes_with_the_cards_not_answered_yet()
+        public void A_quiz_scores_the_share_of_cards_answered_right()
+        {
+            using var app = new SignedInApp(_server, "s27-quiz@example.com");
+            ScanCards(app, 5);
+            var deck = OpenDeck(app);
+            app.Run(deck.QuizModeCommand);
+            app.Run(app.Popup<TutorialPopupViewModelBase>().CloseCommand);
+            var quiz = app.Vm<FlashcardQuizViewModel>();
+            for (int i = 0; i < 5; i++)
+            {
+                app.Run(i % 2 == 0 ? quiz.OkCommand : quiz.WrongCommand, quiz.Files[i]);
+                if (i < 4) app.Answer(false);
+            }
+            Assert.Equal(60, app.Vm<FlashcardQuizResultViewModel>().Score.FolderQuizScore);
+            Assert.Empty(app.Errors);
+        }
+
+        [Fact]
+        public void An_interrupted_study_session_resumes_with_the_cards_not_answered_yet_and_its_score_is_the_days()
         {
             using var app = new SignedInApp(_server, "flick@example.org");
             ScanCards(app, 3);
@@ -130,6 +148,16 @@ namespace Meldaza.Tests.FlashCards
             quiz = app.Vm<FlashcardQuizViewModel>();
             Assert.Equal(2, quiz.Files.Count);
             Assert.DoesNotContain(quiz.Files, f => f.Id == answered);
+
+            // Finished: the session's score (three cards in box 2) is today's on the chart.
+            app.Run(quiz.OkCommand, quiz.Files[0]);
+            app.Answer(false);
+            app.Run(quiz.OkCommand, quiz.Files[1]);
+            var summary = app.Vm<FlashCardStudySessionViewModel>();
+            Assert.Equal(25, summary.Score);
+            app.Run(summary.ProgressChartCommand);
+            var week = app.Vm<FlashCardProgressChartViewModel>().Progressions[0].Data;
+            Assert.Equal(25, week[(int)DateTime.Today.DayOfWeek].Porcentage);
             Assert.Empty(app.Errors);
         }
 
