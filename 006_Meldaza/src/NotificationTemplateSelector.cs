@@ -22,7 +22,7 @@ namespace Meldaza
 
             // Only contact requests and added contacts get the image layout; any other type,
             // including new ones, gets the plain one.
-            if (notificationType == NotificationType.ContactRequest || notificationType == NotificationType.ContactAdded)
+            if (notificationType == ViewModels.NotificationType.ContactRequest || notificationType == ViewModels.NotificationType.ContactAdded)
             {
                 return NotifictionItemWithImageControl;
             }

@@ -16,10 +16,10 @@ namespace Meldaza
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value is NotificationType)
+            if (value is ViewModels.NotificationType)
             {
-                var type = (NotificationType)value;
-                if (type == NotificationType.News)
+                var type = (ViewModels.NotificationType)value;
+                if (type == ViewModels.NotificationType.News)
                 {
                     return NewsErrorImage;
                 }

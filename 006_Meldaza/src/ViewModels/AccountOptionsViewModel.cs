@@ -123,7 +123,7 @@ namespace Meldaza.ViewModels
             {
                 { nameof(User), User }
             };
-            return NavigationService.NavigateAsync("ProfilePictureViewModel", parameters);
+            return NavigationService.NavigateAsync(nameof(ProfilePictureViewModel), parameters);
         }
 
         /// <summary>

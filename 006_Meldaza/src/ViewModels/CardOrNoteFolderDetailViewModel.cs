@@ -730,7 +730,7 @@ namespace Meldaza.ViewModels
                 // The report is opened for the current folder whenever the score request failed or
                 // returned a score other than the missing one.
                 AnalyticService.TrackDashboardActive(IsNoteWorkflow ? "Notes" : "Index Cards");
-                await NavigationService.NavigateAsync("CardOrNoteProgressRevisionViewModel",
+                await NavigationService.NavigateAsync(nameof(CardOrNoteProgressRevisionViewModel),
                     new NavigationParameters
                     {
                         {IsNoteWorkflowParameter, IsNoteWorkflow},

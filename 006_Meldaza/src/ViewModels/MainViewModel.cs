@@ -1247,7 +1247,7 @@ namespace Meldaza.ViewModels
 
         private async Task OnUserProfileCommand()
         {
-            await this.NavigationService.NavigateAsync("NavigationPage/" + "ProfileViewModel", useModalNavigation: true);
+            await this.NavigationService.NavigateAsync("NavigationPage/" + nameof(ProfileViewModel), useModalNavigation: true);
             AnalyticService.TrackProfileViewOpen();
         }
 
@@ -1382,7 +1382,7 @@ namespace Meldaza.ViewModels
 
         private async Task OnSearchTappedCommand()
         {
-            await NavigationService.NavigateAsync("SearchViewModel");
+            await NavigationService.NavigateAsync(nameof(SearchViewModel));
 
             AnalyticService.TrackSearchViewOpen();
         }

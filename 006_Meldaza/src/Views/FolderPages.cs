@@ -67,6 +67,23 @@ namespace Meldaza
             AddButton(AppResources.StringDelete, nameof(CardOrNoteFolderDetailViewModel.DeleteItemsCommand), nameof(CardOrNoteFolderDetailViewModel.SomethingSelected));
             AddButton(AppResources.SharedWithMeContextActionMenuMove, nameof(CardOrNoteFolderDetailViewModel.MoveItemsCommand), nameof(CardOrNoteFolderDetailViewModel.SomethingSelected));
             AddButton(AppResources.StringCancel, nameof(CardOrNoteFolderDetailViewModel.CloseActionsCommand), "MultiSelection.IsSelectionActive");
+            AddButton(AppResources.FlashCardProgressChartPageTitle, nameof(CardOrNoteFolderDetailViewModel.ShowProgressCommand));
+        }
+    }
+
+    /// <summary>
+    /// A folder's progress report (CardOrNoteProgressRevisionViewModel): its global score, then the
+    /// share of its items finished, in progress, pending and with no status.
+    /// </summary>
+    public class CardOrNoteProgressRevisionPage : ViewModelPage
+    {
+        public CardOrNoteProgressRevisionPage()
+        {
+            Layout.Children.Add(BoundLabel("Score.GlobalScore", "{0:0}%"));
+            Layout.Children.Add(BoundLabel("Score.FinnishedScore", "{0:0}% " + AppResources.RingChartScoreStatusPopupPageFinishedText));
+            Layout.Children.Add(BoundLabel("Score.InProgressScore", "{0:0}% " + AppResources.RingChartScoreStatusPopupPageInProgressText));
+            Layout.Children.Add(BoundLabel("Score.PendingScore", "{0:0}% " + AppResources.RingChartScoreStatusPopupPagePendingText));
+            Layout.Children.Add(BoundLabel("Score.NoStatusScore", "{0:0}% " + AppResources.RingChartScoreStatusPopupPageNoStatus));
         }
     }
 

@@ -79,6 +79,23 @@ namespace Meldaza.Tests.NotesAndCards
             Assert.Empty(app.Errors);
         }
 
+        /// <summary>The folder's progress report: the shares of its notes' revision states and the global score.</summary>
+        [Fact]
+        public void A_folders_progress_report_shows_the_shares_of_its_notes_states()
+        {
+            using var app = ScannedNote("s27-progress@example.com");
+            var detail = OpenNote(app);
+            app.Run(detail.OpenStatusCommand);
+            var inProgress = app.Popup<RevisionStatusPopupViewModel>().States[1];
+            app.Run(inProgress.TapCommand, inProgress);
+            app.Back();
+            app.Run(app.Vm<CardOrNoteFolderDetailViewModel>().ShowProgressCommand);
+            var score = app.Vm<CardOrNoteProgressRevisionViewModel>().Score;
+            Assert.Equal(100, score.InProgressScore);
+            Assert.Equal(50, score.GlobalScore);
+            Assert.Empty(app.Errors);
+        }
+
         /// <summary>Job 13: a photo picked is added as a page, then the first page is deleted.</summary>
         [Fact]
         public async Task A_photo_is_added_to_the_note_and_a_page_deleted()
