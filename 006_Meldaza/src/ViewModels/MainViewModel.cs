@@ -1248,7 +1248,7 @@ namespace Meldaza.ViewModels
 
         private async Task OnUserProfileCommand()
         {
-            await this.NavigationService.NavigateAsync("NavigationPage/" + "ProfileViewModel", useModalNavigation: true);
+            await this.NavigationService.NavigateAsync("NavigationPage/" + nameof(ProfileViewModel), useModalNavigation: true);
             AnalyticService.TrackProfileViewOpen();
         }
 
@@ -1383,7 +1383,7 @@ namespace Meldaza.ViewModels
 
         private async Task OnSearchTappedCommand()
         {
-            await NavigationService.NavigateAsync("SearchViewModel");
+            await NavigationService.NavigateAsync(nameof(SearchViewModel));
 
             AnalyticService.TrackSearchViewOpen();
         }
