@@ -75,5 +75,23 @@ namespace Meldaza.Server
             using var response = await _http.GetAsync(BlobUrl(container, blob, "r"));
             return response.IsSuccessStatusCode ? await response.Content.ReadAsStringAsync() : null;
         }
+
+        /// <summary>The blob's bytes, or null when it does not exist.</summary>
+        public async Task<byte[]> ReadBytesAsync(string container, string blob)
+        {
+            using var response = await _http.GetAsync(BlobUrl(container, blob, "r"));
+            return response.IsSuccessStatusCode ? await response.Content.ReadAsByteArrayAsync() : null;
+        }
+
+        /// <summary>Writes the blob (a block blob), over the one there.</summary>
+        public async Task WriteAsync(string container, string blob, byte[] content)
+        {
+            await EnsureContainerAsync(container);
+            using var request = new HttpRequestMessage(HttpMethod.Put, BlobUrl(container, blob, "cw")) { Content = new ByteArrayContent(content) };
+            request.Headers.Add("x-ms-blob-type", "BlockBlob");
+            using var response = await _http.SendAsync(request);
+            if (!response.IsSuccessStatusCode)
+                throw new InvalidOperationException($"blob storage refused to write {container}/{blob}: {(int)response.StatusCode} {await response.Content.ReadAsStringAsync()}");
+        }
     }
 }

@@ -39,6 +39,8 @@ namespace Meldaza.Server
         public DateTimeOffset? FirstScanAt { get; set; }
         public DateTimeOffset? LastScanAt { get; set; }
         public bool LikeIt { get; set; }
+        /// <summary>The pages the search corpus was made of (Corpus).</summary>
+        public string CorpusPages { get; set; }
     }
 
     public class IssuedCode

@@ -277,12 +277,13 @@ namespace Meldaza.Server
                 return Results.Json(new { urlToken = blobs.ContainerUrl("pic-" + user, "racwl"), filename = "picture.jpg" });
             });
 
-            // The user's search corpus (corpus-USER/corpus.ind), with its date.
+            // The user's search corpus (corpus-USER/corpus.ind), with its date; made again first when the pages changed.
             api.MapGet("/BlobCorpus/read", async (HttpContext context) =>
             {
                 var user = SignedIn(context);
                 if (user == null)
                     return Unauthorized();
+                await Corpus.UpdateAsync(store, blobs, user);
                 var date = await blobs.LastModifiedAsync("corpus-" + user, "corpus.ind");
                 return Results.Json(new { urlToken = date != null ? blobs.BlobUrl("corpus-" + user, "corpus.ind", "r") : "blobnull", lastUpdatedDate = date });
             });

@@ -116,6 +116,14 @@ namespace Meldaza.ViewModels
             }
         }
 
+        /// <summary>The user's word index of the scanned pages comes down when the server has a newer one.</summary>
+        protected override bool SynchronizationRequired => true;
+
+        protected override Task<bool> OnSynchronizeAsync(INavigationParameters parameters, CancellationToken cancellationToken)
+        {
+            return SynchronisationService.SynchronisationSearchViewAsync(cancellationToken);
+        }
+
         async Task LoadRecentSearchs()
         {
             var queries = await SearchService.GetRecentSearchQueries();

@@ -176,14 +176,15 @@ namespace Meldaza.Tests.App
         /// Scans a note of that many pages (the main page's camera, its tutorial first, then the
         /// host's `scan FOLDER` of the session in Home/scan) and waits for the main page to count it.
         /// </summary>
-        public void ScanNote(string title, int pages = 1)
+        /// <param name="image">the pages' image (a PNG), else an image of one pixel.</param>
+        public void ScanNote(string title, int pages = 1, byte[] image = null)
         {
             var session = Directory.CreateDirectory(Path.Combine(Home, "scan")).FullName;
             string Page(int id) => $"{{\"page\":{{\"paperID\":1,\"paperName\":\"Note\",\"pageID\":{id},\"filename\":\"page{id}.png\",\"width\":60,\"height\":80}}}}";
             File.WriteAllText(Path.Combine(session, "oxfordtags.json"),
                 $"{{\"IDSession\":1,\"session\":[{{\"document\":{{\"appID\":1,\"appName\":\"Notes\",\"category\":\"Notes\",\"title\":\"{title}\",\"titleID\":1,\"color\":\"blue\",\"colorID\":1,\"actionbox\":false,\"overwrite\":false,\"landscape\":false,\"pages\":[{string.Join(",", Enumerable.Range(1, pages).Select(Page))}]}}}}]}}");
             for (int i = 1; i <= pages; i++)
-                File.WriteAllBytes(Path.Combine(session, $"page{i}.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
+                File.WriteAllBytes(Path.Combine(session, $"page{i}.png"), image ?? Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
             CloseAllPopups();
             var main = Vm<MainViewModel>();
             var count = main.Items.Sum(item => item.Count);

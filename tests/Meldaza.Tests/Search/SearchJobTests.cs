@@ -2,6 +2,7 @@ using System.Text.Json.Nodes;
 using Meldaza.Tests.App;
 using Meldaza.Tests.Server;
 using Meldaza.ViewModels;
+using SkiaSharp;
 
 namespace Meldaza.Tests.Search
 {
@@ -73,6 +74,45 @@ namespace Meldaza.Tests.Search
 
             app.Run(found.TapCommand);
             Assert.Equal("Photosynthesis lesson", app.Vm<CardOrNoteDetailViewModel>().CurrentCardOrNote.Title);
+            Assert.Empty(app.Errors);
+        }
+
+        /// <summary>A page image of one line of text.</summary>
+        private static byte[] PageImage(string text)
+        {
+            using var surface = SKSurface.Create(new SKImageInfo(900, 300));
+            surface.Canvas.Clear(SKColors.White);
+            using var font = new SKFont(SKTypeface.FromFamilyName("DejaVu Sans"), 48);
+            using var ink = new SKPaint { Color = SKColors.Black };
+            surface.Canvas.DrawText(text, 40, 160, font, ink);
+            return surface.Snapshot().Encode(SKEncodedImageFormat.Png, 100).ToArray();
+        }
+
+        /// <summary>
+        /// Issue 27: a note scanned with a page showing words its title lacks; once the main page's
+        /// sync has sent the page up, the server reads it into the user's corpus, the search page's
+        /// sync brings that down, and a word of the page finds the note and opens it; a word on no
+        /// page finds nothing.
+        /// </summary>
+        [Fact]
+        public void A_word_on_a_scanned_page_finds_its_note_once_the_page_has_gone_up()
+        {
+            using var app = new SignedInApp(_server, "s28-pages@example.com");
+            app.ScanNote("Note", image: PageImage("photosynthesis in green leaves"));
+            // Back on the main page, its sync sends the page up; the search page opened again syncs the corpus.
+            app.Run(app.Vm<MainViewModel>().SearchTappedCommand);
+            app.Back();
+            app.Run(app.Vm<MainViewModel>().SearchTappedCommand);
+            var search = app.Vm<SearchViewModel>();
+
+            search.SearchTerm = "zebracorn";
+            app.Run(search.SearchCommand);
+            Assert.Empty(search.Items);
+
+            search.SearchTerm = "leaves";
+            app.Run(search.SearchCommand);
+            app.Run(Assert.Single(search.Items).TapCommand);
+            Assert.Equal("Note", app.Vm<CardOrNoteDetailViewModel>().CurrentCardOrNote.Title);
             Assert.Empty(app.Errors);
         }
     }
