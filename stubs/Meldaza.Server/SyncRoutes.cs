@@ -292,7 +292,9 @@ namespace Meldaza.Server
             var api = app.MapGroup("/api/v4");
 
             // The user's folder of that colour at the top level, made when there is none; its id
-            // comes back and the folder reaches the devices by the table's sync.
+            // comes back and the folder reaches the devices once one writes it (the asking device
+            // pushes it with its count): listed as no change before, so that no pull writes the
+            // server's bare folder over the device's own.
             api.MapPost("/DefaultFolder/{kind}", (HttpContext context, string kind, ColorFolderDTO dto) =>
             {
                 if (kind != "Note" && kind != "Card" && kind != "FlashCard")
@@ -309,6 +311,7 @@ namespace Meldaza.Server
                     if (found.Value == null)
                     {
                         var row = store.AddRow(user.Id, kind + "Folder", new JsonObject { ["title"] = dto.Title, ["colorValue"] = dto.Color, ["parentFolderId"] = null });
+                        row.LastUpdatedDate = DateTimeOffset.MinValue;
                         found = new KeyValuePair<string, Row>((string)row.Item["id"], row);
                     }
                     return Results.Json(Marker(found.Key, found.Value));

@@ -234,7 +234,8 @@ namespace Meldaza.ViewModels
 
         protected override Task<bool> OnSynchronizeAsync(INavigationParameters parameters, CancellationToken cancellationToken)
         {
-            return SynchronisationService.SynchronisationViewAsync(IsNoteWorkflow ? SynchroViewType.NotesList : SynchroViewType.CardList, cancellationToken);
+            // At the first sync the workflow is in the parameters: OnInitializeAsync sets it after.
+            return SynchronisationService.SynchronisationViewAsync((parameters.TryGetValue(IsNoteWorkflowParameter, out bool isNote) ? isNote : IsNoteWorkflow) ? SynchroViewType.NotesList : SynchroViewType.CardList, cancellationToken);
         }
 
         protected override async Task OnReloadAsync(INavigationParameters parameters, ReloadReason reason)

@@ -7,8 +7,10 @@ using main_shared.Domain.Plateform;
 using main_shared.Domain.Services;
 using main_shared.ModelsDTO.Attributes;
 using main_shared.Services;
+using Meldaza.Tests.App;
 using Meldaza.Tests.Main;
 using Meldaza.Tests.Server;
+using Meldaza.ViewModels;
 using Microsoft.AspNetCore.Builder;
 using mixpanel_shared.Domain.Services;
 using mixpanel_shared.Services;
@@ -70,22 +72,23 @@ namespace Meldaza.Tests.Sync
             var auth = ioc.PlatformContainer.Resolve<ISharedAuthService>();
             if (signUp)
             {
-                await auth.CreateAccountAsync(email, "pass-1", true, false, false);
+                await auth.CreateAccountAsync(email, SignedInApp.Password, true, false, false);
                 await auth.ActivateAccountAsync(email, (code ?? _server.Code)(email));
             }
-            Assert.True(await auth.ConnectAndGetTokenAsync(email, "pass-1"));
+            Assert.True(await auth.ConnectAndGetTokenAsync(email, SignedInApp.Password));
             device.Services = ioc.PlatformContainer;
             return device;
         }
 
-        /// <summary>A scanned session of one note of two pages, as the camera hands it in.</summary>
-        private static async Task ScanNoteAsync(Device device, string title)
+        /// <summary>A scanned session of one note of two pages, as the camera hands it in (filed
+        /// by its colour: in the colour's default folder).</summary>
+        private static async Task ScanNoteAsync(Device device, string title, bool byColour = false)
         {
             var tmp = Path.Combine(device.Home, "scans");
             var session = Directory.CreateDirectory(Path.Combine(tmp, "cache1")).FullName;
             string Page(int id) => $"{{\"page\":{{\"paperID\":1,\"paperName\":\"Note\",\"pageID\":{id},\"filename\":\"page{id}.png\",\"width\":60,\"height\":80}}}}";
             File.WriteAllText(Path.Combine(session, "oxfordtags.json"),
-                $"{{\"IDSession\":1,\"session\":[{{\"document\":{{\"appID\":1,\"appName\":\"Notes\",\"category\":\"Notes\",\"title\":\"{title}\",\"titleID\":1,\"color\":\"blue\",\"colorID\":1,\"actionbox\":false,\"overwrite\":false,\"landscape\":false,\"pages\":[{Page(1)},{Page(2)}]}}}}]}}");
+                $"{{\"IDSession\":1,\"session\":[{{\"document\":{{\"appID\":1,\"appName\":\"Notes\",\"category\":\"Notes\",\"title\":\"{title}\",\"titleID\":1,{(byColour ? "\"folder\":\"\",\"folderID\":0," : "")}\"color\":\"blue\",\"colorID\":1,\"actionbox\":false,\"overwrite\":false,\"landscape\":false,\"pages\":[{Page(1)},{Page(2)}]}}}}]}}");
             for (int i = 1; i <= 2; i++)
                 File.WriteAllBytes(Path.Combine(session, $"page{i}.png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC"));
             Assert.True(await device.Use<IScanPagesPlatformService>().RegisterNewScanPagesInDataStore(1, tmp, CancellationToken.None));
@@ -120,6 +123,46 @@ namespace Meldaza.Tests.Sync
             Assert.Equal("Science", (await first.Use<INoteFolderService>().GetByIdAsync(folder.Id)).Title);
             Assert.False(await first.SyncAsync());
         }
+
+        /// <summary>
+        /// A note scanned into its colour's folder (the server's default folder) is counted there
+        /// after the phone's sync and on the other phone.
+        /// </summary>
+        [Fact]
+        public async Task AScannedNoteIsCountedInItsColourFolderAfterTheSyncOnBothPhones()
+        {
+            var first = await SignedIn("s22-count@example.com", signUp: true);
+            await ScanNoteAsync(first, "Biology", byColour: true);
+            Assert.True(await first.SyncAsync());
+            var second = await SignedIn("s22-count@example.com");
+            Assert.True(await second.SyncAsync());
+            foreach (var phone in new[] { first, second })
+                Assert.Equal(1, Assert.Single(await phone.Use<ISharedMainPageService>().ListOfAllHomeItems()).Count);
+        }
+
+        /// <summary>
+        /// A notes folder opened in the app syncs the notes before it lists them: the note the
+        /// other phone scanned since the main page's sync is there at the first opening.
+        /// </summary>
+        [Fact]
+        public async Task ANotesFolderOpenedListsTheNoteTheOtherPhoneScannedMeanwhile()
+        {
+            var first = await SignedIn("s22-open@example.com", signUp: true);
+            await ScanNoteAsync(first, "Biology", byColour: true);
+            Assert.True(await first.SyncAsync());
+            using var app = new SignedInApp(_server, "s22-open@example.com", create: false);
+            // Off the app's UI loop, whose context an await would wait for.
+            Task.Run(async () =>
+            {
+                await ScanNoteAsync(first, "Geology", byColour: true);
+                Assert.True(await first.SyncAsync());
+            }).Wait();
+
+            Environment.SetEnvironmentVariable("HOME", app.Home);
+            app.Run(app.Vm<MainViewModel>().Items.Single().ItemTappedCommand);
+            Assert.Equal(2, app.Vm<CardOrNoteFolderDetailViewModel>().Items.Count);
+        }
+
         /// <summary>Both phones on one account, with a folder the first made and both synced.</summary>
         private async Task<(Device, Device, NoteFolder)> TwoPhonesWithAFolderAsync(string email, Func<string, string> code = null)
         {
