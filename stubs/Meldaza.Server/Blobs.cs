@@ -69,16 +69,13 @@ namespace Meldaza.Server
         public async Task<bool> ExistsAsync(string container, string blob) => await LastModifiedAsync(container, blob) != null;
 
         /// <summary>The blob's text, or null when it does not exist.</summary>
-        public async Task<string> ReadTextAsync(string container, string blob)
-        {
-            await EnsureContainerAsync(container);
-            using var response = await _http.GetAsync(BlobUrl(container, blob, "r"));
-            return response.IsSuccessStatusCode ? await response.Content.ReadAsStringAsync() : null;
-        }
+        public async Task<string> ReadTextAsync(string container, string blob) =>
+            await ReadBytesAsync(container, blob) is byte[] bytes ? new StreamReader(new MemoryStream(bytes)).ReadToEnd() : null;
 
         /// <summary>The blob's bytes, or null when it does not exist.</summary>
         public async Task<byte[]> ReadBytesAsync(string container, string blob)
         {
+            await EnsureContainerAsync(container);
             using var response = await _http.GetAsync(BlobUrl(container, blob, "r"));
             return response.IsSuccessStatusCode ? await response.Content.ReadAsByteArrayAsync() : null;
         }
