@@ -328,10 +328,12 @@ namespace Meldaza.Host
                 case SelectableItemsView sel when sel.SelectionMode == SelectionMode.Multiple:
                     if (!sel.SelectedItems.Remove(item)) sel.SelectedItems.Add(item);
                     break;
-                // A swipe, as the platform's carousel makes it: the item shown, then its position (PositionChanged reads the item).
+                // A swipe, as the platform's carousel makes it: the item shown, then its position (PositionChanged reads the item),
+                // and the scroll that took it there.
                 case CarouselView carousel:
                     carousel.CurrentItem = item;
                     carousel.Position = carousel.ItemsSource.Cast<object>().ToList().IndexOf(item);
+                    carousel.SendScrolled(new ItemsViewScrolledEventArgs { FirstVisibleItemIndex = carousel.Position, CenterItemIndex = carousel.Position, LastVisibleItemIndex = carousel.Position });
                     break;
                 default: Console.WriteLine("[finger] the list takes no selection"); break;
             }

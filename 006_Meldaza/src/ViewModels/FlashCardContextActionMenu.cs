@@ -114,7 +114,7 @@ namespace Meldaza.ViewModels
 
         private async Task SwitchState(FolderItemViewModel item)
         {
-            // Only an explicit yes turns the card's revised state over; it then leaves this list.
+            // Only an explicit yes turns the card's revised state over; its row then shows the new state.
             if (!await AlertPopupPage.ShowConfirmation(PopupNavigationService, item.Title, null, AppResources.StringOK, AppResources.StringCancel))
                 return;
 
@@ -126,6 +126,7 @@ namespace Meldaza.ViewModels
                 await DialogServices.ShowErrorToast(AppResources.SomeThingWentWrongAndWeAreIntrested);
                 return;
             }
+            item.RevisionStatus = (int)(item.IsFlashCardRevisted ? RevisionStateType.NotRevised : RevisionStateType.Revised);
             OnDeleteAction?.Invoke();
         }
 

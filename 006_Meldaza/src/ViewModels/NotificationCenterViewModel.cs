@@ -159,7 +159,7 @@ namespace Meldaza.ViewModels
                     {
                         viewModel = new NotificationViewModel()
                         {
-                            HomeItemId = reminderCardFolder.NoteEventId,
+                            HomeItemId = reminderCardFolder.Id,
                             NotificationType = NotificationType.Reminder,
                             ItemTypeDef = HomeItemType.FlashCardFolder
                         };

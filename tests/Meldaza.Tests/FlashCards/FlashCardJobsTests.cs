@@ -161,6 +161,27 @@ namespace Meldaza.Tests.FlashCards
             Assert.Empty(app.Errors);
         }
 
+        /// <summary>Job 19: a deck's reminder (set now, so it fires at once), tapped in the device's notifications, opens the deck's folder.</summary>
+        [Fact]
+        public void A_decks_reminder_tapped_opens_the_decks_folder()
+        {
+            using var app = new SignedInApp(_server, "s30-remind@example.com");
+            ScanCards(app, 1);
+            var deck = OpenDeck(app);
+            app.Run(deck.StudySessionCommand);
+            app.Run(app.Popup<TutorialPopupViewModelBase>().CloseCommand);
+            app.Run(app.Vm<FlashCardStudySessionViewModel>().SetReminderCommand);
+            app.Run(app.Popup<ReminderPopupViewModel>().OkCommand);
+            app.Back(); // the summary, back to the deck
+            app.TapNotification("You have a reminder");
+            // The deck's folder, as the notification centre's entry opens it, and its deck from there.
+            var folder = app.Vm<FlashcardFolderDetailViewModel>();
+            Assert.Equal(deck.CurrentDeck.HomeItemId, folder.CurrentFolder.HomeItemId);
+            app.Run(folder.Items.Single(i => i.HomeTypeDef == HomeItemType.FlashCardDeck).ItemTappedCommand);
+            Assert.Equal(deck.CurrentDeck.HomeItemId, app.Vm<FlashcardDeckViewModel>().CurrentDeck.HomeItemId);
+            Assert.Empty(app.Errors);
+        }
+
         /// <summary>Taps the option of the options sheet on top with this title.</summary>
         private static void Pick(SignedInApp app, string title)
         {
@@ -203,6 +224,24 @@ namespace Meldaza.Tests.FlashCards
             app.Answer(false);
             app.Run(quiz.OkCommand, quiz.Files[1]);
             Assert.Equal(100, app.Vm<FlashcardQuizResultViewModel>().Score.FolderQuizScore);
+            Assert.Empty(app.Errors);
+        }
+
+        /// <summary>Job 18: a card's menu switches its state, its row shows it, and the dot turns it back.</summary>
+        [Fact]
+        public async Task A_card_switched_from_its_menu_shows_its_new_state_and_the_dot_turns_it_back()
+        {
+            using var app = new SignedInApp(_server, "s30-switch@example.com");
+            ScanCards(app, 1);
+            var deck = OpenDeck(app);
+            var card = deck.Items[0];
+            app.Run(deck.ItemOptionsCommand, card);
+            Pick(app, "Switch state");
+            app.Answer(true);
+            Assert.True(card.IsFlashCardRevisted);
+            app.Run(deck.SwitchRevisionStateCommand, card);
+            Assert.False(card.IsFlashCardRevisted);
+            Assert.Equal(0, (await Service<ISharedFlashCardRevisionService>().GetFlashCardFolderQuizScore(deck.CurrentDeck.HomeItemId)).FolderQuizScore);
             Assert.Empty(app.Errors);
         }
     }
