@@ -118,15 +118,11 @@ namespace Meldaza.ViewModels
             if (!await AlertPopupPage.ShowConfirmation(PopupNavigationService, item.Title, null, AppResources.StringOK, AppResources.StringCancel))
                 return;
 
-            var switched = item.IsFlashCardRevisted
-                ? await FlashCardRevisionService.UpdateFlashCardForQuizStatusToNotRevised(item.HomeItemId)
-                : await FlashCardRevisionService.UpdateFlashCardForQuizStatusToRevised(item.HomeItemId);
-            if (!switched)
+            if (!await item.SwitchRevisionState(FlashCardRevisionService))
             {
                 await DialogServices.ShowErrorToast(AppResources.SomeThingWentWrongAndWeAreIntrested);
                 return;
             }
-            item.RevisionStatus = (int)(item.IsFlashCardRevisted ? RevisionStateType.NotRevised : RevisionStateType.Revised);
             OnDeleteAction?.Invoke();
         }
 

@@ -321,17 +321,10 @@ namespace Meldaza.ViewModels
         /// </summary>
         private async Task<DialogResult<bool>> UpdateRevisionStatus(FolderItemViewModel item, Func<Func<Task<bool>>, Task<AsyncResult<bool>>> execute)
         {
-            var revised = item.IsFlashCardRevisted;
-            var result = await execute(() => revised
-                ? FlashCardRevisionService.UpdateFlashCardForQuizStatusToNotRevised(item.HomeItemId)
-                : FlashCardRevisionService.UpdateFlashCardForQuizStatusToRevised(item.HomeItemId));
+            var result = await execute(() => item.SwitchRevisionState(FlashCardRevisionService));
             if (!result.Succeeded)
             {
                 return new DialogResult<bool>(false);
-            }
-            if (result.Result)
-            {
-                item.RevisionStatus = (int)(revised ? RevisionStateType.NotRevised : RevisionStateType.Revised);
             }
             return new DialogResult<bool>(true, result.Result);
         }

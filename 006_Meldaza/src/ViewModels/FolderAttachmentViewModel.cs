@@ -12,6 +12,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using main_shared.ModelsDTO.Attributes;
+using main_shared.Domain.Services;
 
 namespace Meldaza.ViewModels
 {
@@ -152,6 +153,23 @@ namespace Meldaza.ViewModels
 					RaisePropertiesChanged(nameof(RevisionStatus), nameof(IsFlashCardRevisted));
 				}
 			}
+		}
+
+		/// <summary>
+		/// Turns the flash card's revised state over (revised to not revised and back) through the
+		/// service; once the service took it, the row shows the new state.
+		/// </summary>
+		public async Task<bool> SwitchRevisionState(ISharedFlashCardRevisionService service)
+		{
+			var revised = IsFlashCardRevisted;
+			var switched = revised
+				? await service.UpdateFlashCardForQuizStatusToNotRevised(HomeItemId)
+				: await service.UpdateFlashCardForQuizStatusToRevised(HomeItemId);
+			if (switched)
+			{
+				RevisionStatus = (int)(revised ? RevisionStateType.NotRevised : RevisionStateType.Revised);
+			}
+			return switched;
 		}
 
 		public int? RevisionScore => Dto.RevisionScore;
