@@ -32,10 +32,8 @@ namespace main_shared.Aggregations
                 {
                     ext = splitted[splitted.Count() - 1];
                 }
-                // The copy keeps the source extension, but every other method looks only for
-                // "<contactid>.jpg", so a non-jpg copy is never found, checked, deleted or
-                // uploaded by them.
-                var filename = contactid + "." + ext;
+                // The copy is always named "<contactid>.jpg", the name every other method looks for.
+                var filename = contactid + ".jpg";
 
                 var docpath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "contact");
                 System.IO.Directory.CreateDirectory(docpath);
@@ -178,13 +176,6 @@ namespace main_shared.Aggregations
 
                 var PicturePath = System.IO.Path.Combine(docpath, filename);
 
-                // The local picture is deleted before the blob is checked, so a missing blob or a
-                // failed download leaves the contact with no picture at all.
-                if (File.Exists(PicturePath))
-                {
-                    File.Delete(PicturePath);
-                }
-
                 var blob = new Uri(blobToken.UrlToken);
                 var blobClient = new BlobClient(blob);
 
@@ -194,7 +185,15 @@ namespace main_shared.Aggregations
                 {
                     return CloudErrorType.Cloud_Exception;
                 }
-                await blobClient.DownloadToAsync(PicturePath, token);
+                // The blob is downloaded beside the picture first, so the local picture is only
+                // replaced once the download has completed.
+                var TempPath = PicturePath + ".tmp";
+                await blobClient.DownloadToAsync(TempPath, token);
+                if (File.Exists(PicturePath))
+                {
+                    File.Delete(PicturePath);
+                }
+                File.Move(TempPath, PicturePath);
                 return CloudErrorType.Cloud_Ok;
             }
             catch (Exception ex)
