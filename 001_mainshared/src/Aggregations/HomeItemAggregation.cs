@@ -114,6 +114,7 @@ namespace main_shared.Aggregations
                     homeItemDtoFolder.Count = listcalendarPage.Count();
                     homeItemDtoFolder.HomeItemId = pageMonth.ToString();
                     homeItemDtoFolder.Title = TextForMonth(pageMonth);
+                    return homeItemDtoFolder;
                 };
 
                 return homeItemDTO;
@@ -277,7 +278,7 @@ namespace main_shared.Aggregations
                         Count = totalItem,
                         Title = TranslationService.UnfiledFoldernameText,
                         CreationDate = creationDate,
-                        LastUpdatedDate = creationDate
+                        LastUpdatedDate = interimDateOrder
                     };
                 }
 
@@ -310,8 +311,8 @@ namespace main_shared.Aggregations
                 if (listReminder != null && listReminder.Count() > 0)
                 {
                     totalCount = listReminder.Count();
-                    startDate = listReminder.OrderByDescending(p => p.CreationDate).FirstOrDefault().LastUpdatedDate;
-                    lastUpdatedDate = listReminder.OrderByDescending(p => p.LastUpdatedDate).FirstOrDefault().CreationDate;
+                    startDate = listReminder.OrderByDescending(p => p.CreationDate).FirstOrDefault().CreationDate;
+                    lastUpdatedDate = listReminder.OrderByDescending(p => p.LastUpdatedDate).FirstOrDefault().LastUpdatedDate;
                 };
 
                 if (totalCount > 0)
@@ -322,7 +323,7 @@ namespace main_shared.Aggregations
                         HomeTypeDef = HomeItemType.Reminders,
                         Count = totalCount,
                         Title = TranslationService.WithReminderFoldernameText,
-                        CreationDate = lastUpdatedDate,
+                        CreationDate = startDate,
                         LastUpdatedDate = lastUpdatedDate
                     };
                 };
@@ -2025,6 +2026,11 @@ namespace main_shared.Aggregations
                         }
 
                         await DeleteFlashCardFolderContent(flashCardFolder);
+
+                        if (flashCardFolder.AlertId != null)
+                        {
+                            await sharedReminderService.DeleteFlashCardFolderReminder(flashCardFolder.Id);
+                        }
                     }
                     else
                     {
