@@ -68,6 +68,10 @@ namespace main_shared.Aggregations
 
                 File.WriteAllBytes(temppath, data.ToArray());
 
+                data.Dispose();
+                canvas.Dispose();
+                newBitmap.Dispose();
+                image.Dispose();
 
                 return temppath;
 
@@ -220,11 +224,13 @@ namespace main_shared.Aggregations
                             c.DrawBitmap(blobImage, new SKPoint());
                         }
                         rect = ScaleAndCenter(canvas, rotatedBitmap, 1240, 1754);
+                        rotatedBitmap.Dispose();
                     }
                     else
                     {
                         rect = ScaleAndCenter(canvas, blobImage, 1240, 1754);
                     }
+                    blobImage.Dispose();
                 }
 
 
@@ -246,11 +252,13 @@ namespace main_shared.Aggregations
                             c.DrawBitmap(layerimage, new SKPoint());
                         }
                         ScaleAndCenter(canvas, rotatedBitmap, 1240, 1754);
+                        rotatedBitmap.Dispose();
                     }
                     else
                     {
                         ScaleAndCenter(canvas, layerimage, 1240, 1754);
                     }
+                    layerimage.Dispose();
                 }
 
 
@@ -274,6 +282,11 @@ namespace main_shared.Aggregations
                 var data = bitmapTarget.Encode(SKEncodedImageFormat.Jpeg, 100);
 
                 File.WriteAllBytes(temppath, data.ToArray());
+
+                data.Dispose();
+                paint.Dispose();
+                canvas.Dispose();
+                bitmapTarget.Dispose();
 
                 return true;
 
@@ -320,11 +333,13 @@ namespace main_shared.Aggregations
                             c.DrawBitmap(blobImage, new SKPoint());
                         }
                         rect = ScaleAndCenter(canvas, rotatedBitmap, 1240, 1754);
+                        rotatedBitmap.Dispose();
                     }
                     else
                     {
                         rect = ScaleAndCenter(canvas, blobImage, 1240, 1754);
                     }
+                    blobImage.Dispose();
                 }
 
 
@@ -346,11 +361,13 @@ namespace main_shared.Aggregations
                             c.DrawBitmap(layerimage, new SKPoint());
                         }
                         ScaleAndCenter(canvas, rotatedBitmap, 1240, 1754);
+                        rotatedBitmap.Dispose();
                     }
                     else
                     {
                         ScaleAndCenter(canvas, layerimage, 1240, 1754);
                     }
+                    layerimage.Dispose();
                 }
 
 
@@ -374,6 +391,11 @@ namespace main_shared.Aggregations
                 var data = bitmapTarget.Encode(SKEncodedImageFormat.Jpeg, 100);
 
                 File.WriteAllBytes(temppath, data.ToArray());
+
+                data.Dispose();
+                paint.Dispose();
+                canvas.Dispose();
+                bitmapTarget.Dispose();
 
                 return true;
 
