@@ -161,12 +161,13 @@ namespace main_shared.Aggregations
                     IEnumerable<HomeItemDTO> moveError = await fcService.MoveFlashCards(new List<HomeItemDTO> { _mapperAggregation.Mapper(destinationFlashCard) }, folderId);
                     if (moveError == null || moveError.Count() > 0)
                     {
-                        await DeleleteFlashCardList(moveError);
+                        await DeleleteFlashCardList(moveError ?? new List<HomeItemDTO> { _mapperAggregation.Mapper(destinationFlashCard) });
+                        listErrorSharedItemDTO.Add(item);
+                        continue;
                     }
 
-                    // The sharing record and the local zip folder are cleared even when the move
-                    // was rolled back, so the item is not offered again. It is also not added to
-                    // the error list.
+                    // The sharing record and the local zip folder are cleared once the move
+                    // succeeded. A rolled-back item is reported in the error list and kept.
                     await sharingDocumentService.DeleteAsync(flashCardSharingDocument.Id);
                     _fileAggregation.CleanShareZipFolder(flashCardSharingDocument.BlobImageId);
                 }
@@ -247,11 +248,13 @@ namespace main_shared.Aggregations
                     IEnumerable<HomeItemDTO> moveError = await fcService.MoveFlashCards(new List<HomeItemDTO> { _mapperAggregation.Mapper(destinationFlashCard) }, folderId);
                     if (moveError == null || moveError.Count() > 0)
                     {
-                        await DeleleteFlashCardList(moveError);
+                        await DeleleteFlashCardList(moveError ?? new List<HomeItemDTO> { _mapperAggregation.Mapper(destinationFlashCard) });
+                        listErrorSharedItemDTO.Add(item);
+                        continue;
                     }
 
                     // Child page documents are deleted before the parent flashcard document, after
-                    // the copy and any rollback.
+                    // the copy.
                     await DeleteSharingDocumentList(listSharingDocumentToDownload, sharingDocumentService);
                     await sharingDocumentService.DeleteAsync(flashCardSharingDocument.Id);
                 }
@@ -368,7 +371,7 @@ namespace main_shared.Aggregations
                         IEnumerable<HomeItemDTO> moveError = await fcService.MoveFlashCards(new List<HomeItemDTO> { _mapperAggregation.Mapper(destinationFlashCard) }, subflashCardfolder.Id);
                         if (moveError == null || moveError.Count() > 0)
                         {
-                            await DeleleteFlashCardList(moveError);
+                            await DeleleteFlashCardList(moveError ?? new List<HomeItemDTO> { _mapperAggregation.Mapper(destinationFlashCard) });
                         }
                     }
                     // The folder's sharing record and zip folder are cleared once all its
@@ -473,7 +476,7 @@ namespace main_shared.Aggregations
                         IEnumerable<HomeItemDTO> moveError = await fcService.MoveFlashCards(new List<HomeItemDTO> { _mapperAggregation.Mapper(destinationFlashCard) }, subflashCardfolder.Id);
                         if (moveError == null || moveError.Count() > 0)
                         {
-                            await DeleleteFlashCardList(moveError);
+                            await DeleleteFlashCardList(moveError ?? new List<HomeItemDTO> { _mapperAggregation.Mapper(destinationFlashCard) });
                         }
 
                         // delete sharing documents
@@ -484,7 +487,7 @@ namespace main_shared.Aggregations
                             var sharedCardPageList = sharingDocumentService.ListOrderedByParentId(flashCardSharingDoc.Id, TableTypeDef.FlashCardPage);
                             if (sharedCardPageList?.Count() > 0)
                             {
-                                listSharingDocumentPageToDelete.AddRange(listSharingDocumentPageToDelete);
+                                listSharingDocumentPageToDelete.AddRange(sharedCardPageList);
                             }
                         }
                         await DeleteSharingDocumentList(listSharingDocumentPageToDelete, sharingDocumentService);
@@ -595,11 +598,12 @@ namespace main_shared.Aggregations
                     IEnumerable<HomeItemDTO> moveError = await noteService_.MoveNotes(new List<HomeItemDTO> { _mapperAggregation.Mapper(destinationNote) }, noteFolder.Id);
                     if (moveError == null || moveError.Count() > 0)
                     {
-                        await DeleteNoteList(moveError);
+                        await DeleteNoteList(moveError ?? new List<HomeItemDTO> { _mapperAggregation.Mapper(destinationNote) });
+                        listErrorSharedItemDTO.Add(item);
+                        continue;
                     }
 
-                    // The sharing record and zip folder are cleared after the move, including when
-                    // the move was rolled back.
+                    // The sharing record and zip folder are cleared once the move succeeded.
                     await sharingDocumentService.DeleteAsync(noteSharingDocument.Id);
                     _fileAggregation.CleanShareZipFolder(noteSharingDocument.BlobImageId);
                 }
@@ -673,7 +677,9 @@ namespace main_shared.Aggregations
                     IEnumerable<HomeItemDTO> moveError = await noteService_.MoveNotes(new List<HomeItemDTO> { _mapperAggregation.Mapper(destinationNote) }, noteFolder.Id);
                     if (moveError == null || moveError.Count() > 0)
                     {
-                        await DeleteNoteList(moveError);
+                        await DeleteNoteList(moveError ?? new List<HomeItemDTO> { _mapperAggregation.Mapper(destinationNote) });
+                        listErrorSharedItemDTO.Add(item);
+                        continue;
                     }
 
                     // Page sharing documents are removed first, then the note's own document.
@@ -777,10 +783,12 @@ namespace main_shared.Aggregations
                     IEnumerable<HomeItemDTO> moveError = await cardService_.MoveCards(new List<HomeItemDTO> { _mapperAggregation.Mapper(destinationCard) }, cardFolder.Id);
                     if (moveError == null || moveError.Count() > 0)
                     {
-                        await DeleteCardList(moveError);
+                        await DeleteCardList(moveError ?? new List<HomeItemDTO> { _mapperAggregation.Mapper(destinationCard) });
+                        listErrorSharedItemDTO.Add(item);
+                        continue;
                     }
 
-                    // The sharing record and zip folder are cleared whatever the move result.
+                    // The sharing record and zip folder are cleared once the move succeeded.
                     await sharingDocumentService.DeleteAsync(cardSharingDocument.Id);
                     _fileAggregation.CleanShareZipFolder(cardSharingDocument.BlobImageId);
                 }
@@ -863,7 +871,9 @@ namespace main_shared.Aggregations
                     IEnumerable<HomeItemDTO> moveError = await cardService_.MoveCards(new List<HomeItemDTO> { _mapperAggregation.Mapper(destinationCard) }, cardFolder.Id);
                     if (moveError == null || moveError.Count() > 0)
                     {
-                        await DeleteCardList(moveError);
+                        await DeleteCardList(moveError ?? new List<HomeItemDTO> { _mapperAggregation.Mapper(destinationCard) });
+                        listErrorSharedItemDTO.Add(item);
+                        continue;
                     }
 
                     // Page sharing documents are deleted before the card's own document.
