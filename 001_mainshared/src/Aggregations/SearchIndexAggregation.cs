@@ -245,8 +245,8 @@ namespace main_shared.Aggregations
 				var newDictkeywordResult = new Dictionary<string, ParamsKeyWordResultDTO>();
 				foreach (var keyword in keywordToSearch)
 				{
-					// Add throws if a keyword appears twice in the query, for example "cafe cafe".
-					newDictkeywordResult.Add(keyword, new ParamsKeyWordResultDTO());
+					// A keyword that appears twice in the query, for example "cafe cafe", is kept once.
+					newDictkeywordResult[keyword] = new ParamsKeyWordResultDTO();
 				}
 				itemToModifie.KeyWordsResult = newDictkeywordResult;
 

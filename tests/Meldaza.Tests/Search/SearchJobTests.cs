@@ -109,6 +109,11 @@ namespace Meldaza.Tests.Search
             app.Run(search.SearchCommand);
             Assert.Empty(search.Items);
 
+            // A word given twice is looked for once
+            search.SearchTerm = "leaves leaves";
+            app.Run(search.SearchCommand);
+            Assert.Single(search.Items);
+
             search.SearchTerm = "leaves";
             app.Run(search.SearchCommand);
             app.Run(Assert.Single(search.Items).TapCommand);
