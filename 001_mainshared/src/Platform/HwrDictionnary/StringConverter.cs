@@ -236,8 +236,9 @@ namespace main_shared.Platform.HwrDictionnary
         }
 
         /// <summary>
-        /// Keeps only uppercase and lowercase letters and decimal digits; combining marks become
-        /// spaces, so "é" gives "e ". The inner mark test is always true here.
+        /// Keeps only uppercase and lowercase letters and decimal digits; combining marks are
+        /// dropped, so "é" gives "e", and anything else becomes a space. The inner mark test is
+        /// always true here.
         /// </summary>
         public static string RemoveDiacriticsAndConvertNonRegularChars(this string text)
         {
@@ -252,7 +253,7 @@ namespace main_shared.Platform.HwrDictionnary
                         stringBuilder.Append(c);
                     }
                 }
-                else
+                else if (System.Globalization.CharUnicodeInfo.GetUnicodeCategory(c) != System.Globalization.UnicodeCategory.NonSpacingMark)
                 {
                     stringBuilder.Append(' ');
                 }
@@ -263,12 +264,13 @@ namespace main_shared.Platform.HwrDictionnary
 
 
         /// <summary>
-        /// Cuts at the last space inside the trimmed text. Leading spaces shift this index against
-        /// the untrimmed string, and text without a space throws.
+        /// Cuts the trimmed text at its last space; text without a space gives an empty string.
         /// </summary>
         public static string removeLastWord(this string s)
         {
-            return s.Substring(0, s.Trim().LastIndexOf(" ", s.Trim().Length - 1));
+            string trimmed = s.Trim();
+            int index = trimmed.LastIndexOf(" ");
+            return index < 0 ? string.Empty : trimmed.Substring(0, index);
         }
 
 
