@@ -290,8 +290,7 @@ namespace main_shared.Platform
                 PaperId = calendarpage.PaperId;
 
                 // clone the image & update the blob id
-                await _fileSyncOperationService.RemoveAsync(calendarpage.BlobImageId);
-                _fileAggregation.DeleteFileFromDocument(calendarpage.BlobImageId, BlobImageType.Drawing);
+                var oldBlobImageId = calendarpage.BlobImageId;
 
                 calendarpage.BlobImageId = Guid.NewGuid().ToString();
                 calendarpage.DeletedDate = null;
@@ -302,6 +301,8 @@ namespace main_shared.Platform
 
                 if (!string.IsNullOrEmpty(fulldocumentpath))
                 {
+                    await _fileSyncOperationService.RemoveAsync(oldBlobImageId);
+                    _fileAggregation.DeleteFileFromDocument(oldBlobImageId, BlobImageType.Drawing);
                     await calendarpageService.UpdateAsync(calendarpage.Id, calendarpage);
                 }
                 else
@@ -570,9 +571,12 @@ namespace main_shared.Platform
                 // Journal Notepad: Get special keyword with ID
                 var notetitle = await _containerService.Resolve<ISharedTranslationService>().GetSpecialNoteNameFromId(document.titleID.Value);
                 // Replaces the special keyword in the title with the folder name. noteFolder is
-                // null when classification is off or the folder is not found, and this line then
-                // throws.
-                docnote = docnote.Replace(notetitle, noteFolder.Title);
+                // null when classification is off or the folder is not found, and the title is
+                // then kept as scanned.
+                if (noteFolder != null)
+                {
+                    docnote = docnote.Replace(notetitle, noteFolder.Title);
+                }
             }
             else
             {
@@ -839,8 +843,7 @@ namespace main_shared.Platform
                 PaperID = notePageWithPageId.PaperId;
 
                 // clone the image & update the blob id
-                await _fileSyncOperationService.RemoveAsync(notePageWithPageId.BlobImageId);
-                _fileAggregation.DeleteFileFromDocument(notePageWithPageId.BlobImageId, BlobImageType.Drawing);
+                var oldBlobImageId = notePageWithPageId.BlobImageId;
 
                 noteWithPageId.DeletedDate = null;
                 // The page gets a new blob id, so the image file and upload entry are fresh, while
@@ -857,8 +860,14 @@ namespace main_shared.Platform
 
                 if (!string.IsNullOrEmpty(fulldocumentpath))
                 {
+                    await _fileSyncOperationService.RemoveAsync(oldBlobImageId);
+                    _fileAggregation.DeleteFileFromDocument(oldBlobImageId, BlobImageType.Drawing);
                     await notePageService.UpdateAsync(notePageWithPageId.Id, notePageWithPageId);
                     await noteService.UpdateAsync(noteWithPageId.Id, noteWithPageId);
+                }
+                else
+                {
+                    bUpdated = false;
                 }
             }
             await _containerService.Resolve<ISharedUserProfileService>().SetFirstScanIfNeeded(PaperID);
@@ -904,7 +913,7 @@ namespace main_shared.Platform
                                             // Once a document fails, bUpdated stays false, and the
                                             // later documents in the session are neither processed
                                             // nor announced.
-                                            if (bUpdated)
+                                            if (bUpdated && document.overwrite != false)
                                             {
                                                 bUpdated = await _ProcessJournalNotePages(document, cachefullPath, token);
                                             }
@@ -938,7 +947,7 @@ namespace main_shared.Platform
                                 case JsonAppIDType.APPID_CALENDAR:
                                     {
                                         scantype = "Diaries";
-                                        if (bUpdated)
+                                        if (bUpdated && document.overwrite != false)
                                         {
                                             bUpdated = await _ProcessCalendarPages(document, cachefullPath, token);
                                         }

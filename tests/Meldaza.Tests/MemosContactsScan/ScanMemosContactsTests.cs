@@ -12,7 +12,7 @@ namespace Meldaza.Tests.MemosContactsScan
 
         public ScanMemosContactsTests(StandIn server) => _server = server;
 
-        /// <summary>A scanned session as the scanner writes it: a note of two pages and a memo.</summary>
+        /// <summary>A scanned session as the scanner writes it: a note of two pages, a diary page not to be overwritten (left out) and a memo.</summary>
         private static string ScannedSession()
         {
             var folder = Directory.CreateTempSubdirectory("meldaza-scan-").FullName;
@@ -24,7 +24,7 @@ namespace Meldaza.Tests.MemosContactsScan
                 ["appID"] = app, ["appName"] = "", ["category"] = "", ["color"] = "blue", ["colorID"] = 1,
                 ["actionbox"] = false, ["overwrite"] = false, ["landscape"] = false, ["pages"] = new JsonArray(pages),
             } };
-            var session = new JsonObject { ["IDSession"] = 0, ["session"] = new JsonArray(Document(1, Page(1, "page1.png"), Page(2, "page2.png")), Document(3, Page(1, "memo1.png"))) };
+            var session = new JsonObject { ["IDSession"] = 0, ["session"] = new JsonArray(Document(1, Page(1, "page1.png"), Page(2, "page2.png")), Document(2, Page(1, "page1.png")), Document(3, Page(1, "memo1.png"))) };
             File.WriteAllText(Path.Combine(folder, "oxfordtags.json"), session.ToJsonString());
             return folder;
         }
