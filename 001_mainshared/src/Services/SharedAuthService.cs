@@ -398,13 +398,14 @@ namespace main_shared.Services
 
                                     await _mobilePlateformHandler.SaveCguVersionToSecureStorage(status.Item.CguVersion);
                                     await _mobilePlateformHandler.SaveAuthTokensToSecureStorage(authTokens);
-                                    // Unlike the email sign-in, an existing AppDbStore is kept
-                                    // here and not replaced.
-                                    if (DryIoc.Registrator.IsRegistered<AppDbStore>(_containerIOCService.PlatformContainer) == false)
+                                    // As in the email sign-in, an existing AppDbStore is
+                                    // replaced by the new user's database.
+                                    if (DryIoc.Registrator.IsRegistered<AppDbStore>(_containerIOCService.PlatformContainer))
                                     {
-                                        string dbName = $"MELDAZA-v5-{_httpClientAccount.UserID}.db";
-                                        await _containerIOCService.RegisterServicesAfterAuthentification(email, dbName);
+                                        _containerIOCService.UnRegisterServicesAfterDisconnected();
                                     }
+                                    string dbName = $"MELDAZA-v5-{_httpClientAccount.UserID}.db";
+                                    await _containerIOCService.RegisterServicesAfterAuthentification(email, dbName);
                                 }
                                 else
                                     status.Item.CguVersion = null;
@@ -454,11 +455,12 @@ namespace main_shared.Services
                                     AuthSecureTokens authTokens = new AuthSecureTokens { email = email, accesstoken = _httpClientAccount.AccessToken, refreshtoken = _httpClientAccount.RefreshToken, provider = "facebook" };
                                     await _mobilePlateformHandler.SaveCguVersionToSecureStorage(status.Item.CguVersion);
                                     await _mobilePlateformHandler.SaveAuthTokensToSecureStorage(authTokens);
-                                    if (DryIoc.Registrator.IsRegistered<AppDbStore>(_containerIOCService.PlatformContainer) == false)
+                                    if (DryIoc.Registrator.IsRegistered<AppDbStore>(_containerIOCService.PlatformContainer))
                                     {
-                                        string dbName = $"MELDAZA-v5-{_httpClientAccount.UserID}.db";
-                                        await _containerIOCService.RegisterServicesAfterAuthentification(email, dbName);
+                                        _containerIOCService.UnRegisterServicesAfterDisconnected();
                                     }
+                                    string dbName = $"MELDAZA-v5-{_httpClientAccount.UserID}.db";
+                                    await _containerIOCService.RegisterServicesAfterAuthentification(email, dbName);
                                 }
                                 else
                                     status.Item.CguVersion = null;
