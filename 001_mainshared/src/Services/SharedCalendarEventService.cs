@@ -725,6 +725,12 @@ namespace main_shared.Services
                             await _AddMobileLocalNotification(calendarEvent);
                         }
 
+                        // remove the notification
+                        if (oldCalendarEvent.IsNotified && !calendarEvent.IsNotified)
+                        {
+                            await _containerService.Resolve<IMobilePlatformHandler>().RemoveNotification(calendarEvent.Id);
+                        }
+
                         // The old notification is removed by event id before it is added again, so
                         // that the event does not end up with two scheduled reminders.
                         if ((oldCalendarEvent.IsNotified && calendarEvent.IsNotified) && bDateChanged)
@@ -752,6 +758,12 @@ namespace main_shared.Services
                             await _AddMobileLocalNotification(calendarEvent);
                         }
 
+                        // remove the notification
+                        if (oldCalendarEvent.IsNotified && !calendarEvent.IsNotified)
+                        {
+                            await _containerService.Resolve<IMobilePlatformHandler>().RemoveNotification(calendarEvent.Id);
+                        }
+
                         if ((oldCalendarEvent.IsNotified && calendarEvent.IsNotified) && bDateChanged)
                         {
                             // delete previous notification
@@ -776,6 +788,12 @@ namespace main_shared.Services
                     if ((!oldCalendarEvent.IsNotified && calendarEvent.IsNotified))
                     {
                         await _AddMobileLocalNotification(calendarEvent);
+                    }
+
+                    // remove the notification
+                    if (oldCalendarEvent.IsNotified && !calendarEvent.IsNotified)
+                    {
+                        await _containerService.Resolve<IMobilePlatformHandler>().RemoveNotification(calendarEvent.Id);
                     }
 
                     if ((oldCalendarEvent.IsNotified && calendarEvent.IsNotified) && bDateChanged)
