@@ -322,11 +322,11 @@ namespace main_shared.Services
                 // The new agenda is marked current before the old one is cleared. If the second
                 // update throws, both agendas stay marked current and the method returns false.
                 // When the ID is already the active agenda, both objects refer to the same record,
-                // so the final write sets IsCurrent back to false.
+                // so the old one is not cleared.
                 agenda.IsCurrent = true;
                 await agendaService.UpdateAsync(agenda.Id, agenda);
 
-                if (currentAgenda != null)
+                if (currentAgenda != null && currentAgenda.Id != agenda.Id)
                 {
                     currentAgenda.IsCurrent = false;
                     await agendaService.UpdateAsync(currentAgenda.Id, currentAgenda);
