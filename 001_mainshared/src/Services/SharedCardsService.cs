@@ -336,6 +336,7 @@ namespace main_shared.Services
                         // Each copy gets a new GUID for both its Id and its blob, so the source
                         // pages stay unchanged and owned by their original card.
                         var cardPage = await _cardPageService.GetByIdAsync(page.Id);
+                        if (cardPage == null) continue;
                         var newBlobImageId = Guid.NewGuid().ToString();
                         var newCardPage = new CardPage()
                         {
@@ -609,6 +610,7 @@ namespace main_shared.Services
                         var card = await _cardService.GetByIdAsync(item.HomeItemId);
                         if (card != null)
                         {
+                            if (card.CardFolderId == cardFolderId) continue;
                             //move card to new Folder
                             card.CardFolderId = cardFolderId;
                             await _cardService.UpdateAsync(card.Id, card);
@@ -664,7 +666,7 @@ namespace main_shared.Services
                     }
                     cardFolder.CardsCount = cardCount;
                     await _cardFolderService.UpdateAsync(cardFolder.Id, cardFolder);
-                    if (prevCardFolder != null)
+                    if (prevCardFolder != null && prevCardFolder.Id != cardFolder.Id)
                     {
                         prevCardFolder.CardsCount = prevCardCount.Value;
                         await _cardFolderService.UpdateAsync(prevCardFolder.Id, prevCardFolder);

@@ -287,6 +287,7 @@ namespace main_shared.Services
                         var flashCard = await _flashCardService.GetByIdAsync(item.HomeItemId);
                         if (flashCard != null)
                         {
+                            if (flashCard.FlashCardFolderId == flashCardFolderId) continue;
                             flashCard.FlashCardFolderId = flashCardFolderId;
                             flashCardCount++;
                             if (flashCard.RevisionValue == 0)
@@ -337,7 +338,7 @@ namespace main_shared.Services
                     // recount of the folder.
                     flashCardFolder.FlashCardsCount = flashCardCount;
 
-                    if (prevFlashCardFolder != null)
+                    if (prevFlashCardFolder != null && prevFlashCardFolder.Id != flashCardFolder.Id)
                     {
 
                         prevFlashCardFolder.FlashCardsCount = prevFlashCardCount.Value;
