@@ -609,9 +609,12 @@ namespace main_shared.Services
                     flashCardFolder.SessionMaxCard = sessionMaxCard;
 
                     var updatedFolder = await flashCardFolderService.UpdateAsync(flashCardFolder.Id, flashCardFolder);
-                    // The stored result becomes the cached session folder, so later reads in this
-                    // session see the new size.
-                    _currentSessionFlashCardFolder = updatedFolder;
+                    // With a session open, the stored result becomes the cached session folder, so
+                    // later reads in this session see the new size.
+                    if (_currentSessionFlashCardFolder != null)
+                    {
+                        _currentSessionFlashCardFolder = updatedFolder;
+                    }
                     success = true;
                 }
 
