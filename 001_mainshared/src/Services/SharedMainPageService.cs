@@ -1062,8 +1062,11 @@ namespace main_shared.Services
                             // Get blob id list here
                             var blobIdList = await fileAggregation.GetBlobImageIdListFromJsonZipFileInDocument(
                                         sharedItemDTO.SharingItemZipDTO.ZipId, sharedItemDTO.SharingItemZipDTO.TableType);
-                            sharedItemDTO.ItemsCount = blobIdList.Count();
-                            sharedItemDTO.ListBlobImageId = blobIdList;
+                            if (blobIdList != null && blobIdList.Count() > 0)
+                            {
+                                sharedItemDTO.ItemsCount = blobIdList.Count();
+                                sharedItemDTO.ListBlobImageId = blobIdList;
+                            }
                         }
                         else
                         {
