@@ -674,6 +674,8 @@ namespace main_shared.Services
                 // Only images actually present on the device can be zipped. Pages whose blob is
                 // missing are filtered out below.
                 IEnumerable<string> listBlobImagesDownloadedIds = await _filesynchroAggregation.GetListOfBlobImagesDownloadedOnDeviceFromList(listBlobImageIds, cancellationToken);
+                if (listBlobImagesDownloadedIds == null) return false;
+                if (listBlobImagesDownloadedIds.Count() == 0) return false;
 
 
                 // case of missing of images blob 
