@@ -84,8 +84,7 @@ namespace onesignal_shared.Services
         }
 
         /// <summary>
-        /// The flag is ignored: the new-user tag is always sent as "yes", and false never clears
-        /// it.
+        /// The new-user tag follows the flag: true sends "yes", false clears it.
         /// </summary>
         public void SetNewUser(bool newuser)
         {
@@ -94,7 +93,7 @@ namespace onesignal_shared.Services
                 try
                 {
                     var tags = new Dictionary<string, object>();
-                    tags.Add(OneSignalConstant.cTagNewUser, OneSignalConstant.cTagValueTrue);
+                    tags.Add(OneSignalConstant.cTagNewUser, newuser ? OneSignalConstant.cTagValueTrue : OneSignalConstant.cTagValueFalse);
                     await OneSignal.Default.SendTags(tags);
                 }
                 catch (Exception ex)
