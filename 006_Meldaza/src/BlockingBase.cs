@@ -268,12 +268,12 @@ namespace Meldaza
             // loader.
             if (task.IsCompleted)
             {
-                if (task.IsFaulted)
+                if (task.IsFaulted || task.IsCanceled)
                 {
                     DialogServices.DisplayAlertAsync(
                         title ?? Resx.AppResources.StringErrorTitle,
                         message ?? Resx.AppResources.StringErrorMessage, okButton ?? Resx.AppResources.StringOK).Forget();
-                    CrashesHelper.TrackError(task.Exception);
+                    CrashesHelper.TrackError((Exception)task.Exception ?? new TaskCanceledException(task));
                     
                     // Result is left at default(TResult), so check Succeeded before using it.
                     return AsyncResult<TResult>.Fail();
