@@ -11,6 +11,9 @@ namespace Meldaza
         private double _width;
         private double _height;
         private int toScrollValue;
+        private bool _isPageVisible = true;
+        private bool _fadeTimerRunning = true;
+        private Func<bool> _fadeTick;
 
         public CardOrNoteDetailPage()
         {
@@ -20,17 +23,23 @@ namespace Meldaza
             PositionSpan.Text = UpdateCarouselPosition().ToString();
 
             //frame label general
-            Device.StartTimer(new TimeSpan(0, 0, 2), () =>
+            _fadeTick = () =>
             {
+                if (!_isPageVisible)
+                {
+                    _fadeTimerRunning = false;
+                    return false;
+                }
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     cardOrNoteBottomPageCount.FadeTo(0, 2000);
                 });
-                // Returning true repeats the timer every 2 seconds while the app runs. Each tick
+                // Returning true repeats the timer every 2 seconds while the page is shown. Each tick
                 // fades the counter out over 2000 ms, so a counter shown after a page change fades
                 // at the next tick.
                 return true;
-            });
+            };
+            Device.StartTimer(new TimeSpan(0, 0, 2), _fadeTick);
         }
 
         /// <summary>
@@ -39,6 +48,13 @@ namespace Meldaza
         protected override void OnAppearingInternal()
         {
             DependencyService.Get<IOrientationLockService>().UnlockOrientation(false);
+
+            _isPageVisible = true;
+            if (!_fadeTimerRunning)
+            {
+                _fadeTimerRunning = true;
+                Device.StartTimer(new TimeSpan(0, 0, 2), _fadeTick);
+            }
 
             UpdateFramePageCount();
         }
@@ -166,6 +182,7 @@ namespace Meldaza
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            _isPageVisible = false;
             // This pairs with the unlock in OnAppearingInternal, so other pages stay in portrait.
             DependencyService.Get<IOrientationLockService>().LockOrientation(OrientationLock.Portrait);
         }
