@@ -189,10 +189,10 @@ namespace Meldaza
 
                 for (var dayLooper = startOfYear.Date; dayLooper <= endTime.Date; dayLooper = dayLooper.AddDays(1))
                 {
-                    // Substring(0, 3) throws when the culture's abbreviated day or month name is
-                    // shorter than three characters.
-                    var dayOfWeek = LanguageHelper.CurrentCulture.DateTimeFormat.GetAbbreviatedDayName(dayLooper.DayOfWeek).Substring(0, 3).ToLower();
-                    var monthAbbr = LanguageHelper.CurrentCulture.DateTimeFormat.GetAbbreviatedMonthName(dayLooper.Month).Substring(0, 3).ToLower();
+                    // Takes at most three characters of the culture's abbreviated day and month
+                    // names, keeping shorter names whole.
+                    var dayOfWeek = new string(LanguageHelper.CurrentCulture.DateTimeFormat.GetAbbreviatedDayName(dayLooper.DayOfWeek).Take(3).ToArray()).ToLower();
+                    var monthAbbr = new string(LanguageHelper.CurrentCulture.DateTimeFormat.GetAbbreviatedMonthName(dayLooper.Month).Take(3).ToArray()).ToLower();
 
                     // Shown as, for example, "mon 5 feb" in an English culture.
                     var displayDate = $"{dayOfWeek} {dayLooper.Day} {monthAbbr}";
@@ -268,8 +268,8 @@ namespace Meldaza
 
                 for (var dayLooper = startOfYear.Date; dayLooper <= endTime.Date; dayLooper = dayLooper.AddDays(1))
                 {
-                    var dayOfWeek = LanguageHelper.CurrentCulture.DateTimeFormat.GetAbbreviatedDayName(dayLooper.DayOfWeek).Substring(0, 3).ToLower();
-                    var monthAbbr = LanguageHelper.CurrentCulture.DateTimeFormat.GetAbbreviatedMonthName(dayLooper.Month).Substring(0, 3).ToLower();
+                    var dayOfWeek = new string(LanguageHelper.CurrentCulture.DateTimeFormat.GetAbbreviatedDayName(dayLooper.DayOfWeek).Take(3).ToArray()).ToLower();
+                    var monthAbbr = new string(LanguageHelper.CurrentCulture.DateTimeFormat.GetAbbreviatedMonthName(dayLooper.Month).Take(3).ToArray()).ToLower();
 
                     var displayDate = $"{dayOfWeek} {dayLooper.Day} {monthAbbr}";
 
