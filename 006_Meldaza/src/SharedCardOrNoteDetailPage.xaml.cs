@@ -13,10 +13,26 @@ namespace Meldaza
             InitializeComponent();
 
             PositionSpan.Text = UpdateCarouselPosition().ToString();
-            // Returning true repeats this every 2 seconds without stopping, so the badge starts a
+            Disappearing += (s, e) => _isPageShown = false;
+        }
+
+        private bool _isPageShown;
+        private bool _badgeTimerRunning;
+
+        private void StartBadgeTimer()
+        {
+            if (_badgeTimerRunning)
+                return;
+            _badgeTimerRunning = true;
+            // Returning true repeats this every 2 seconds while the page is shown, so the badge starts a
             // 2-second fade within one tick after a scroll shows it.
             Device.StartTimer(new TimeSpan(0, 0, 2), () =>
             {
+                if (!_isPageShown)
+                {
+                    _badgeTimerRunning = false;
+                    return false;
+                }
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     cardOrNoteBottomPageCount.FadeTo(0, 2000);
@@ -27,6 +43,8 @@ namespace Meldaza
 
         protected override void OnAppearingInternal()
         {
+            _isPageShown = true;
+            StartBadgeTimer();
             UpdateFramePageCount();
         }
 
