@@ -59,8 +59,8 @@ namespace Meldaza
 
                     var syncResult = await SyncAction(result, _syncCancellationSource.Token);
 
-                    // When the sync reports no change, Status stays StartedNoVisible.
-                    if (syncResult)
+                    // When the sync reports no change, Status stays StartedNoVisible unless the notice is already shown.
+                    if (syncResult || Status == SynchronizationStatus.StartedVisible)
                     {
                         Status = SynchronizationStatus.Finished;
                     }
