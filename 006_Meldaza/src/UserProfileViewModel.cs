@@ -109,7 +109,7 @@ namespace Meldaza
                 if(ProfileProOption != default(ProfileProOptionTypeDef))
                     value += 50;
 
-                return value;
+                return Math.Min(value, 100);
             }
         }
 
