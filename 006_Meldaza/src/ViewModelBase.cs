@@ -448,6 +448,7 @@ namespace Meldaza
         {
             if (_dirtyReloadNeeded)
             {
+                _dirtyReloadNeeded = false;
                 await OnReloadAsync(parameters, ReloadReason.Dirty);
             }
             else if (syncResult != SyncResult.Success)
@@ -539,6 +540,7 @@ namespace Meldaza
                 {
                     // Pending dirty changes are applied with empty parameters, not the original
                     // navigation parameters.
+                    _dirtyReloadNeeded = false;
                     await ExecuteBlocking(OnReloadAsync, new NavigationParameters(), ReloadReason.Dirty);
                 }
 
