@@ -81,6 +81,7 @@ namespace Meldaza.ViewModels
             IsNotesAutoClassified = ProfileService.NotesClassificationEnabled;
             IsFlashcardsAutoClassified = ProfileService.FlashcardsClassificationEnabled;
             IsCardsAutoClassified = ProfileService.CardsClassificationEnabled;
+            Geolocalization = ProfileService.GeoLocalisationEnabled;
             ReminderTime = ProfileService.RemindMeToScanHourMinutes;
             EvernoteAvailable = ProfileService.EvernoteEnabled;
             Calendar = await ProfileService.GetCurrentExternalCalendar();
