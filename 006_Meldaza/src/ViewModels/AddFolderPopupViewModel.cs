@@ -91,9 +91,9 @@ namespace Meldaza.ViewModels
                     break;
                 case HomeItemType.MemoLessonFolder:
                     PageTitle = AppResources.AddFolderPopupPageNewFolder;
-                    // This call throws if showColors was false, because Colors is null in that
+                    // This call is skipped if showColors was false, because Colors is null in that
                     // case.
-                    Colors.ForEach(x => x.IsSelected = x.ColorValue == dto.ColorValue);
+                    Colors?.ForEach(x => x.IsSelected = x.ColorValue == dto.ColorValue);
                     break;
                 case HomeItemType.DairyFolder:
                     PageTitle = AppResources.AddFolderPopupPageAddFolder;
