@@ -107,12 +107,13 @@ namespace Meldaza.ViewModels
             Events.RemoveAll(e => e.Type == CalendarType.Assignment);
             foreach(var calendarEvent in listCalendarItems)
             {
-                // End is rebuilt as start plus the time-of-day gap, so the event ends on its start
-                // day. Example: 09:00 to 10:30 gives start plus 90 minutes. If the end time of day
-                // is earlier than the start, the result falls before the start.
+                // End is rebuilt as start plus the time-of-day gap, since a recurrent event's stored end
+                // date is the end of its recurrence. Example: 09:00 to 10:30 gives start plus 90 minutes.
+                // An end time of day earlier than the start falls on the next day.
                 calendarEvent.EndDate = new DateTime(calendarEvent.StartDate.DateTime.Ticks).AddMinutes(calendarEvent.EndDate.TimeOfDay.TotalMinutes -
                                                                            calendarEvent.StartDate.TimeOfDay
-                                                                               .TotalMinutes);
+                                                                               .TotalMinutes +
+                                                                           (calendarEvent.EndDate.TimeOfDay < calendarEvent.StartDate.TimeOfDay ? TimeSpan.FromDays(1).TotalMinutes : 0));
    
 
                 // An event seen before (its id, on that day: a recurrent one is there every day)
