@@ -137,10 +137,11 @@ namespace Meldaza.ViewModels
             get => _isRecurrent;
             set
             {
-                // The field is cleared before SetProperty so that a true value always counts as a
-                // change. This re-runs the default recurrence end every time true is assigned.
-                // Assigning false when the field was false raises no change.
-                _isRecurrent = false;
+                // When true is assigned, the field is cleared before SetProperty so that it always
+                // counts as a change. This re-runs the default recurrence end every time true is
+                // assigned. Assigning false when the field was false raises no change.
+                if (value)
+                    _isRecurrent = false;
                 if (SetProperty(ref _isRecurrent, value) && value == true)
                 {
                     if (value)
