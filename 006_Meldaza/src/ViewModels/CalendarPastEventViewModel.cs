@@ -100,6 +100,7 @@ namespace Meldaza.ViewModels
                 // A null item list becomes an empty collection, so Attachments is never null once
                 // an event has loaded.
                 Attachments = uItems == null ? new ObservableCollection<FolderItemViewModel>() : new ObservableCollection<FolderItemViewModel>(uItems.Select((item) => CreateViewModel(item)));
+                Attachments.CollectionChanged += (s, e) => RaisePropertyChanged(nameof(AttachmentsEmpty));
 
                 // Color is set only when the event's colour is in the calendar palette; otherwise
                 // it keeps its default.
@@ -168,7 +169,10 @@ namespace Meldaza.ViewModels
                         {
                             foreach (var item in results)
                             {
-                                Attachments.Add(item);
+                                if (!Attachments.Any(a => a.HomeItemId == item.HomeItemId))
+                                {
+                                    Attachments.Add(CreateViewModel(item.GetDto()));
+                                }
                             }
                         }
                         else
