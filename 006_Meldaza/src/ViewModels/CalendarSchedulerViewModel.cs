@@ -347,7 +347,8 @@ namespace Meldaza.ViewModels
                 Id = e.Id,
                 StartTime = e.StartDate.DateTime,
                 EndTime = e.StartDate.DateTime.AddMinutes(e.EndDate.TimeOfDay.TotalMinutes -
-                                                            e.StartDate.TimeOfDay.TotalMinutes),
+                                                            e.StartDate.TimeOfDay.TotalMinutes +
+                                                            (e.EndDate.TimeOfDay < e.StartDate.TimeOfDay ? TimeSpan.FromDays(1).TotalMinutes : 0)),
                 EndRecurrenceDate = e.EndDate.Date,
                 Subject = e.Title,
                 Color = ColorHelper.GetEventColor(e.ColorValue),
