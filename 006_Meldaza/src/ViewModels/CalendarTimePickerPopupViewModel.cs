@@ -119,6 +119,10 @@ namespace Meldaza.ViewModels
                     {
                         endMinuteIndex = 0;
                         oldEndMinutesTime = endHourIndex * DefaultTimeIntervalInMinutes + endMinuteIndex;
+                        if ((oldEndMinutesTime - oldStartMinutesTime) < MinimumTimeIntervalInMinutes)
+                        {
+                            oldStartMinutesTime = oldEndMinutesTime - MinimumTimeIntervalInMinutes;
+                        }
                     }
                     
                     var (startHours, startMins) = ConvertToString(oldStartMinutesTime);
