@@ -220,7 +220,7 @@ namespace Meldaza.ViewModels
             //Check if page has a pending reminder
             if (CurrentCardOrNote.IsNote)
             {
-                DateTimeOffset? reminderDate = await ReminderService.GetNotePageReminder(CurrentPage.Id);
+                DateTimeOffset? reminderDate = await ReminderService.GetNotePageReminder(CurrentPage?.Id);
                 // A reminder counts as pending only when its date lies strictly after the local
                 // current time; a null date means no reminder.
                 if (reminderDate is not null && reminderDate > DateTime.Now)
@@ -232,7 +232,7 @@ namespace Meldaza.ViewModels
             }
             else
             {
-                DateTimeOffset? reminderDate = await ReminderService.GetCardPageReminder(CurrentPage.Id);
+                DateTimeOffset? reminderDate = await ReminderService.GetCardPageReminder(CurrentPage?.Id);
                 if (reminderDate is not null && reminderDate > DateTime.Now)
                 {
                     HasReminder = true;
@@ -322,11 +322,11 @@ namespace Meldaza.ViewModels
                 if (parameters.TryGetValue(PageNumberParameter, out int pageNumber) && pageNumber > 0)
                 {
                     //Pages are 1 indexed
-                    visiblePage = pages[pageNumber-1];
+                    visiblePage = pages?[pageNumber-1];
                 }
                 else
                 {
-                    visiblePage = pages.FirstOrDefault();
+                    visiblePage = pages?.FirstOrDefault();
                 }
 
                 // Annotations start switched on only when the visible page has an annotation
@@ -358,10 +358,9 @@ namespace Meldaza.ViewModels
                         if (res != null)
                         {
                             CurrentTags = res.ToList();
-                            // Tags for the page opened first are stored under index 0 whatever its
-                            // real position, so this entry lines up with Pages only when the first
-                            // page is the one shown.
-                            Tags.Add(0, CurrentTags);
+                            // Tags for the page opened first are stored under its position in
+                            // Pages, so this entry lines up with the cache lookup.
+                            Tags.Add(Pages.IndexOf(visiblePage), CurrentTags);
                         }
                     }
                     else
@@ -370,7 +369,7 @@ namespace Meldaza.ViewModels
                         if (res != null)
                         {
                             CurrentTags = res.ToList();
-                            Tags.Add(0, CurrentTags);
+                            Tags.Add(Pages.IndexOf(visiblePage), CurrentTags);
                         }
                     }
                 }
