@@ -248,6 +248,7 @@ namespace Meldaza.ViewModels
         public async Task<List<CardOrNoteBrowsing>> GetPreviewList(string folderId, int range)
         {
             var previews = await _noteService.ListOfNotePreviewAsync(folderId);
+            if (previews == null) return new List<CardOrNoteBrowsing>();
             // Keeps at most range items, in the order the service returned them. A range of 0 or
             // less gives an empty list.
             var previewsInRandomOrderWithinGivenRange = previews.Take(range);
@@ -419,6 +420,7 @@ namespace Meldaza.ViewModels
         public async Task<List<CardOrNoteBrowsing>> GetPreviewList(string folderId, int range)
         {
             var previews = await _cardService.ListOfCardPreviewAsync(folderId);
+            if (previews == null) return new List<CardOrNoteBrowsing>();
             // Keeps at most range items, in the order the service returned them. A range of 0 or
             // less gives an empty list.
             var previewsInRandomOrderWithinGivenRange = previews.Take(range);
@@ -481,6 +483,8 @@ namespace Meldaza.ViewModels
         public async Task<List<CardOrNotePage>> DeletePagesFromCardOrNote(List<CardOrNotePage> pages, string cardOrNoteId)
         {
             var pagesDto = await _cardService.DeletePagesFromCard(GetDtos(pages), cardOrNoteId);
+            if (pagesDto == null)
+                return pages;
             var cards = pagesDto?.Select(p => p.Id).ToList();
             var returnList = new List<CardOrNotePage>();
             foreach (var page in pages)
