@@ -41,6 +41,7 @@ namespace Meldaza.ViewModels
         public const string SessionMadeParameterName = "SessionMade";
         private string _flashcardFolderId;
         private int _sessionMaxCard;
+        private bool _keepCardPage;
 
         public ICommand CloseCommand { get; }
         public ICommand NewSessionCommand { get; }
@@ -162,7 +163,7 @@ namespace Meldaza.ViewModels
         /// </summary>
         protected override async Task OnNavigatedFromAsync(INavigationParameters parameters)
         {
-            if (parameters.GetNavigationMode() == NavigationMode.Back && !parameters.ContainsKey("Quiz") && !parameters.ContainsKey("StartStudySession") && !parameters.ContainsKey("Back"))
+            if (parameters.GetNavigationMode() == NavigationMode.Back && !_keepCardPage && !parameters.ContainsKey("Quiz") && !parameters.ContainsKey("StartStudySession") && !parameters.ContainsKey("Back"))
             {
                 parameters.Add("Back", true);
                 if (!NoSessionMadeYet)
@@ -184,6 +185,7 @@ namespace Meldaza.ViewModels
             {
                 result = await MessagesService.Question("Closing Session", $"This Flashcard deck was not complete. Do you want to retake it during this session?", "Yes", "No");
             }
+            _keepCardPage = !IsCompleted && result.Success;
             if(IsCompleted || !result.Success)
             {
                 var parameters = new NavigationParameters { { "Back", true }, { ScoreParameterName, Score } };
