@@ -243,7 +243,7 @@ namespace Meldaza.ViewModels
 
             // The month index comes from the list position, plus one. For example, the third entry
             // gives March.
-            ActualDate = new DateTime(Now.Year, Months.FindIndex(x => x.Name == month.Name) + 1, 1);
+            ActualDate = new DateTime(ActualDate.Year, Months.FindIndex(x => x.Name == month.Name) + 1, 1);
 
             return Task.CompletedTask;
         }
