@@ -707,12 +707,8 @@ namespace Meldaza.ViewModels
                 || type == MobileLocalNotificationType.YearlyReminder
                 || type == MobileLocalNotificationType.MonthlyReminder)
             {
-                // Waits synchronously for the calendar command, blocking the calling thread until
-                // the sync and the calendar setup finish.
-                Task.Run(async () =>
-                {
-                    await this.OnCalendarCommand();
-                }).Wait();
+                // Awaits the calendar command until the sync and the calendar setup finish.
+                await this.OnCalendarCommand();
             }
             else
             {
@@ -1395,8 +1391,8 @@ namespace Meldaza.ViewModels
             if (year.HasValue)
             {
                 // Keeps month and day while changing the year; a 29 February date moved to a
-                // non-leap year throws from the DateTime constructor.
-                ActualDate = new DateTime(year.Value, ActualDate.Month, ActualDate.Day);
+                // non-leap year becomes the last day of that month.
+                ActualDate = new DateTime(year.Value, ActualDate.Month, Math.Min(ActualDate.Day, DateTime.DaysInMonth(year.Value, ActualDate.Month)));
             }
         }
 
