@@ -390,7 +390,7 @@ namespace Meldaza.ViewModels
             return listViewModels;
         }
 
-        private void OnFilterItemTappedCommand(NotificationFilterItem filter)
+        private async Task OnFilterItemTappedCommand(NotificationFilterItem filter)
         {
             // Clears every filter's selection before marking the tapped one, so exactly one filter
             // stays selected.
@@ -398,7 +398,7 @@ namespace Meldaza.ViewModels
             filter.IsSelected = true;
 
             // GET LIST
-            var notificationViewModels = filter.AssociatedActionAsync?.Invoke().Result;
+            var notificationViewModels = await filter.AssociatedActionAsync?.Invoke();
 
             // FILL ITEM SOURCE 
             Items = new List<NotificationViewModel>(notificationViewModels
