@@ -37,11 +37,5 @@ namespace Meldaza.Services
 
         public async Task<OperationResultDTO> UpdateTitle(HomeItemDTO item) =>
             new OperationResultDTO(await _mainPageService.UpdateHomeItemTitle(item, item.Title));
-
-        public async Task<OperationResultDTO> DeleteById(string id)
-        {
-            var item = await GetHomeItemDTO(id);
-            return new OperationResultDTO(item != null && (await _mainPageService.DeleteListOfHomeItems(new[] { item })) != null);
-        }
     }
 }

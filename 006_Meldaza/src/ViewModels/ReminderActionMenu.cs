@@ -100,9 +100,9 @@ namespace Meldaza.ViewModels
                 return;
             }
 
-            // Deletes the whole home item by its id.
-            var result = await this.HomeItemService.DeleteById(item.ReminderItem.HomeItemId);
-            if(result.ErrorCode != ErrorCode.NoError)
+            // Removes only the reminder, whatever kind of page the item is.
+            var result = await mobile_handler.Model.Saver.Get().DeleteReminderAndNotificationForItemAsync(item.ReminderItem.HomeItemId);
+            if(result.IsFailed)
             {
                 return;
             }

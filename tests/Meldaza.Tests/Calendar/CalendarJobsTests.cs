@@ -303,6 +303,20 @@ namespace Meldaza.Tests.Calendar
             app.Answer(true);
             Assert.Equal(10, Assert.Single(pages.Items).StartDateRange.Day);
             Assert.DoesNotContain(Service<ISharedCalendarPagesService>().GetCalendarPagesForMonth(deleted.CalendarId, 12).GetAwaiter().GetResult(), p => p.Id == deleted.Id);
+
+            // The other page's reminder, deleted from the calendar's day: the page stays.
+            var left = pages.Items[0];
+            reminders.SetCalendarPageReminder(left.Id, at).GetAwaiter().GetResult();
+            app.Back();
+            app.Back();
+            app.Back();
+            var scheduler = OpenDay(app, at.Date);
+            var appointment = Eventually(app, () => scheduler.Events, e => e.Any(a => a.ReminderItem?.HomeItemId == left.Id)).First(a => a.ReminderItem?.HomeItemId == left.Id);
+            app.Run(appointment.OptionsCommand);
+            TapPopupButton(app, "delete reminder");
+            app.Answer(true);
+            Assert.Null(Eventually(app, () => reminders.GetCalendarPageReminder(left.Id).GetAwaiter().GetResult(), r => r == null));
+            Assert.Contains(Service<ISharedCalendarPagesService>().GetCalendarPagesForMonth(left.CalendarId, 12).GetAwaiter().GetResult(), p => p.Id == left.Id);
         }
     }
 }
