@@ -109,9 +109,9 @@ namespace Meldaza.ViewModels
                 if (dto.SharedType == SharedItemType.NoteFolder || dto.SharedType == SharedItemType.CardFolder)
                 {
                     CurrentCardOrNote = dto;
-                    // Here the flag is true for CardFolder and false for NoteFolder, the opposite
-                    // of the Note/Card mapping in the else branch below.
-                    IsNoteWorkflow = dto.SharedType == SharedItemType.CardFolder;
+                    // Here the flag is true for NoteFolder and false for CardFolder, matching
+                    // the Note/Card mapping in the else branch below.
+                    IsNoteWorkflow = dto.SharedType == SharedItemType.NoteFolder;
                     // Folder items may carry no image list, so that case falls back to an empty
                     // page collection.
                     if(dto.ListBlobImageId != null)
@@ -136,10 +136,10 @@ namespace Meldaza.ViewModels
             if (parameters.TryGetValue(CardOrNoteParameter, out SharedItemDTO dto))
             {
                 // Folder shares are synchronized through the zip path, and that call's result is
-                // ignored, so this branch falls through to return true.
+                // returned.
                 if(dto.SharedType == SharedItemType.NoteFolder || dto.SharedType == SharedItemType.CardFolder)
                 {
-                    await SynchronisationService.SynchronisationZipSharedWithMePagesViewAsync(dto, cancellationToken);
+                    return await SynchronisationService.SynchronisationZipSharedWithMePagesViewAsync(dto, cancellationToken);
                 }else
                 return await SynchronisationService.SynchronisationSharedWithMePagesViewAsync(
                     dto.SharedType == SharedItemType.Note ? SharedItemType.Note : SharedItemType.Card,
