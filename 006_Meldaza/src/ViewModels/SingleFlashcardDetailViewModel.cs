@@ -38,7 +38,7 @@ namespace Meldaza.ViewModels
 		{
 			get => _flashCard;
 			// IsShared depends on the runtime type of Flashcard, so it is notified alongside it.
-			set => SetProperty(ref _flashCard, value, nameof(IsShared));
+			set => SetProperty(ref _flashCard, value, nameof(Flashcard), nameof(IsShared));
 		}
 
 		public bool IsSearchFlow
