@@ -50,7 +50,7 @@ namespace Meldaza.ViewModels
                 AnalyticService.TrackDeletedItem(SpecialFolderCategory == CategoryType.Unfiled ? AppResources.HomeTabUnfiled : AppResources.HomeTabFavorites, item.Title);
             }
             else
-                MessengerService.ToastMessage(deleteResult.IsCancelled ? Resx.AppResources.OperationCanceled
+                MessengerService.ToastMessage(deleteResult?.IsCancelled is true ? Resx.AppResources.OperationCanceled
                                                                     : Resx.AppResources.OperationFailed);
         }
 
