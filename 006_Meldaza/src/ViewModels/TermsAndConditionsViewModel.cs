@@ -94,9 +94,9 @@ namespace Meldaza.ViewModels
                         "                                background-color: #FAFAFA;\n" +
                         "                            }\n" +
                         "                        </style>";
-                    // 7 is the length of "<head>" plus one, so the style block lands one character
-                    // past the opening tag rather than directly after it.
-                    html = html.Insert(headTagIndex + 7, styleContent);
+                    // 6 is the length of "<head>", so the style block lands directly after the
+                    // opening tag.
+                    html = html.Insert(headTagIndex + 6, styleContent);
                     // Root-relative links are rewritten to absolute ones because the HTML is shown
                     // from a string with no base address.
                     html = Regex.Replace(html, "href=\"/", @"href=""https://app.notebook-cloud.example/");
