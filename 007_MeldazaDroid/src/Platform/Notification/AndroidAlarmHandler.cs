@@ -34,16 +34,17 @@ namespace Meldaza.Droid.Platform.Notification
         private SharedIOCContainerService sharedIoCContainer;
 
         // Runs on the main thread. Any exception is swallowed, and in that case the wake lock
-        // acquired below is not released.
+        // acquired below is released in the catch block.
         public override void OnReceive(Context context, Intent intent)
         {
+            PowerManager.WakeLock wakeLock = null;
             try
             {
                 Console.WriteLine("//////  Receiver "+ "Reached");
                 var pm = (PowerManager)context.GetSystemService(Context.PowerService);
                 // A partial wake lock keeps the CPU on while the reminder is shown and the next
                 // alarm is armed, so the device cannot sleep halfway through.
-                var wakeLock = pm.NewWakeLock(WakeLockFlags.Partial, nameof(AndroidAlarmHandler));
+                wakeLock = pm.NewWakeLock(WakeLockFlags.Partial, nameof(AndroidAlarmHandler));
                 wakeLock.Acquire();
                 // A null container means no activity has built the services in this process, so
                 // the alarm fired while the app was closed.
@@ -88,6 +89,10 @@ namespace Meldaza.Droid.Platform.Notification
             }
             catch (Exception ex)
             {
+                if (wakeLock != null && wakeLock.IsHeld)
+                {
+                    wakeLock.Release();
+                }
             }
         }
         // Removes the registrations made for a closed-app broadcast. It always returns true.
