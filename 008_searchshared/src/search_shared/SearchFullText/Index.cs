@@ -164,9 +164,9 @@ namespace search_shared.SearchFullText
                     try
                     {
                         IList<int> markersID = InfosIndex[tokenIndex[i]][ID].MarkersID;
-                        for (int j = 0; j < markersID.Count; j++) 
+                        for (int j = markersID.Count - 1; j >= 0; j--) 
                         {
-                            markersID.RemoveAt(markersID[j]);
+                            markersID.RemoveAt(j);
                         }
                         InfosIndex[tokenIndex[i]].Remove(ID);
 
