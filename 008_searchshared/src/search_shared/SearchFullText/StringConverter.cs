@@ -242,6 +242,9 @@ namespace search_shared.SearchFullText
                     }
                 }
 
+                if (CharUnicodeInfo.GetUnicodeCategory(c) == UnicodeCategory.NonSpacingMark)
+                    continue;
+
                 sb.Append(' ');
 
             }
@@ -252,9 +255,9 @@ namespace search_shared.SearchFullText
 
         public static string removeLastWord(this string s)
         {
-            // Trimming is only used to find the last space, and the cut is made on the untrimmed
+            // Trailing spaces are ignored when finding the last space, and the cut is made on the original
             // string. Without a space, LastIndexOf gives -1 and Substring throws.
-            return s.Substring(0, s.Trim().LastIndexOf(" ", s.Trim().Length - 1));
+            return s.Substring(0, s.TrimEnd().LastIndexOf(" ", s.TrimEnd().Length - 1));
         }
     }
 
