@@ -47,9 +47,8 @@ namespace search_shared.SearchFullText
                 float prefixRate = computePrefixRate(word, naiveWord);
 
 
-                // Edit-style matches below MIN_DIST are ignored. The minDistance parameter is not
-                // read.
-                if (proximityScore < MIN_DIST)
+                // Edit-style matches below minDistance are ignored.
+                if (proximityScore < minDistance)
                 {
                     proximityScore = 0;
                 }
