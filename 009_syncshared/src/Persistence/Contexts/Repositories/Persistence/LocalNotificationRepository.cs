@@ -18,7 +18,7 @@ namespace sync_shared.Persistence.Contexts.Repositories.Persistence
         public IEnumerable<LocalNotification> ListOrderedByAlarmDate(int index, int range, bool alarmNotified,
             DateTimeOffset startdate, bool ascendant = false)
         {
-            IEnumerable<LocalNotification> items = _context.LocalNotifications.AsNoTracking().Where(p => !p.IsAlarmNotified);
+            IEnumerable<LocalNotification> items = _context.LocalNotifications.AsNoTracking().Where(p => p.IsAlarmNotified == alarmNotified);
             if (items == null) { return null; }
 
             var items1 = items.Where(p => p.AlarmDate > startdate);
@@ -43,7 +43,7 @@ namespace sync_shared.Persistence.Contexts.Repositories.Persistence
         public IEnumerable<LocalNotification> ListOrderedByAlarmDateInPeriod(bool alarmNotified, DateTimeOffset startdate,
             DateTimeOffset enddate, bool ascendant = false)
         {
-            IEnumerable<LocalNotification> items = _context.LocalNotifications.AsNoTracking().Where(p => !p.IsAlarmNotified);
+            IEnumerable<LocalNotification> items = _context.LocalNotifications.AsNoTracking().Where(p => p.IsAlarmNotified == alarmNotified);
             if (items == null) { return null; }
 
             var items1 = items.Where(p => p.AlarmDate > startdate);
