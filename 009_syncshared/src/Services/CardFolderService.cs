@@ -412,8 +412,8 @@ namespace sync_shared.Services {
             foreach (LastUpdate op in lastUpdates) {
                 if (op.Deleted) {
                     await _cardFolderRepository.RemoveAsync(op.Id);
-                } else {
-                    // This assumes the items fetched above contain every non-deleted entry's id.
+                } else if (listItems.FirstOrDefault(p => p.Id == op.Id) != null) {
+                    // An entry whose item the fetch above did not return is skipped.
                     CardFolder item = listItems.FirstOrDefault(p => p.Id == op.Id);
                     
                     // An item whose id is not known locally is added with the remote creation and

@@ -236,17 +236,23 @@ namespace sync_shared.Services
                 IsSynchronizing = true;
             }
 
-            // Uses the overload without delay because the throttle was already checked just above.
-            var bHasRemotePendings = await HasRemotePendingOperations(locale);
-            if (bHasRemotePendings)
+            bool bHasRemotePendings;
+            try
             {
-                // pull changes
-                await _PullTableAsync(locale, range, token);
+                // Uses the overload without delay because the throttle was already checked just above.
+                bHasRemotePendings = await HasRemotePendingOperations(locale);
+                if (bHasRemotePendings)
+                {
+                    // pull changes
+                    await _PullTableAsync(locale, range, token);
+                }
             }
-
-            lock (_monitor)
+            finally
             {
-                IsSynchronizing = false;
+                lock (_monitor)
+                {
+                    IsSynchronizing = false;
+                }
             }
 
             // SynchronizedAt is stamped even when nothing was pulled, so the next sync waits out
@@ -353,10 +359,10 @@ namespace sync_shared.Services
                 {
                     await _globalNotificationRepository.RemoveAsync(op.Id);
                 }
-                else
+                else if (listItems?.FirstOrDefault(p => p.Id == op.Id) != null)
                 {
-                    // Takes the full item from the fetched list; when the server did not return
-                    // it, currentitem is null.
+                    // Takes the full item from the fetched list; an operation whose item the
+                    // server did not return is skipped.
                     GlobalNotification currentitem = listItems.FirstOrDefault(p => p.Id == op.Id);
                     if (ListExistingIds != null && ListExistingIds.Count() > 0)
                     {

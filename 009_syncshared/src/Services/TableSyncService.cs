@@ -392,7 +392,7 @@ namespace sync_shared.Services
                 {
                     await _repository.RemoveAsync(op.Id);
                 }
-                else
+                else if (listItems.FirstOrDefault(p => p.Id == op.Id) != null)
                 {
                     T item = listItems.FirstOrDefault(p => p.Id == op.Id);
                     if (ListExistingIds != null && ListExistingIds.Contains(op.Id))
