@@ -10,7 +10,7 @@ using Xamarin.Forms;
 namespace Meldaza.Tests.Account
 {
     /// <summary>
-    /// Jobs 2 to 7 as a user does them from the app's start: the login page's view model and the
+    /// The account jobs as a user does them from the app's start: the login page's view model and the
     /// sign-up, code, terms and account option pages it leads to, down to the server stand-in
     /// (codes read from its mail log).
     /// </summary>
@@ -54,7 +54,7 @@ namespace Meldaza.Tests.Account
         }
 
         /// <summary>
-        /// Job 4: e-mail, a password breaking a rule (Continue does nothing), a good one, the terms,
+        /// E-mail, a password breaking a rule (Continue does nothing), a good one, the terms,
         /// the activation code: the main page with the new user's welcome.
         /// </summary>
         [Fact]
@@ -86,7 +86,7 @@ namespace Meldaza.Tests.Account
         }
 
         /// <summary>
-        /// Jobs 6 and 2: log out from the account options to the login page; a wrong password is
+        /// Log out from the account options to the login page; a wrong password is
         /// told, the right one opens the main page.
         /// </summary>
         [Fact]
@@ -107,7 +107,7 @@ namespace Meldaza.Tests.Account
         }
 
         /// <summary>
-        /// Job 5: forgot password on the login page, the code, a new password typed twice (a
+        /// Forgot password on the login page, the code, a new password typed twice (a
         /// mismatch told first); the old password is refused, the new one signs in.
         /// </summary>
         [Fact]
@@ -142,7 +142,7 @@ namespace Meldaza.Tests.Account
         }
 
         /// <summary>
-        /// Job 3: a Google account new to the server signs in through the browser, gives its
+        /// A Google account new to the server signs in through the browser, gives its
         /// consent on the terms and reaches the main page; signed out, it comes back without them.
         /// </summary>
         [Fact]
@@ -166,7 +166,7 @@ namespace Meldaza.Tests.Account
         }
 
         /// <summary>
-        /// Job 7: the account deleted with a code (a wrong one first) ends on the login page, where
+        /// The account deleted with a code (a wrong one first) ends on the login page, where
         /// it no longer signs in.
         /// </summary>
         [Fact]

@@ -15,7 +15,7 @@ using Xamarin.Forms;
 namespace Meldaza.Tests.Calendar
 {
     /// <summary>
-    /// Jobs 20 and 21 as a signed-in user does them: the calendar tab of the main page, its day
+    /// The calendar jobs as a signed-in user does them: the calendar tab of the main page, its day
     /// view and event form, and the diary pages, down to the local store and the reminders set.
     /// </summary>
     [Collection("server")]
@@ -203,7 +203,7 @@ namespace Meldaza.Tests.Calendar
         }
 
         /// <summary>
-        /// Job 20: the agenda picked gives the month the dots of its own diary pages, not those of
+        /// The agenda picked gives the month the dots of its own diary pages, not those of
         /// the agenda left.
         /// </summary>
         [Fact]
@@ -226,7 +226,7 @@ namespace Meldaza.Tests.Calendar
         }
 
         /// <summary>
-        /// Job 20: "Link an element" on the event form: the Notes filter lists the notes folder,
+        /// "Link an element" on the event form: the Notes filter lists the notes folder,
         /// a tap opens it, a tap on its note selects it, and the note is attached to the event saved.
         /// </summary>
         [Fact]

@@ -13,7 +13,7 @@ using Meldaza.Domain.Handlers;
 namespace Meldaza.Tests.FlashCards
 {
     /// <summary>
-    /// Jobs 18 and 19 as a signed-in user does them: a deck of scanned flash cards opened from the
+    /// The flash card jobs as a signed-in user does them: a deck of scanned flash cards opened from the
     /// main page, studied, quizzed and acted on through the deck pages' view models.
     /// </summary>
     [Collection("server")]
@@ -161,7 +161,7 @@ namespace Meldaza.Tests.FlashCards
             Assert.Empty(app.Errors);
         }
 
-        /// <summary>Job 19: a deck's reminder (set now, so it fires at once), tapped in the device's notifications, opens the deck's folder.</summary>
+        /// <summary>A deck's reminder (set now, so it fires at once), tapped in the device's notifications, opens the deck's folder.</summary>
         [Fact]
         public void A_decks_reminder_tapped_opens_the_decks_folder()
         {
@@ -227,7 +227,7 @@ namespace Meldaza.Tests.FlashCards
             Assert.Empty(app.Errors);
         }
 
-        /// <summary>Job 18: a card's menu switches its state, its row shows it, and the dot turns it back.</summary>
+        /// <summary>A card's menu switches its state, its row shows it, and the dot turns it back.</summary>
         [Fact]
         public async Task A_card_switched_from_its_menu_shows_its_new_state_and_the_dot_turns_it_back()
         {

@@ -10,7 +10,7 @@ using Xamarin.Forms;
 namespace Meldaza.Tests.Folders
 {
     /// <summary>
-    /// Jobs 10, 11, 24, 25 and 26 as a signed-in user does them: from the main page's view model,
+    /// The folder jobs as a signed-in user does them: from the main page's view model,
     /// through the option sheets and popups the app shows, the folder, trash, shared and special
     /// folder view models, down to main_shared's services and the local database.
     /// </summary>
@@ -127,7 +127,7 @@ namespace Meldaza.Tests.Folders
         }
 
         /// <summary>
-        /// Job 24: a note deleted in its folder is in the trash (the main page's filter), restored
+        /// A note deleted in its folder is in the trash (the main page's filter), restored
         /// from there to its folder, deleted again and deleted for good.
         /// </summary>
         [Fact]
@@ -174,7 +174,7 @@ namespace Meldaza.Tests.Folders
         }
 
         /// <summary>
-        /// Job 26: a note scanned with the notes' classification off is in unfiled, opens from
+        /// A note scanned with the notes' classification off is in unfiled, opens from
         /// there and is given a reminder; with reminder then lists it and opens it; recent lists it.
         /// </summary>
         [Fact]
@@ -210,7 +210,7 @@ namespace Meldaza.Tests.Folders
         }
 
         /// <summary>
-        /// Job 26: a note in unfiled is deleted from its options there: it goes to the trash and
+        /// A note in unfiled is deleted from its options there: it goes to the trash and
         /// leaves the list.
         /// </summary>
         [Fact]
@@ -231,7 +231,7 @@ namespace Meldaza.Tests.Folders
         }
 
         /// <summary>
-        /// Job 25: a contact (added by opening their invitation link) shares a scanned note with
+        /// A contact (added by opening their invitation link) shares a scanned note with
         /// this user, whose shared with me lists it after its sync; it opens on its page and is
         /// deleted from its options.
         /// </summary>

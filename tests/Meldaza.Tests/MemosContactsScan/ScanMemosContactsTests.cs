@@ -30,7 +30,7 @@ namespace Meldaza.Tests.MemosContactsScan
         }
 
         /// <summary>
-        /// Job 29: the scan button (its tutorial first), then the host's `scan FOLDER`: the note and
+        /// The scan button (its tutorial first), then the host's `scan FOLDER`: the note and
         /// the memo reach the data store and the main page lists them, the scan is told in a toast
         /// and listed in the notification centre.
         /// </summary>
@@ -57,7 +57,7 @@ namespace Meldaza.Tests.MemosContactsScan
         }
 
         /// <summary>
-        /// Jobs 22 and 27: the memos from the main page, one memo opened, a reminder set from its
+        /// The memos from the main page, one memo opened, a reminder set from its
         /// menu (tracked once), the reminder opened from the notification centre, the memo deleted
         /// there after the confirmation: the main page lists no memo.
         /// </summary>
@@ -80,7 +80,7 @@ namespace Meldaza.Tests.MemosContactsScan
             app.Tap("button [OK]");
             Assert.Single(System.IO.File.ReadAllLines(System.IO.Path.Combine(app.Home, "device", "services.log")), l => l.Contains("reminder_add"));
 
-            // Job 27: the reminder, among the notification centre's reminders, opens the memo
+            // The reminder, among the notification centre's reminders, opens the memo
             app.Back();
             app.Back();
             app.Run(app.Vm<Meldaza.ViewModels.MainViewModel>().OpenNotificationsCommand);
@@ -98,7 +98,7 @@ namespace Meldaza.Tests.MemosContactsScan
         }
 
         /// <summary>
-        /// Job 28: the second account's invitation link opened (`link`): the contact is added on
+        /// The second account's invitation link opened (`link`): the contact is added on
         /// both sides and the contacts page lists it; renamed, then deleted from its options.
         /// </summary>
         [Fact]
@@ -146,7 +146,7 @@ namespace Meldaza.Tests.MemosContactsScan
         }
 
         /// <summary>
-        /// Job 28: a link the server refuses (opened before one's pseudonym is chosen, or with an
+        /// A link the server refuses (opened before one's pseudonym is chosen, or with an
         /// unknown token) opens the contacts page with the toast of that answer, not the success.
         /// </summary>
         [Fact]

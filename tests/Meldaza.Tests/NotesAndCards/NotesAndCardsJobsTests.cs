@@ -11,7 +11,7 @@ using Xamarin.Forms;
 namespace Meldaza.Tests.NotesAndCards
 {
     /// <summary>
-    /// Jobs 12-17 as a new user does them: a note of two pages scanned through the main page's
+    /// The note and card jobs as a new user does them: a note of two pages scanned through the main page's
     /// camera, its folder opened from the main page and the note from the folder, then its pages
     /// edited, previewed, shared, linked to an event and given a reminder.
     /// </summary>
@@ -60,7 +60,7 @@ namespace Meldaza.Tests.NotesAndCards
             Tap(app, S(option));
         }
 
-        /// <summary>Job 12: the note opens on its two pages; the revision state picked is kept.</summary>
+        /// <summary>The note opens on its two pages; the revision state picked is kept.</summary>
         [Fact]
         public async Task A_scanned_note_opens_on_its_pages_and_its_revision_state_is_kept()
         {
@@ -79,7 +79,7 @@ namespace Meldaza.Tests.NotesAndCards
             Assert.Empty(app.Errors);
         }
 
-        /// <summary>Job 12: a pinch spreading the page shown zooms it, closing it unzooms it.</summary>
+        /// <summary>A pinch spreading the page shown zooms it, closing it unzooms it.</summary>
         [Fact]
         public void A_pinch_zooms_the_page_shown()
         {
@@ -108,7 +108,7 @@ namespace Meldaza.Tests.NotesAndCards
             Assert.Empty(app.Errors);
         }
 
-        /// <summary>Job 13: a photo picked is added as a page, then the first page is deleted.</summary>
+        /// <summary>A photo picked is added as a page, then the first page is deleted.</summary>
         [Fact]
         public async Task A_photo_is_added_to_the_note_and_a_page_deleted()
         {
@@ -133,7 +133,7 @@ namespace Meldaza.Tests.NotesAndCards
             Assert.Empty(app.Errors);
         }
 
-        /// <summary>Job 14: the folder's "browse" lists its note in the preview popup.</summary>
+        /// <summary>The folder's "browse" lists its note in the preview popup.</summary>
         [Fact]
         public void A_folders_notes_are_previewed()
         {
@@ -145,7 +145,7 @@ namespace Meldaza.Tests.NotesAndCards
             Assert.Empty(app.Errors);
         }
 
-        /// <summary>Job 15: the note is shared as a PDF of its two pages.</summary>
+        /// <summary>The note is shared as a PDF of its two pages.</summary>
         [Fact]
         public void A_note_is_shared_as_a_pdf_of_its_pages()
         {
@@ -157,7 +157,7 @@ namespace Meldaza.Tests.NotesAndCards
             Assert.Empty(app.Errors);
         }
 
-        /// <summary>Job 16: the note is linked to the day's event picked on the link page.</summary>
+        /// <summary>The note is linked to the day's event picked on the link page.</summary>
         [Fact]
         public async Task A_note_is_linked_to_an_event_of_the_day()
         {
@@ -176,7 +176,7 @@ namespace Meldaza.Tests.NotesAndCards
             Assert.Empty(app.Errors);
         }
 
-        /// <summary>Job 17: a reminder set on the page shown is stored and the page shows it.</summary>
+        /// <summary>A reminder set on the page shown is stored and the page shows it.</summary>
         [Fact]
         public async Task A_reminder_set_on_a_page_is_kept()
         {
@@ -200,7 +200,7 @@ namespace Meldaza.Tests.NotesAndCards
             return app.Vm<CardOrNoteDetailEditionViewModel>();
         }
 
-        /// <summary>Job 13: a page of the other note is copied in, another moved in (it leaves the other note).</summary>
+        /// <summary>A page of the other note is copied in, another moved in (it leaves the other note).</summary>
         [Fact]
         public async Task Pages_of_another_note_are_copied_and_moved_in()
         {
@@ -227,7 +227,7 @@ namespace Meldaza.Tests.NotesAndCards
             Assert.Empty(app.Errors);
         }
 
-        /// <summary>Job 13: the first page dragged onto the second: the order is stored.</summary>
+        /// <summary>The first page dragged onto the second: the order is stored.</summary>
         [Fact]
         public async Task A_page_dragged_onto_another_is_reordered()
         {
@@ -243,7 +243,7 @@ namespace Meldaza.Tests.NotesAndCards
             Assert.Empty(app.Errors);
         }
 
-        /// <summary>Job 15: the note shared with a contact (made by the contact's invitation) shows in the contact's shared with me.</summary>
+        /// <summary>The note shared with a contact (made by the contact's invitation) shows in the contact's shared with me.</summary>
         [Fact]
         public async Task A_note_shared_with_a_contact_shows_in_the_contacts_shared_with_me()
         {
@@ -289,7 +289,7 @@ namespace Meldaza.Tests.NotesAndCards
             return detail;
         }
 
-        /// <summary>Jobs 17 and 27: the reminder's notification tapped opens its note.</summary>
+        /// <summary>The reminder's notification tapped opens its note.</summary>
         [Fact]
         public void A_reminders_notification_opens_its_note()
         {
@@ -302,7 +302,7 @@ namespace Meldaza.Tests.NotesAndCards
             Assert.Empty(app.Errors);
         }
 
-        /// <summary>Job 27: a page's reminder in the notification centre is titled as a note's and opens its note.</summary>
+        /// <summary>A page's reminder in the notification centre is titled as a note's and opens its note.</summary>
         [Fact]
         public void A_pages_reminder_in_the_notification_centre_opens_its_note()
         {
@@ -318,7 +318,7 @@ namespace Meldaza.Tests.NotesAndCards
             Assert.Empty(app.Errors);
         }
 
-        /// <summary>Job 27: the notification of a contact who opened one's link opens the contact's page.</summary>
+        /// <summary>The notification of a contact who opened one's link opens the contact's page.</summary>
         [Fact]
         public async Task A_contacts_notification_opens_the_contacts_page()
         {
@@ -336,7 +336,7 @@ namespace Meldaza.Tests.NotesAndCards
             Assert.Empty(app.Errors);
         }
 
-        /// <summary>Job 13: with no page ticked, Copy and Move are disabled and a tap leaves the page.</summary>
+        /// <summary>With no page ticked, Copy and Move are disabled and a tap leaves the page.</summary>
         [Fact]
         public void Copy_and_move_stay_disabled_with_no_page_ticked()
         {

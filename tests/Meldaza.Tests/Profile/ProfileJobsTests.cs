@@ -9,7 +9,7 @@ using UXDivers.Grial;
 namespace Meldaza.Tests.Profile
 {
     /// <summary>
-    /// Jobs 8 and 9 as a signed-in user does them, from the main page's profile button through the
+    /// The profile jobs as a signed-in user does them, from the main page's profile button through the
     /// profile pages' view models down to the settings store and the server stand-in.
     /// </summary>
     [Collection("server")]

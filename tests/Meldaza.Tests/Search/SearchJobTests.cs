@@ -35,7 +35,7 @@ namespace Meldaza.Tests.Search
         }
 
         /// <summary>
-        /// Job 23: notes scanned, then the main page's search: a word of the title read on the page
+        /// Notes scanned, then the main page's search: a word of the title read on the page
         /// finds that note (not the one whose title was read too badly), a word that is nowhere
         /// gives the empty result, the query is kept among the recent ones, and the result found
         /// opens the note.
@@ -89,7 +89,7 @@ namespace Meldaza.Tests.Search
         }
 
         /// <summary>
-        /// Issue 27: a note scanned with a page showing words its title lacks; once the main page's
+        /// A note scanned with a page showing words its title lacks; once the main page's
         /// sync has sent the page up, the server reads it into the user's corpus, the search page's
         /// sync brings that down, and a word of the page finds the note and opens it; a word on no
         /// page finds nothing.
