@@ -58,7 +58,7 @@ namespace Meldaza
             Resources.Add("ColumnDefinitionConverter", new GridColumnDefinitionConverter());
 
             var carouselLandscape = new DataTemplate();
-            var carouselLandscapeLoader = new gm
+            var carouselLandscapeLoader = new CarouselItemLoader
             {
                 parentValues = new object[] { carouselLandscape, this },
                 root = this
@@ -67,7 +67,7 @@ namespace Meldaza
             Resources.Add("CarouselLandscape", carouselLandscape);
 
             var carouselPortrait = new DataTemplate();
-            var carouselPortraitLoader = new gm
+            var carouselPortraitLoader = new CarouselItemLoader
             {
                 parentValues = new object[] { carouselPortrait, this },
                 root = this

@@ -17,7 +17,7 @@ namespace Meldaza
         private UXDivers.Grial.CardView bottomCardView;
 
         // The carousel item, portrait and landscape alike (CardOrNoteDetailPage.2).
-        private sealed partial class gm
+        private sealed partial class CarouselItemLoader
         {
             internal object[] parentValues;
             internal CardOrNoteDetailPage root;
