@@ -6,7 +6,7 @@ namespace Meldaza
 {
     public partial class CardOrNoteDetailPage : ContentPageBase
     {
-        // The named elements InitializeComponent (CardOrNoteDetailPage.2) builds.
+        // The named elements InitializeComponent (CardOrNoteDetailPage.InitializeComponent) builds.
         private CardOrNoteDetailPage Root;
         private Grid cardOrNoteGrid;
         private BoxView cardOrNoteBoxView;
@@ -16,7 +16,7 @@ namespace Meldaza
         private Span TotalSpan;
         private UXDivers.Grial.CardView bottomCardView;
 
-        // The carousel item, portrait and landscape alike (CardOrNoteDetailPage.2).
+        // The carousel item, portrait and landscape alike (CardOrNoteDetailPage.InitializeComponent).
         private sealed partial class CarouselItemLoader
         {
             internal object[] parentValues;
