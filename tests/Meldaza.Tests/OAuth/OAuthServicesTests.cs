@@ -7,7 +7,7 @@ using V3 = oauth_shared.Services.OpenAPI.v3;
 namespace Meldaza.Tests.OAuth;
 
 /// <summary>
-/// 004's services through the http_shared clients, against a stand-in of the login server that
+/// oauth_shared's services through the http_shared clients, against a stand-in of the login server that
 /// MELDAZA_SERVER_URL points at: how an answer, each error phrase, a 401 and no connection become
 /// the status response the callers read.
 /// </summary>

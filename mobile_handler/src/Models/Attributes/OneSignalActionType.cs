@@ -41,7 +41,7 @@ namespace mobile_handler.Domain.Models.Attributes
         /// </summary>
         Url,
 
-        // The names the app (006) reads these by.
+        // The names the app (Meldaza) reads these by.
         OpenNotificationView = NotificationCenter,
         OpenCalendarView = Calendar,
         OpenScanView = Camera,

@@ -15,7 +15,7 @@ namespace main_shared.ModelsDTO.Attributes
         FlashCardZip = 82,
         FlashCardFolderZip = 83,
 
-        // The names the app (006) uses for the same kinds
+        // The names the app (Meldaza) uses for the same kinds
         Flashcard = FlashCard,
         FlashcardDeck = FlashCardDeck,
         FlashCardFolder = FlashCardDeck,

@@ -15,7 +15,7 @@ namespace main_shared.ModelsDTO.Attributes
         SyncOneNotePage = 7,
         SyncOneCardPage = 8,
 
-        // The names the app (006) uses for the same kinds
+        // The names the app (Meldaza) uses for the same kinds
         NotePages = SyncNotePages,
         NOTES_PAGES = SyncNotePages,
         DELETED_NOTES_PAGES = SyncNotePagesInTrash,
@@ -34,7 +34,7 @@ namespace main_shared.ModelsDTO.Attributes
         SyncCalendarPage = 2,
         SyncCalendarPageInTrash = 3,
 
-        // The names the app (006) uses for the same kinds
+        // The names the app (Meldaza) uses for the same kinds
         Home = SyncMemoPage,
         Trash = SyncMemoPageInTrash,
         DiaryPage = SyncCalendarPage,
@@ -52,7 +52,7 @@ namespace main_shared.ModelsDTO.Attributes
         SyncShareWithMeView = 6,
         SyncUserProfileView = 7,
 
-        // The names the app (006) uses for the same views
+        // The names the app (Meldaza) uses for the same views
         Notification = SyncNotificationCenterView,
         Calendar = SyncCalendarEventsView,
         NotesList = SyncNoteFolderView,
@@ -69,7 +69,7 @@ namespace main_shared.ModelsDTO.Attributes
         EventExternal = 2,
         NoteEvent = 3,
 
-        // The names the app (006) uses for the same kinds
+        // The names the app (Meldaza) uses for the same kinds
         Reminder = Alert,
         Event = Appointment,
         Normal = Appointment,
@@ -120,7 +120,7 @@ namespace main_shared.ModelsDTO.Attributes
 
         UnfiledFolder = 173,
 
-        // The names the app (006) uses for the same kinds: the home page's root folders, its
+        // The names the app (Meldaza) uses for the same kinds: the home page's root folders, its
         // items and folders, and the kinds of its converters and menus
         MemoRootFolder = MemoFolder,
         NoteRootFolder = NoteFolder,

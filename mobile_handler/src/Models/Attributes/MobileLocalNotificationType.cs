@@ -55,7 +55,7 @@ namespace mobile_handler.Domain.Models.Attributes
         /// </summary>
         AlertFlashCardFolder = 9,
 
-        // The names the app (006) reads these by.
+        // The names the app (Meldaza) reads these by.
         Unknow = Unknown,
         OpenScan = RemindMeToScan,
         AlertEvent = CalendarEventNote,

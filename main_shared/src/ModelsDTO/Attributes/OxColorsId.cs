@@ -65,7 +65,7 @@ namespace main_shared.ModelsDTO.Attributes
         BLUE = 1,
         RED = 2,
 
-        // The names the app (006) uses
+        // The names the app (Meldaza) uses
         Green = GREEN,
         Blue = BLUE,
         Red = RED
