@@ -24,14 +24,6 @@ namespace main_shared.Aggregations
         {
             try
             {
-                var ext = "jpg";
-                // The extension is whatever follows the last dot in the whole path, so "a.b/photo"
-                // gives "b/photo". With no dot it stays "jpg".
-                var splitted = fullpath.Split('.');
-                if (splitted.Count() > 1)
-                {
-                    ext = splitted[splitted.Count() - 1];
-                }
                 // The copy is always named "<contactid>.jpg", the name every other method looks for.
                 var filename = contactid + ".jpg";
 
