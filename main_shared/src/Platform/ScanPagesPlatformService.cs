@@ -206,10 +206,11 @@ namespace main_shared.Platform
         {
             var bUpdated = true;
             var PaperId = 0;
-            // ignore when no overwrite expected
+            // ignore when no overwrite expected: an ignored document is no failure, so the
+            // session's later documents are still processed
             if (document.overwrite == false)
             {
-                return false;
+                return true;
             }
 
             var agendaService = _containerService.Resolve<IAgendaService>();
@@ -742,10 +743,11 @@ namespace main_shared.Platform
         {
             var bUpdated = true;
 
-            // ignore when no overwrite expected
+            // ignore when no overwrite expected: an ignored document is no failure, so the
+            // session's later documents are still processed
             if (document.overwrite == false)
             {
-                return false;
+                return true;
             }
 
             var noteService = _containerService.Resolve<INoteService>();
@@ -913,7 +915,7 @@ namespace main_shared.Platform
                                             // Once a document fails, bUpdated stays false, and the
                                             // later documents in the session are neither processed
                                             // nor announced.
-                                            if (bUpdated && document.overwrite != false)
+                                            if (bUpdated)
                                             {
                                                 bUpdated = await _ProcessJournalNotePages(document, cachefullPath, token);
                                             }
@@ -947,7 +949,7 @@ namespace main_shared.Platform
                                 case JsonAppIDType.APPID_CALENDAR:
                                     {
                                         scantype = "Diaries";
-                                        if (bUpdated && document.overwrite != false)
+                                        if (bUpdated)
                                         {
                                             bUpdated = await _ProcessCalendarPages(document, cachefullPath, token);
                                         }
