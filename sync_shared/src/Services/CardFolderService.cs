@@ -412,9 +412,8 @@ namespace sync_shared.Services {
             foreach (LastUpdate op in lastUpdates) {
                 if (op.Deleted) {
                     await _cardFolderRepository.RemoveAsync(op.Id);
-                } else if (listItems.FirstOrDefault(p => p.Id == op.Id) != null) {
+                } else if (listItems.FirstOrDefault(p => p.Id == op.Id) is CardFolder item) {
                     // An entry whose item the fetch above did not return is skipped.
-                    CardFolder item = listItems.FirstOrDefault(p => p.Id == op.Id);
                     
                     // An item whose id is not known locally is added with the remote creation and
                     // update dates, so local dates match the remote.

@@ -359,11 +359,10 @@ namespace sync_shared.Services
                 {
                     await _globalNotificationRepository.RemoveAsync(op.Id);
                 }
-                else if (listItems?.FirstOrDefault(p => p.Id == op.Id) != null)
+                else if (listItems?.FirstOrDefault(p => p.Id == op.Id) is GlobalNotification currentitem)
                 {
                     // Takes the full item from the fetched list; an operation whose item the
                     // server did not return is skipped.
-                    GlobalNotification currentitem = listItems.FirstOrDefault(p => p.Id == op.Id);
                     if (ListExistingIds != null && ListExistingIds.Count() > 0)
                     {
                         // Updates when the id is already stored and adds it otherwise.

@@ -392,9 +392,8 @@ namespace sync_shared.Services
                 {
                     await _repository.RemoveAsync(op.Id);
                 }
-                else if (listItems.FirstOrDefault(p => p.Id == op.Id) != null)
+                else if (listItems.FirstOrDefault(p => p.Id == op.Id) is T item)
                 {
-                    T item = listItems.FirstOrDefault(p => p.Id == op.Id);
                     if (ListExistingIds != null && ListExistingIds.Contains(op.Id))
                     {
                         await _repository.UpdateAsync(op.Id, item, item.LastUpdatedDate);
