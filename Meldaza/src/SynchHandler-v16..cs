@@ -82,6 +82,11 @@ namespace Meldaza
                     if (hasChanged)
                     {
                         syncResult = Meldaza.SyncResult.SyncCompletedChanges;
+                    }
+
+                    // With no change the status stays StartedNoVisible, unless the notice is already shown.
+                    if (hasChanged || this.Status == SynchronizationStatus.StartedVisible)
+                    {
                         this.Status = SynchronizationStatus.Finished;
                     }
                 }

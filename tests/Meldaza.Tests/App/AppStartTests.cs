@@ -52,5 +52,17 @@ namespace Meldaza.Tests.App
                 Directory.Delete(home, true);
             }
         }
+
+        /// <summary>
+        /// A page's sync that outlasts the notice's delay shows the notice, and ends it finished
+        /// even when nothing changed.
+        /// </summary>
+        [Fact]
+        public async Task A_long_sync_that_changes_nothing_ends_its_notice()
+        {
+            var handler = new SynchHandler(async token => { await Task.Delay(500, token); return false; }, true, null, () => Task.CompletedTask, 50);
+            await handler.Execute();
+            Assert.Equal(SynchronizationStatus.Finished, handler.Status);
+        }
     }
 }
