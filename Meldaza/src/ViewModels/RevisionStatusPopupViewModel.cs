@@ -62,12 +62,12 @@ namespace Meldaza.ViewModels
             /// </summary>
             public void UpdateTerm() => _originalTerm = Term;
             /// <summary>
-            /// Writes this row's text into the matching field. Inactive has no case, so its term is
-            /// never written.
+            /// Writes this row's text into the matching field, the default for a blank one. Inactive
+            /// has no case, so its term is never written.
             /// </summary>
             public void LoadTerm(RevisionTerms terms)
             {
-                var text = Term;
+                var text = string.IsNullOrWhiteSpace(Term) ? DefaultTerm : Term;
                 switch (RevisionValue)
                 {
                     case Main.Attributes.RevisionStateType.Revised:
@@ -131,10 +131,10 @@ namespace Meldaza.ViewModels
 
             States = new StateViewModel[]
             {
-                new StateViewModel(Main.Attributes.RevisionStateType.Revised, CurrentState, defaults.RevisedTerm, terms.RevisedTerm, OnStateTap, EditMode, OnNotifyTextChangedCommand),
-                new StateViewModel(Main.Attributes.RevisionStateType.OnRevised, CurrentState, defaults.OnRevisedTerm, terms.OnRevisedTerm, OnStateTap, EditMode, OnNotifyTextChangedCommand),
-                new StateViewModel(Main.Attributes.RevisionStateType.NotRevised, CurrentState, defaults.NotRevisedTerm, terms.NotRevisedTerm, OnStateTap, EditMode, OnNotifyTextChangedCommand),
-                new StateViewModel(Main.Attributes.RevisionStateType.Inactive, CurrentState, defaults.InactiveTerm, terms.InactiveTerm, OnStateTap, new EditActivated() { IsActive = false}, OnNotifyTextChangedCommand)
+                new StateViewModel(Main.Attributes.RevisionStateType.Revised, CurrentState, terms.RevisedTerm, defaults.RevisedTerm, OnStateTap, EditMode, OnNotifyTextChangedCommand),
+                new StateViewModel(Main.Attributes.RevisionStateType.OnRevised, CurrentState, terms.OnRevisedTerm, defaults.OnRevisedTerm, OnStateTap, EditMode, OnNotifyTextChangedCommand),
+                new StateViewModel(Main.Attributes.RevisionStateType.NotRevised, CurrentState, terms.NotRevisedTerm, defaults.NotRevisedTerm, OnStateTap, EditMode, OnNotifyTextChangedCommand),
+                new StateViewModel(Main.Attributes.RevisionStateType.Inactive, CurrentState, terms.InactiveTerm, defaults.InactiveTerm, OnStateTap, new EditActivated() { IsActive = false}, OnNotifyTextChangedCommand)
             };
 
             return true;
@@ -143,9 +143,13 @@ namespace Meldaza.ViewModels
         private (RevisionTerms defaults, RevisionTerms terms) GetTerms()
         {
             var textsBackup = new RevisionTerms();
+            var defaults = new RevisionTerms();
 
             if (IsNote)
             {
+                defaults.RevisedTerm = Resources.StringRevisedNotesTerm;
+                defaults.NotRevisedTerm = Resources.StringNotRevisedNotesTerm;
+                defaults.OnRevisedTerm = Resources.StringOnRevisedNotesTerm;
                 // A stored value equal to the English text is replaced by the localized resource.
                 // Any other value is a custom term and is kept as it is.
                 textsBackup.RevisedTerm = string.Equals(TranslationServices.NoteRevisedText , "Nailed it!") ? Resources.StringRevisedNotesTerm : TranslationServices.NoteRevisedText;
@@ -154,11 +158,14 @@ namespace Meldaza.ViewModels
             } 
             else
             {
+                defaults.RevisedTerm = Resources.StringRevisedCardsTerm;
+                defaults.NotRevisedTerm = Resources.StringNotRevisedCardsTerm;
+                defaults.OnRevisedTerm = Resources.StringOnRevisedCardsTerm;
                 textsBackup.RevisedTerm = string.Equals(TranslationServices.CardRevisedText , "Nailed it!") ? Resources.StringRevisedCardsTerm : TranslationServices.CardRevisedText;
                 textsBackup.NotRevisedTerm = string.Equals(TranslationServices.CardNotRevisedText , "Had a look") ? Resources.StringNotRevisedCardsTerm : TranslationServices.CardNotRevisedText;
                 textsBackup.OnRevisedTerm = string.Equals(TranslationServices.CardOnRevisedText , "Nearly there") ? Resources.StringOnRevisedCardsTerm : TranslationServices.CardOnRevisedText;
             }
-            return (textsBackup, textsBackup);
+            return (defaults, textsBackup);
         }
 
         private void OnEditCommand()
@@ -199,8 +206,8 @@ namespace Meldaza.ViewModels
             var res = await ExecuteBlocking(async () =>
             {
                 var terms = new RevisionTerms();
-                // Only rows whose text changed are written into terms.
-                foreach (var state in States.Where(s => s.IsModified))
+                // Every row is written into terms, as the save takes the three terms together.
+                foreach (var state in States)
                 {
                     state.LoadTerm(terms);
                     // The baseline is updated inside the loop, so a later Cancel keeps the saved

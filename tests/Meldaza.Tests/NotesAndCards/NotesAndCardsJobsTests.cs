@@ -76,6 +76,23 @@ namespace Meldaza.Tests.NotesAndCards
             var note = await Service<ISharedNotesService>().GetByIdAsync(detail.CurrentCardOrNote.Id);
             Assert.Equal(detail.CurrentCardOrNote.RevisionValue, note.RevisionValue);
             Assert.Equal((int)revised.RevisionValue, note.RevisionValue);
+
+            // A state's name renamed alone is kept; cleared, in the popup opened again, it is its default again.
+            var translation = Service<ISharedTranslationService>();
+            app.Run(detail.OpenStatusCommand);
+            var popup = app.Popup<RevisionStatusPopupViewModel>();
+            app.Run(popup.EditCommand);
+            popup.States[0].Term = "Got it";
+            app.Run(popup.SaveCommand);
+            Assert.Equal("Got it", translation.NoteRevisedText);
+            app.Run(popup.CancelCommand);
+            app.Run(detail.OpenStatusCommand);
+            popup = app.Popup<RevisionStatusPopupViewModel>();
+            app.Run(popup.EditCommand);
+            popup.States[0].Term = "";
+            Assert.True(popup.IsSomethingModified);
+            app.Run(popup.SaveCommand);
+            Assert.Equal(S("StringRevisedNotesTerm"), translation.NoteRevisedText);
             Assert.Empty(app.Errors);
         }
 
