@@ -124,9 +124,8 @@ namespace Meldaza.ViewModels
         {
             get
             {
-                // True inside any folder. The root frame also counts here, so when initialized
-                // this stays true even if creating a top-level folder is disallowed.
-                return _frames.Count > 0
+                // True inside any folder; at the root only when a top-level folder may be created.
+                return _frames.Count > 1
                     || _allowCreateingHomeFolder;
             }
         }
@@ -225,6 +224,11 @@ namespace Meldaza.ViewModels
 
         private async Task OnItemTappedCommand(FolderItemViewModel item)
         {
+            // Only a folder of the target type opens as a destination; the other items are listed only.
+            if (item.HomeTypeDef != _folderType)
+            {
+                return;
+            }
             var folder = item.GetDto();
             // Child items are not filtered by type here, unlike the root level, and they are not
             // sorted.

@@ -113,7 +113,7 @@ namespace Meldaza
             AddLabel(nameof(MoveItemPopupViewModel.Title));
             AddButton("<", nameof(MoveItemPopupViewModel.BackCommand));
             AddItems(nameof(MoveItemPopupViewModel.Items));
-            AddButton(AppResources.AddFolderPopupPageAddFolder, nameof(MoveItemPopupViewModel.AddFolderCommand));
+            AddButton(AppResources.AddFolderPopupPageAddFolder, nameof(MoveItemPopupViewModel.AddFolderCommand), nameof(MoveItemPopupViewModel.CanCreateFolder));
             AddButton(AppResources.MoveItemPopupPageMoveHereButton, nameof(MoveItemPopupViewModel.MoveHereCommand));
             AddButton(AppResources.StringCancel, nameof(MoveItemPopupViewModel.CloseCommand));
         }

@@ -275,8 +275,8 @@ namespace main_shared.Aggregations
 
                 if (sessionProgression == 100)
                 {
-                    // If the tracker update fails, the helper returns null, and that null becomes
-                    // the folder that is returned and saved.
+                    // If the tracker update fails, the helper returns the folder with its tracker as
+                    // it was.
                     flashCardFolder = _UpdateSessionScoreProgression(flashCardFolder);
                 }
 
@@ -418,7 +418,7 @@ namespace main_shared.Aggregations
             }
             catch (Exception e)
             {
-                return null;
+                return flashCardFolder;
             }
 
         }
@@ -770,7 +770,7 @@ namespace main_shared.Aggregations
                     List<int> weekNumberFilter = scoreLists.OrderBy(p => p.WeekNumber).GroupBy(p => p.WeekNumber).Select(p => p.Key).Distinct().ToList();
                     if (weekNumberFilter != null)
                     {
-                        listscore = GetListScoreOrderByMonthWeek(scoreLists, weekNumberFilter);
+                        listscore = GetListScoreOrderByMonthWeek(scoreLists, tempListMonth);
                     }
                 }
                 return listscore;

@@ -158,6 +158,11 @@ namespace Meldaza.Tests.FlashCards
             app.Run(summary.ProgressChartCommand);
             var week = app.Vm<FlashCardProgressChartViewModel>().Progressions[0].Data;
             Assert.Equal(25, week[(int)DateTime.Today.DayOfWeek].Porcentage);
+            // Last month's first week (in the first days of last month) is not this week.
+            var chart = app.Vm<FlashCardProgressChartViewModel>();
+            chart.SelectedTabIndex = 2;
+            app.Run(chart.TabSelectedCommand);
+            Assert.Equal(0, chart.Progressions[2].Data[0].Porcentage);
             Assert.Empty(app.Errors);
         }
 
@@ -224,6 +229,25 @@ namespace Meldaza.Tests.FlashCards
             app.Answer(false);
             app.Run(quiz.OkCommand, quiz.Files[1]);
             Assert.Equal(100, app.Vm<FlashcardQuizResultViewModel>().Score.FolderQuizScore);
+            Assert.Empty(app.Errors);
+        }
+
+        /// <summary>A card moved: no new top-level folder from the root, and a deck, listed in its folder, is no destination.</summary>
+        [Fact]
+        public void A_card_is_moved_only_into_a_folder()
+        {
+            using var app = new SignedInApp(_server, "s38-move@example.com");
+            ScanCards(app, 1);
+            var deck = OpenDeck(app);
+            deck.Items[0].IsSelected = true;
+            app.Run(deck.MoveItemsCommand);
+            var move = app.Popup<MoveItemPopupViewModel>();
+            Assert.False(move.CanCreateFolder);
+            app.Run(move.Items.Single().ItemTappedCommand, move.Items.Single());
+            var folder = move.Title;
+            var listed = move.Items.Single(i => i.HomeTypeDef == HomeItemType.FlashCardDeck);
+            app.Run(listed.ItemTappedCommand, listed);
+            Assert.Equal(folder, move.Title);
             Assert.Empty(app.Errors);
         }
 
