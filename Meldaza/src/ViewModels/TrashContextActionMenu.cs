@@ -76,7 +76,7 @@ namespace Meldaza.ViewModels
 
         private async Task RestoreItem(FolderItemViewModel item)
         {
-            // Restoring also asks first, and it uses the delete confirmation text.
+            // Restoring also asks first, with the restore confirmation text.
             bool restore = await MessengerService.ConfirmDestructiveAction(item.Title, GetRestoreMessages(item.HomeTypeDef).confirmMsg);
             if (!restore) return;
             // The check runs after confirmation. An item whose current folder is the Trash folder
