@@ -250,23 +250,27 @@ namespace sync_shared.Services {
                 IsSynchronizing = true;
             }
 
-            // Pull changes from the server
-            bool bHasRemotePendings = await HasRemotePendingOperations();
-            // Pull runs before push. Remote changes are applied first, and the push then compares
-            // local dates against the tracker date that the pull advanced.
-            if(bHasRemotePendings && !token.IsCancellationRequested) {
-                await _PullTableAsync(range, token);
-            }
+            bool bHasRemotePendings;
+            bool bHasPendings;
+            try {
+                // Pull changes from the server
+                bHasRemotePendings = await HasRemotePendingOperations();
+                // Pull runs before push. Remote changes are applied first, and the push then compares
+                // local dates against the tracker date that the pull advanced.
+                if(bHasRemotePendings && !token.IsCancellationRequested) {
+                    await _PullTableAsync(range, token);
+                }
 
-            // Push changes to the server
-            bool bHasPendings = HasPendingOperations();
-            if(bHasPendings && !token.IsCancellationRequested) {
-                await _PushTableAsync(range, token);
-            }
-
-            // Unlock the variable IsSynchronizing
-            lock (_monitor) {
-                IsSynchronizing = false;
+                // Push changes to the server
+                bHasPendings = HasPendingOperations();
+                if(bHasPendings && !token.IsCancellationRequested) {
+                    await _PushTableAsync(range, token);
+                }
+            } finally {
+                // Unlock the variable IsSynchronizing, even when the pull or the push throws
+                lock (_monitor) {
+                    IsSynchronizing = false;
+                }
             }
             // Update the SynchronizedAt time to indicate that we have synchronize the table
             await _trackTable.SetSynchronizedAtAsync(_typeOfTable);

@@ -214,22 +214,30 @@ namespace sync_shared.Services
                 IsSynchronizing = true;
             }
 
-            // Pull first, then push the local operations.
-            bool bHasRemotePendings = await HasRemotePendingOperations();
-            if (bHasRemotePendings && !token.IsCancellationRequested)
+            bool bHasRemotePendings;
+            bool bHasPendings;
+            try
             {
-                await _PullTableAsync(range, token);
-            }
+                // Pull first, then push the local operations.
+                bHasRemotePendings = await HasRemotePendingOperations();
+                if (bHasRemotePendings && !token.IsCancellationRequested)
+                {
+                    await _PullTableAsync(range, token);
+                }
 
-            bool bHasPendings = HasPendingOperations();
-            if (bHasPendings && !token.IsCancellationRequested)
-            {
-                await _PushTableAsync(range, token);
+                bHasPendings = HasPendingOperations();
+                if (bHasPendings && !token.IsCancellationRequested)
+                {
+                    await _PushTableAsync(range, token);
+                }
             }
-
-            lock (_monitor)
+            finally
             {
-                IsSynchronizing = false;
+                // Unlocked even when the pull or the push throws, so later syncs are not skipped.
+                lock (_monitor)
+                {
+                    IsSynchronizing = false;
+                }
             }
             await _trackTable.SetSynchronizedAtAsync(_typeOfTable);
             await _unitwork.CompleteAsync();
