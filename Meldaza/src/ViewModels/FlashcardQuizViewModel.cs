@@ -275,16 +275,16 @@ namespace Meldaza.ViewModels
         }
 
         /// <summary>
-        /// Resets to the first card. An empty quiz list goes straight to the finished check, which
-        /// navigates to the result page at once because 0 == Files.Count.
+        /// Resets to the first card. An empty quiz list, or none (the deck is not found), goes
+        /// straight to the finished check, which navigates to the result page at once.
         /// </summary>
         private async Task GetQuizFlashcards()
         {
             CurrentCardIndex = 0;
             var flashCards = await FlashCardRevisionService.GetFlashCardsForAQuizTest(_folderItem.HomeItemId);
-            if (flashCards != null && flashCards.Count() == 0)
+            if (flashCards == null || flashCards.Count() == 0)
             {
-                Files = flashCards.Select(f => new FlashCardRevisionViewModel(f)).AsObservable();
+                Files = flashCards?.Select(f => new FlashCardRevisionViewModel(f)).AsObservable();
                 await CheckIfFinished();
             }
             else
