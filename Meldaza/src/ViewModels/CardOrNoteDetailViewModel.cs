@@ -166,8 +166,8 @@ namespace Meldaza.ViewModels
                                 tags = res.ToList();
                             }
                     }
-                    // The result is cached only when the user is still on this page once the
-                    // search returns; the tags are still shown either way.
+                    // The result is cached and shown only when the user is still on this page
+                    // once the search returns.
                     if (page == CurrentPage)
                     {
                         indx = Pages.IndexOf(page);
@@ -175,8 +175,8 @@ namespace Meldaza.ViewModels
                         // when a second lookup for the same page finishes before the first is
                         // cached.
                         Tags.Add(indx, tags);
+                        CurrentTags = tags;
                     }
-                    CurrentTags = tags;
                 }
             }
         }

@@ -119,7 +119,8 @@ namespace Meldaza.ViewModels
 
 		/// <summary>
 		/// Uses cached tags when present; otherwise it fetches from the search service and caches
-		/// only if the page is still current, so a slow answer for an old page is not stored.
+		/// and shows them only if the page is still current, so a slow answer for an old page is
+		/// neither stored nor shown.
 		/// </summary>
 		private async Task GetTagsFromDictionary(FlashCardPageModel page)
 		{
@@ -147,9 +148,8 @@ namespace Meldaza.ViewModels
 						// Add throws if two concurrent lookups for the same page both reach this
 						// point.
 						Tags.Add(index, tags);
+						CurrentTags = tags;
 					}
-
-					CurrentTags = tags;
 				}
 			}
 		}
