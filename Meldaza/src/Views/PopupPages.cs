@@ -114,7 +114,7 @@ namespace Meldaza
             AddButton("<", nameof(MoveItemPopupViewModel.BackCommand));
             AddItems(nameof(MoveItemPopupViewModel.Items));
             AddButton(AppResources.AddFolderPopupPageAddFolder, nameof(MoveItemPopupViewModel.AddFolderCommand), nameof(MoveItemPopupViewModel.CanCreateFolder));
-            AddButton(AppResources.MoveItemPopupPageMoveHereButton, nameof(MoveItemPopupViewModel.MoveHereCommand));
+            AddButton(AppResources.MoveItemPopupPageMoveHereButton, nameof(MoveItemPopupViewModel.MoveHereCommand), nameof(MoveItemPopupViewModel.CanMoveHere));
             AddButton(AppResources.StringCancel, nameof(MoveItemPopupViewModel.CloseCommand));
         }
 
