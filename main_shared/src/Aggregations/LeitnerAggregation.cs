@@ -766,12 +766,7 @@ namespace main_shared.Aggregations
 
                 if (scoreLists.Count() > 0)
                 {
-                    //Order by week number
-                    List<int> weekNumberFilter = scoreLists.OrderBy(p => p.WeekNumber).GroupBy(p => p.WeekNumber).Select(p => p.Key).Distinct().ToList();
-                    if (weekNumberFilter != null)
-                    {
-                        listscore = GetListScoreOrderByMonthWeek(scoreLists, tempListMonth);
-                    }
+                    listscore = GetListScoreOrderByMonthWeek(scoreLists, tempListMonth);
                 }
                 return listscore;
             }
