@@ -156,10 +156,9 @@ namespace Meldaza.Tests.FlashCards
             var summary = app.Vm<FlashCardStudySessionViewModel>();
             Assert.Equal(25, summary.Score);
             app.Run(summary.ProgressChartCommand);
-            var week = app.Vm<FlashCardProgressChartViewModel>().Progressions[0].Data;
-            Assert.Equal(25, week[(int)DateTime.Today.DayOfWeek].Porcentage);
-            // Last month's first week (in the first days of last month) is not this week.
             var chart = app.Vm<FlashCardProgressChartViewModel>();
+            Assert.Equal(25, chart.Progressions[0].Data[(int)DateTime.Today.DayOfWeek].Porcentage);
+            // Last month's first week (in the first days of last month) is not this week.
             chart.SelectedTabIndex = 2;
             app.Run(chart.TabSelectedCommand);
             Assert.Equal(0, chart.Progressions[2].Data[0].Porcentage);
